@@ -1,0 +1,11 @@
+using UnityEngine;
+
+/// <summary>
+/// Which groups an AI may pick as aggro targets.
+/// </summary>
+public enum AITargetsEnum
+{
+    PLAYER,
+    ENEMY,
+    ALL
+}

@@ -1,0 +1,125 @@
+using UnityEngine;
+
+/// <summary>
+/// A recipe turning amountA of a plus amountB of b into amountOut of output, checked against the
+/// local player's inventory.
+/// </summary>
+public class CraftingRecipe
+{
+	public int amountA;
+	public int amountB;
+	public Collectables a;
+	public Collectables b;
+
+	public int amountOut;
+	public Collectables output;
+
+	public CraftingRecipe(int inAmountA, Collectables inA, int inAmountB, Collectables inB, int inAmount, Collectables inOutput)
+	{
+		amountA = inAmountA;
+		amountB = inAmountB;
+		a = inA;
+		b = inB;
+
+		amountOut = inAmount;
+		output = inOutput;
+	}
+
+	public string GetRecipeInstructions()
+	{
+		PlayerInventory inv = LocalPlayerRegistry.instance.inventory;
+		if (!inv)
+			return string.Empty;
+
+		if (CanBeBuilt())
+		{
+			string message = GetCostMessage() + " makes " + GetOuputMessage();
+			return message;
+		}
+		else if (!RoomInInventory())
+		{
+			string message = "You do not have space for " + amountOut.ToString()+ " more " + inv.GetLabel(output);
+			return message;
+		}
+		else //not enough matts
+		{
+			int haveA = inv.GetResourceAmount(a);
+			int haveB = inv.GetResourceAmount(b);
+			bool isEnoughA = haveA >= amountA;
+			bool isEnoughB = haveB >= amountB;
+
+			string key = InputControl.instance.GetKeyNamesSeparated("Use");
+			// Reached only when materials suffice but CanBeBuilt was false, which in the shown
+			// code cannot happen since room was already confirmed.
+			if (isEnoughA && isEnoughB)
+			{
+				
+				return "Press " + key + " to craft: x" + amountOut.ToString() + " " + inv.GetLabel(output);
+			}
+			else
+			{
+				string message = "Not enough materials! \n";
+				if (!isEnoughA)
+				{
+					message += "\n" + haveA.ToString() + " / " + amountA.ToString() + " " + inv.GetLabel(a);
+				}
+				if (!isEnoughB)
+				{
+					message += "\n" + haveB.ToString() + " / " + amountB.ToString() + " " + inv.GetLabel(b);
+				}
+				return message;
+			}
+		}
+	}
+
+	public string GetOuputMessage()
+	{
+		PlayerInventory inv = LocalPlayerRegistry.instance.inventory;
+		if (!inv)
+			return string.Empty;
+		return "x" + amountOut.ToString() + " " + inv.GetLabel(output);
+	}
+
+	public string GetCostMessage()
+	{
+		PlayerInventory inv = LocalPlayerRegistry.instance.inventory;
+		if (!inv)
+			return string.Empty;
+		return "x" + amountA.ToString() + " " + inv.GetLabel(a) + " + x" +  amountB.ToString() + " " + inv.GetLabel(b);
+	}
+
+	public bool CanBeBuilt()
+	{
+		return RoomInInventory() && HaveMaterials();
+	}
+
+	public bool HaveMaterials()
+	{
+		PlayerInventory inv = LocalPlayerRegistry.instance.inventory;
+		if (!inv)
+			return false;
+		//are there enough materials
+		if (inv.GetResourceAmount(a) < amountA)
+		{
+			return false;
+		}
+		if (inv.GetResourceAmount(b) < amountB)
+		{
+			return false;
+		}
+		return true;
+	}
+
+	public bool RoomInInventory()
+	{
+		PlayerInventory inv = LocalPlayerRegistry.instance.inventory;
+		if (!inv)
+			return false;
+		//are there room for amountOut
+		if (inv.GetResourceAmount(output) + amountOut> inv.GetResourceMax(output))
+		{
+			return false;
+		}
+		return true;
+	}
+}

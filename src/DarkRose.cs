@@ -1,0 +1,15 @@
+using UnityEngine;
+
+public class DarkRose : MonoBehaviour {
+
+	/// <summary>
+	/// Empty MonoBehaviour.
+	/// </summary>
+	void Start () {
+	
+	}
+	
+	void Update () {
+	
+	}
+}

@@ -1,0 +1,40 @@
+/// <summary>
+/// The quest chain in declared order; a biome's "find", "summon", "kill" and "get top" steps sit
+/// next to each other. Reordering changes every value after the change.
+/// </summary>
+public enum Quest
+{
+    FIND_DEMON_PORTAL,
+    CLOSE_DEMON_PORTAL,
+    FIND_BITUMEN,
+    CRAFT_FUEL,
+    FIND_SPIRIT_TREE,
+    MEDITATE_ON_TREE,
+    LEAVE_ISLAND,
+    FIND_DARK_TEMPLE,
+    GET_SILK_WEB,
+    FIND_PEAK_TREE,
+    SUMMON_SILKEN_MOTHER,
+    KILL_SILKEN_MOTHER,
+    GET_TOP_MOTHERS_TREE,
+    FIND_HORIKS_TOMB,
+    GET_HORIKS_CROWN,
+    FIND_WASTE_TREE,
+    SUMMON_HORIK,
+    KILL_HORIK,
+    GET_TOP_HORIKS_TREE,
+    FIND_MOTTLED_SLAG,
+    GET_PUTRID_BILE,
+    FIND_SLAG_TREE,
+    SUMMON_BLOAT,
+    KILL_BLOAT,
+    GET_TOP_BLOAT_TREE,
+    FIND_PAZUZU_TREEHOUSE,
+    GET_GOLDEN_SHACKLES,
+    FIND_CLIFF_TREE,
+    GET_TOP_PAZUZU_TREE,
+    SCALE_THE_GREAT_STUMP,
+    SUMMON_THE_PRIME_TORMENT,
+    KILL_THE_PRIME_TORMENT,
+    RELEASE_TORMENTED_SOULS,
+}

@@ -1,0 +1,13 @@
+using UnityEngine;
+
+public class RotateYAxis : MonoBehaviour {
+
+	public float speed = 1.5f;
+
+
+	// Update is called once per frame
+	void Update () {
+			// Speed is in degrees per second, so 1.5 takes 240 seconds for a full turn.
+			transform.Rotate(0, (Time.smoothDeltaTime * speed), 0);
+	}
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+using RootMotion.FinalIK;
+
+/// <summary>
+/// Placeholder component with no behaviour.
+/// </summary>
+public class SpiderBodyIK : MonoBehaviour
+{	
+}
