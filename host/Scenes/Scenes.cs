@@ -1,0 +1,37 @@
+// The scene builders that the engine's scene files held, registered by name, and the parts of
+// `screen` that the game's own objects add.
+using System.Collections.Generic;
+using UnityEngine;
+
+public static partial class Scenes
+{
+    public static void RegisterAll()
+    {
+        EngineHost.SetLayers(Layers);
+        EngineHost.RegisterScene("startup", BuildStartup);
+    }
+
+    public static readonly string[] Layers = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI" };
+
+    public static List<string> Describe()
+    {
+        var lines = new List<string>();
+        return lines;
+    }
+
+    // Helpers for building UI objects as the scene held them.
+    internal static GameObject UI(string name, Transform parent, bool active = true)
+    {
+        var g = new GameObject(name, typeof(RectTransform));
+        if (parent != null) g.transform.SetParent(parent, false);
+        g.SetActive(active);
+        return g;
+    }
+
+    internal static TMPro.TextMeshProUGUI Label(string name, Transform parent, string text)
+    {
+        var t = UI(name, parent).AddComponent<TMPro.TextMeshProUGUI>();
+        t.text = text;
+        return t;
+    }
+}
