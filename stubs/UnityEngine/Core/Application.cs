@@ -5,7 +5,7 @@ using UnityEngine.SceneManagement;
 
 namespace UnityEngine
 {
-    public static class Application
+    public static partial class Application
     {
         public static bool isEditor { get { return false; } }
         public static bool isPlaying { get { return true; } }
@@ -19,7 +19,7 @@ namespace UnityEngine
         public static string loadedLevelName { get { return Engine.currentScene; } }
     }
 
-    public static class Debug
+    public static partial class Debug
     {
         public static void Log(object message) { Console.WriteLine(message); }
         public static void LogWarning(object message) { Console.WriteLine(message); }

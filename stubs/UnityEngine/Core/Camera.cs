@@ -1,7 +1,7 @@
 // Stand-in for UnityEngine.Camera: it keeps its settings and pose and draws nothing.
 namespace UnityEngine
 {
-    public class Camera : Behaviour
+    public partial class Camera : Behaviour
     {
         public float fieldOfView = 60f;
         public float nearClipPlane = 0.3f;

@@ -5,7 +5,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public class Component : Object
+    public partial class Component : Object
     {
         [NonSerialized] internal GameObject go;
         [NonSerialized] internal bool awoken;
@@ -38,7 +38,7 @@ namespace UnityEngine
         public void BroadcastMessage(string methodName, SendMessageOptions options) { go.BroadcastMessage(methodName, options); }
     }
 
-    public class Behaviour : Component
+    public partial class Behaviour : Component
     {
         [NonSerialized] bool enabledFlag = true;
 
@@ -55,7 +55,7 @@ namespace UnityEngine
         public bool isActiveAndEnabled { get { return enabledFlag && go != null && go.activeInHierarchy; } }
     }
 
-    public class MonoBehaviour : Behaviour
+    public partial class MonoBehaviour : Behaviour
     {
         [NonSerialized] internal bool started;
         [NonSerialized] internal readonly List<Coroutine> coroutines = new List<Coroutine>();

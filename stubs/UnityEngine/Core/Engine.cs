@@ -8,7 +8,7 @@ using System.Reflection;
 
 namespace UnityEngine
 {
-    internal static class Engine
+    internal static partial class Engine
     {
         internal class PendingInvoke { public string method; public float due; public float repeat; }
 

@@ -6,7 +6,7 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public static class EngineHost
+    public static partial class EngineHost
     {
         internal static Action<float> physicsStep;
         public static bool quitRequested { get; internal set; }

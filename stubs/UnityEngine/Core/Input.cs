@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public static class Input
+    public static partial class Input
     {
         internal static readonly HashSet<KeyCode> held = new HashSet<KeyCode>();
         static readonly HashSet<KeyCode> pressedThisFrame = new HashSet<KeyCode>();
@@ -63,7 +63,7 @@ namespace UnityEngine
         public override string ToString() { return width + " x " + height + " @ " + refreshRate + "Hz"; }
     }
 
-    public static class Screen
+    public static partial class Screen
     {
         static Resolution current = new Resolution { width = 1280, height = 720, refreshRate = 60 };
         public static int width { get { return current.width; } }

@@ -1,7 +1,7 @@
 // Stand-in for UnityEngine.RectTransform: a Transform with the rectangle that UI layout keeps.
 namespace UnityEngine
 {
-    public class RectTransform : Transform
+    public partial class RectTransform : Transform
     {
         public Vector2 anchoredPosition;
         public Vector2 sizeDelta = new Vector2(100f, 100f);

@@ -1,7 +1,7 @@
 // Stand-in for UnityEngine.Time: simulated time that the host's frame loop advances.
 namespace UnityEngine
 {
-    public static class Time
+    public static partial class Time
     {
         static float scale = 1f;
         internal static float fixedAccumulator;

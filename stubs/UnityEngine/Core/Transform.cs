@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public class Transform : Component, IEnumerable
+    public partial class Transform : Component, IEnumerable
     {
         [System.NonSerialized] internal Transform parentTransform;
         [System.NonSerialized] internal List<Transform> children = new List<Transform>();
