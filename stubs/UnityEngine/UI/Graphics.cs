@@ -13,9 +13,14 @@ namespace UnityEngine
     public class Sprite : Object { }
 }
 
+namespace UnityEngine.EventSystems
+{
+    public abstract class UIBehaviour : MonoBehaviour { }
+}
+
 namespace UnityEngine.UI
 {
-    public abstract class Graphic : Behaviour
+    public abstract class Graphic : EventSystems.UIBehaviour
     {
         public Color color = Color.white;
         public RectTransform rectTransform { get { return transform as RectTransform; } }
@@ -28,6 +33,8 @@ namespace UnityEngine.UI
         public Sprite sprite;
         public float fillAmount = 1f;
     }
+
+    public class RawImage : MaskableGraphic { }
 
     public class Text : MaskableGraphic
     {
