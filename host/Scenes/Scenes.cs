@@ -8,6 +8,7 @@ public static partial class Scenes
     public static void RegisterAll()
     {
         EngineHost.SetLayers(Layers);
+        InputBindings.Register();
         EngineHost.RegisterScene("startup", BuildStartup);
     }
 

@@ -6,6 +6,9 @@ public static partial class Scenes
 {
     static void BuildStartup()
     {
+        // First, so that it wakes before the objects that read InputControl.instance in Awake.
+        new GameObject("InputControl").AddComponent<InputControl>();
+
         var canvas = UI("Canvas", null);
         canvas.AddComponent<Canvas>();
 

@@ -17,21 +17,22 @@ namespace UnityEngine
         // The host sets keys between frames; presses and releases count for the next frame.
         internal static void SetKey(KeyCode key, bool down)
         {
-            Sync();
+            Sync(true);
             if (down && held.Add(key)) pressedThisFrame.Add(key);
             if (!down && held.Remove(key)) releasedThisFrame.Add(key);
             stateFrame = Time.frameCount + 1;
         }
         internal static void MoveMouse(float dx, float dy)
         {
-            Sync();
+            Sync(true);
             mouseDelta += new Vector2(dx, dy);
             pointer = new Vector3(Mathf.Clamp(pointer.x + dx, 0f, Screen.width), Mathf.Clamp(pointer.y + dy, 0f, Screen.height), 0f);
             stateFrame = Time.frameCount + 1;
         }
-        static void Sync()
+        // Between frames (setting), the events of the frame just run are over too.
+        static void Sync(bool setting = false)
         {
-            if (Time.frameCount <= stateFrame) return;
+            if (Time.frameCount < stateFrame || (!setting && Time.frameCount == stateFrame)) return;
             pressedThisFrame.Clear(); releasedThisFrame.Clear(); mouseDelta = Vector2.zero;
         }
 
