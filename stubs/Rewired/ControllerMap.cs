@@ -70,8 +70,8 @@ namespace Rewired
         public bool enabled { get; set; }
         public int categoryId { get; internal set; }
         public int layoutId { get; internal set; }
-        public int controllerId { get; internal set; }
-        public abstract ControllerType controllerType { get; }
+        internal int controllerId;
+        internal abstract ControllerType controllerType { get; }
         internal IEnumerable<ActionElementMap> AllMaps { get { return elements; } }
 
         internal static ControllerMap Create(ControllerType type)
@@ -166,9 +166,9 @@ namespace Rewired
         }
     }
 
-    public sealed class KeyboardMap : ControllerMap { public override ControllerType controllerType { get { return ControllerType.Keyboard; } } }
-    public sealed class MouseMap : ControllerMap { public override ControllerType controllerType { get { return ControllerType.Mouse; } } }
-    public sealed class JoystickMap : ControllerMap { public override ControllerType controllerType { get { return ControllerType.Joystick; } } }
+    public sealed class KeyboardMap : ControllerMap { internal override ControllerType controllerType { get { return ControllerType.Keyboard; } } }
+    public sealed class MouseMap : ControllerMap { internal override ControllerType controllerType { get { return ControllerType.Mouse; } } }
+    public sealed class JoystickMap : ControllerMap { internal override ControllerType controllerType { get { return ControllerType.Joystick; } } }
 
     public class PlayerSaveData
     {

@@ -64,7 +64,7 @@ namespace Rewired
     {
         /// A mouse axis gives the movement since the last frame in pixels times this, as the engine's
         /// "Mouse X"/"Mouse Y" axes do by default.
-        public const float AxisSensitivity = 0.1f;
+        internal const float AxisSensitivity = 0.1f;
         static readonly string[] names = { "Mouse Horizontal", "Mouse Vertical", "Left Mouse Button", "Right Mouse Button",
             "Mouse Button 3", "Mouse Button 4", "Mouse Button 5", "Mouse Button 6", "Mouse Button 7" };
 

@@ -10,7 +10,7 @@ namespace Rewired
     public class Player
     {
         internal readonly List<ControllerMap> maps = new List<ControllerMap>();
-        public int id { get; }
+        internal readonly int id;
         public string name { get; }
         public ControllerHelper controllers { get; }
 
@@ -139,8 +139,8 @@ namespace Rewired
                 if (element < 0) return new ControllerPollingInfo();
                 return new ControllerPollingInfo
                 {
-                    success = true, controllerType = controllerType, controllerId = controllerId, elementType = ControllerElementType.Button,
-                    elementIdentifierId = element, elementIdentifierName = c.ElementName(element),
+                    success = true, controllerType = controllerType, elementType = ControllerElementType.Button,
+                    elementIdentifierId = element,
                     keyboardKey = controllerType == ControllerType.Keyboard ? (KeyCode)element : KeyCode.None,
                 };
             }
@@ -157,10 +157,8 @@ namespace Rewired
     {
         public bool success { get; internal set; }
         public ControllerType controllerType { get; internal set; }
-        public int controllerId { get; internal set; }
         public ControllerElementType elementType { get; internal set; }
         public int elementIdentifierId { get; internal set; }
-        public string elementIdentifierName { get; internal set; }
         public KeyCode keyboardKey { get; internal set; }
     }
 }

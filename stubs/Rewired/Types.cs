@@ -4,12 +4,12 @@ using System;
 
 namespace Rewired
 {
-    public enum ControllerType { Keyboard = 0, Mouse = 1, Joystick = 2, Custom = 20 }
+    public enum ControllerType { Keyboard = 0, Mouse = 1, Joystick = 2 }
     public enum ControllerElementType { Axis = 0, Button = 1 }
     public enum InputActionType { Axis = 0, Button = 1 }
     public enum AxisRange { Full = 0, Positive = 1, Negative = 2 }
     public enum Pole { Positive = 0, Negative = 1 }
-    [Flags] public enum ModifierKeyFlags { None = 0, Control = 1, Alt = 2, Shift = 4, Command = 8 }
+    [Flags] public enum ModifierKeyFlags { None = 0 }
 
     public class InputAction
     {
@@ -20,20 +20,20 @@ namespace Rewired
         public string negativeDescriptiveName { get; internal set; }
         public InputActionType type { get; internal set; }
         public bool userAssignable { get; internal set; }
-        public int categoryId { get; internal set; }
+        internal int categoryId;
     }
 
     public class InputMapCategory
     {
         public int id { get; internal set; }
-        public string name { get; internal set; }
+        internal string name;
         public bool userAssignable { get; internal set; }
     }
 
     public class InputLayout
     {
         public int id { get; internal set; }
-        public string name { get; internal set; }
+        internal string name;
     }
 }
 
