@@ -29,11 +29,10 @@ namespace UnityEngine
             pointer = new Vector3(Mathf.Clamp(pointer.x + dx, 0f, Screen.width), Mathf.Clamp(pointer.y + dy, 0f, Screen.height), 0f);
             stateFrame = Time.frameCount + 1;
         }
-        // Between frames (the host setting keys) the events of the frame that has just run are old;
-        // during a frame, those of that frame are current.
-        static void Sync(bool betweenFrames = false)
+        // Between frames (setting), the events of the frame just run are over too.
+        static void Sync(bool setting = false)
         {
-            if (Time.frameCount < stateFrame || (!betweenFrames && Time.frameCount == stateFrame)) return;
+            if (Time.frameCount < stateFrame || (!setting && Time.frameCount == stateFrame)) return;
             pressedThisFrame.Clear(); releasedThisFrame.Clear(); mouseDelta = Vector2.zero;
         }
 
