@@ -10,6 +10,7 @@ public static partial class Scenes
         EngineHost.SetLayers(Layers);
         InputBindings.Register();
         EngineHost.RegisterScene("startup", BuildStartup);
+        EngineHost.RegisterScene("level_select", BuildLevelSelect);
     }
 
     public static readonly string[] Layers = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI" };
@@ -17,6 +18,11 @@ public static partial class Scenes
     public static List<string> Describe()
     {
         var lines = new List<string>();
+        foreach (ArgonSelectionManager manager in Object.FindObjectsOfType<ArgonSelectionManager>())
+            if (manager.enabled && manager.currentSelection != null && manager.currentSelection.gameObject.activeInHierarchy)
+                lines.Add("selected: " + manager.currentSelection.name);
+        foreach (ArgonScrollList list in Object.FindObjectsOfType<ArgonScrollList>())
+            if (list.GetSelectedIndex() >= 0) lines.Add("selected row: " + (list.GetSelectedIndex() + 1) + " of " + list.GetItems().Count);
         return lines;
     }
 

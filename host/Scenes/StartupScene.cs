@@ -6,7 +6,8 @@ public static partial class Scenes
 {
     static void BuildStartup()
     {
-        // First, so that it wakes before the objects that read InputControl.instance in Awake.
+        // First, so that it wakes before the objects that read InputControl.instance in Awake, and
+        // reads the input each frame before the menus do.
         new GameObject("InputControl").AddComponent<InputControl>();
 
         var canvas = UI("Canvas", null);
@@ -34,5 +35,10 @@ public static partial class Scenes
         startup.black = blackGroup;
         startup.titleBackground = titleBackground;
         EngineHost.Wire(tabManager.panelSwitched, startup, "PanelSwitchedCallback");
+
+        BuildStartupMenus(startup);
     }
+
+    // The menus on the tabs (StartupMenus.cs): main menu, new game, load game, how to play.
+    static partial void BuildStartupMenus(ArgonStartup startup);
 }
