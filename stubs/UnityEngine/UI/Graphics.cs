@@ -10,7 +10,7 @@ namespace UnityEngine
 
     public sealed class Canvas : Behaviour { }
 
-    public class Sprite : Object { }
+    public partial class Sprite : Object { }
 }
 
 namespace UnityEngine.UI
