@@ -1,22 +1,9 @@
-// Stand-ins for UnityEngine.TextAsset (a data file's text and bytes), the immediate-mode GUI of debug
-// panels (it draws nothing and gives back the values it is shown), and UnityException.
+// Stand-ins for the immediate-mode GUI of debug panels (it draws nothing and gives back the values it is
+// shown), UnityException, and the host's maker of video clips.
 using System;
 
 namespace UnityEngine
 {
-    public class TextAsset : Object
-    {
-        byte[] data = new byte[0];
-
-        TextAsset() { }
-        public TextAsset(string text) { data = System.Text.Encoding.UTF8.GetBytes(text); }
-        internal TextAsset(byte[] bytes) { data = bytes; }
-
-        public string text { get { return System.Text.Encoding.UTF8.GetString(data); } }
-        public byte[] bytes { get { return (byte[])data.Clone(); } }
-        public override string ToString() { return text; }
-    }
-
     public static class GUI
     {
         public static void Label(Rect position, string text) { }
@@ -31,9 +18,6 @@ namespace UnityEngine
 
     public static partial class EngineHost
     {
-        /// A data file as the art holds it (a .bytes or .txt asset).
-        public static TextAsset TextAsset(string name, byte[] bytes) { return new TextAsset(bytes) { name = name }; }
-
         /// A video clip of the given length in seconds.
         public static MovieTexture Movie(string name, float seconds)
         {
