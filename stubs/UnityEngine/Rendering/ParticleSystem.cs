@@ -23,8 +23,6 @@ namespace UnityEngine
         List<Particle> particles = new List<Particle>();
         float simulatedTo = -1f, toEmit;
 
-        public int particleCount { get { Simulate(); return particles.Count; } }
-
         // Brings the particles up to the present: they age, move, die, and the emission rate adds new ones.
         void Simulate()
         {

@@ -9,38 +9,21 @@ namespace UnityEngine
     {
         public bool enabled = true;
         public ShadowCastingMode shadowCastingMode = ShadowCastingMode.On;
-        public bool receiveShadows = true;
-        Material[] shared = new Material[0];
-        // The materials this renderer copied for itself (the engine's per-renderer instances).
+        Material shared;
+        // Whether the material is this renderer's own copy (the engine's per-renderer instance).
         [NonSerialized] bool instanced;
 
-        public Material sharedMaterial
-        {
-            get { return shared.Length > 0 ? shared[0] : null; }
-            set { shared = new[] { value }; instanced = false; }
-        }
-        public Material[] sharedMaterials
-        {
-            get { return (Material[])shared.Clone(); }
-            set { shared = (Material[])value.Clone(); instanced = false; }
-        }
-        // Reading material(s) gives this renderer its own copies of the shared materials, as the engine does.
+        public Material sharedMaterial { get { return shared; } set { shared = value; instanced = false; } }
+
+        /// Reading it gives this renderer its own copy of the shared material, as the engine does.
         public Material material
         {
-            get { Instance(); return sharedMaterial; }
-            set { shared = new[] { value }; instanced = true; }
-        }
-        public Material[] materials
-        {
-            get { Instance(); return sharedMaterials; }
-            set { shared = (Material[])value.Clone(); instanced = true; }
-        }
-        void Instance()
-        {
-            if (instanced) return;
-            for (int i = 0; i < shared.Length; i++)
-                if (shared[i] != null) shared[i] = new Material(shared[i]) { name = shared[i].name + " (Instance)" };
-            instanced = true;
+            get
+            {
+                if (!instanced && shared != null) { shared = new Material(shared) { name = shared.name + " (Instance)" }; instanced = true; }
+                return shared;
+            }
+            set { shared = value; instanced = true; }
         }
     }
 
@@ -83,10 +66,8 @@ namespace UnityEngine
         public Color startColor = Color.white, endColor = Color.white;
         Vector3[] positions = { Vector3.zero, new Vector3(0f, 0f, 1f) };
 
-        public int positionCount { get { return positions.Length; } set { Array.Resize(ref positions, value); } }
         public void SetColors(Color start, Color end) { startColor = start; endColor = end; }
         public void SetPosition(int index, Vector3 position) { positions[index] = position; }
-        public Vector3 GetPosition(int index) { return positions[index]; }
     }
 
     public sealed class TrailRenderer : Renderer
