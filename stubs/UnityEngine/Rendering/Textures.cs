@@ -92,3 +92,13 @@ namespace UnityEngine
         }
     }
 }
+
+namespace UnityEngine
+{
+    public sealed partial class MovieTexture { public AudioClip audioClip; }
+
+    public static class QualitySettings
+    {
+        public static int vSyncCount { get; set; } = 1;
+    }
+}

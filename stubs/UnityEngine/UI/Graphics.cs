@@ -34,7 +34,10 @@ namespace UnityEngine.UI
         public float fillAmount = 1f;
     }
 
-    public class RawImage : MaskableGraphic { }
+    public class RawImage : MaskableGraphic
+    {
+        public Texture texture;
+    }
 
     public class Text : MaskableGraphic
     {
