@@ -46,15 +46,14 @@ public class ArgonScrollList : MonoBehaviour {
             }
         }
         // Eases the content towards the first visible row.
-        Vector2 target = new Vector2(content.anchoredPosition.x, firstVisible * itemHeight);
-        content.anchoredPosition = Vector2.Lerp(content.anchoredPosition, target, Mathf.Clamp01(scrollSpeed * Time.unscaledDeltaTime));
+        Vector3 target = new Vector3(content.localPosition.x, firstVisible * itemHeight, content.localPosition.z);
+        content.localPosition = Vector3.Lerp(content.localPosition, target, Mathf.Clamp01(scrollSpeed * Time.unscaledDeltaTime));
     }
 
     public ArgonScrollListItem AddItem() {
         GameObject row = Instantiate(itemPrefab, content, false);
         row.SetActive(true);
-        RectTransform rect = row.GetComponent<RectTransform>();
-        rect.anchoredPosition = new Vector2(0f, -items.Count * itemHeight);
+        row.transform.localPosition = new Vector3(0f, -items.Count * itemHeight, 0f);
         ArgonScrollListItem item = row.GetComponent<ArgonScrollListItem>();
         items.Add(item);
         return item;
@@ -111,7 +110,7 @@ public class ArgonScrollList : MonoBehaviour {
     }
 
     public void ScrollInstantly() {
-        content.anchoredPosition = new Vector2(content.anchoredPosition.x, firstVisible * itemHeight);
+        content.localPosition = new Vector3(content.localPosition.x, firstVisible * itemHeight, content.localPosition.z);
     }
 
     /// <summary>

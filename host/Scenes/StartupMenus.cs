@@ -32,6 +32,8 @@ public static partial class Scenes
 
         ArgonTabbedPanels tabManager = startup.tabManager;
         Transform canvas = startup.black.transform.parent;
+        // A screen-space canvas: its centre is the screen's, so the pointer finds the buttons.
+        canvas.localPosition = new Vector3(Screen.width / 2f, Screen.height / 2f, 0f);
         GameObject mainPanel = tabManager.panels[MainTab];
         var selection = canvas.gameObject.AddComponent<ArgonSelectionManager>();
         // On the tabs object, which stays active, so that the save list is read before the main
@@ -167,12 +169,12 @@ public static partial class Scenes
         });
     }
 
-    // A menu button on the given line from the top: its label, the selectable, and the label's pulse
+    // A menu button on the given line below the panel's centre: its label, the selectable, and the label's pulse
     // while it is selected.
     static ArgonSelectable Button(string name, Transform parent, string text, int line)
     {
         var label = Label(name, parent, text);
-        label.rectTransform.anchoredPosition = new Vector2(0f, -60f * line);
+        label.transform.localPosition = new Vector3(0f, -60f * line, 0f);
         label.rectTransform.sizeDelta = new Vector2(300f, 50f);
         var selectable = label.gameObject.AddComponent<ArgonSelectable>();
         label.gameObject.AddComponent<ArgonAnimateSelectableText>();
@@ -195,8 +197,8 @@ public static partial class Scenes
     {
         for (int i = 0; i < buttons.Length; i++)
         {
-            RectTransform rect = buttons[i].GetComponent<RectTransform>();
-            rect.anchoredPosition = new Vector2((i - (buttons.Length - 1) / 2f) * 320f, rect.anchoredPosition.y);
+            Transform t = buttons[i].transform;
+            t.localPosition = new Vector3((i - (buttons.Length - 1) / 2f) * 320f, t.localPosition.y, 0f);
             if (i == 0) continue;
             buttons[i].left = buttons[i - 1];
             buttons[i - 1].right = buttons[i];
