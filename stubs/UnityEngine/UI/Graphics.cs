@@ -10,7 +10,7 @@ namespace UnityEngine
 
     public sealed class Canvas : Behaviour { }
 
-    public class Sprite : Object { }
+    public partial class Sprite : Object { }
 }
 
 namespace UnityEngine.EventSystems
@@ -34,7 +34,10 @@ namespace UnityEngine.UI
         public float fillAmount = 1f;
     }
 
-    public class RawImage : MaskableGraphic { }
+    public class RawImage : MaskableGraphic
+    {
+        public Texture texture;
+    }
 
     public class Text : MaskableGraphic
     {
