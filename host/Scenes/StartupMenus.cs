@@ -48,6 +48,7 @@ public static partial class Scenes
         cutscene.AddComponent<RawImage>();
         var movie = cutscene.AddComponent<ArgonCutscene>();
         movie.movie = EngineHost.Movie("intro", IntroMovieSeconds);
+        movie.movie.audioClip = EngineHost.Clip("intro (audio)", IntroMovieSeconds);
         movie.levelToLoad = "level_select";
 
         // New game: the three modes, then a yes/no confirmation.
