@@ -36,7 +36,7 @@ namespace UnityEngine
             get
             {
                 if (destroyed || isAsset || !activeSelfFlag) return false;
-                Transform p = transformComponent.parent;
+                Transform p = transformComponent?.parent; // null while the constructor adds the Transform itself
                 return p == null || p.gameObject.activeInHierarchy;
             }
         }
