@@ -35,6 +35,7 @@ namespace UnityEngine
         public static Vector3 gravity { get; set; } = new Vector3(0f, -9.81f, 0f);
 
         public static bool GetIgnoreLayerCollision(int layer1, int layer2) { return ignored[layer1, layer2]; }
+        internal static bool Ignores(int layer1, int layer2) { return ignored[layer1 & 31, layer2 & 31]; }
 
         // The colliders in the mask whose world bounds pass the test.
         internal static IEnumerable<Collider> Candidates(int layerMask, Func<Bounds, bool> near)

@@ -28,8 +28,21 @@ namespace UnityEngine
         {
             Collider.stamp++;
             var list = new List<Entry>();
-            foreach (Collider c in Colliders()) list.Add(new Entry { c = c, body = c.attachedRigidbody, bounds = c.WorldBounds() });
+            var bodies = new Dictionary<Transform, Rigidbody>();
+            foreach (Collider c in Colliders()) list.Add(new Entry { c = c, body = BodyOf(c.transform, bodies), bounds = c.WorldBounds() });
             return list;
+        }
+
+        // attachedRigidbody, looked up once per object (voxel blocks put thousands of colliders on one).
+        static Rigidbody BodyOf(Transform t, Dictionary<Transform, Rigidbody> known)
+        {
+            if (t == null) return null;
+            if (!known.TryGetValue(t, out Rigidbody body))
+            {
+                body = t.GetComponent<Rigidbody>();
+                known[t] = body = body ? body : BodyOf(t.parent, known);
+            }
+            return body;
         }
 
         static void Step(float dt)
@@ -123,7 +136,7 @@ namespace UnityEngine
                         foreach (Entry o in others)
                         {
                             Rigidbody other = o.body != null && o.body.Dynamic ? o.body : null;
-                            if (Physics.ignored[layer, o.c.gameObject.layer] || !o.c.Live) continue;
+                            if (Physics.Ignores(layer, o.c.gameObject.layer) || !o.c.Live) continue;
                             if (!(other != null ? o.c.WorldBounds() : o.bounds).Intersects(p.bounds)) continue;
                             theirs.Clear();
                             o.c.AddPieces(theirs, p.bounds);
@@ -140,7 +153,8 @@ namespace UnityEngine
                                 body.transform.position += delta;
                                 p.Move(delta);
                                 shift += delta;
-                                if (other != null) { other.transform.position -= normal * (push * (1f - share)); Collider.stamp++; }
+                                if (other != null) other.transform.position -= normal * (push * (1f - share));
+                                Collider.stamp++;
                                 if (vn < 0f)
                                 {
                                     Vector3 tangent = rel - normal * vn;
@@ -183,7 +197,7 @@ namespace UnityEngine
                     if (ReferenceEquals(o.body, body) || o.body != null && !o.body.detectCollisions || !near.Intersects(o.bounds)) continue;
                     bool trigger = e.c.isTrigger || o.c.isTrigger;
                     if (!trigger && body.isKinematic && (o.body == null || o.body.isKinematic)) continue;
-                    if (Physics.ignored[e.c.gameObject.layer, o.c.gameObject.layer]) continue;
+                    if (Physics.Ignores(e.c.gameObject.layer, o.c.gameObject.layer)) continue;
                     long key = Key(e.c, o.c);
                     if (now.ContainsKey(key)) continue;
                     Bounds far = o.bounds;
