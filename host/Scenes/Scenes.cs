@@ -23,6 +23,7 @@ public static partial class Scenes
                 lines.Add("selected: " + manager.currentSelection.name);
         foreach (ArgonScrollList list in Object.FindObjectsOfType<ArgonScrollList>())
             if (list.GetSelectedIndex() >= 0) lines.Add("selected row: " + (list.GetSelectedIndex() + 1) + " of " + list.GetItems().Count);
+        DescribeOptions(lines);
         return lines;
     }
 

@@ -37,6 +37,7 @@ public static partial class Scenes
         EngineHost.Wire(tabManager.panelSwitched, startup, "PanelSwitchedCallback");
 
         BuildStartupMenus(startup);
+        BuildStartupOptions(startup);
     }
 
     // The menus on the tabs (StartupMenus.cs): main menu, new game, load game, how to play.
