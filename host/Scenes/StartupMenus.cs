@@ -10,12 +10,8 @@ public static partial class Scenes
     // Longer than the cutscene's 30 s of playing time, after which it loads the level select.
     public const float IntroMovieSeconds = 31f;
 
-    public static readonly string[] HowToPlaySlides =
-    {
-        "Explore each island and gather what it gives.",
-        "Craft gems and food from what you gather.",
-        "Find your way back to the ship to leave the island.",
-    };
+    // The slides are pictures (missing art): each stands here as its caption.
+    public static readonly string[] HowToPlaySlides = { "How To Play 1 of 3", "How To Play 2 of 3", "How To Play 3 of 3" };
 
     static partial void BuildStartupMenus(ArgonStartup startup)
     {
