@@ -27,15 +27,16 @@ public static partial class Scenes
         GameObject optionsPanel = panels[optionsTab], gamePanel = panels[optionsTab + 1],
             graphicsPanel = panels[optionsTab + 2], controlsPanel = panels[optionsTab + 3];
 
-        // The main menu's Options button, between How To Play and Exit when the menus are there.
+        // The main menu's Options button, between Load Game and How To Play when the menus are there.
         Transform mainPanel = tabs.panels[0].transform;
-        Transform howToPlay = mainPanel.Find("HowToPlay"), exit = mainPanel.Find("Exit");
-        var optionsButton = OptionsButton("Options", mainPanel, "Options", 5);
-        if (howToPlay != null && exit != null)
+        Transform loadGame = mainPanel.Find("LoadGame"), howToPlay = mainPanel.Find("HowToPlay");
+        var optionsButton = OptionsButton("Options", mainPanel, "Options", 4);
+        if (loadGame != null && howToPlay != null)
         {
-            exit.GetComponent<RectTransform>().anchoredPosition = new Vector2(0f, -60f * 6);
-            Chain(howToPlay.GetComponent<ArgonSelectable>(), optionsButton);
-            Chain(optionsButton, exit.GetComponent<ArgonSelectable>());
+            foreach (string below in new[] { "HowToPlay", "Exit" })
+                mainPanel.Find(below).GetComponent<RectTransform>().anchoredPosition += new Vector2(0f, -60f);
+            Chain(loadGame.GetComponent<ArgonSelectable>(), optionsButton);
+            Chain(optionsButton, howToPlay.GetComponent<ArgonSelectable>());
         }
         else
         {
@@ -218,8 +219,8 @@ public static partial class Scenes
         if (!Object.FindObjectOfType<GraphicsUI>() && !Object.FindObjectOfType<GameOptionsUI>()) return;
         string line = "display " + Screen.width + "x" + Screen.height + (Screen.fullScreen ? " fullscreen" : " windowed")
             + ", vsync " + QualitySettings.vSyncCount + ", master volume " + AudioListener.volume.ToString("0.00");
-        foreach (MusicVolumeAdjuster m in Object.FindObjectsOfType<MusicVolumeAdjuster>())
-            line += ", music volume " + m.musicSource.volume.ToString("0.00");
+        var music = Object.FindObjectOfType<MusicVolumeAdjuster>();
+        if (music) line += ", music volume " + music.musicSource.volume.ToString("0.00");
         lines.Add(line);
     }
 }
