@@ -120,7 +120,7 @@ public class ScatterSets : MonoBehaviour {
 			{
 				set.directions.Add (yn);
 			}
-			else if (set.orientation == Orientation.ABOVE)
+			else if (set.orientation == Orientation.ONTOP) // mended: was Orientation.ABOVE, which the enum lacks
 			{
 				set.directions.Add (yp);
 			}

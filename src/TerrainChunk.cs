@@ -5,12 +5,8 @@ using System.Collections;
 using System.Collections.Generic;
 using radium;
 
-public enum Neighbor: byte {
-	POS_X = 0,
-	NEG_X = 1,
-	POS_Z = 2,
-	NEG_Z = 3
-}
+// Mended: a second, byte-sized Neighbor enum (POS_X, NEG_X, POS_Z, NEG_Z) stood here; the one in
+// TerrainTypes.cs, which also has the y directions, is kept.
 
 /// <summary>
 /// Holds one chunk's voxels, lighting, meshes and neighbours, plus its world-space placement. The

@@ -11,7 +11,7 @@ namespace UnityEngine
         internal static readonly Dictionary<string, Object> assets = new Dictionary<string, Object>();
         internal static readonly Dictionary<(string, Type), Object> placeholders = new Dictionary<(string, Type), Object>();
 
-        public static Object Load(string path) { return Load(path, typeof(GameObject)); }
+        public static Object Load(string path) { return Load(path, typeof(Object)); }
         public static T Load<T>(string path) where T : Object { return (T)Load(path, typeof(T)); }
         public static Object Load(string path, Type type)
         {
