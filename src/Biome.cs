@@ -170,10 +170,11 @@ public abstract class Biome
         float h = baseHeight + (Fbm(x, z, hillScale, noiseOffsets[0]) - 0.5f) * 2f * hillHeight;
         float peak = Mathf.Clamp01((Fbm(x, z, peakScale, noiseOffsets[1]) - 0.45f) / 0.2f);
         h += Mathf.Pow(peak, peakPower) * peakHeight;
-        if (terrace > 0)
+        if (terrace > 0 && h > waterLine)
         {
-            float step = h / terrace, frac = step - Mathf.Floor(step);
-            h = (Mathf.Floor(step) + frac * frac * frac * frac) * terrace;
+            // plateaus above the water line, with steep steps between them
+            float step = (h - waterLine) / terrace, frac = step - Mathf.Floor(step);
+            h = waterLine + (Mathf.Floor(step) + frac * frac * frac * frac) * terrace;
         }
         return Mathf.Clamp((int)h, 1, height - 16);
     }
@@ -236,7 +237,7 @@ public abstract class Biome
 
     System.Random ChunkRandom(IntVec3 coord, int salt)
     {
-        return new System.Random(seed ^ (coord.x * 73856093) ^ (coord.z * 83492791) ^ (salt * 19349663));
+        return new System.Random(unchecked(seed * 31 + coord.GetHashCode() * 7 + salt));
     }
 
     //thread: fills the chunk's ground and carves its caves; returns the time taken in ms
@@ -287,8 +288,8 @@ public abstract class Biome
         for (int k = 0; k < cavesPerChunk; k++)
         {
             Vector3 pos = new Vector3(coord.x * width + rng.Next(width), 0, coord.z * width + rng.Next(width));
-            int ground = GroundHeight((int)pos.x, (int)pos.z);
-            if (ground <= MAX_CAVE_RADIUS + 3) { continue; }
+            int ground = GroundHeight((int)pos.x, (int)pos.z) - MAX_CAVE_RADIUS - 3;
+            if (ground <= MAX_CAVE_RADIUS + 2) { continue; }
             pos.y = rng.Next(MAX_CAVE_RADIUS + 2, ground);
             Vector3 dir = new Vector3((float)rng.NextDouble() - 0.5f, ((float)rng.NextDouble() - 0.5f) * 0.5f, (float)rng.NextDouble() - 0.5f).normalized;
             // 24 steps of one voxel plus the radius stay inside the neighbouring chunks
@@ -297,8 +298,12 @@ public abstract class Biome
                 Worm w = new Worm();
                 w.centre = new IntVec3(pos);
                 w.radius = rng.Next(2, MAX_CAVE_RADIUS + 1);
-                // caves stay under the ground and above the floor
-                if (w.centre.y - w.radius > 1 && w.centre.y + w.radius + 3 < GroundHeight(w.centre.x, w.centre.z)) { list.Add(w); }
+                // caves stay under the ground (all over the ball's footprint) and above the floor
+                int roof = GroundHeight(w.centre.x, w.centre.z);
+                for (int a = -1; a <= 1; a += 2)
+                    for (int b = -1; b <= 1; b += 2)
+                        roof = Mathf.Min(roof, GroundHeight(w.centre.x + a * w.radius, w.centre.z + b * w.radius));
+                if (w.centre.y - w.radius > 1 && w.centre.y + w.radius + 3 < roof) { list.Add(w); }
                 dir = (dir + new Vector3((float)rng.NextDouble() - 0.5f, ((float)rng.NextDouble() - 0.5f) * 0.4f, (float)rng.NextDouble() - 0.5f) * 0.5f).normalized;
                 pos += dir;
             }

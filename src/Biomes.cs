@@ -52,7 +52,7 @@ public class MottledSlag : Biome
 {
     public MottledSlag(TerrainManager t) : base(t)
     {
-        baseHeight = 14; hillHeight = 10; peakHeight = 150; terrace = 16; cavesPerChunk = 2;
+        baseHeight = 22; hillHeight = 10; peakHeight = 150; terrace = 16; cavesPerChunk = 2;
         regionTops = new Vox.mat[] { Vox.mat.SANDY_GRASS, Vox.mat.GRASS, Vox.mat.DRY_GRASS };
         subMat = Vox.mat.SLAG; cliffMat = Vox.mat.BASALT; deepMat = Vox.mat.DARK_GRANITE; edgeMat = Vox.mat.DARK_GRANITE_TO_SANDGRASS;
     }
@@ -82,7 +82,7 @@ public class GaspingBurrows : Biome
 {
     public GaspingBurrows(TerrainManager t) : base(t)
     {
-        baseHeight = 20; hillHeight = 20; peakHeight = 120; cavesPerChunk = 3;
+        baseHeight = 32; hillHeight = 18; peakHeight = 120; cavesPerChunk = 3;
         regionTops = new Vox.mat[] { Vox.mat.SAND, Vox.mat.GREY_GRASS, Vox.mat.GREY_GRASS };
         subMat = Vox.mat.ASH; cliffMat = Vox.mat.DARK_GRANITE; deepMat = Vox.mat.BASALT;
     }

@@ -9,7 +9,11 @@ public static partial class Scenes
     {
         EngineHost.SetLayers(Layers);
         EngineHost.RegisterScene("startup", BuildStartup);
+        RegisterLevel();
     }
+
+    // Scene builders whose game code is not in the build yet leave these out.
+    static partial void RegisterLevel();
 
     public static readonly string[] Layers = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI" };
 

@@ -107,7 +107,7 @@ namespace radium
 
         public override int GetHashCode()
         {
-            return (x * 73856093) ^ (y * 19349663) ^ (z * 83492791);
+            return unchecked(x * 73856093 + y * 19349663 + z * 83492791);
         }
 
         public static IntVec3 operator +(IntVec3 a, IntVec3 b)
