@@ -8,7 +8,9 @@ public static partial class Scenes
     public static void RegisterAll()
     {
         EngineHost.SetLayers(Layers);
+        InputBindings.Register();
         EngineHost.RegisterScene("startup", BuildStartup);
+        EngineHost.RegisterScene("level_select", BuildLevelSelect);
         RegisterLevel();
     }
 
@@ -20,6 +22,11 @@ public static partial class Scenes
     public static List<string> Describe()
     {
         var lines = new List<string>();
+        foreach (ArgonSelectionManager manager in Object.FindObjectsOfType<ArgonSelectionManager>())
+            if (manager.enabled && manager.currentSelection != null && manager.currentSelection.gameObject.activeInHierarchy)
+                lines.Add("selected: " + manager.currentSelection.name);
+        foreach (ArgonScrollList list in Object.FindObjectsOfType<ArgonScrollList>())
+            if (list.GetSelectedIndex() >= 0) lines.Add("selected row: " + (list.GetSelectedIndex() + 1) + " of " + list.GetItems().Count);
         return lines;
     }
 
