@@ -73,6 +73,17 @@ public class TerrainTests : GameTest
                 if (top <= terrain.waterBlockLevel) Assert.Equal((byte)Vox.mat.SAND, m);
             }
 
+        if (biome == BiomeEnum.GASPING_BURROWS)
+        {
+            // burrows: air under the ground
+            int caveAir = 0;
+            for (int x = 0; x < 96; x++)
+                for (int z = 0; z < 96; z++)
+                    for (int y = 1; y < Top(terrain, x, z) - 3; y++)
+                        if (Raw(terrain, new IntVec3(x, y, z)) == 0) caveAir++;
+            Assert.True(caveAir > 0);
+        }
+
         // every landmark has its place in the world
         Assert.NotEmpty(terrain.assets.landmarks);
         foreach (LandmarkVoxelAssetSet l in terrain.assets.landmarks)
@@ -82,43 +93,42 @@ public class TerrainTests : GameTest
             Assert.InRange(l.location.z, 0, 95);
         }
 
-        // the same seed gives the same voxels, whatever order the threads took the chunks in
-        var coord = new IntVec3(1, 0, 2);
+        AssertSameVoxelsFromTheSeed(terrain);
+    }
+
+    /// The same seed gives the same voxels, whatever order the threads took the chunks in: a chunk
+    /// made again on its own matches (markers may have become seeds meanwhile, so they count as air).
+    static void AssertSameVoxelsFromTheSeed(TerrainManager terrain)
+    {
+        var coord = new IntVec3(1, 0, 1);
         Biome again = (Biome)Activator.CreateInstance(terrain.currentBiome.GetType(), new object[] { terrain });
         again.GenerateBiomeData();
         var copy = new TerrainChunk(coord, terrain.data);
         again.GenerateVoxels(copy);
         again.PostGenerateVoxels(copy);
-        Assert.Equal(terrain.data.allChunks[coord].voxels.rawVoxels, copy.voxels.rawVoxels);
+        Func<byte[], byte[]> noMarkers = v => v.Select(m => m == 79 || m == 112 || m == 120 ? (byte)0 : m).ToArray();
+        Assert.Equal(noMarkers(terrain.data.allChunks[coord].voxels.rawVoxels), noMarkers(copy.voxels.rawVoxels));
     }
 
     [Fact]
-    public void CavesAndStampedModelsWithTheirMarkers()
+    public void StampedModelsWithTheirMarkers()
     {
         // a bush: leaves with a treasure marker above
-        EngineHost.RegisterAsset("voxels/gasping_burrows/bushes/test_bush", new TextAsset(new byte[] {
+        EngineHost.RegisterAsset("voxels/florid_peaks/bushes/test_bush", new TextAsset(new byte[] {
             0, 0, 0, 0, 0, 0, (byte)Vox.mat.LEAVES, 255,
             0, 0, 0, 1, 0, 0, (byte)Vox.mat.TREASURE, 255 }));
-        TerrainManager terrain = LoadLevel(BiomeEnum.GASPING_BURROWS);
-
-        int caveAir = 0, leaves = 0;
+        TerrainManager terrain = LoadLevel(BiomeEnum.FLORID_VALE);
+        int leaves = 0;
         for (int x = 0; x < 96; x++)
             for (int z = 0; z < 96; z++)
-            {
-                int top = Top(terrain, x, z);
                 for (int y = 1; y < 256; y++)
-                {
-                    byte m = Raw(terrain, new IntVec3(x, y, z));
-                    if (y < top - 3 && m == 0) caveAir++;
-                    if (m == (byte)Vox.mat.LEAVES) leaves++;
-                }
-            }
-        Assert.True(caveAir > 0);
+                    if (Raw(terrain, new IntVec3(x, y, z)) == (byte)Vox.mat.LEAVES) leaves++;
         Assert.True(leaves > 0);
 
         List<TerrainChunk> chunks = terrain.data.allChunks.Values.ToList();
         Assert.Contains(chunks, c => c.voxelModelLocations.Count > 0);
         Assert.Contains(chunks, c => c.blocksOfInterest.Count > 0);
+        AssertSameVoxelsFromTheSeed(terrain);
         // markers become treasure seeds once their chunk is active
         Transform prefabs = GameObject.Find("/PREFABS").transform;
         Func<bool> seeded = () => Enumerable.Range(0, prefabs.childCount).Any(i => prefabs.GetChild(i).name.Contains("random_treasure_seed"));
