@@ -11,7 +11,11 @@ public static partial class Scenes
         InputBindings.Register();
         EngineHost.RegisterScene("startup", BuildStartup);
         EngineHost.RegisterScene("level_select", BuildLevelSelect);
+        RegisterLevel();
     }
+
+    // Scene builders whose game code is not in the build yet leave these out.
+    static partial void RegisterLevel();
 
     public static readonly string[] Layers = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI" };
 
