@@ -1,5 +1,4 @@
-// Stand-in for UnityEngine.TextAsset: a data file (text or raw bytes) that Resources hands out.
-// A blank one (missing art) holds nothing.
+// Stand-in for UnityEngine.TextAsset: a data file's text and bytes (the host makes one from either).
 namespace UnityEngine
 {
     public class TextAsset : Object
@@ -10,7 +9,8 @@ namespace UnityEngine
         public TextAsset(string text) { data = System.Text.Encoding.UTF8.GetBytes(text); }
         public TextAsset(byte[] bytes) { data = bytes; }
 
-        public byte[] bytes { get { return data; } }
         public string text { get { return System.Text.Encoding.UTF8.GetString(data); } }
+        public byte[] bytes { get { return data; } }
+        public override string ToString() { return text; }
     }
 }
