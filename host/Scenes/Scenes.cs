@@ -10,13 +10,23 @@ public static partial class Scenes
         EngineHost.SetLayers(Layers);
         InputBindings.Register();
         EngineHost.RegisterScene("startup", BuildStartup);
+        EngineHost.RegisterScene("level_select", BuildLevelSelect);
+        RegisterLevel();
     }
+
+    // Scene builders whose game code is not in the build yet leave these out.
+    static partial void RegisterLevel();
 
     public static readonly string[] Layers = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI" };
 
     public static List<string> Describe()
     {
         var lines = new List<string>();
+        foreach (ArgonSelectionManager manager in Object.FindObjectsOfType<ArgonSelectionManager>())
+            if (manager.enabled && manager.currentSelection != null && manager.currentSelection.gameObject.activeInHierarchy)
+                lines.Add("selected: " + manager.currentSelection.name);
+        foreach (ArgonScrollList list in Object.FindObjectsOfType<ArgonScrollList>())
+            if (list.GetSelectedIndex() >= 0) lines.Add("selected row: " + (list.GetSelectedIndex() + 1) + " of " + list.GetItems().Count);
         return lines;
     }
 
