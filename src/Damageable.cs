@@ -114,7 +114,7 @@ public class Damageable : MonoBehaviour
             return;
 
         // With autoTakeDamage off, hit points stay put until the owner calls TakeAllDamage; with
-        // it on, TakeAllDamage would subtract the same damage a second time.
+        // it on, TakeAllDamage only reports what was taken.
         if(autoTakeDamage)
             hitPoints -= damage.amount;
 
@@ -143,7 +143,7 @@ public class Damageable : MonoBehaviour
                 if(!resistWarned)
                 {
                     resistWarned = true;
-                    HUDNotifications.instance.AddMessage("Damage Resisted!");
+                    HUDNotifications.instance.AddMessage("Damage Resisted!", false); // the one-argument form does not exist
                 }
             }
             else if(playHitChime)
@@ -191,7 +191,10 @@ public class Damageable : MonoBehaviour
     public float TakeAllDamage()
     {
         float damage = damagePoints;
-        hitPoints -= damage;
+        // Mended: with autoTakeDamage on, AddDamage has already subtracted this; only subtract here
+        // when it is off, or a prefab that leaves it on loses every hit twice.
+        if (!autoTakeDamage)
+            hitPoints -= damage;
         damageTaken.Clear();
         damagePoints = 0;
         return damage;
