@@ -30,8 +30,10 @@ public class TerrainCollision
 		}
 
 		collidersToAdd.Clear();
-		foreach (TerrainCollisionGenerator gen in TerrainCollisionGenerator.generators)
-			GetSurfaceVoxels(gen.transform.position, gen.radius, chunks_active);
+		foreach (TerrainCollisionGenerator gen in TerrainCollisionGenerator.generators) {
+			if (gen != null)
+				GetSurfaceVoxels(gen.transform.position, gen.radius, chunks_active);
+		}
 
 		foreach (ColliderToAdd c in collidersToAdd) {
 			ColliderBlock block;
