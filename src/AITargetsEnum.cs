@@ -7,5 +7,7 @@ public enum AITargetsEnum
 {
     PLAYER,
     ENEMY,
-    ALL
+    ALL,
+    // Appended for TurretAI, which named it AITargetType.Vehicle; after ALL so saved values keep their numbers.
+    VEHICLE
 }

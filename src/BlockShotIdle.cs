@@ -60,7 +60,7 @@ public class BlockShotIdle : State {
           // The voxel is turned to air before the grab, so the block leaves the terrain and the
           // same voxel is not found again next frame.
           terrain.EditTerrain(hit.voxelHit.voxelPosition, BlockTypes.Air);
-          s.GrabBlock(hit.voxelHit.material, voxelCenter);
+          s.GrabBlock((byte)hit.voxelHit.material, voxelCenter); // the hit holds the material as an int
           parent.TransitionTo(StateLabel.Return);
           return;
         }

@@ -8,8 +8,8 @@ public class CraftingRecipe
 {
 	public int amountA;
 	public int amountB;
-	public Collectables a;
-	public Collectables b;
+	public Collectables inputA; // named a and b in the source, while CraftingUI reads inputA and inputB
+	public Collectables inputB;
 
 	public int amountOut;
 	public Collectables output;
@@ -18,8 +18,8 @@ public class CraftingRecipe
 	{
 		amountA = inAmountA;
 		amountB = inAmountB;
-		a = inA;
-		b = inB;
+		inputA = inA;
+		inputB = inB;
 
 		amountOut = inAmount;
 		output = inOutput;
@@ -43,8 +43,8 @@ public class CraftingRecipe
 		}
 		else //not enough matts
 		{
-			int haveA = inv.GetResourceAmount(a);
-			int haveB = inv.GetResourceAmount(b);
+			int haveA = inv.GetResourceAmount(inputA);
+			int haveB = inv.GetResourceAmount(inputB);
 			bool isEnoughA = haveA >= amountA;
 			bool isEnoughB = haveB >= amountB;
 
@@ -61,11 +61,11 @@ public class CraftingRecipe
 				string message = "Not enough materials! \n";
 				if (!isEnoughA)
 				{
-					message += "\n" + haveA.ToString() + " / " + amountA.ToString() + " " + inv.GetLabel(a);
+					message += "\n" + haveA.ToString() + " / " + amountA.ToString() + " " + inv.GetLabel(inputA);
 				}
 				if (!isEnoughB)
 				{
-					message += "\n" + haveB.ToString() + " / " + amountB.ToString() + " " + inv.GetLabel(b);
+					message += "\n" + haveB.ToString() + " / " + amountB.ToString() + " " + inv.GetLabel(inputB);
 				}
 				return message;
 			}
@@ -85,7 +85,7 @@ public class CraftingRecipe
 		PlayerInventory inv = LocalPlayerRegistry.instance.inventory;
 		if (!inv)
 			return string.Empty;
-		return "x" + amountA.ToString() + " " + inv.GetLabel(a) + " + x" +  amountB.ToString() + " " + inv.GetLabel(b);
+		return "x" + amountA.ToString() + " " + inv.GetLabel(inputA) + " + x" +  amountB.ToString() + " " + inv.GetLabel(inputB);
 	}
 
 	public bool CanBeBuilt()
@@ -99,11 +99,11 @@ public class CraftingRecipe
 		if (!inv)
 			return false;
 		//are there enough materials
-		if (inv.GetResourceAmount(a) < amountA)
+		if (inv.GetResourceAmount(inputA) < amountA)
 		{
 			return false;
 		}
-		if (inv.GetResourceAmount(b) < amountB)
+		if (inv.GetResourceAmount(inputB) < amountB)
 		{
 			return false;
 		}

@@ -15,6 +15,11 @@ public class CraftingUI : MonoBehaviour {
     Vector2 rowOffset = Vector3.down * 130.0f;
     Vector2 colOffset = Vector3.right * 130.0f;
 
+    /// <summary>
+    /// Tab indices into tabPanels (missing in the source; the map is tab 1, as Update assumes).
+    /// </summary>
+    public enum Tab { INVENTORY, MAP, CHARACTER, SPELLS }
+
     [Header("Tab View")]
     public TextMeshProUGUI[] tabTitles;
     public ArgonSelectable[] tabSelectables;

@@ -143,7 +143,7 @@ public class Damageable : MonoBehaviour
                 if(!resistWarned)
                 {
                     resistWarned = true;
-                    HUDNotifications.instance.AddMessage("Damage Resisted!");
+                    HUDNotifications.instance.AddMessage("Damage Resisted!", false); // the one-argument overload does not exist
                 }
             }
             else if(playHitChime)

@@ -1,4 +1,5 @@
 using UnityEngine;
+using radium; // IntVec3 is used below; the using was missing
 using System.Collections;
 using System.Collections.Generic;
 

@@ -1,13 +1,14 @@
 using UnityEngine;
 using TMPro;
 using UnityEngine.UI;
+using Spell = SpellType.Spell; // the enum is nested in SpellType (see Spell.cs)
 
 /// <summary>
 /// Value type describing one of the nine spells; it holds no save data itself, so every query reads
 /// SaveLoad or the local inventory fresh on each call.
 /// </summary>
 [System.Serializable]
-public struct SpellType
+public partial struct SpellType
 {
     /// <summary>
     /// Index groups of three decide the school: 0-2 energy, 3-5 earth, 6-8 fire. The cast to Spell
