@@ -143,6 +143,8 @@ public class AStarSearchFlying {
             }
         }
 
+        // Mended: an emptied frontier left current at the last node popped, not the closest one.
+        if (current.position != goal) current = best_current;
         path.steps.Clear();
         radium.IntVec3 current_pos = current.position;
         path.steps.Add(current_pos);

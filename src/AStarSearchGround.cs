@@ -146,9 +146,10 @@ public class AStarSearchGround {
             }
         }
 
+        // Mended: when the frontier emptied short of the goal, the path ended at the last node
+        // popped rather than the closest one.
+        if (current.position != goal) current = best_current;
         path.steps.Clear();
-        // If the frontier empties without reaching the goal, current is the last node popped, not
-        // the closest one.
         radium.IntVec3 current_pos = current.position;
         path.steps.Add(current_pos);
         while (true) {

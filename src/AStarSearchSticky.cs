@@ -231,6 +231,8 @@ public class AStarSearchSticky
             }
         }
 
+        // Mended: an emptied frontier left current at the last node popped, not the closest one.
+        if (current.location.pos != goal) current = best_current;
         path.steps.Clear();
         PathPointSticky current_pos = current.location;
         path.steps.Add(current_pos);

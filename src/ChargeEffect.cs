@@ -29,8 +29,8 @@ public class ChargeEffect : MonoBehaviour {
   float timeTillCharged = 1.5f;
   float timeLimit = 3f;
   /// <summary>
-  /// Set from the default 3 s in Awake; StartCharging changes timeLimit but not this, so scale and
-  /// pitch keep the 3 s curve.
+  /// Set from the default 3 s in Awake and, mended, from the time StartCharging gives (the source
+  /// left it at 3 s, so an 8 s charge looked full at 3 s).
   /// </summary>
   float invTimeLimit;
 
@@ -96,6 +96,7 @@ public class ChargeEffect : MonoBehaviour {
 
     timeTillCharged = timeToCharge;
     timeLimit = totalTime;
+    invTimeLimit = 1f / timeLimit;
 
     timeSinceOn = 0;
     effects.BroadcastMessage("TurnOn", SendMessageOptions.DontRequireReceiver);

@@ -111,10 +111,13 @@ public class HUDNotifications : MonoBehaviour
 				slots[x].icon.sprite = slots[x - 1].icon.sprite;
 				slots[x].icon.enabled = slots[x - 1].icon.enabled;
 				slots[x].lifeTime = slots[x - 1].lifeTime;
+				// The message colour was set but never shown; it now moves with its text, each slot keeping its fade.
+				slots[x].text.color = new Color(slots[x - 1].text.color.r, slots[x - 1].text.color.g, slots[x - 1].text.color.b, slots[x].text.color.a);
 			}
 
 			HUDNotification msg = messages.Dequeue();
             slots[0].text.text = msg.message;
+			slots[0].text.color = new Color(msg.color.r, msg.color.g, msg.color.b, slots[0].text.color.a);
 			slots[0].icon.sprite = msg.icon;
 			slots[0].icon.enabled = (msg.icon != null);
 			// Each line lives 10 s; lifetime moves with its text as lines shift.

@@ -526,8 +526,8 @@ public class QuestManager : MonoBehaviour
                 CompleteQuestMessage("Found Golden Shackles");
                 instance.AddNewQuest(Quest.FIND_SPIRIT_TREE);
                 // This island skips its own tree steps and goes back to the common spirit-tree
-                // chain, spawning the meditation seeder itself.
-                GameObject.Instantiate(meditationSeeder).SetActive(true);
+                // chain. The source spawned the meditation seeder here too, on top of the one
+                // AddNewQuest(FIND_SPIRIT_TREE) spawns, giving two trees; dropped.
                 break;
 
             // SINKING CLIFFS QUEST 03

@@ -112,6 +112,8 @@ public class WardenAttack : State
 	{
 		timeSinceSwooped = 0f;
 		randomSwoopTime = UnityEngine.Random.Range(0.5f, 3f);
+		// Set only at a swoop in the source, so a target lost before the first swoop sent the warden to the world origin.
+		lastTargetLocation = ai.transform.position;
 		ai.headLook.lookAt = true;
 		ai.voxelMovement.orientToPath = false;
 		ai.aiAudio.PlayAggroSound();
