@@ -1,4 +1,7 @@
 <<<<<<< HEAD
+<<<<<<< HEAD
+=======
+>>>>>>> gameplay
 /// <summary>
 /// A biome of the world. This part holds the display names; the generator is written with the
 /// terrain.
@@ -20,6 +23,7 @@ public partial class Biome
 		"Sinking Cliffs",
 		"Gasping Burrows",
 	};
+<<<<<<< HEAD
 =======
 using UnityEngine;
 using System.Collections.Generic;
@@ -487,4 +491,6 @@ public abstract class Biome
         }
     }
 >>>>>>> player
+=======
+>>>>>>> gameplay
 }
