@@ -169,7 +169,7 @@ public abstract partial class Biome
     /// <summary>
     /// The world voxel y of the first air above the ground (ignoring caves and models).
     /// </summary>
-    public int GroundHeight(int x, int z)
+    int GroundHeight(int x, int z)
     {
         int h = NaturalHeight(x, z);
         foreach (LandmarkVoxelAssetSet l in placed)
@@ -182,7 +182,7 @@ public abstract partial class Biome
         return h;
     }
 
-    public BiomeColor Region(int x, int z)
+    BiomeColor Region(int x, int z)
     {
         float n = Fbm(x, z, regionScale, noiseOffsets[2]);
         return n < 0.46f ? BiomeColor.RED : (n > 0.54f ? BiomeColor.BLUE : BiomeColor.GREEN);

@@ -120,11 +120,6 @@ namespace radium
             return new IntVec3(a.x - b.x, a.y - b.y, a.z - b.z);
         }
 
-        public static IntVec3 operator -(IntVec3 a)
-        {
-            return new IntVec3(-a.x, -a.y, -a.z);
-        }
-
         public static IntVec3 operator *(IntVec3 a, IntVec3 b)
         {
             return new IntVec3(a.x * b.x, a.y * b.y, a.z * b.z);
