@@ -11,6 +11,8 @@ public static partial class Scenes
         InputBindings.Register();
         EngineHost.RegisterScene("startup", BuildStartup);
         EngineHost.RegisterScene("level_select", BuildLevelSelect);
+        EngineHost.RegisterScene("end_cutscene", BuildEndCutscene);
+        EngineHost.RegisterScene("splash", BuildSplash);
         RegisterLevel();
     }
 
