@@ -19,7 +19,9 @@ namespace UnityEngine
     public sealed class Texture2D : Texture
     {
         public readonly TextureFormat format;
-        Color[] pixels;
+        // Alpha8 keeps one byte a pixel (a chunk's light map is 512 x 512); the others keep Color32.
+        Color32[] pixels;
+        byte[] alpha;
 
         Texture2D() : this(0, 0) { }
         public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true) { }
@@ -28,37 +30,44 @@ namespace UnityEngine
             base.width = width;
             base.height = height;
             this.format = format;
-            pixels = new Color[width * height];
+            if (format == TextureFormat.Alpha8) alpha = new byte[width * height];
+            else pixels = new Color32[width * height];
         }
 
-        // An alpha-only texture keeps the alpha of what it is given.
-        Color Keep(Color c) { return format == TextureFormat.Alpha8 ? new Color(0f, 0f, 0f, c.a) : c; }
+        int Count { get { return width * height; } }
+        Color Get(int i) { return alpha != null ? new Color(0f, 0f, 0f, alpha[i] / 255f) : (Color)pixels[i]; }
+        void Set(int i, Color32 c) { if (alpha != null) alpha[i] = c.a; else pixels[i] = c; }
 
-        public Color[] GetPixels() { return (Color[])pixels.Clone(); }
+        public Color[] GetPixels()
+        {
+            var result = new Color[Count];
+            for (int i = 0; i < result.Length; i++) result[i] = Get(i);
+            return result;
+        }
         public void SetPixels(int x, int y, int blockWidth, int blockHeight, Color[] colors)
         {
             if (x < 0 || y < 0 || x + blockWidth > width || y + blockHeight > height || colors.Length < blockWidth * blockHeight)
                 throw new ArgumentException("Texture2D.SetPixels: the block does not fit the texture or the array is too small");
             for (int j = 0; j < blockHeight; j++)
-                for (int i = 0; i < blockWidth; i++) pixels[(y + j) * width + x + i] = Keep(colors[j * blockWidth + i]);
+                for (int i = 0; i < blockWidth; i++) Set((y + j) * width + x + i, colors[j * blockWidth + i]);
         }
         public void SetPixels32(Color32[] colors)
         {
-            if (colors.Length < pixels.Length) throw new ArgumentException("Texture2D.SetPixels32: the array is too small");
-            for (int i = 0; i < pixels.Length; i++) pixels[i] = Keep(colors[i]);
+            if (colors.Length < Count) throw new ArgumentException("Texture2D.SetPixels32: the array is too small");
+            for (int i = 0; i < Count; i++) Set(i, colors[i]);
         }
         /// Raw bytes in the texture's format: one alpha byte a pixel for Alpha8, four bytes (RGBA) otherwise.
         public void LoadRawTextureData(byte[] data)
         {
             int size = format == TextureFormat.Alpha8 ? 1 : format == TextureFormat.RGB24 ? 3 : 4;
-            if (data.Length < pixels.Length * size) throw new UnityException("LoadRawTextureData: not enough data provided (will result in overread).");
-            for (int i = 0; i < pixels.Length; i++)
+            if (data.Length < Count * size) throw new UnityException("LoadRawTextureData: not enough data provided (will result in overread).");
+            if (alpha != null) { Array.Copy(data, alpha, Count); return; }
+            for (int i = 0; i < Count; i++)
             {
                 int o = i * size;
-                pixels[i] = size == 1 ? new Color(0f, 0f, 0f, data[o] / 255f)
-                    : size == 3 ? (Color)new Color32(data[o], data[o + 1], data[o + 2], 255)
-                    : format == TextureFormat.ARGB32 ? (Color)new Color32(data[o + 1], data[o + 2], data[o + 3], data[o])
-                    : (Color)new Color32(data[o], data[o + 1], data[o + 2], data[o + 3]);
+                pixels[i] = size == 3 ? new Color32(data[o], data[o + 1], data[o + 2], 255)
+                    : format == TextureFormat.ARGB32 ? new Color32(data[o + 1], data[o + 2], data[o + 3], data[o])
+                    : new Color32(data[o], data[o + 1], data[o + 2], data[o + 3]);
             }
         }
         /// Uploads the pixels to the graphics card: there is none.
