@@ -11,7 +11,13 @@ public static partial class Scenes
         InputBindings.Register();
         EngineHost.RegisterScene("startup", BuildStartup);
         EngineHost.RegisterScene("level_select", BuildLevelSelect);
+        EngineHost.RegisterScene("end_cutscene", BuildEndCutscene);
+        EngineHost.RegisterScene("splash", BuildSplash);
+        RegisterLevel();
     }
+
+    // Scene builders whose game code is not in the build yet leave these out.
+    static partial void RegisterLevel();
 
     public static readonly string[] Layers = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI" };
 
@@ -23,6 +29,7 @@ public static partial class Scenes
                 lines.Add("selected: " + manager.currentSelection.name);
         foreach (ArgonScrollList list in Object.FindObjectsOfType<ArgonScrollList>())
             if (list.GetSelectedIndex() >= 0) lines.Add("selected row: " + (list.GetSelectedIndex() + 1) + " of " + list.GetItems().Count);
+        DescribeOptions(lines);
         return lines;
     }
 

@@ -107,7 +107,7 @@ namespace radium
 
         public override int GetHashCode()
         {
-            return (x * 73856093) ^ (y * 19349663) ^ (z * 83492791);
+            return unchecked(x * 73856093 + y * 19349663 + z * 83492791);
         }
 
         public static IntVec3 operator +(IntVec3 a, IntVec3 b)
@@ -118,11 +118,6 @@ namespace radium
         public static IntVec3 operator -(IntVec3 a, IntVec3 b)
         {
             return new IntVec3(a.x - b.x, a.y - b.y, a.z - b.z);
-        }
-
-        public static IntVec3 operator -(IntVec3 a)
-        {
-            return new IntVec3(-a.x, -a.y, -a.z);
         }
 
         public static IntVec3 operator *(IntVec3 a, IntVec3 b)
