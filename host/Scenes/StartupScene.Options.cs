@@ -30,7 +30,7 @@ public static partial class Scenes
         // The main menu's Options button, between Load Game and How To Play when the menus are there.
         Transform mainPanel = tabs.panels[0].transform;
         Transform loadGame = mainPanel.Find("LoadGame"), howToPlay = mainPanel.Find("HowToPlay");
-        var optionsButton = OptionsButton("Options", mainPanel, "Options", 4);
+        var optionsButton = Button("Options", mainPanel, "Options", 4);
         if (loadGame != null && howToPlay != null)
         {
             foreach (string below in new[] { "HowToPlay", "Exit" })
@@ -48,12 +48,12 @@ public static partial class Scenes
         Label("Title", optionsPanel.transform, "Options");
         ArgonSelectable[] pages =
         {
-            OptionsButton("GameOptions", optionsPanel.transform, "Game", 1),
-            OptionsButton("Graphics", optionsPanel.transform, "Graphics", 2),
-            OptionsButton("Controls", optionsPanel.transform, "Controls", 3),
-            OptionsButton("OptionsBack", optionsPanel.transform, "Back", 4),
+            Button("GameOptions", optionsPanel.transform, "Game", 1),
+            Button("Graphics", optionsPanel.transform, "Graphics", 2),
+            Button("Controls", optionsPanel.transform, "Controls", 3),
+            Button("OptionsBack", optionsPanel.transform, "Back", 4),
         };
-        Link(pages);
+        Column(pages);
         foreach (ArgonSelectable s in pages) OpenTab(s.onCancel, tabs, 0, selection, optionsButton);
         OpenTab(pages[3].onClick, tabs, 0, selection, optionsButton);
         OpenTab(optionsButton.onClick, tabs, optionsTab, selection, pages[0]);
@@ -82,7 +82,7 @@ public static partial class Scenes
         graphics.fpsCheckmark = OptionsToggle("ShowFPS", g, "Show FPS", 8, graphics, "ApplyFPS");
         graphics.fxaaCheckmark = OptionsToggle("FXAA", g, "FXAA", 9, graphics, "ApplyFXAA");
         graphics.vsyncCheckmark = OptionsToggle("VSync", g, "VSync", 10, graphics, "ApplyVSync");
-        var resetGraphics = OptionsButton("ResetGraphics", g, "Reset All", 11);
+        var resetGraphics = Button("ResetGraphics", g, "Reset All", 11);
         EngineHost.Wire(resetGraphics.onClick, graphics, "ResetAll");
         OpenPage(pages[1], tabs, optionsTab + 2, optionsTab, selection, graphicsPanel);
 
@@ -96,9 +96,9 @@ public static partial class Scenes
         list.content = UI("Content", list.transform).GetComponent<RectTransform>();
         list.itemPrefab = ControlRowPrefab();
         list.visibleItems = 8;
-        var remap = OptionsButton("Remap", listView.transform, "Remap", 10);
-        var resetControls = OptionsButton("ResetControls", listView.transform, "Reset", 10);
-        var back = OptionsButton("ControlsBack", listView.transform, "Back", 10);
+        var remap = Button("Remap", listView.transform, "Remap", 10);
+        var resetControls = Button("ResetControls", listView.transform, "Reset", 10);
+        var back = Button("ControlsBack", listView.transform, "Back", 10);
         ArgonSelectable[] row = { remap, resetControls, back };
         for (int i = 0; i < row.Length; i++)
         {
@@ -114,9 +114,9 @@ public static partial class Scenes
         controls.pressAnyKey = controls.pressAnyKeyInstructions.gameObject.AddComponent<ArgonSelectable>();
         var confirm = UI("ConfirmResetPanel", controlsPanel.transform, false);
         Label("Question", confirm.transform, "Reset the controls to their defaults?");
-        var yes = OptionsButton("YesReset", confirm.transform, "Yes", 1);
-        var no = OptionsButton("NoReset", confirm.transform, "No", 2);
-        Link(yes, no);
+        var yes = Button("YesReset", confirm.transform, "Yes", 1);
+        var no = Button("NoReset", confirm.transform, "No", 2);
+        Column(yes, no);
         EngineHost.Wire(yes.onClick, controls, "ConfirmResetControlSettings");
         EngineHost.Wire(no.onClick, controls, "CancelResetControlSettings");
         foreach (ArgonSelectable s in new[] { yes, no }) EngineHost.Wire(s.onCancel, controls, "CancelResetControlSettings");
@@ -136,7 +136,7 @@ public static partial class Scenes
     static void OpenPage(ArgonSelectable button, ArgonTabbedPanels tabs, int tab, int optionsTab, ArgonSelectionManager selection, GameObject page)
     {
         ArgonSelectable[] elements = page.GetComponentsInChildren<ArgonSelectable>(true);
-        Link(elements);
+        Column(elements);
         OpenTab(button.onClick, tabs, tab, selection, elements[0]);
         foreach (ArgonSelectable s in elements) OpenTab(s.onCancel, tabs, optionsTab, selection, button);
     }
@@ -164,19 +164,10 @@ public static partial class Scenes
     }
 
     // An options element on the given line from the top: its label and the selectable.
-    static ArgonSelectable OptionsButton(string name, Transform parent, string text, int line)
-    {
-        var label = Label(name, parent, text);
-        label.rectTransform.anchoredPosition = new Vector2(0f, -60f * line);
-        label.rectTransform.sizeDelta = new Vector2(300f, 50f);
-        label.gameObject.AddComponent<ArgonAnimateSelectableText>();
-        return label.gameObject.AddComponent<ArgonSelectable>();
-    }
-
     // A left/right stepper with its value beside it; a change calls the page's Apply method.
     static ArgonScrollBar OptionsSlider(string name, Transform parent, string text, int line, Object page, string apply)
     {
-        ArgonSelectable s = OptionsButton(name, parent, text, line);
+        ArgonSelectable s = Button(name, parent, text, line);
         var bar = s.gameObject.AddComponent<ArgonScrollBar>();
         bar.valueText = Label("Value", s.transform, "");
         bar.valueText.rectTransform.anchoredPosition = new Vector2(320f, 0f);
@@ -187,23 +178,13 @@ public static partial class Scenes
     // A checkbox that confirm or a click flips; a change calls the page's Apply method.
     static ArgonToggleSelectableImage OptionsToggle(string name, Transform parent, string text, int line, Object page, string apply)
     {
-        ArgonSelectable s = OptionsButton(name, parent, text, line);
+        ArgonSelectable s = Button(name, parent, text, line);
         var toggle = s.gameObject.AddComponent<ArgonToggleSelectableImage>();
         toggle.checkImage = UI("Check", s.transform).AddComponent<Image>();
         EngineHost.Wire(toggle.stateChanged, page, apply);
         return toggle;
     }
 
-    // Links elements top to bottom, wrapping at the ends.
-    static void Link(params ArgonSelectable[] elements)
-    {
-        for (int i = 0; i < elements.Length; i++)
-        {
-            ArgonSelectable next = elements[(i + 1) % elements.Length];
-            elements[i].down = next;
-            next.up = elements[i];
-        }
-    }
 
     static void Chain(ArgonSelectable above, ArgonSelectable below)
     {
