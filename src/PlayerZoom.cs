@@ -40,7 +40,9 @@ public class PlayerZoom : MonoBehaviour
         source = gameObject.AddComponent<AudioSource>();
         source.loop = false;
         source.spatialBlend = 0;
-        defaultFOV = PlayerPrefs.GetInt("field_of_view");
+        // Mended: unset, the setting read as 0 and the view narrowed to nothing; the inspector's
+        // default stands in for it.
+        defaultFOV = PlayerPrefs.GetInt("field_of_view", (int)defaultFOV);
         mainCamera = Camera.main;
         
     }

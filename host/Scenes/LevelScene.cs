@@ -9,7 +9,11 @@ public static partial class Scenes
     // Chunks of 32 x 256 x 32 voxels along x and along z; tests make a smaller world.
     public static int levelChunksAlong = 32;
 
-    static partial void RegisterLevel() { EngineHost.RegisterScene("level", BuildLevel); }
+    static partial void RegisterLevel()
+    {
+        EngineHost.RegisterScene("level", BuildLevel);
+        EngineHost.RegisterAsset(PlayerPrefab.Path, PlayerPrefab.Build());
+    }
 
     static void BuildLevel()
     {
@@ -48,5 +52,6 @@ public static partial class Scenes
         map.mapImageColors = new Texture2D(Vox.COUNT * 2, 1); // art: the map colour of each material
 
         new GameObject("BlocksOfInterest").AddComponent<TerrainBlocksOfInterest>();
+        BuildLevelPlayer();
     }
 }

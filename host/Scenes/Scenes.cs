@@ -8,6 +8,9 @@ public static partial class Scenes
     public static void RegisterAll()
     {
         EngineHost.SetLayers(Layers);
+        // The player stands on its own smooth floor, whose friction its movement sets; the voxel boxes
+        // round it are for the other bodies.
+        EngineHost.SetLayerCollision(LayerMask.NameToLayer("Player"), LayerMask.NameToLayer("WorldCollision"), false);
         InputBindings.Register();
         EngineHost.RegisterScene("startup", BuildStartup);
         EngineHost.RegisterScene("level_select", BuildLevelSelect);
@@ -19,7 +22,10 @@ public static partial class Scenes
     // Scene builders whose game code is not in the build yet leave these out.
     static partial void RegisterLevel();
 
-    public static readonly string[] Layers = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI" };
+    // The engine's built-in layers, then the project's own (layer 15 is the one the terrain draws in).
+    public static readonly string[] Layers = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI", "", "",
+        "Player", "NPCs", "NPCGhosts", "Ship", "WorldCollision", "PlayerFloor", "Debris", "VoxelTerrain",
+        "Ragdolls", "Objects", "Quest Shields" };
 
     public static List<string> Describe()
     {

@@ -152,15 +152,18 @@ namespace UnityEngine
             s0 = Math.Max(s0, 0f); s1 = Math.Min(s1, maxDistance);
             if (s0 > s1) return false;
             if (SegmentDistance(sa, sb, out _) <= sr) return false;
-            Piece self = this;
-            Func<float, float> at = s => self.SegmentDistance(sa + d * s, sb + d * s, out _);
-            float lo = s0, hi = Minimize(at, s0, s1, 32);
-            if (at(s1) < at(hi)) hi = s1;
-            if (at(hi) > sr + 1e-5f) return false;
-            for (int i = 0; i < 32; i++)
+            // The gap shrinks convexly along d, so a secant step from the left never passes the contact,
+            // and a gap that stops shrinking never closes.
+            float hi = s0, gap = SegmentDistance(sa + d * hi, sb + d * hi, out _) - sr, step = gap;
+            for (int i = 0; gap > 1e-4f; i++)
             {
-                float mid = (lo + hi) * 0.5f;
-                if (at(mid) <= sr) hi = mid; else lo = mid;
+                float next = hi + step;
+                if (next > s1 || i == 32) return false;
+                float nextGap = SegmentDistance(sa + d * next, sb + d * next, out _) - sr;
+                if (nextGap >= gap) return false;
+                step = nextGap * (next - hi) / (gap - nextGap);
+                hi = next;
+                gap = nextGap;
             }
             distance = hi;
             SegmentDistance(sa + d * hi, sb + d * hi, out float t);

@@ -75,7 +75,7 @@ namespace UnityEngine
                 foreach (Piece p in pieces)
                 {
                     float dist; Vector3 point = a, normal;
-                    bool hit = r > 0f || a != b ? p.Cast(a, b, r, d, maxDistance, out dist, out point, out normal)
+                    bool hit = r > 0f || a != b ? p.Cast(a, b, r, d, found ? hitInfo.distance : maxDistance, out dist, out point, out normal)
                         : p.Ray(a, d, maxDistance, out dist, out normal);
                     if (r <= 0f && a == b) point = a + d * dist;
                     if (!hit || found && dist >= hitInfo.distance) continue;
