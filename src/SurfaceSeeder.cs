@@ -52,13 +52,15 @@ public class SurfaceSeeder : MonoBehaviour {
 	void Awake () {
 		GenerateOffsetsToCheck();
 
+		// Mended: the clamps came after the slices were drawn, so slices up to 254 were checked
+		// with clear offsets above the top of the chunk.
+		maxAltitude = Mathf.Min(252, maxAltitude);
+		minAltitude = Mathf.Max(0, minAltitude);
+
 		// generate random order of y slices to check:
 		randSlices = Enumerable.Range(minAltitude, maxAltitude - minAltitude).ToArray();
 		RandomizeArray(randSlices);
 		currentSlice = 0;
-
-		maxAltitude = Mathf.Min(252, maxAltitude);
-		minAltitude = Mathf.Max(0, minAltitude);
 	}
 
 	void Start () {

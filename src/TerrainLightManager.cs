@@ -6,7 +6,8 @@ using radium;
 /// Lights a chunk for the lighter thread: open sky lights every air voxel down to the first solid
 /// one at full strength, light then spreads through air and transparent voxels losing FALLOFF a
 /// step (across the chunk's sides too), and solid voxels on the surface take the light of their
-/// brightest open neighbour. Nothing is darker than TerrainChunk.AO_MIN_LEVEL.
+/// brightest open neighbour. Nothing is darker than TerrainChunk.AO_MIN_LEVEL. The chunk's own light
+/// is worked out aside and copied in at the end, so the main thread never uploads it half done.
 /// </summary>
 public class TerrainLightManager
 {
@@ -14,6 +15,13 @@ public class TerrainLightManager
     public const int FALLOFF = 16;
 
     Queue<LightNode> nodes = new Queue<LightNode>();
+    TerrainChunk current;  // the chunk being lit, whose light is in buffer
+    byte[] buffer;
+
+    byte[] LightOf(TerrainChunk c)
+    {
+        return c == current ? buffer : c.voxelLighting;
+    }
 
     // the four sides with the neighbour each leads to, then up and down
     static readonly IntVec3[] steps =
@@ -35,7 +43,9 @@ public class TerrainLightManager
     public void AddSunLights(TerrainChunk chunk)
     {
         VoxelContainer voxels = chunk.voxels;
-        byte[] light = chunk.voxelLighting;
+        current = chunk;
+        if (buffer == null || buffer.Length != chunk.voxelLighting.Length) { buffer = new byte[chunk.voxelLighting.Length]; }
+        byte[] light = buffer;
         int w = voxels.width;
         int h = voxels.height;
         for (int i = 0; i < light.Length; i++)
@@ -87,7 +97,7 @@ public class TerrainLightManager
                     TerrainChunk c = chunk.GetChunk(ref p, sides[s]);
                     if (c == null) { break; }
                     int idx = TerrainChunk.PosToLightingIdx(p);
-                    if (c.voxelLighting[idx] > TerrainChunk.AO_MIN_LEVEL + FALLOFF && LetsLightThrough(c.voxels.GetVoxel(p)))
+                    if (LightOf(c)[idx] > TerrainChunk.AO_MIN_LEVEL + FALLOFF && LetsLightThrough(c.voxels.GetVoxel(p)))
                     {
                         Enqueue(p, idx, c);
                     }
@@ -101,7 +111,7 @@ public class TerrainLightManager
         while (nodes.Count > 0)
         {
             LightNode node = nodes.Dequeue();
-            int level = node.chunk.voxelLighting[node.idx] - FALLOFF;
+            int level = LightOf(node.chunk)[node.idx] - FALLOFF;
             if (level <= TerrainChunk.AO_MIN_LEVEL) { continue; }
 
             for (int s = 0; s < 6; s++)
@@ -111,9 +121,10 @@ public class TerrainLightManager
                 TerrainChunk c = s < 4 ? node.chunk.GetChunk(ref p, sides[s]) : node.chunk;
                 if (c == null || !LetsLightThrough(c.voxels.GetVoxel(p))) { continue; }
                 int idx = TerrainChunk.PosToLightingIdx(p);
-                if (c.voxelLighting[idx] < level)
+                byte[] light = LightOf(c);
+                if (light[idx] < level)
                 {
-                    c.voxelLighting[idx] = (byte)level;
+                    light[idx] = (byte)level;
                     Enqueue(p, idx, c);
                 }
             }
@@ -139,11 +150,13 @@ public class TerrainLightManager
                 if (p.y < 0 || p.y >= h) { continue; }
                 TerrainChunk c = s < 4 ? chunk.GetChunk(ref p, sides[s]) : chunk;
                 if (c == null || !LetsLightThrough(c.voxels.GetVoxel(p))) { continue; }
-                byte l = c.voxelLighting[TerrainChunk.PosToLightingIdx(p)];
+                byte l = LightOf(c)[TerrainChunk.PosToLightingIdx(p)];
                 if (l > best) { best = l; }
             }
-            chunk.voxelLighting[TerrainChunk.PosToLightingIdx(pos)] = best;
+            buffer[TerrainChunk.PosToLightingIdx(pos)] = best;
         }
+        System.Buffer.BlockCopy(buffer, 0, chunk.voxelLighting, 0, buffer.Length);
+        current = null;
     }
 
     void Enqueue(IntVec3 pos, int idx, TerrainChunk chunk)

@@ -81,6 +81,8 @@ public class TerrainModifier
 
     byte Change(TerrainChunk chunk, IntVec3 c, byte material)
     {
+        // EditTerrain maps a voxel below 0 to chunk 0 with a negative local coordinate
+        if (!chunk.voxels.IsPosInBounds(c)) { return 0; }
         byte old = chunk.voxels.EditVoxel(c, material);
         if (old == material) { return old; }
 

@@ -48,5 +48,6 @@ public static partial class Scenes
         map.mapImageColors = new Texture2D(Vox.COUNT * 2, 1); // art: the map colour of each material
 
         new GameObject("BlocksOfInterest").AddComponent<TerrainBlocksOfInterest>();
+        BuildLevelShip();
     }
 }

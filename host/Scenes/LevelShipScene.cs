@@ -1,0 +1,160 @@
+// The level scene's ship and interface: the level's UI (ArgonMain with its panels and the loading
+// panel), the ship that flies in while the world loads (LevelStartingOnShip, Ship), the in-level
+// tutorial, the object pool, the clouds, and the placeholder prefabs that the terrain seeds until
+// their own issues build them. BuildLevel calls it after the terrain.
+using UnityEngine;
+using UnityEngine.UI;
+using UnityStandardAssets.ImageEffects;
+
+public static partial class Scenes
+{
+    // The in-level tutorial's slides are pictures (missing art): each stands here as its caption.
+    public static readonly string[] TutorialSlides = { "Tutorial 1 of 3", "Tutorial 2 of 3", "Tutorial 3 of 3" };
+
+    static void BuildLevelShip()
+    {
+        RegisterTerrainPlaceholders();
+
+        // First of the interface, so that it wakes before the objects that read InputControl.instance.
+        var input = new GameObject("InputControl").AddComponent<InputControl>();
+        var timeOfDay = GameObject.Find("/TimeOfDay").GetComponent<TimeOfDay>();
+        var camera = GameObject.Find("/Main Camera");
+        var blur = camera.AddComponent<BlurOptimized>();
+        blur.enabled = false;
+
+        var pool = new GameObject("ObjectPool").AddComponent<ObjectPool>();
+        pool.inactiveGrp = new GameObject("inactive");
+        pool.activeGrp = new GameObject("active");
+        pool.inactiveGrp.transform.parent = pool.activeGrp.transform.parent = pool.transform;
+
+        var clouds = new GameObject("Clouds").AddComponent<CloudManager>();
+        clouds.cloudGroup = new GameObject("CloudGroup").transform;
+        for (int i = 0; i < 8; i++) new GameObject("Cloud" + i).transform.parent = clouds.cloudGroup;
+        clouds.speedRange = new Vector2(0.02f, 0.05f);
+        clouds.sizeRange = new Vector2(20f, 60f);
+        clouds.minPosition = new Vector3(-200f, 180f, 0f);
+        clouds.maxPosition = new Vector3(levelChunksAlong * 32f + 200f, 220f, levelChunksAlong * 32f);
+
+        // The interface; ArgonMain comes before LevelStartingOnShip, so it hides its panels in
+        // Start before the ship shows the loading panel.
+        var canvas = UI("LevelCanvas", null);
+        canvas.AddComponent<Canvas>();
+        var main = new GameObject("ArgonMain").AddComponent<ArgonMain>();
+        main.input = input;
+        main.blur = blur;
+        main.toggleUI = UI("UI", canvas.transform);
+        main.gameplayOverlay = UI("GameplayOverlay", main.toggleUI.transform);
+        main.hudPanel = UI("HUD", main.toggleUI.transform);
+        main.interactablePanel = UI("Interactable", main.toggleUI.transform);
+        main.spellPanel = UI("SpellSelector", main.toggleUI.transform);
+        main.craftingPanel = UI("Crafting", main.toggleUI.transform);
+        main.pausePanel = UI("Pause", canvas.transform);
+        Label("Title", main.pausePanel.transform, "Paused");
+        main.deathPanel = UI("Death", canvas.transform);
+        main.levelCompletePanel = UI("LevelComplete", canvas.transform);
+        main.loadingPanel = UI("Loading", canvas.transform);
+        var black = UI("Black", canvas.transform);
+        black.AddComponent<Image>().color = Color.black;
+        main.black = black.AddComponent<CanvasGroup>();
+
+        var progress = UI("Progress", main.loadingPanel.transform);
+        Label("Text", progress.transform, "Loading");
+        var bar = UI("Bar", progress.transform);
+        bar.GetComponent<RectTransform>().sizeDelta = new Vector2(400f, 20f);
+        bar.AddComponent<Image>();
+        var ready = UI("Ready", main.loadingPanel.transform);
+        Label("Text", ready.transform, "Press any button to begin");
+
+        // The ship, at the world's west edge; it flies in from 300 units further west while loading.
+        var shipRoot = new GameObject("ShipRoot").transform;
+        shipRoot.position = new Vector3(16f, 110f, levelChunksAlong * 16f);
+        var body = Child("Ship", shipRoot);
+        var ship = body.gameObject.AddComponent<Ship>();
+        ship.animationRoot = Child("Model", body);
+        ship.timeOfDay = timeOfDay;
+        ship.main = camera.GetComponent<Camera>();
+        ship.clothComponent = Child("Sail", ship.animationRoot).gameObject.AddComponent<Cloth>();
+        ship.meshesToHide = new[] { Child("Rigging", ship.animationRoot).gameObject };
+        ship.smoke = Child("Smoke", ship.animationRoot).gameObject.AddComponent<ParticleSystem>();
+        ship.furnaceMaterial = Resources.Load<Material>("materials/ship_furnace"); // art
+        ship.shipLight = Child("Light", ship.animationRoot).gameObject.AddComponent<Light>();
+        ship.hidingMotwort = Child("HidingMotwort", ship.animationRoot).gameObject;
+        ship.furnaceInteractable = Child("Furnace", ship.animationRoot).gameObject.AddComponent<InteractableItem>();
+        ship.spawnPoint = Child("SpawnPoint", ship.animationRoot, new Vector3(0f, 2f, 0f)).gameObject;
+        ship.hidingPoint = Child("HidingPoint", ship.animationRoot, new Vector3(0f, 1f, -2f)).gameObject;
+        var particles = Child("Particles", ship.animationRoot).gameObject;
+        particles.AddComponent<ParticleSystem>();
+        particles.AddComponent<FadeOffParticles>();
+
+        var camToggle = camera.AddComponent<ToggleTargetCam>();
+        camToggle.target = ToggleTargetCam.TargetCameraEnum.SHIP;
+        camToggle.shipCam = Child("ShipCam", shipRoot, new Vector3(-20f, 10f, 0f));
+        camToggle.hidingCam = Child("HidingCam", shipRoot, new Vector3(0f, 6f, -12f));
+        ship.toggleCam = camToggle;
+
+        var tutorial = UI("Tutorial", canvas.transform, false).AddComponent<TutorialManager>();
+        tutorial.panels = new GameObject[TutorialSlides.Length];
+        for (int i = 0; i < TutorialSlides.Length; i++)
+        {
+            tutorial.panels[i] = UI("Slide" + (i + 1), tutorial.transform);
+            Label("Text", tutorial.panels[i].transform, TutorialSlides[i]);
+        }
+        tutorial.nextClip = EngineHost.Clip("sounds/ui/next", 0.3f);
+
+        var start = new GameObject("LevelStartingOnShip").AddComponent<LevelStartingOnShip>();
+        start.avatarToHide = Child("Avatar", ship.animationRoot).gameObject;
+        start.playerPrefab = Resources.Load<GameObject>("player/player"); // built with the player's issue
+        start.playerSpawnPoint = ship.spawnPoint.transform;
+        start.playersGroup = new GameObject("Players").transform;
+        start.camToggle = camToggle;
+        start.tutorialManager = tutorial;
+        start.loadingPanel = main.loadingPanel;
+        start.progressBar.bar = bar;
+        start.progress = progress;
+        start.ready = ready;
+        start.leftWheel = Child("LeftWheel", ship.animationRoot, new Vector3(-3f, 0f, 0f));
+        start.rightWheel = Child("RightWheel", ship.animationRoot, new Vector3(3f, 0f, 0f));
+        start.shipParticles = particles;
+        start.shipRoot = shipRoot;
+        start.timeOfDay = timeOfDay;
+    }
+
+    static Transform Child(string name, Transform parent, Vector3 local = default(Vector3))
+    {
+        var t = new GameObject(name).transform;
+        t.parent = parent;
+        t.localPosition = local;
+        return t;
+    }
+
+    // Placeholders for prefabs whose own issues are still to come: the creature, food and hazard
+    // seeds of the terrain (registered with their chunk, so they are switched with its distance)
+    // and the debris of a destroyed block.
+    static readonly string[] terrainPrefabs = {
+        "actors/bones_seed", "actors/waspet_seed", "actors/spinefish_seed", "actors/warden_seed",
+        "actors/hell_knight_seed", "actors/hell_bat_seed", "actors/noxious_wisp_seed", "actors/vile_shaman_seed",
+        "actors/root_boil_seed", "actors/dark_rose_bush_prefab", "actors/dark_spikes_seeder",
+        "static/scorched_peppers_prefab", "static/ripe_cob_prefab", "static/juicy_root_prefab", "static/squash_prefab",
+        "static/puffed_beans_prefab", "static/lucent_cherry_prefab", "static/wild_bulb_prefab", "static/rye_prefab",
+        "static/peppy_acorn_prefab", "static/blood_cap_prefab", "static/briny_moss_prefab", "static/gurgleweed_prefab",
+        "static/retch_cap_prefab" };
+
+    static void RegisterTerrainPlaceholders()
+    {
+        foreach (string path in terrainPrefabs)
+        {
+            string name = path.Substring(path.IndexOf('/') + 1);
+            EngineHost.RegisterAsset("terrain_prefabs/" + path, EngineHost.Prefab(name, p => p.AddComponent<ScatteredPrefab>()));
+        }
+        // built inactive, so the copies the pool makes wake only when handed out
+        EngineHost.RegisterAsset("loot/terrain_debris", EngineHost.Prefab("terrain_debris", p =>
+        {
+            p.SetActive(false);
+            p.AddComponent<BoxCollider>();
+            p.AddComponent<Rigidbody>();
+            p.AddComponent<MeshRenderer>().sharedMaterial = Resources.Load<Material>("materials/terrain_debris"); // art
+            p.AddComponent<AudioSource>();
+            p.AddComponent<TerrainDebris>().spawnClip = EngineHost.Clip("sounds/terrain/debris", 0.2f);
+        }));
+    }
+}
