@@ -48,10 +48,7 @@ public class TerrainLightManager
         byte[] light = buffer;
         int w = voxels.width;
         int h = voxels.height;
-        for (int i = 0; i < light.Length; i++)
-        {
-            light[i] = TerrainChunk.AO_MIN_LEVEL;
-        }
+        System.Array.Fill(light, TerrainChunk.AO_MIN_LEVEL);
 
         // the lowest sky voxel of each column, with a ring of the neighbours' columns around it
         int[,] skyFloor = new int[w + 2, w + 2];
@@ -63,7 +60,9 @@ public class TerrainLightManager
                 p.Set(x, h - 1, z);
                 TerrainChunk c = Resolve(chunk, ref p);
                 if (c == null) { skyFloor[x + 1, z + 1] = 0; continue; }
-                while (p.y >= 0 && LetsLightThrough(c.voxels.GetVoxel(p))) { p.y--; }
+                byte[] raw = c.voxels.rawVoxels;
+                int i = c.voxels.PosToIndex(p);
+                while (p.y >= 0 && LetsLightThrough(raw[i])) { p.y--; i -= w; }
                 skyFloor[x + 1, z + 1] = p.y + 1;
             }
         }
