@@ -149,13 +149,15 @@ public class FPSMovement : MonoBehaviour
 	void LateUpdate ()
 	{
 		// Upward motion counts as zero fall speed, so only descent feeds fall damage.
-		fallSpeed = body.velocity.y > 0f ? 0f : Mathf.Abs (body.velocity.y);
-		fallSpeed2 = fallSpeed1;
-		fallSpeed1 = fallSpeed;
+		float speedNow = body.velocity.y > 0f ? 0f : Mathf.Abs (body.velocity.y);
 		
 		// Taking the largest of this frame's and the two previous frames' downward speeds means a
 		// landing still sees the impact speed even when the body has already stopped on contact.
-		fallSpeed = Mathf.Max (Mathf.Max (fallSpeed, fallSpeed1), fallSpeed2);
+		// Mended: fallSpeed1 was overwritten with this frame's speed before the comparison, so only
+		// one earlier frame counted, and a landing seen a frame late took no damage.
+		fallSpeed = Mathf.Max (Mathf.Max (speedNow, fallSpeed1), fallSpeed2);
+		fallSpeed2 = fallSpeed1;
+		fallSpeed1 = speedNow;
 	}
 	 
 	void FixedUpdate ()

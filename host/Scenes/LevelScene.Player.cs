@@ -1,8 +1,10 @@
 // The level scene's part for the player, which BuildLevel adds after the ship: the singletons the
 // player reads (its sounds, the registry, targets and damage, the debug switches, achievements,
-// music), the notifications, the water effects on the main camera, and on ArgonMain's object and
-// panels the HUD, the spell wheel and the death screen. The player itself is the prefab
+// music, the teleporter), the notifications, the water effects on the main camera, the ship's deck,
+// and on ArgonMain's object and panels the HUD, the spell wheel and the death screen. The player itself is the prefab
 // "player/player" (host/Prefabs/PlayerPrefab.cs), registered with the scenes.
+using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityStandardAssets.ImageEffects;
@@ -56,12 +58,20 @@ public static partial class Scenes
             notifications.slots[i] = slot;
         }
 
-        ArgonMain main = Object.FindObjectOfType<ArgonMain>();
-        if (main != null) BuildPlayerPanels(main);
+        // The ship's deck, which the player is spawned on and teleported back to.
+        Transform ship = GameObject.Find("/ShipRoot/Ship/Model").transform;
+        var deck = new GameObject("Deck");
+        deck.layer = LayerMask.NameToLayer("Ship");
+        deck.transform.SetParent(ship, false);
+        deck.transform.localPosition = new Vector3(0f, 1.5f, 0f);
+        deck.AddComponent<BoxCollider>().size = new Vector3(6f, 1f, 14f);
+        new GameObject("PlayerTeleporter").AddComponent<PlayerTeleporter>();
+
+        BuildPlayerPanels(GameObject.Find("/ArgonMain").GetComponent<ArgonMain>());
     }
 
-    /// The HUD on ArgonMain's object, the spell wheel and the death screen on its panels.
-    public static void BuildPlayerPanels(ArgonMain main)
+    // The HUD on ArgonMain's object, the spell wheel and the death screen on its panels.
+    static void BuildPlayerPanels(ArgonMain main)
     {
         var hud = main.gameObject.AddComponent<ArgonHUD>();
         Transform panel = main.hudPanel.transform;
@@ -150,5 +160,22 @@ public static partial class Scenes
         bar.GetComponent<RectTransform>().sizeDelta = new Vector2(200f, 16f);
         bar.AddComponent<Image>();
         return bar;
+    }
+
+    // What the HUD draws besides its texts: the bars, the stomach, the effect icons and the air bubbles.
+    static void DescribePlayer(List<string> lines)
+    {
+        ArgonHUD hud = ArgonHUD.instance;
+        if (hud == null || hud.player == null || !hud.hudPanel.activeInHierarchy) return;
+        System.Func<HUDBar, string> bar = b => Mathf.RoundToInt(b.GetPercentProgress() * 100f) + "%";
+        System.Func<Image, string> icon = i => i.sprite != null ? i.sprite.name.Substring(i.sprite.name.LastIndexOf('/') + 1) : "?";
+        string line = "HUD: mana " + bar(hud.manaBar) + " of " + bar(hud.manaMaxBar) + ", adamant " + bar(hud.adamantBar)
+            + ", flamestone " + bar(hud.flamestoneBar) + "; stomach "
+            + (hud.stomachImage.enabled ? icon(hud.stomachImage) + " " + Mathf.RoundToInt(hud.stomachTimer.fillAmount * 100f) + "%" : "empty")
+            + (hud.backupStomachImage.enabled ? " then " + icon(hud.backupStomachImage) : "");
+        string[] effects = hud.passiveEffectImages.Where(i => i.enabled).Select(icon).ToArray();
+        if (effects.Length > 0) line += "; effects " + string.Join(", ", effects);
+        if (hud.bubbles.activeSelf) line += "; air " + hud.bubbleList.Count(b => b.activeSelf) + " of " + hud.bubbleList.Length;
+        lines.Add(line);
     }
 }

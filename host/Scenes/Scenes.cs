@@ -36,6 +36,7 @@ public static partial class Scenes
         foreach (ArgonScrollList list in Object.FindObjectsOfType<ArgonScrollList>())
             if (list.GetSelectedIndex() >= 0) lines.Add("selected row: " + (list.GetSelectedIndex() + 1) + " of " + list.GetItems().Count);
         DescribeOptions(lines);
+        DescribePlayer(lines);
         return lines;
     }
 

@@ -399,7 +399,7 @@ namespace UnityEngine
                 Time.fixedAccumulator -= Time.fixedDeltaTime;
                 Time.fixedTime += Time.fixedDeltaTime;
                 Time.inFixedStep = true;
-                foreach (MonoBehaviour mb in LiveBehaviours().ToList()) if (mb.enabled && mb.started && mb) Call(mb, "FixedUpdate");
+                foreach (MonoBehaviour mb in LiveBehaviours().ToList()) if (mb && mb.isActiveAndEnabled && mb.started) Call(mb, "FixedUpdate");
                 EngineHost.physicsStep?.Invoke(Time.fixedDeltaTime);
                 RunCoroutines(Coroutine.Phase.Fixed);
                 Time.inFixedStep = false;
@@ -410,10 +410,10 @@ namespace UnityEngine
                 mb.started = true;
                 Call(mb, "Start");
             }
-            foreach (MonoBehaviour mb in LiveBehaviours().ToList()) if (mb && mb.enabled && mb.started) Call(mb, "Update");
+            foreach (MonoBehaviour mb in LiveBehaviours().ToList()) if (mb && mb.isActiveAndEnabled && mb.started) Call(mb, "Update");
             RunInvokes();
             RunCoroutines(Coroutine.Phase.Update);
-            foreach (MonoBehaviour mb in LiveBehaviours().ToList()) if (mb && mb.enabled && mb.started) Call(mb, "LateUpdate");
+            foreach (MonoBehaviour mb in LiveBehaviours().ToList()) if (mb && mb.isActiveAndEnabled && mb.started) Call(mb, "LateUpdate");
             RunCoroutines(Coroutine.Phase.EndOfFrame);
             FlushDestroyed();
             if (pendingScene != null) LoadPendingScene();

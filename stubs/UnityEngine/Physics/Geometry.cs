@@ -109,9 +109,14 @@ namespace UnityEngine
         {
             t = 0f;
             if ((sb - sa).sqrMagnitude < 1e-10f) return Distance(sa);
+            // The distance is convex along the segment: if it rises from an end, that end is nearest.
+            const float e = 1e-4f;
+            float d0 = Distance(sa), d1 = Distance(sb);
+            if (Distance(Vector3.LerpUnclamped(sa, sb, e)) >= d0) return d0;
+            if (Distance(Vector3.LerpUnclamped(sa, sb, 1f - e)) >= d1) { t = 1f; return d1; }
             Piece self = this;
-            t = Minimize(x => self.Distance(Vector3.LerpUnclamped(sa, sb, x)), 0f, 1f, 28);
-            float best = Distance(Vector3.LerpUnclamped(sa, sb, t)), d0 = Distance(sa), d1 = Distance(sb);
+            t = Minimize(x => self.Distance(Vector3.LerpUnclamped(sa, sb, x)), 0f, 1f, 16);
+            float best = Distance(Vector3.LerpUnclamped(sa, sb, t));
             if (d0 < best) { best = d0; t = 0f; }
             if (d1 < best) { best = d1; t = 1f; }
             return best;
@@ -151,15 +156,22 @@ namespace UnityEngine
             if (!Slab(sa, d, min, max, out float s0, out float s1, out _)) return false;
             s0 = Math.Max(s0, 0f); s1 = Math.Min(s1, maxDistance);
             if (s0 > s1) return false;
-            if (SegmentDistance(sa, sb, out _) <= sr) return false;
+            Vector3 lo = Vector3.Min(sa, sb) - rr, hi0 = Vector3.Max(sa, sb) + rr;
+            bool near = bounds.min.x <= hi0.x && bounds.min.y <= hi0.y && bounds.min.z <= hi0.z && bounds.max.x >= lo.x && bounds.max.y >= lo.y && bounds.max.z >= lo.z;
+            if (near && SegmentDistance(sa, sb, out _) <= sr) return false;
             // The gap shrinks convexly along d, so a secant step from the left never passes the contact,
-            // and a gap that stops shrinking never closes.
-            float hi = s0, gap = SegmentDistance(sa + d * hi, sb + d * hi, out _) - sr, step = gap;
+            // and a gap that stops shrinking never closes. A segment moving along itself first touches
+            // with its leading end.
+            Vector3 lead = Vector3.Dot(sb - sa, d) > 0f ? sb : sa;
+            bool axial = Vector3.Cross(sb - sa, d).sqrMagnitude < 1e-8f * (sb - sa).sqrMagnitude;
+            Piece self = this;
+            Func<float, float> at = x => (axial ? self.Distance(lead + d * x) : self.SegmentDistance(sa + d * x, sb + d * x, out _)) - sr;
+            float hi = s0, gap = at(hi), step = gap;
             for (int i = 0; gap > 1e-4f; i++)
             {
                 float next = hi + step;
                 if (next > s1 || i == 32) return false;
-                float nextGap = SegmentDistance(sa + d * next, sb + d * next, out _) - sr;
+                float nextGap = at(next);
                 if (nextGap >= gap) return false;
                 step = nextGap * (next - hi) / (gap - nextGap);
                 hi = next;
