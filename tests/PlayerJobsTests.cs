@@ -1,0 +1,157 @@
+using System.IO;
+using System.Linq;
+using radium;
+using UnityEngine;
+using Xunit;
+
+/// The player's jobs in the level scene, driven by typed keys, on a world of one chunk whose ground
+/// the test shapes: flat at height 20 unless a test raises or digs it.
+public class PlayerJobsTests : GameTest
+{
+    TerrainManager terrain;
+    FPSPlayer player;
+
+    FPSMovement Movement { get { return player.fpsMovement; } }
+    float Y { get { return Movement.transform.position.y; } }
+
+    static void Type(params string[] commands) { Program.Run(new StringReader(string.Join("\n", commands)), TextWriter.Null); }
+
+    static string Screen() { return string.Join("\n", EngineHost.Describe().Concat(Scenes.Describe())); }
+
+    /// A new game's save, the level loaded to its last chunk, the ground flattened (and shaped), and the
+    /// player put in at a spot as LevelStartingOnShip puts it on the deck.
+    void Level(Vector3 at, System.Action shape = null, int nightmares = 0)
+    {
+        Scenes.levelChunksAlong = 1;
+        var save = new GameObject("SaveLoad").AddComponent<SaveLoad>();
+        save.CreateNewGameData();
+        save.SetInt("NIGHTMARE", nightmares);
+        save.SaveCurrentGame();
+        EngineHost.LoadScene("level");
+        terrain = TerrainManager.instance;
+        for (int i = 0; terrain.chunks_active.Count < terrain.data.numChunks; i++)
+        {
+            Assert.True(i < 3000, "the world did not load");
+            EngineHost.Step(Program.FrameTime);
+        }
+        // the ship's loading wall goes once every chunk is in
+        Type("wait 0.1");
+        Assert.Null(GameObject.Find("loadingWall"));
+        Set(0, 1, 0, 31, 19, 31, Vox.mat.GRASS);
+        Set(0, 20, 0, 31, 255, 31, Vox.mat.AIR);
+        shape?.Invoke();
+
+        var start = Find<LevelStartingOnShip>();
+        Object.Destroy(start);
+        var root = (GameObject)Object.Instantiate(start.playerPrefab, at, Quaternion.identity);
+        root.transform.parent = start.playersGroup;
+        player = root.GetComponentInChildren<FPSPlayer>();
+        start.camToggle.fpsCam = player.fpsCamTransform.gameObject;
+        start.camToggle.target = ToggleTargetCam.TargetCameraEnum.FPS;
+        ArgonMain.instance.forceStationary = false;
+        ArgonMain.instance.loading = false;
+        ArgonMain.instance.hudPanel.SetActive(true);
+        Type("wait 0.5");
+    }
+
+    // The world voxels in the box (inclusive) set to a material.
+    void Set(int x0, int y0, int z0, int x1, int y1, int z1, Vox.mat m)
+    {
+        for (int x = x0; x <= x1; x++)
+            for (int y = y0; y <= y1; y++)
+                for (int z = z0; z <= z1; z++)
+                    terrain.data.allChunks[new IntVec3(0, 0, 0)].voxels.SetVoxel(new IntVec3(x, y, z), (byte)m);
+    }
+
+    // The highest the body gets from now until it stands again.
+    float Apex()
+    {
+        float top = Y;
+        for (int i = 0; i < 100 && !(Movement.touchingGround && Movement.body.velocity.y <= 0f && i > 5); i++)
+        {
+            Type("wait 0.05");
+            top = Mathf.Max(top, Y);
+        }
+        return top;
+    }
+
+    void Hit(float amount, DamageType type)
+    {
+        DamageManager.instance.DamagePlayers(Movement.transform.position, new Damage(amount, type), 2f, false);
+        Type("wait 0.1");
+    }
+
+    bool Has(Collectables c) { return player.inventory.GetResourceAmount(c) > 0; }
+
+    [Fact]
+    public void ThePlayerWalksClimbsJumpsLevitatesSwimsDrownsAndFalls()
+    {
+        // a plateau to walk off, a one-voxel step further on, and a pit deeper than the water to the east
+        Level(new Vector3(8.5f, 45f, 3.5f), () =>
+        {
+            Set(0, 20, 0, 31, 44, 6, Vox.mat.GRANITE);
+            Set(0, 20, 20, 23, 20, 31, Vox.mat.GRASS);
+            Set(24, 3, 0, 31, 19, 31, Vox.mat.AIR);
+        });
+        Assert.True(Movement.touchingGround);
+        Assert.Equal(46f, Y, 1);
+
+        // off the edge: 25 units down at about 50 a second take 22 of 100
+        Type("key W 1.5", "wait 2");
+        Assert.Equal(21f, Y, 1);
+        Assert.InRange(player.damageable.hitPoints, 70f, 85f);
+
+        // on along the flat and up the step
+        Type("key W 3.5");
+        Assert.True(Movement.transform.position.z > 20.5f, Movement.transform.position + " hp " + player.damageable.hitPoints);
+        Assert.Equal(22f, Y, 1);
+
+        // a held jump burns mana for a higher jump than a tap
+        Type("wait 1");
+        float ground = Y, mana = player.GetMana();
+        Type("key Space 0.05");
+        float tap = Apex() - ground;
+        Type("wait 1");
+        Type("key Space 0.6");
+        float held = Apex() - ground;
+        Assert.InRange(tap, 2f, 4f);
+        Assert.True(held > tap + 1f, tap + " then " + held);
+        Assert.True(player.GetMana() < mana);
+
+        // fed, a second press while falling levitates on mana, held to a slow sink while it lasts
+        player.EatItem(player.inventory.GetResource(Collectables.RIPE_COB));
+        Type("wait 1", "key Space 0.05", "wait 0.2");
+        mana = player.GetMana();
+        EngineHost.SetKey(KeyCode.Space, true);
+        Type("wait 1.5");
+        // a step of gravity (1) a fixed step, taken off again by the levitation
+        Assert.True(Movement.levitating);
+        Assert.True(Y > ground + 1f && Movement.body.velocity.y >= -1.01f, Y - ground + " " + Movement.body.velocity.y);
+        Assert.InRange(player.GetMana(), mana - 80f, mana - 70f);
+        EngineHost.SetKey(KeyCode.Space, false);
+        Type("wait 2");
+        Assert.Equal(ground, Y, 1);
+
+        // east into the pit: the water (level 10) takes the fall, the player sinks under it
+        Type("key S 1", "key D 4", "wait 1");
+        Assert.True(Movement.inWater && Movement.belowWater, Movement.transform.position.ToString());
+        Assert.Contains("HUD: ", Screen());
+        float health = player.damageable.hitPoints;
+        Type("key LeftControl 1");
+        Assert.Equal(4f, Y, 1);
+
+        // ten seconds under water, then 20 every 2 seconds
+        Type("wait 7");
+        Assert.Equal(health, player.damageable.hitPoints);
+        Assert.Contains("; air ", Screen());
+        Type("wait 4.5");
+        Assert.Equal(health - 40f, player.damageable.hitPoints);
+        Assert.True(Movement.drowning);
+
+        // Space swims up to the air again
+        Type("key Space 3");
+        Assert.False(Movement.belowWater);
+        Assert.Equal(0f, Movement.timeUnderwater);
+        Assert.Empty(EngineHost.exceptions);
+    }
+}
