@@ -29,6 +29,8 @@ public class PlayerJobsTests : GameTest
         save.SaveCurrentGame();
         EngineHost.LoadScene("level");
         terrain = TerrainManager.instance;
+        var start = Find<LevelStartingOnShip>();
+        Vector3 ship = start.shipRoot.position;
         for (int i = 0; terrain.chunks_active.Count < terrain.data.numChunks; i++)
         {
             Assert.True(i < 3000, "the world did not load");
@@ -41,8 +43,9 @@ public class PlayerJobsTests : GameTest
         Set(0, 20, 0, 31, 255, 31, Vox.mat.AIR);
         shape?.Invoke();
 
-        var start = Find<LevelStartingOnShip>();
+        // the ship back in its place, as at the end of the loading
         Object.Destroy(start);
+        start.shipRoot.position = ship;
         var root = (GameObject)Object.Instantiate(start.playerPrefab, at, Quaternion.identity);
         root.transform.parent = start.playersGroup;
         player = root.GetComponentInChildren<FPSPlayer>();
@@ -152,6 +155,128 @@ public class PlayerJobsTests : GameTest
         Type("key Space 3");
         Assert.False(Movement.belowWater);
         Assert.Equal(0f, Movement.timeUnderwater);
+        Assert.Empty(EngineHost.exceptions);
+    }
+
+    [Fact]
+    public void TheMouseTurnsTheViewAsTheOptionsSayAndZoomNarrowsIt()
+    {
+        // settings kept from before the field of view was one of them: full sensitivity, inverted, not smoothed
+        PlayerPrefs.SetInt("master_volume", 100);
+        PlayerPrefs.SetInt("look_sensitivity", 100);
+        PlayerPrefs.SetInt("invert_look", 1);
+        PlayerPrefs.SetInt("smooth_look", 0);
+        Level(new Vector3(16.5f, 20f, 16.5f));
+        Camera view = Camera.main;
+        Assert.Equal(85f, view.fieldOfView, 0);
+
+        // 90 pixels right are 9 units, 90 degrees at full sensitivity; the body turns with the view
+        Type("mouse 90 0");
+        Assert.Equal(90f, view.transform.eulerAngles.y, 1);
+        Type("key W 1");
+        Assert.True(Movement.transform.position.x > 19f && Mathf.Abs(Movement.transform.position.z - 16.5f) < 0.2f);
+
+        // inverted: the mouse up looks down
+        Type("mouse 0 30");
+        Assert.Equal(30f, view.transform.eulerAngles.x, 1);
+        Assert.Contains("camera (", Screen());
+
+        // zoom (the right button) narrows the view and halves the turning
+        EngineHost.SetKey(KeyCode.Mouse1, true);
+        Type("wait 0.5");
+        Assert.Equal(45f, view.fieldOfView, 0);
+        Type("mouse 0 -20");
+        Assert.Equal(20f, view.transform.eulerAngles.x, 1);
+        EngineHost.SetKey(KeyCode.Mouse1, false);
+        Type("wait 0.5");
+        Assert.Equal(85f, view.fieldOfView, 0);
+        Assert.Empty(EngineHost.exceptions);
+    }
+
+    [Fact]
+    public void HungerEatingHealingAndStatusEffectsComeAndGo()
+    {
+        Level(new Vector3(16.5f, 20f, 16.5f));
+        Damageable health = player.damageable;
+        Assert.Contains("stomach empty; effects hungry", Screen());
+
+        // hungry, a wound does not heal
+        Hit(30f, DamageType.BLUDGEON);
+        Assert.Equal(70f, health.hitPoints);
+        Type("wait 10");
+        Assert.Equal(70f, health.hitPoints);
+
+        // rye fills the stomach and boosts adamant while it lasts; fed, health comes back 5 each 10 seconds
+        Assert.True(player.EatItem(player.inventory.GetResource(Collectables.RYE)));
+        Type("wait 1");
+        Assert.False(Has(Collectables.HUNGRY));
+        Assert.True(Has(Collectables.BOOST_EARTH));
+        Assert.Contains("\"Ate Rye Grass\"", Screen());
+        Assert.Equal(75f, health.hitPoints);
+        Type("wait 10.5");
+        Assert.Equal(80f, health.hitPoints);
+        Assert.Contains("stomach rye 81%; effects boost_earth", Screen());
+
+        // acid poisons, and the poisoned do not heal
+        Hit(10f, DamageType.ACID);
+        Assert.True(Has(Collectables.POISONED));
+        Type("wait 0.5");
+        Assert.Contains("\"My blood is poisoned!\"", Screen());
+        Type("wait 11");
+        Assert.Equal(70f, health.hitPoints);
+
+        // a blow that leaves 20 or less traumatizes
+        Hit(55f, DamageType.BLUDGEON);
+        Assert.True(Has(Collectables.TRAUMATIZED));
+
+        // a bloodcap waits in the second slot: it heals 100 and clears the poison and the trauma
+        Assert.True(player.EatItem(player.inventory.GetResource(Collectables.BLOODCAP)));
+        Type("wait 0.5");
+        Assert.Equal(100f, health.hitPoints);
+        Assert.False(Has(Collectables.POISONED) || Has(Collectables.TRAUMATIZED));
+        Assert.True(player.StomachFull());
+
+        // once the rye is digested the bloodcap moves in, and the boost goes with the rye
+        Type("wait 37");
+        Assert.False(Has(Collectables.BOOST_EARTH) || Has(Collectables.HUNGRY));
+        Assert.Equal(Collectables.BLOODCAP, player.stomach.item.type);
+        Assert.Contains("stomach bloodcap 9", Screen());
+        Assert.Empty(EngineHost.exceptions);
+    }
+
+    [Fact]
+    public void ANightmareRevivesThePlayerOnTheShipAndWithoutOneThePlayerDies()
+    {
+        Level(new Vector3(16.5f, 20f, 16.5f), null, 1);
+        string save = SaveLoad.instance.GetString("file_path");
+        Assert.True(File.Exists(save));
+
+        // a mortal blow with a Nightmare: back to 100, the Nightmare spent, traumatized, then the ship
+        Hit(150f, DamageType.BLUDGEON);
+        Assert.Equal(100f, player.damageable.hitPoints);
+        Assert.False(Has(Collectables.NIGHTMARE));
+        Assert.True(Has(Collectables.TRAUMATIZED));
+        Type("wait 0.5");
+        Assert.Contains("\"I awoke from death, as if from a Nightmare.\"", Screen());
+        Assert.False(ArgonMain.instance.levelFailed);
+        Type("wait 4.5");
+        Assert.True(Vector3.Distance(Movement.transform.position, Ship.instance.spawnPoint.transform.position) < 2f, Movement.transform.position + " " + Ship.instance.spawnPoint.transform.position);
+        Assert.True(Movement.touchingGround);
+        Assert.False(ArgonMain.instance.forceStationary);
+        Assert.Contains("\"I have no more Nightmares!\"", Screen());
+
+        // without one the player dies: it sinks to the deck, the death screen comes, the save is gone
+        Hit(150f, DamageType.BLUDGEON);
+        Type("wait 0.5");
+        Assert.True(player.damageable.hitPoints <= 0f);
+        Assert.Equal(0.5f, Movement.capsule.height);
+        Assert.True(ArgonMain.instance.levelFailed);
+        Assert.Contains("\"You Died\"", Screen());
+        Assert.False(File.Exists(save));
+        Type("wait 3");
+        Assert.Contains("\"Return to menu\"", Screen());
+        Type("key Return", "wait 0.5");
+        Assert.Equal("startup", EngineHost.currentScene);
         Assert.Empty(EngineHost.exceptions);
     }
 }

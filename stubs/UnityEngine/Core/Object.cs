@@ -60,7 +60,10 @@ namespace UnityEngine
                 if (type.IsInstanceOfType(go)) found.Add(go);
                 foreach (Component c in go.components) if (c && type.IsInstanceOfType(c)) found.Add(c);
             }
-            return found.ToArray();
+            // An array of the asked type, as the engine gives, so that `as T[]` works on it.
+            var typed = Array.CreateInstance(typeof(Object).IsAssignableFrom(type) ? type : typeof(Object), found.Count);
+            for (int i = 0; i < found.Count; i++) typed.SetValue(found[i], i);
+            return (Object[])typed;
         }
     }
 
