@@ -5,8 +5,8 @@ using radium;
 /// <summary>
 /// Applies the terrain edits that TerrainManager queues (EditTerrain, DestroyBlock, BombTerrain) on
 /// the main thread: it changes the voxels, sends the touched submeshes (and those of the neighbours
-/// that share a changed face) to be remeshed first and relit, and throws debris from destroyed
-/// blocks. It also holds the blast shapes for each bomb size.
+/// that share a changed face) to be remeshed first, queues those chunks to be relit, and throws
+/// debris from destroyed blocks. It also holds the blast shapes for each bomb size.
 /// </summary>
 public class TerrainModifier
 {
@@ -72,9 +72,11 @@ public class TerrainModifier
 
         foreach (KeyValuePair<TerrainChunk, bool[]> t in touched)
         {
-            // the mesher queues a chunk without light for the lighter
-            t.Key.hasLighting = false;
             terrain.EnqueueMeshUpdate(t.Key, t.Value, true);
+            lock (terrain.chunks_waiting_to_light)
+            {
+                if (!terrain.chunks_waiting_to_light.Contains(t.Key)) { terrain.chunks_waiting_to_light.Add(t.Key); }
+            }
         }
         touched.Clear();
     }

@@ -124,11 +124,11 @@ public class LevelWorldTests : GameTest
         TerrainDebris debris = ObjectPool.instance.activeGrp.GetComponentInChildren<TerrainDebris>();
         Assert.Equal(mat, debris.material);
         Assert.Equal(block.AsVector3() + Vector3.one * 0.5f, debris.transform.position);
-        Steps(1);
+        Steps(3); // a physics step or two
         Assert.True(debris.GetComponent<Rigidbody>().velocity.y > 0f);
 
         // both chunks are remeshed and relit: open sky now reaches the hole
-        Assert.False(left.hasLighting);
+        Assert.Contains(left, t.chunks_waiting_to_light.Concat(t.chunks_being_lit));
         Settle(t);
         Assert.NotEqual(leftBefore, tris(left));
         Assert.NotEqual(rightBefore, tris(right));
@@ -166,7 +166,7 @@ public class LevelWorldTests : GameTest
     [Fact]
     public void PrefabsAreSeededPerChunkFromTheSeedAndFollowTheirChunksDistance()
     {
-        TerrainManager t = Load(3, terrain => terrain.chunks_active.Count == 9);
+        TerrainManager t = Load(5, terrain => terrain.chunks_active.Count == 25);
         Steps(400);
         Transform prefabs = GameObject.Find("/PREFABS").transform;
         Func<List<string>> actors = () => Enumerable.Range(0, prefabs.childCount).Select(i => prefabs.GetChild(i))
