@@ -1,7 +1,7 @@
 // The level scene's ship and interface: the level's UI (ArgonMain with its panels and the loading
 // panel), the ship that flies in while the world loads (LevelStartingOnShip, Ship), the in-level
-// tutorial, the object pool, the clouds, and the placeholder prefabs that the terrain seeds until
-// their own issues build them. BuildLevel calls it after the terrain.
+// tutorial, the grass, the object pool, the clouds, and the placeholder prefabs that the terrain
+// seeds until their own issues build them. BuildLevel calls it after the terrain.
 using UnityEngine;
 using UnityEngine.UI;
 using UnityStandardAssets.ImageEffects;
@@ -21,6 +21,9 @@ public static partial class Scenes
         var camera = GameObject.Find("/Main Camera");
         var blur = camera.AddComponent<BlurOptimized>();
         blur.enabled = false;
+
+        var grass = GameObject.Find("/Terrain").AddComponent<GrassScatter>();
+        for (int i = 0; i < GrassScatter.NUM_SETS; i++) grass.grassMeshes[i] = Resources.Load<Mesh>("models/grass_" + i); // art
 
         var pool = new GameObject("ObjectPool").AddComponent<ObjectPool>();
         pool.inactiveGrp = new GameObject("inactive");
