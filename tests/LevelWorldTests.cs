@@ -102,8 +102,14 @@ public class LevelWorldTests : GameTest
         Steps(1);
         Assert.False(start.loadingPanel.activeSelf);
         Assert.Equal(1f, Time.timeScale);
-        // the player spawns next; its prefab comes with the player's issue, and ArgonMain.loading
-        // clears once it has
+        // the player spawns standing on the ship's deck, the view moves to its eyes, and the level is on
+        Steps(150);
+        FPSPlayer player = Find<FPSPlayer>();
+        Assert.True(player.fpsMovement.touchingGround);
+        Assert.True(Vector3.Distance(player.transform.position, start.playerSpawnPoint.position) < 2f);
+        Assert.Equal(ToggleTargetCam.TargetCameraEnum.FPS, start.camToggle.target);
+        Assert.False(ArgonMain.instance.loading);
+        Assert.True(ArgonMain.instance.hudPanel.activeSelf);
     }
 
     [Fact]
