@@ -138,6 +138,7 @@ public class PlayerJobsTests : GameTest
         // east into the pit: the water (level 10) takes the fall, the player sinks under it
         Type("key S 1", "key D 4", "wait 1");
         Assert.True(Movement.inWater && Movement.belowWater, Movement.transform.position.ToString());
+        Assert.True(Camera.main.GetComponent<CameraUnderwater>().underwaterPlane.activeSelf);
         Assert.Contains("HUD: ", Screen());
         float health = player.damageable.hitPoints;
         Type("key LeftControl 1");
@@ -153,7 +154,7 @@ public class PlayerJobsTests : GameTest
 
         // Space swims up to the air again
         Type("key Space 3");
-        Assert.False(Movement.belowWater);
+        Assert.False(Movement.belowWater || Camera.main.GetComponent<CameraUnderwater>().underwater);
         Assert.Equal(0f, Movement.timeUnderwater);
         Assert.Empty(EngineHost.exceptions);
     }
