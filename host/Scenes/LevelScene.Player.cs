@@ -1,8 +1,8 @@
 // The level scene's part for the player, which BuildLevel adds after the ship: the singletons the
 // player reads (its sounds, the registry, targets and damage, the debug switches, achievements,
 // music, the teleporter), the notifications, the water effects on the main camera, the ship's deck,
-// and on ArgonMain's object and panels the HUD, the spell wheel and the death screen. The player itself is the prefab
-// "player/player" (host/Prefabs/PlayerPrefab.cs), registered with the scenes.
+// and on ArgonMain's object and panels the HUD, the spell wheel and the death screen. The player
+// itself is the prefab "player/player" (host/Prefabs/PlayerPrefab.cs), registered with the scenes.
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
