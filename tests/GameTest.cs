@@ -17,6 +17,20 @@ public abstract class GameTest : IDisposable
         Scenes.RegisterAll();
     }
 
+    // The voxel at a world voxel position, read straight from its chunk, and the top solid voxel of a column.
+    protected static byte Raw(TerrainManager t, radium.IntVec3 w)
+    {
+        VoxelContainer v = t.data.allChunks[new radium.IntVec3(w.x / 32, 0, w.z / 32)].voxels;
+        return v.rawVoxels[v.PosToIndex(new radium.IntVec3(w.x % 32, w.y, w.z % 32))];
+    }
+
+    protected static int Top(TerrainManager t, int x, int z)
+    {
+        int y = 255;
+        while (y > 0 && Raw(t, new radium.IntVec3(x, y, z)) == 0) y--;
+        return y;
+    }
+
     protected static T Find<T>() where T : UnityEngine.Object { return UnityEngine.Object.FindObjectOfType<T>(); }
 
     public void Dispose()

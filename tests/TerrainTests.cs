@@ -34,19 +34,6 @@ public class TerrainTests : GameTest
         finally { Console.SetOut(console); }
     }
 
-    static byte Raw(TerrainManager t, IntVec3 w)
-    {
-        VoxelContainer v = t.data.allChunks[new IntVec3(w.x / 32, 0, w.z / 32)].voxels;
-        return v.rawVoxels[v.PosToIndex(new IntVec3(w.x % 32, w.y, w.z % 32))];
-    }
-
-    static int Top(TerrainManager t, int x, int z)
-    {
-        int y = 255;
-        while (y > 0 && Raw(t, new IntVec3(x, y, z)) == 0) y--;
-        return y;
-    }
-
     [Theory]
     [InlineData(BiomeEnum.FLORID_VALE)]
     [InlineData(BiomeEnum.FLORID_PEAKS)]
