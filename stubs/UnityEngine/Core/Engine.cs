@@ -380,9 +380,8 @@ namespace UnityEngine
                 foreach (DictionaryEntry e in dict) n[e.Key] = CopyValue(e.Value, map);
                 return n;
             }
-            if (t.IsValueType && !IsStub(t) && !t.IsDefined(typeof(SerializableAttribute), false)) return v;
-            if (t.IsValueType && IsStub(t)) return v;
-            if (!t.IsValueType && !IsStub(t) && !t.IsDefined(typeof(SerializableAttribute), false)) return v;
+            // engine structs are copied whole; game types only when [Serializable], as the engine serializes them
+            if (IsStub(t) ? t.IsValueType : !t.IsDefined(typeof(SerializableAttribute), false)) return v;
             if (map.TryGetValue(v, out object done)) return done;
             object copy = t.IsValueType ? v : System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(t);
             if (!t.IsValueType) map[v] = copy;
@@ -406,7 +405,7 @@ namespace UnityEngine
             }
             foreach (MonoBehaviour mb in LiveBehaviours().ToList())
             {
-                if (!mb || !mb.enabled || mb.started || !mb.gameObject.activeInHierarchy) continue;
+                if (!mb || !mb.isActiveAndEnabled || mb.started) continue;
                 mb.started = true;
                 Call(mb, "Start");
             }
