@@ -109,8 +109,9 @@ public class LevelWorldTests : GameTest
         Func<TerrainChunk, int[]> tris = c => c.meshes.SelectMany(m => m.mesh.triangles).ToArray();
         int[] leftBefore = tris(left), rightBefore = tris(right);
 
-        // the top block at a chunk border goes, with debris of its material from the pool
-        int x = 31, z = 40, top = Top(t, x, z);
+        // the top block at a chunk border goes, with debris of its material from the pool; it is taken
+        // from the lower column of the pair across the border, so its side faces the other chunk's voxel
+        int z = 40, x = Top(t, 31, z) <= Top(t, 32, z) ? 31 : 32, top = Top(t, x, z);
         var block = new IntVec3(x, top, z);
         byte mat = Raw(t, block);
         t.DestroyBlock(block, Vector3.up * 3f, true);

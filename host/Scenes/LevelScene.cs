@@ -54,5 +54,17 @@ public static partial class Scenes
         new GameObject("BlocksOfInterest").AddComponent<TerrainBlocksOfInterest>();
         BuildLevelShip();
         BuildLevelPlayer();
+        BuildLevelSpells();
+        BuildLevelItems();
+        BuildLevelCourse();
+        BuildLevelEnemies();
+        BuildLevelQuests();
     }
+
+    // The level's gameplay parts, each in its own file: spells, items, the level's course, enemies, quests.
+    static partial void BuildLevelSpells();
+    static partial void BuildLevelItems();
+    static partial void BuildLevelCourse();
+    static partial void BuildLevelEnemies();
+    static partial void BuildLevelQuests();
 }

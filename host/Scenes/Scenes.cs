@@ -37,8 +37,20 @@ public static partial class Scenes
             if (list.GetSelectedIndex() >= 0) lines.Add("selected row: " + (list.GetSelectedIndex() + 1) + " of " + list.GetItems().Count);
         DescribeOptions(lines);
         DescribePlayer(lines);
+        DescribeSpells(lines);
+        DescribeItems(lines);
+        DescribeCourse(lines);
+        DescribeEnemies(lines);
+        DescribeQuests(lines);
         return lines;
     }
+
+    // What the level's gameplay parts add to `screen`, each in its own file.
+    static partial void DescribeSpells(List<string> lines);
+    static partial void DescribeItems(List<string> lines);
+    static partial void DescribeCourse(List<string> lines);
+    static partial void DescribeEnemies(List<string> lines);
+    static partial void DescribeQuests(List<string> lines);
 
     // Helpers for building UI objects as the scene held them.
     internal static GameObject UI(string name, Transform parent, bool active = true)
