@@ -55,6 +55,12 @@ public static class Program
                 EngineHost.SetKey(key, false);
                 Wait(FrameTime);
                 break;
+            case "hold":
+            case "release":
+                if (words.Length < 2 || !Enum.TryParse(words[1], true, out KeyCode held)) { output.WriteLine("unknown key"); break; }
+                EngineHost.SetKey(held, words[0] == "hold");
+                Wait(FrameTime);
+                break;
             case "mouse":
                 if (words.Length < 3) { output.WriteLine("usage: mouse DX DY"); break; }
                 EngineHost.MoveMouse(Number(words[1]), Number(words[2]));
@@ -79,7 +85,7 @@ public static class Program
             case "quit":
                 return false;
             default:
-                output.WriteLine("commands: key NAME [seconds] | mouse DX DY | click | wait SECONDS | scene NAME | screen | quit");
+                output.WriteLine("commands: key NAME [seconds] | hold NAME | release NAME | mouse DX DY | click | wait SECONDS | scene NAME | screen | quit");
                 break;
         }
         return true;

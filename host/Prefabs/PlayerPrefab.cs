@@ -1,7 +1,8 @@
 // The player prefab ("player/player", which LevelStartingOnShip instantiates on the ship), as the
 // engine's prefab file held it: a root that the ship's code switches off and on, holding the body
 // (Rigidbody, capsule, vitals, inventory, movement), the first-person camera rig, the wand with its
-// nine spell slots, and the smooth floor that follows the body (it leaves the root on Start).
+// nine spell slots (their parts in SpellPrefabs.cs), and the smooth floor that follows the body (it
+// leaves the root on Start).
 using UnityEngine;
 
 public static class PlayerPrefab
@@ -74,6 +75,8 @@ public static class PlayerPrefab
                 var mesh = Part(name + "_wand", model.transform, Vector3.zero);
                 mesh.AddComponent<MeshRenderer>().sharedMaterial = Resources.Load<Material>("materials/" + name + "_staff"); // art
                 var effects = Part(name + "_effects", model.transform, Vector3.zero);
+                effects.AddComponent<ParticleSystem>(); // the glow of a ready wand, which TurnOn and TurnOff fade
+                effects.AddComponent<FadeOffParticles>();
                 wand.wandEffects[(int)w] = new WandEffects
                 {
                     wandType = w,
@@ -94,6 +97,7 @@ public static class PlayerPrefab
                 spell.wandType = spellWands[i];
                 spell.wandAnimator = wand.wandAnimator;
                 spell.barrelOrigin = barrel;
+                SpellPrefabs.Slot(i, spell, body, camera.transform, model.transform);
                 wand.spells[i] = slot;
             }
             zoom.wandManager = wand;

@@ -6,9 +6,10 @@ namespace UnityEngine
 {
     // Keys sorted by time; between two keys the value follows a cubic Hermite spline built from
     // their values and tangents. Before the first key and after the last the end values hold.
+    [Serializable] // never null on a component, as the engine serializes it
     public class AnimationCurve
     {
-        private readonly List<Keyframe> m_Keys = new List<Keyframe>();
+        private List<Keyframe> m_Keys = new List<Keyframe>(); // not readonly, so Instantiate copies the keys
 
         public AnimationCurve(params Keyframe[] keys)
         {
