@@ -42,6 +42,8 @@ public class SpellTests : GameTest
         for (int x = 0; x < 32; x++)
             for (int z = 0; z < 32; z++)
                 for (int y = 1; y < 256; y++) voxels.SetVoxel(new IntVec3(x, y, z), (byte)(y < 20 ? Vox.mat.GRASS : Vox.mat.AIR));
+        voxels.surfaceStateInitialized = false;
+        voxels.InitializeSurfaceBlockState();
         Object.Destroy(start);
         var root = (GameObject)Object.Instantiate(start.playerPrefab, new Vector3(16.5f, 20f, 16.5f), Quaternion.identity);
         player = root.GetComponentInChildren<FPSPlayer>();
@@ -52,22 +54,136 @@ public class SpellTests : GameTest
         ArgonMain.instance.hudPanel.SetActive(true);
         Wand.StartCoroutine(Wand.SelectSpellAtStartUp());
         Type("wait 0.5", "mouse 0 60", "wait 1");
+        player.FillAllManaBars(); // as the ship's furnace does
+        Type("wait 0.1");
     }
 
-    int Pooled(PooledType type) { return ObjectPool.instance.activeGrp.GetComponentsInChildren<Transform>().Count(t => t.parent == ObjectPool.instance.activeGrp.transform && t.name.StartsWith(type.ToString().ToLowerInvariant())); }
+    // The voxels of the ground that are air now.
+    int Air() { int n = 0; for (int x = 0; x < 32; x++) for (int z = 0; z < 32; z++) for (int y = 1; y < 20; y++) if (Raw(terrain, new IntVec3(x, y, z)) == 0) n++; return n; }
 
-    int Air() { int n = 0; for (int x = 0; x < 32; x++) for (int z = 0; z < 32; z++) if (Raw(terrain, new IntVec3(x, 19, z)) == 0) n++; return n; }
+    // The pooled objects of a type handed out and not yet back.
+    int Out(string prefab) { Transform a = ObjectPool.instance.activeGrp.transform; return Enumerable.Range(0, a.childCount).Count(i => a.GetChild(i).name.StartsWith(prefab + "(")); }
 
     [Fact]
-    public void SparkShotFiresWhileHeldSpendingManaAndBreaksTheGround()
+    public void NumberKeysChooseOwnedSpellsAndTheWheelPicksWithTheMouse()
     {
-        Level();
+        Level(("zap_level", 1));
         Assert.Contains("spell: Spark Shot (mana 200, ready)", Screen());
-        float mana = player.GetMana();
+        // Bolt is not owned: refused; Zap is
+        Type("key Alpha3", "wait 1");
+        Assert.Equal(0, Wand.currentSpellIndex);
+        Type("key Alpha2", "wait 1");
+        Assert.Equal(1, Wand.currentSpellIndex);
+        Assert.Contains("spell: Zap (mana 200)", Screen());
+
+        // the wheel, held open, slows time; the pointer up and left is nearest Spark Shot of the owned ones
+        Type("hold Q", "wait 0.1");
+        Assert.Equal(0.1f, Time.timeScale);
+        Type("mouse -5000 5000", "wait 0.1");
+        Assert.Contains("SpellName \"Spark Shot\"", Screen());
+        Type("release Q", "wait 1");
+        Assert.Equal(1f, Time.timeScale);
+        Assert.Equal(0, Wand.currentSpellIndex);
+        Assert.Contains("spell: Spark Shot (mana 200, ready); icon spark_shot", Screen());
+        Assert.Empty(EngineHost.exceptions);
+    }
+
+    [Fact]
+    public void SparkShotAndZapSpendTheirAmmoAndKeepTheirPace()
+    {
+        Level(("zap_level", 1), ("MANA", 400));
+        // five shots a second while held, ten mana each, each one breaking the voxel it hits
         Type("hold Mouse0", "wait 0.5", "release Mouse0");
-        Assert.True(player.GetMana() < mana - 20f, "mana " + player.GetMana());
+        Assert.Equal(3, Out("spark_shot"));
+        Assert.Equal(370f, player.GetMana());
         Type("wait 1");
-        Assert.True(Air() > 0);
+        Assert.Equal(3, Air());
+
+        // Zap takes all the mana, bombs the ground where it aims and then waits three seconds
+        Type("key Alpha2", "wait 2.5");
+        Assert.Equal(400f, player.GetMana());
+        Type("key Mouse0", "wait 0.3");
+        Assert.True(Air() > 10);
+        Type("wait 1.5");
+        float mana = player.GetMana();
+        Type("key Mouse0");
+        Assert.True(player.GetMana() > mana);
+        Type("wait 1.5", "key Mouse0");
+        Assert.True(player.GetMana() < 20f);
+        Assert.Empty(EngineHost.exceptions);
+    }
+
+    [Fact]
+    public void FlameBurstChargesFliesAndBlastsAHotCraterThatPushesThePlayer()
+    {
+        Level(("CHARRED_SWITCH", 1), ("scorch_level", 1), ("inferno_level", 1), ("flame_burst_level", 1), ("FLAMESTONE", 300));
+        Type("key Alpha9", "wait 2", "mouse 0 -30", "wait 0.1");
+        float stone = player.GetFlamestone();
+        // released before a second's charge: nothing; held longer: one burst for 70
+        Type("key Mouse0 0.5", "wait 0.5");
+        Assert.Equal(0, Out("flame_burst"));
+        Type("key Mouse0 1.2");
+        Assert.Equal(1, Out("flame_burst"));
+        Assert.Equal(stone - 70f, player.GetFlamestone());
+        // it lands in front of the player, who is pushed back from the blast
+        Type("wait 0.3");
+        Assert.True(player.fpsMovement.pushVelocity.z < -1f);
+        Type("wait 1");
+        Assert.True(Air() > 30, "crater " + Air());
+        Assert.True(Out("scorch_flame") > 0);
+        // the rim keeps its heat a while (ten degrees at most, a degree a second), then cools
+        Type("wait 10");
+        Assert.Equal(0, Out("scorch_flame"));
+        Assert.Empty(EngineHost.exceptions);
+    }
+
+    [Fact]
+    public void BlockShotGrabsAVoxelHoldsItAndThrowsItOrDropsIt()
+    {
+        Level(("VITAL_TWIG", 1), ("seekers_level", 1), ("swarm_level", 1), ("block_shot_level", 1), ("ADAMANT", 100));
+        TerrainChunk chunk = terrain.data.allChunks[new IntVec3(0, 0, 0)];
+        System.Func<int[]> tris = () => chunk.meshes.SelectMany(m => m.mesh.triangles).ToArray();
+        Type("key Alpha6", "wait 2");
+        var spell = Wand.spells[5].GetComponent<BlockShotSpell>();
+        float adamant = player.GetAdamant();
+        int[] before = tris();
+
+        // held: the voxel under the view leaves the ground and comes to the wand's hold point
+        Type("hold Mouse0", "wait 1");
+        Assert.Equal(1, Air());
+        Assert.True(spell.grabbingBlock);
+        Assert.Equal(spell.holdPoint.position, spell.block.transform.position);
+        Type("release Mouse0", "wait 0.1");
+        Assert.False(spell.block.activeSelf);
+        Assert.Equal(1, Out("block_shot"));
+        Assert.Equal(adamant - 15f, player.GetAdamant());
+        Type("wait 1");
+        Assert.NotEqual(before, tris());
+
+        // let go before it arrives: it falls as debris
+        Type("wait 1");
+        int debris = Out("terrain_debris");
+        Type("key Mouse0 0.05");
+        Assert.Equal(debris + 1, Out("terrain_debris"));
+        Assert.Empty(EngineHost.exceptions);
+    }
+
+    [Fact]
+    public void ScorchHeatsTheGroundAndItsFireSpreadsHurtsAndBurnsOut()
+    {
+        Level(("CHARRED_SWITCH", 1), ("scorch_level", 3), ("FLAMESTONE", 300));
+        Type("key Alpha7", "wait 4");
+        float stone = player.GetFlamestone();
+        Type("hold Mouse0", "wait 1");
+        Assert.True(Out("scorch_flame") > 0);
+        int fire = Out("fire_effect");
+        Assert.True(fire > 0);
+        Type("wait 1", "release Mouse0", "wait 1");
+        Assert.True(Out("fire_effect") > fire);
+        Assert.True(player.damageable.hitPoints < 100f);
+        Type("wait 15");
+        Assert.Equal(0, Out("fire_effect"));
+        Assert.Equal(0, Out("scorch_flame"));
         Assert.Empty(EngineHost.exceptions);
     }
 }

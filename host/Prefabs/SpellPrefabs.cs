@@ -75,10 +75,10 @@ public static class SpellPrefabs
                 scorch.beamAudio.stopClip = EngineHost.Clip("sounds/spells/scorch_stop", 0.3f); // art
                 scorch.beam = Beam("Beam", slot.transform, "scorch_beam");
                 scorch.impactObject = Effect("Impact", slot.transform);
-                // the beam's tip: burns what it touches; the spell sets the damage and, at level 3, the sparks
+                // the beam's tip: burns what it touches; the spell sets the damage and, at level 3, the fire it starts
                 scorch.impactAOE = Aoe(scorch.impactObject, DamageType.FIRE, 10f, 1.5f, false, 0.25f);
                 scorch.impactAOE.addHeat = false;
-                scorch.impactAOE.fireType = VoxelEffectType.ELECTRICITY;
+                scorch.impactAOE.fireType = VoxelEffectType.FIRE;
                 break;
             case SpellType.Spell.INFERNO:
                 var inferno = slot.AddComponent<InfernoSpell>();
@@ -195,7 +195,8 @@ public static class SpellPrefabs
             aoe.doDestroyVoxels = aoe.bombVoxels = true;
             aoe.bombSize = TerrainBombSize.LARGE;
             aoe.normal = Vector3.up;
-            aoe.heatAmount = 8f;
+            aoe.heatAmount = 15f;
+            aoe.heatRadius = 5; // past the crater, so its rim stays hot
             aoe.pushPlayer = true;
             var ai = p.AddComponent<FlameBurstAI>();
             ai.projectile = b;
