@@ -15,7 +15,9 @@ public static partial class Scenes
         fire.systems.Add(SpellPrefabs.Spread(VoxelEffectType.FIRE, PooledType.FIRE_SPREAD_EFFECT, DamageType.FIRE, true));
         fire.systems.Add(SpellPrefabs.Spread(VoxelEffectType.ELECTRICITY, PooledType.ENERGY_SPREAD_EFFECT, DamageType.ENERGY, false));
         fire.systems.Add(SpellPrefabs.Spread(VoxelEffectType.ACID, PooledType.ACID_SPREAD_EFFECT, DamageType.ACID, false));
-        GameObject.Find("/DamageManager").GetComponent<DamageManager>().enemyLayers = LayerMask.GetMask("NPCs", "NPCGhosts");
+        var damage = GameObject.Find("/DamageManager").GetComponent<DamageManager>();
+        damage.enemyLayers = LayerMask.GetMask("NPCs", "NPCGhosts");
+        damage.allDamageable = LayerMask.GetMask("Player", "NPCs", "NPCGhosts", "Ship");
 
         var wheel = GameObject.Find("/ArgonMain").GetComponent<ArgonMain>().spellPanel.GetComponent<SpellSelector>();
         for (int i = 0; i < wheel.spellSlots.Length; i++)
