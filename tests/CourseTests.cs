@@ -137,4 +137,91 @@ public class CourseTests : GameTest
         Assert.Equal(1, SaveLoad.instance.GetInt("level_1"));
         Assert.Empty(EngineHost.exceptions);
     }
+
+    [Fact]
+    public void AfterTheLastBiomeTheLevelCompleteScreenGoesToTheEnd()
+    {
+        Level(Biome.Labels.Length - 1);
+        ArgonMain.instance.levelComplete = true;
+        Type("wait 7", "key E", "wait 1");
+        Assert.Equal("end_cutscene", EngineHost.currentScene);
+        Assert.Empty(EngineHost.exceptions);
+    }
+
+    [Fact]
+    public void TheStartBannerShowsTheBiomeAtTwoSecondsStartsItsQuestAndHidesAtNine()
+    {
+        Level(1);
+        Assert.DoesNotContain("Florid Vale", Screen());
+        Type("wait 1.2");
+        Assert.Contains("\"Florid Vale\nTraveling to the Florid Peak\"", Screen());
+        Assert.Equal(Quest.FIND_SPIRIT_TREE, QuestManager.instance.CurrentQuest());
+        Type("wait 7");
+        Assert.DoesNotContain("Florid Vale", Screen());
+        Assert.Empty(EngineHost.exceptions);
+    }
+
+    [Fact]
+    public void DayTurnsToNightAndHidingInTheShipSkipsToTheMorning()
+    {
+        Level();
+        var hatch = GameObject.Find("/ShipRoot/Ship/Model/Hatch").transform;
+        Color day = RenderSettings.ambientLight;
+        Use(hatch);
+        Assert.Contains("\"I cannot hide till the moon is up.\"", Screen());
+
+        // the clock runs (600 s a day): from late afternoon into the night, and the sky darkens
+        TimeOfDay.instance.timeOfDay = 0.55f;
+        Type("wait 30");
+        Assert.Equal(0.6f, TimeOfDay.instance.timeOfDay, 2);
+        Assert.Contains(" (night)", Screen());
+        Assert.True(RenderSettings.ambientLight.grayscale < day.grayscale / 3f, RenderSettings.ambientLight + " by day " + day);
+
+        // hidden in the ship the night passes: morning, the player back on the deck, hungry
+        player.EatItem(player.inventory.GetResource(Collectables.RYE));
+        Use(hatch);
+        Assert.True(ArgonMain.instance.hiding);
+        Type("wait 10");
+        Assert.False(ArgonMain.instance.hiding || player.damageable.invincible);
+        Assert.InRange(TimeOfDay.instance.timeOfDay, 0.01f, 0.02f);
+        Assert.Contains(" (day)", Screen());
+        Assert.True(player.gameObject.activeInHierarchy);
+        Assert.True(Vector3.Distance(player.transform.position, ship.hidingPoint.transform.position) < 2f);
+        Assert.Null(player.stomach.item);
+        Assert.Empty(EngineHost.exceptions);
+    }
+
+    [Fact]
+    public void MusicTurnsToCombatWhileDangerIsRaisedAndBackAfter()
+    {
+        Level();
+        // an enemy that attacks raises the danger each frame it attacks
+        for (int i = 0; i < 40; i++)
+        {
+            MusicManager.instance.PlayerIsInDanger();
+            Type("wait 0.1");
+        }
+        // combat comes in after 1.5 s, full 2 s later; 3 s after the last danger it begins to go
+        Assert.Contains("music: combat 100%, peace 100%", Screen());
+        Type("wait 5");
+        Assert.Contains("music: combat 100%", Screen());
+        Type("wait 9");
+        Assert.Contains("music: combat 0%, peace 100%", Screen());
+        Assert.Empty(EngineHost.exceptions);
+    }
+
+    [Fact]
+    public void EatingWhileStarvingIsAnAchievementAndEatingAStat()
+    {
+        var log = new StringWriter();
+        TextWriter console = System.Console.Out;
+        System.Console.SetOut(log);
+        Level();
+        player.EatItem(player.inventory.GetResource(Collectables.RYE));
+        Type("wait 0.5");
+        System.Console.SetOut(console);
+        Assert.Contains("Achievement 'STARVING' unlocked!", log.ToString());
+        Assert.Contains("steam: achievements STARVING; stats NUM_WINS 0, NUM_DEATHS 0, FOOD_EATEN 1", Screen());
+        Assert.Empty(EngineHost.exceptions);
+    }
 }
