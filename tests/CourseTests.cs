@@ -41,15 +41,6 @@ public class CourseTests : GameTest
             for (int y = 60; y < 256; y++)
                 for (int z = 0; z < 32; z++)
                     voxels.SetVoxel(new radium.IntVec3(x, y, z), (byte)Vox.mat.AIR);
-        // the quests' part, as far as the start banner's call needs it: the quest log and the tree's seeder
-        EngineHost.Build(() =>
-        {
-            var quests = new GameObject("QuestManager").AddComponent<QuestManager>();
-            quests.logs = new[] { new GameObject("Log").AddComponent<TMPro.TextMeshProUGUI>() };
-            quests.nextQuestText = new GameObject("NextQuest").AddComponent<TMPro.TextMeshProUGUI>();
-            quests.meditationSeeder = new GameObject("MeditationSeeder");
-            quests.animateText = new AnimationCurve();
-        });
         var root = (GameObject)Object.Instantiate(start.playerPrefab, start.playerSpawnPoint.position, Quaternion.identity);
         root.transform.parent = start.playersGroup;
         player = root.GetComponentInChildren<FPSPlayer>();

@@ -4,6 +4,7 @@
 // the start banner on ArgonMain's panels; the day cycle's sky colours of each biome.
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using Steamworks;
 using UnityEngine;
 
@@ -18,8 +19,8 @@ public static partial class Scenes
         ship.stopFurnaceClip = EngineHost.Clip("sounds/ship/stop_furnace", 1f); // art
         ship.engineLoopClip = EngineHost.Clip("sounds/ship/engine_loop", 4f); // art
 
-        // On the deck, at eye height: the furnace ahead of the spawn point, the door at the bow and
-        // the hatch at the stern.
+        // On the deck, at eye height round the spawn point: the door ahead (at the bow), the furnace to
+        // the right and the hatch behind (at the stern).
         InteractableItem furnace = ship.furnaceInteractable;
         furnace.transform.localPosition = new Vector3(3f, 3.5f, 0f);
         furnace.popUpMessage = "Fuel the furnace";
@@ -75,6 +76,17 @@ public static partial class Scenes
         // The start banner comes up with the HUD.
         var banner = Label("LevelStart", main.hudPanel.transform, "").gameObject.AddComponent<LevelStartMessage>();
         banner.levelStartClip = EngineHost.Clip("sounds/ui/level_start", 2f); // art
+        // Its quest goes to the QuestManager that the quests' part builds; until that part is in (its
+        // builder compiled), a bare one takes it: an unseen log, every seeder a blank object.
+        if (typeof(Scenes).GetMethod("BuildLevelQuests", BindingFlags.Static | BindingFlags.NonPublic) == null)
+        {
+            var quests = new GameObject("QuestManager").AddComponent<QuestManager>();
+            quests.logs = new[] { new GameObject("QuestLog").AddComponent<TMPro.TextMeshProUGUI>() };
+            quests.nextQuestText = new GameObject("NextQuest").AddComponent<TMPro.TextMeshProUGUI>();
+            quests.animateText = new AnimationCurve();
+            foreach (FieldInfo f in typeof(QuestManager).GetFields().Where(f => f.FieldType == typeof(GameObject)))
+                f.SetValue(quests, new GameObject(f.Name));
+        }
 
         // The sky colours of each biome (art: plain colours, each biome tinted its own way).
         var timeOfDay = GameObject.Find("/TimeOfDay").GetComponent<TimeOfDay>();
@@ -87,12 +99,13 @@ public static partial class Scenes
             horizonNight = new Color(0.1f, 0.1f, 0.2f) }).ToArray();
     }
 
-    // The day cycle, the ship, the music and what Steam has kept of this run.
+    // The day cycle (night while the moon is up, as the ship's hiding reads it), the furnace, the
+    // music's two tracks and what Steam has kept of this run.
     static partial void DescribeCourse(List<string> lines)
     {
         TimeOfDay day = TimeOfDay.instance;
         if (day == null || Ship.instance == null || MusicManager.instance == null) return;
-        lines.Add("time of day " + day.timeOfDay.ToString("0.00") + (day.timeOfDay > 0.58f && day.timeOfDay < 0.95f ? " (night)" : " (day)")
+        lines.Add("time of day " + day.timeOfDay.ToString("0.00") + (day.timeOfDay > 0.51f && day.timeOfDay < 0.95f ? " (night)" : " (day)")
             + ", ambient " + RenderSettings.ambientLight);
         lines.Add("ship: furnace " + (Ship.instance.furnaceOn ? "on" : "off"));
         AudioSource[] music = MusicManager.instance.GetComponents<AudioSource>();
