@@ -102,7 +102,8 @@ public class CourseTests : GameTest
         player.inventory.GainResource(Collectables.SHIP_FUEL, 1);
         player.inventory.GainResource(Collectables.SPIRIT_DUST_COLLECTED, 7);
         Use(ship.furnaceInteractable);
-        Assert.True(ship.furnaceOn);
+        Assert.True(ship.furnaceOn && ship.shipLight.enabled);
+        Assert.Equal(10f, ship.smoke.emissionRate);
         Assert.Equal(0, player.inventory.GetResourceAmount(Collectables.SHIP_FUEL));
         Assert.Contains("ship: furnace on", Screen());
         Use(door);
@@ -192,12 +193,13 @@ public class CourseTests : GameTest
             MusicManager.instance.PlayerIsInDanger();
             Type("wait 0.1");
         }
-        // combat comes in after 1.5 s, full 2 s later; 3 s after the last danger it begins to go
-        Assert.Contains("music: combat 100%, peace 100%", Screen());
+        // combat comes in after 1.5 s in danger, full 2 s later; the danger falls from 3 s after the
+        // last one, and below half combat fades out over 6 s
+        Assert.Contains("music: combat 01_florid_vale_combat 100%, peace 01_florid_vale_peace 100%", Screen());
         Type("wait 5");
-        Assert.Contains("music: combat 100%", Screen());
+        Assert.Contains("_combat 100%", Screen());
         Type("wait 9");
-        Assert.Contains("music: combat 0%, peace 100%", Screen());
+        Assert.Contains("_combat 0%, peace 01_florid_vale_peace 100%", Screen());
         Assert.Empty(EngineHost.exceptions);
     }
 

@@ -109,7 +109,8 @@ public static partial class Scenes
             + ", ambient " + RenderSettings.ambientLight);
         lines.Add("ship: furnace " + (Ship.instance.furnaceOn ? "on" : "off"));
         AudioSource[] music = MusicManager.instance.GetComponents<AudioSource>();
-        lines.Add("music: combat " + Mathf.RoundToInt(music[0].volume * 100f) + "%, peace " + Mathf.RoundToInt(music[1].volume * 100f) + "%");
+        System.Func<AudioSource, string> track = a => a.clip.name.Substring(a.clip.name.LastIndexOf('/') + 1) + " " + Mathf.RoundToInt(a.volume * 100f) + "%";
+        lines.Add("music: combat " + track(music[0]) + ", peace " + track(music[1]));
         bool got;
         string[] achieved = System.Enum.GetNames(typeof(Achievement)).Where(a => SteamUserStats.GetAchievement(a, out got) && got).ToArray();
         string[] kept = System.Enum.GetNames(typeof(SteamStatID)).Select(s => { int v; SteamUserStats.GetStat(s, out v); return s + " " + v; }).ToArray();
