@@ -169,7 +169,7 @@ public class CourseTests : GameTest
         Assert.Contains(" (night)", Screen());
         Assert.True(RenderSettings.ambientLight.grayscale < day.grayscale / 3f, RenderSettings.ambientLight + " by day " + day);
 
-        // hidden in the ship the night passes: morning, the player back on the deck, hungry
+        // hidden in the ship the night passes: morning, the player dropped back on the deck, hungry
         player.EatItem(player.inventory.GetResource(Collectables.RYE));
         Use(hatch);
         Assert.True(ArgonMain.instance.hiding);
@@ -178,7 +178,8 @@ public class CourseTests : GameTest
         Assert.InRange(TimeOfDay.instance.timeOfDay, 0.01f, 0.02f);
         Assert.Contains(" (day)", Screen());
         Assert.True(player.gameObject.activeInHierarchy);
-        Assert.True(Vector3.Distance(player.transform.position, ship.hidingPoint.transform.position) < 2f);
+        Assert.True(player.fpsMovement.touchingGround);
+        Assert.InRange(player.transform.position.y - ship.spawnPoint.transform.position.y, 0f, 2f);
         Assert.Null(player.stomach.item);
         Assert.Empty(EngineHost.exceptions);
     }
@@ -217,4 +218,5 @@ public class CourseTests : GameTest
         Assert.Contains("steam: achievements STARVING; stats NUM_WINS 0, NUM_DEATHS 0, FOOD_EATEN 1", Screen());
         Assert.Empty(EngineHost.exceptions);
     }
+
 }

@@ -84,7 +84,8 @@ public static partial class Scenes
         ship.hidingMotwort = Child("HidingMotwort", ship.animationRoot).gameObject;
         ship.furnaceInteractable = Child("Furnace", ship.animationRoot).gameObject.AddComponent<InteractableItem>();
         ship.spawnPoint = Child("SpawnPoint", ship.animationRoot, new Vector3(0f, 2f, 0f)).gameObject;
-        ship.hidingPoint = Child("HidingPoint", ship.animationRoot, new Vector3(0f, 1f, -2f)).gameObject;
+        // The player hidden here "reappears above ship" seconds later, where the deck may have bobbed 4 up.
+        ship.hidingPoint = Child("HidingPoint", ship.animationRoot, new Vector3(0f, 8f, -2f)).gameObject;
         var particles = Child("Particles", ship.animationRoot).gameObject;
         particles.AddComponent<ParticleSystem>();
         particles.AddComponent<FadeOffParticles>();
