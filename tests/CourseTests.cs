@@ -131,12 +131,18 @@ public class CourseTests : GameTest
     }
 
     [Fact]
-    public void AfterTheLastBiomeTheLevelCompleteScreenGoesToTheEnd()
+    public void AfterTheLastBiomeTheLevelCompleteScreenGoesToTheEndingWithTheTotals()
     {
         Level(Biome.Labels.Length - 1);
+        player.inventory.GainResource(Collectables.SPIRIT_DUST_COLLECTED, 7);
         ArgonMain.instance.levelComplete = true;
         Type("wait 7", "key E", "wait 1");
         Assert.Equal("end_cutscene", EngineHost.currentScene);
+        // past the story, the ending's numbers are the save's totals, this level's counted in
+        Type("key Return", "key Return", "key Return", "wait 7");
+        Assert.Contains("\"Spirit Dust\"", Screen());
+        Assert.Contains("\"x7\"", Screen());
+        Assert.Contains("\"Final Score: 700\"", Screen());
         Assert.Empty(EngineHost.exceptions);
     }
 
