@@ -44,9 +44,10 @@ public static class QuestPrefabs
         EngineHost.RegisterAsset("voxels/temples/silken_web_castle", Model(4, 0, 26, (x, y, z) => Vox.mat.BRICK));
         EngineHost.RegisterAsset("voxels/temples/horik_sarcophagus", Model(4, 0, 24, (x, y, z) => Vox.mat.SANDSTONE));
         EngineHost.RegisterAsset("voxels/temples/pazuzu_tree_house_temple", Model(4, 0, 91, (x, y, z) => Vox.mat.WOOD));
-        // stamped 200 above the ground: a stump down to it, its top wide enough for the circle at (-19, 17, -1)
-        EngineHost.RegisterAsset("voxels/gasping_burrows/prime_torment_castle", Model(20, -200, 16,
-            (x, y, z) => x * x + z * z <= (y < 0 ? 36 : 400) ? Vox.mat.DARK_WOOD : Vox.mat.AIR));
+        // stamped 200 above the ground: a stump down to it, its top wide enough for the circle at (-19, 17, -1),
+        // and under the top a hall (a hole in its roof) whose floor holds the key point (0, 3, 0)
+        EngineHost.RegisterAsset("voxels/gasping_burrows/prime_torment_castle", Model(20, -200, 16, (x, y, z) =>
+            x * x + z * z > (y < 0 ? 36 : 400) || (y >= 3 && x * x + z * z <= (y <= 12 ? 225 : 4)) ? Vox.mat.AIR : Vox.mat.DARK_WOOD));
         // stamped 120 above the water line: a hill up to it with the bile's chamber at (0, -102, 0) and a
         // tunnel out to +x, its top wide enough for the key points at 11 above
         EngineHost.RegisterAsset("voxels/mottled_slag/spirit_trees/mottled_slag_spirit_tree_02", Model(8, -120, 10,
