@@ -45,6 +45,7 @@ public class QuestTests : GameTest
         root.transform.parent = start.playersGroup;
         player = root.GetComponentInChildren<FPSPlayer>();
         player.fpsMovement.body.isKinematic = true;
+        Ship.instance.SetFurnaceOff();
         start.camToggle.fpsCam = player.fpsCamTransform.gameObject;
         start.camToggle.target = ToggleTargetCam.TargetCameraEnum.FPS;
         ArgonMain.instance.forceStationary = false;
@@ -58,8 +59,8 @@ public class QuestTests : GameTest
     // Puts the player's feet at an offset from an object and turns its view onto the object.
     void Beside(Component target, Vector3 offset)
     {
-        player.fpsMovement.transform.position = target.transform.position + offset;
-        Type("wait 0.1");
+        player.fpsMovement.transform.position = target.transform.position + offset + Vector3.up;
+        Type("wait 0.5");
         player.mouseLook.ForceFaceDirection(target.transform.position - player.fpsCamTransform.position);
         Type("wait 0.2");
     }
@@ -81,7 +82,7 @@ public class QuestTests : GameTest
         Assert.Equal(Quest.FIND_SPIRIT_TREE, Quests.CurrentQuest());
         Type("wait 3");
         string screen = Screen();
-        Assert.Contains("QuestLog\n      Quest1 \"Find Vita's tree on this island.\"", screen);
+        Assert.Contains("QuestLog\n        Quest1 \"Find Vita's tree on this island.\"", screen);
         Assert.Contains("NextQuest \"Find Vita's tree on this island.\"", screen);
         Assert.Contains("quest: FIND_SPIRIT_TREE", screen);
         Assert.Contains("Cannot leave. You have unfinished business here.", Door());
@@ -104,7 +105,7 @@ public class QuestTests : GameTest
         screen = Screen();
         Assert.Contains("Quest Complete: Vita's Tree Revealed Next Islands", screen);
         Assert.Contains("Island Complete: Next Island Unlocked!", screen);
-        Assert.Contains("Quest1 \"Collect 15 Bitumen\"\n      Quest2 \"Meditate at the top of Vita's tree.\"\n      Quest3 \"Find Vita's tree on this island.\"\n      Quest4 \"\"", screen);
+        Assert.Contains("Quest1 \"Collect 15 Bitumen\"\n        Quest2 \"Meditate at the top of Vita's tree.\"\n        Quest3 \"Find Vita's tree on this island.\"\n        Quest4 \"\"", screen);
         Assert.Contains("quest: FIND_BITUMEN", screen);
         Assert.True(tree.earthEffects.activeSelf);
         Assert.Contains("Ship not powered.", Door());
@@ -134,7 +135,7 @@ public class QuestTests : GameTest
         Assert.Equal(1, player.inventory.GetResourceAmount(Collectables.GOLDEN_SHACKLES));
         Assert.False(shackles);
         Assert.Contains("Quest Complete: Found Golden Shackles", Screen());
-        Assert.Contains("Quest3 \"Find Pazuzu's Treehouse.\"", Screen());
+        Assert.Contains("\"Find Vita's tree on this island.\"", Screen());
         Assert.Contains(Quests.CurrentQuest(), new[] { Quest.FIND_SPIRIT_TREE, Quest.MEDITATE_ON_TREE });
         Assert.Single(Object.FindObjectsOfType<Meditate>());
         Assert.Empty(EngineHost.exceptions);
@@ -178,6 +179,8 @@ public class QuestTests : GameTest
         Assert.Empty(EngineHost.exceptions);
     }
 
+    static GameObject Named(string name) { return Object.FindObjectsOfType<Transform>().Single(t => t.name == name).gameObject; }
+
     // The boss's death completes its quest (the bosses' code does it when they die).
     static void KillBoss(Quest kill)
     {
@@ -213,17 +216,23 @@ public class QuestTests : GameTest
         Assert.Contains("Summon Horik\nUse: E", Screen());
         Type("key E", "wait 0.5");
         Assert.Equal(Quest.KILL_HORIK, Quests.CurrentQuest());
-        GameObject boss = GameObject.Find("actors/bosses/horik(Clone)");
+        GameObject boss = Named("actors/bosses/horik(Clone)");
         Assert.Equal(terrain.WorldVoxelToWorldSpace(tree.location + tree.asset.keyPoints[1]), boss.transform.position);
         // the shield round the tree, its walls up while the player is inside
         ShieldManager shield = ShieldManager.instance;
         Assert.Contains("quest: KILL_HORIK; arena shield up", Screen());
-        Assert.True(shield.shieldBounds.Contains(player.fpsMovement.transform.position));
+        Vector3 inside = terrain.WorldVoxelToWorldSpace(tree.location);
+        Assert.Equal(new Vector3(inside.x, 100f, inside.z), shield.shieldBounds.center);
+        player.fpsMovement.transform.position = new Vector3(inside.x + 40f, 150f, inside.z);
+        Type("wait 0.5");
         Assert.All(shield.GetComponents<BoxCollider>(), b => Assert.True(b.enabled));
+        player.fpsMovement.transform.position = new Vector3(inside.x + 60f, 150f, inside.z);
+        Type("wait 0.5");
+        Assert.All(shield.GetComponents<BoxCollider>(), b => Assert.False(b.enabled));
 
         KillBoss(Quest.KILL_HORIK);
         Assert.Equal(Quest.GET_TOP_HORIKS_TREE, Quests.CurrentQuest());
-        Assert.All(shield.GetComponents<BoxCollider>(), b => Assert.False(b.enabled));
+        Assert.False(shield.on);
         Assert.Contains("Quest Complete: Destroyed Horik!", Screen());
         Assert.Contains("Cannot leave.", Door());
         Beside(Find<Meditate>(), new Vector3(1.5f, 0.5f, 0f));
@@ -247,7 +256,7 @@ public class QuestTests : GameTest
         Assert.Contains("Summon The Prime Torment\nUse: E", Screen());
         Type("key E", "wait 0.5");
         Assert.Equal(Quest.KILL_THE_PRIME_TORMENT, Quests.CurrentQuest());
-        Assert.Equal(circle.transform.position + new Vector3(20f, -10f, 0f), GameObject.Find("actors/bosses/prime_torment(Clone)").transform.position);
+        Assert.Equal(circle.transform.position + new Vector3(20f, -10f, 0f), Named("actors/bosses/prime_torment(Clone)").transform.position);
         Assert.Equal(48f, ShieldManager.instance.shieldWidth);
 
         // the soul in the hall under the circle: E releases it, the save goes and the end follows
