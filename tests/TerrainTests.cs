@@ -50,10 +50,13 @@ public class TerrainTests : GameTest
         Assert.Contains("Terrain Manager using seed: " + terrain.seed, log.ToString());
         Assert.DoesNotContain("Exception", log.ToString());
 
-        // ground in every column, natural materials on top, sand at and under the water line
+        // ground in every column, natural materials on top (but where a landmark stands), sand at and under the water line
+        var landmarks = new HashSet<(int, int)>(terrain.currentBiome.assets.landmarks.SelectMany(l => l.voxelModel.voxels.Select(
+            v => (l.location.x + l.offset.x + v.pos.x, l.location.z + l.offset.z + v.pos.z))));
         for (int x = 0; x < 96; x++)
             for (int z = 0; z < 96; z++)
             {
+                if (landmarks.Contains((x, z))) continue;
                 int top = Top(terrain, x, z);
                 byte m = Raw(terrain, new IntVec3(x, top, z));
                 Assert.True(top > 0 && Vox.ground[m], "column " + x + "," + z);
