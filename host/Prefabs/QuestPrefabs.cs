@@ -160,6 +160,25 @@ public static class QuestPrefabs
         });
     }
 
+    // The wall of spinning rows that Horik and the Prime Torment bring down from the arena shield's top
+    // (their `doomWall`): built under the boss's prefab by the bosses' issue. Its rows burn the player
+    // they touch.
+    public static DoomWall DoomWall(Transform boss)
+    {
+        var g = Child("DoomWall", boss.gameObject).gameObject;
+        var wall = g.AddComponent<DoomWall>();
+        wall.wallTransform = Child("Wall", g);
+        wall.loopSourceObj = Child("LoopSource", g).gameObject;
+        wall.wallLoop = EngineHost.Clip("sounds/quests/doom_wall_loop", 6f); // art
+        wall.rowPrefab = EngineHost.Prefab("doom_wall_row", row =>
+        {
+            row.SetActive(false);
+            row.AddComponent<BoxCollider>().isTrigger = true;
+            row.AddComponent<KillOnTouch>();
+        });
+        return wall;
+    }
+
     public static GameObject TormentedSoul()
     {
         return EngineHost.Prefab("tormented_soul", g =>
