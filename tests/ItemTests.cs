@@ -17,7 +17,7 @@ public class ItemTests : GameTest
 
     PlayerInventory Inventory { get { return player.inventory; } }
 
-    /// A new game's save (set up further by the test), the level loaded, the ground flat, and the
+    /// A new game's save (set up further by the test), the level loaded, the ground flat and bare, and the
     /// player put in at (8, 21, 8) facing north, as LevelStartingOnShip puts it on the deck.
     void Level(System.Action<SaveLoad> save = null)
     {
@@ -41,7 +41,12 @@ public class ItemTests : GameTest
             for (int z = 0; z < 32; z++)
                 for (int y = 1; y < 256; y++)
                     voxels.SetVoxel(new IntVec3(x, y, z), (byte)(y < 20 ? Vox.mat.GRASS : Vox.mat.AIR));
+        // the top marked as the surface, for the collision boxes round the loot
+        for (int x = 0; x < 32; x++)
+            for (int z = 0; z < 32; z++) voxels.EditVoxel(new IntVec3(x, 19, z), (byte)Vox.mat.GRASS);
 
+        // and bare: what the terrain seeded stood on the ground that is gone
+        foreach (Transform seeded in GameObject.Find("/PREFABS").transform) Object.Destroy(seeded.gameObject);
         Object.Destroy(start);
         start.shipRoot.position = ship;
         var root = (GameObject)Object.Instantiate(start.playerPrefab, new Vector3(8f, 20f, 8f), Quaternion.identity);
@@ -70,14 +75,14 @@ public class ItemTests : GameTest
     {
         Level();
         // a cob ahead on the ground, a little below the eyes: in view
-        Put("terrain_prefabs/static/ripe_cob_prefab", new Vector3(8.5f, 20f, 10.5f));
+        var cob = Put("terrain_prefabs/static/ripe_cob_prefab", new Vector3(8.5f, 20f, 10.5f));
         Type("mouse 0 -60", "wait 0.3");
         Assert.Contains("ripe cob\nUse: E / None\nCollect: R / None", Screen());
         // E eats it: it flies to the view, fills the stomach and goes
         Type("key E", "wait 0.5");
         Assert.Equal(Collectables.RIPE_COB, player.stomach.item.type);
         Assert.Equal(0, Inventory.GetResourceAmount(Collectables.RIPE_COB));
-        Assert.Empty(GameObject.Find("/PREFABS").GetComponentsInChildren<CollectableItem>());
+        Assert.False(cob);
 
         // R stores the next one, and the notification names it
         Put("terrain_prefabs/static/ripe_cob_prefab", new Vector3(8.5f, 20f, 10.5f));
@@ -87,11 +92,42 @@ public class ItemTests : GameTest
 
         // with the store full, collecting is refused and the cob stays, ready again
         Inventory.SetResourceAmount(Collectables.RIPE_COB, Inventory.GetResourceMax(Collectables.RIPE_COB));
-        Put("terrain_prefabs/static/ripe_cob_prefab", new Vector3(8.5f, 20f, 10.5f));
+        cob = Put("terrain_prefabs/static/ripe_cob_prefab", new Vector3(8.5f, 20f, 10.5f));
         Type("wait 0.2", "key R", "wait 0.5");
         Assert.Contains("\"I can't carry anymore Ripe Cobs\"", Screen());
-        Assert.Single(GameObject.Find("/PREFABS").GetComponentsInChildren<CollectableItem>());
+        Assert.True(cob && cob.transform.position == new Vector3(8.5f, 20f, 10.5f));
         Assert.Contains("Collect: R", Screen());
+        Assert.Empty(EngineHost.exceptions);
+    }
+
+    [Fact]
+    public void AChestOpensWithUseAndSpraysLootThatIsPickedUpByWalkingIntoIt()
+    {
+        Level(save => save.SetInt("VITAL_TWIG", 0));
+        // the treasure seed, as TerrainBlocksOfInterest puts it on a marker block, becomes a chest
+        Put("terrain_prefabs/actors/random_treasure_seed", new Vector3(8.5f, 20f, 12.5f));
+        Type("mouse 0 -36", "wait 0.3");
+        Assert.Contains("Treasure Chest\nUse: E", Screen());
+        int dust = Inventory.GetResourceAmount(Collectables.SPIRIT_DUST);
+        // a second press finds it open: one spray
+        Type("key E", "key E", "key S 0.5", "wait 2.5");
+        // (stepped back out of their reach) the twig comes first while the player has none; the rest
+        // lie round the chest
+        var loot = ObjectPool.instance.activeGrp.GetComponentsInChildren<CollectableItem>();
+        Assert.Single(loot, l => l.type == Collectables.VITAL_TWIG);
+        Assert.All(loot, l => Assert.InRange(l.transform.position.y, 19.9f, 21f));
+
+        // walking to the twig (the view faces north: W is +z, D is +x) picks it up on the way
+        var twig = loot.First(l => l.type == Collectables.VITAL_TWIG).transform;
+        for (int i = 0; i < 100 && twig.gameObject.activeInHierarchy && twig.parent == ObjectPool.instance.activeGrp.transform; i++)
+        {
+            Vector3 d = twig.position - player.transform.position;
+            Type(Mathf.Abs(d.x) > Mathf.Abs(d.z) ? (d.x > 0 ? "key D 0.1" : "key A 0.1") : (d.z > 0 ? "key W 0.1" : "key S 0.1"));
+        }
+        Type("wait 0.5");
+        Assert.Equal(1, Inventory.GetResourceAmount(Collectables.VITAL_TWIG));
+        Type("wait 1");
+        Assert.Contains("\"+1 Vital Twig\"", Screen());
         Assert.Empty(EngineHost.exceptions);
     }
 }

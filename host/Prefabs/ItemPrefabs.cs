@@ -52,7 +52,7 @@ public static class ItemPrefabs
                 item.collectedClip = EngineHost.Clip("sounds/items/collect_loot", 0.3f); // art
                 var interact = p.GetComponent<InteractableItem>();
                 interact.autoInteract = true;
-                interact.interactDistance = 1.5f;
+                interact.interactDistance = 2.5f;
             }));
 
         var chest = EngineHost.Prefab("treasure_chest", p =>
