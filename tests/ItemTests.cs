@@ -130,4 +130,35 @@ public class ItemTests : GameTest
         Assert.Contains("\"+1 Vital Twig\"", Screen());
         Assert.Empty(EngineHost.exceptions);
     }
+
+    [Fact]
+    public void TheCraftingScreenCraftsARecipeWithEnoughInputsAndShowsWhatIsShort()
+    {
+        Level(save => { save.SetInt("DIAMOND_SHARD", 25); save.SetInt("SPIRIT_DUST", 30); });
+        Type("key Tab", "wait 0.5");
+        Assert.Contains("crafting tab: Inventory", Screen());
+        Assert.Contains("inventory: Diamond Shard 25, Diamond 1, Radiant Stalk 1, Mana Charge 200, Spirit Dust 30", Screen());
+        Assert.Contains("ItemLabel \"Diamond Shard\"", Screen());
+
+        // E on the shards goes to their recipes, E on the first asks, Return crafts: 20 shards and 20 dust make a diamond
+        Type("key E", "wait 0.3");
+        Assert.Contains("Warning \"x20 Diamond Shard + x20 Spirit Dust makes x1 Diamond\"", Screen());
+        Type("key E", "wait 0.3");
+        Assert.Contains("\"Craft x1 Diamond?\"", Screen());
+        Type("key Return", "wait 0.5");
+        Assert.Contains("inventory: Diamond Shard 5, Diamond 2, Radiant Stalk 1, Mana Charge 200, Spirit Dust 10", Screen());
+        Assert.Contains("\"Crafted 1 Diamond\"", Screen());
+
+        // again: five shards are short, so the recipe tells it and E does not ask
+        Type("key E", "wait 0.3", "key E", "wait 0.3");
+        Assert.Contains("Warning \"Not enough materials! \n\n5 / 20 Diamond Shard\n10 / 20 Spirit Dust\"", Screen());
+        Assert.DoesNotContain("Craft x1 Diamond?", Screen());
+        Assert.Equal(5, Inventory.GetResourceAmount(Collectables.DIAMOND_SHARD));
+
+        // Escape goes back to the grid, Tab closes the screen
+        Type("key Escape", "wait 0.5", "key Tab", "wait 0.3");
+        Assert.False(ArgonMain.instance.craftingPanel.activeSelf);
+        Assert.Equal(1f, Time.timeScale);
+        Assert.Empty(EngineHost.exceptions);
+    }
 }
