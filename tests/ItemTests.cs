@@ -161,4 +161,34 @@ public class ItemTests : GameTest
         Assert.Equal(1f, Time.timeScale);
         Assert.Empty(EngineHost.exceptions);
     }
+
+    [Fact]
+    public void TheTabsShowTheCharacterAndTheSpellBookWhereAnImbuedGemRaisesASpell()
+    {
+        Level(save => { save.SetInt("IMBUED_DIAMOND", 1); save.SetInt("AMULET_SPEED", 1); });
+        Type("key Tab", "wait 0.3", "key X", "wait 0.3", "key X", "wait 0.3");
+        Assert.Contains("crafting tab: Character", Screen());
+        Assert.Contains("ItemLabel \"Amulet of Protection\"", Screen());
+        Type("key RightArrow", "wait 0.3");
+        Assert.Contains("ItemLabel \"Amulet of Speed\"", Screen());
+        Assert.Contains("character: Amulet of Speed, Hungry", Screen());
+
+        // the spell book: Seekers want the Vital Twig, and Return on them is refused
+        Type("key X", "wait 0.3", "key DownArrow", "wait 0.3");
+        Assert.Contains("selected: Seekers", Screen());
+        Assert.Contains("Instructions \"Spell requires Vital Twig wand.\"", Screen());
+        Type("key Return", "wait 0.3");
+        Assert.DoesNotContain("ConfirmSpell", Screen());
+
+        // Spark Shot takes the imbued diamond, after asking, and rises to level 2 in the save
+        Type("key UpArrow", "wait 0.3", "key Return", "wait 0.3");
+        Assert.Contains("\"Assign an Imbued Diamond to Spark Shot Spell?\"", Screen());
+        Type("key Return", "wait 0.5");
+        Assert.Contains("SpellName \"Spark Shot 2\"", Screen());
+        Assert.Equal(2, SaveLoad.instance.GetInt("spark_shot_level"));
+        Assert.Equal(0, Inventory.GetResourceAmount(Collectables.IMBUED_DIAMOND));
+        Assert.Contains("\"I assigned my Imbued Diamond to Spark Shot!\"", Screen());
+        Assert.Contains("Instructions \"Requires an Imbued Diamond.\"", Screen());
+        Assert.Empty(EngineHost.exceptions);
+    }
 }

@@ -250,6 +250,9 @@ public static partial class Scenes
                     .Select(c => c.resource.label + " " + c.resource.amount)));
                 lines.Add("inventory cell: " + (ui.lastSelectedItem + 1) + " of " + cells.Length);
             }
+            if (ui.currentTab == 2)
+                lines.Add("character: " + string.Join(", ", ui.tabPanels[2].GetComponentsInChildren<CharacterItemUI>()
+                    .Where(c => c.resource != null && c.resource.amount > 0).Select(c => c.resource.label)));
             if (ui.currentTab == 1)
             {
                 var viewer = ui.tabPanels[1].GetComponent<MapViewer>();
