@@ -191,4 +191,26 @@ public class ItemTests : GameTest
         Assert.Contains("Instructions \"Requires an Imbued Diamond.\"", Screen());
         Assert.Empty(EngineHost.exceptions);
     }
+
+    [Fact]
+    public void MShowsTheMapWithTheExploredAreaAndThePlayersPlace()
+    {
+        Level();
+        // the one-chunk world is 32 fog cells across, the map 512 units: the player at (8, 8) is 128 along
+        Type("key M", "wait 0.3");
+        Assert.Contains("crafting tab: Map", Screen());
+        Assert.Contains("map: explored 21 of 1024 cells; player at (-128, 128) of 512, turned 90", Screen());
+
+        // M closes it; ten units east, the map shows the player there and more explored
+        Type("wait 0.5", "key M", "wait 0.3");
+        Assert.False(ArgonMain.instance.craftingPanel.activeSelf);
+        Type("key D 1.5", "wait 0.5", "key M", "wait 0.3");
+        Assert.InRange(player.transform.position.x, 12f, 24f);
+        string map = Screen().Split('\n').Single(l => l.StartsWith("map: "));
+        int explored = int.Parse(map.Split(' ')[2]);
+        Assert.InRange(explored, 22, 200);
+        Vector3 at = player.transform.position / 32f * 512f;
+        Assert.Contains("player at (" + (-at.z).ToString("0") + ", " + at.x.ToString("0") + ")", map);
+        Assert.Empty(EngineHost.exceptions);
+    }
 }
