@@ -213,4 +213,32 @@ public class ItemTests : GameTest
         Assert.Contains("player at (" + (-at.z).ToString("0") + ", " + at.x.ToString("0") + ")", map);
         Assert.Empty(EngineHost.exceptions);
     }
+
+    [Fact]
+    public void TheHudShowsTheCompassTheDustCountAndThePain()
+    {
+        Level();
+        // the strip moves a 2048th of a turn a degree, from 120 at north
+        Type("mouse 90 0", "wait 0.5");
+        float heading = Camera.main.transform.eulerAngles.y;
+        Assert.InRange(heading, 10f, 170f);
+        Assert.Contains("HUD compass: heading " + Mathf.RoundToInt(heading) + ", strip at " + (heading / 360f * -2048f + 120f).ToString("0"), Screen());
+
+        // the dust count rises two a second (the first step at once) towards what the inventory holds
+        Inventory.GainResource(Collectables.SPIRIT_DUST, 5);
+        Type("wait 0.75");
+        Assert.Contains("SpiritDust \"2\"", Screen());
+        Type("wait 2");
+        Assert.Contains("SpiritDust \"5\"", Screen());
+
+        // a hit shows the pain; below 25 health the low-health overlay is half up, below 10 whole
+        DamageManager.instance.DamagePlayers(player.transform.position, new Damage(80f, DamageType.FIRE), 2f, false);
+        Type("wait 0.1");
+        Assert.Contains("; pain ", Screen());
+        Assert.Contains("; low health 0.50", Screen());
+        DamageManager.instance.DamagePlayers(player.transform.position, new Damage(12f, DamageType.FIRE), 2f, false);
+        Type("wait 0.1");
+        Assert.Contains("; low health 1.00", Screen());
+        Assert.Empty(EngineHost.exceptions);
+    }
 }

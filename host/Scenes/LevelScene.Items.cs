@@ -268,7 +268,7 @@ public static partial class Scenes
         ArgonHUD hud = ArgonHUD.instance;
         if (hud == null || !hud.hudPanel.activeInHierarchy) return;
         var compass = hud.hudPanel.GetComponentInChildren<GameCompass>();
-        string line = "HUD: heading " + Mathf.RoundToInt(compass.playerObject.eulerAngles.y) + ", compass strip at "
+        string line = "HUD compass: heading " + Mathf.RoundToInt(compass.playerObject.eulerAngles.y) + ", strip at "
             + compass.rotationObject.anchoredPosition.x.ToString("0");
         if (hud.targetHealthBarBg.activeSelf)
             line += "; target " + hud.currentTarget.name + " " + Mathf.RoundToInt(100f * hud.currentTarget.damageable.hitPoints / hud.currentTarget.damageable.maxHitPoints) + "%";
