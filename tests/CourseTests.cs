@@ -147,7 +147,8 @@ public class CourseTests : GameTest
         Assert.DoesNotContain("Florid Vale", Screen());
         Type("wait 1.2");
         Assert.Contains("\"Florid Vale\nTraveling to the Florid Peak\"", Screen());
-        Assert.Equal(Quest.FIND_SPIRIT_TREE, QuestManager.instance.CurrentQuest());
+        // (on a world of one chunk the tree is within the 45 that find it, so it may be found at once)
+        Assert.Contains(QuestManager.instance.CurrentQuest(), new[] { Quest.FIND_SPIRIT_TREE, Quest.MEDITATE_ON_TREE });
         Type("wait 7");
         Assert.DoesNotContain("Florid Vale", Screen());
         Assert.Empty(EngineHost.exceptions);
