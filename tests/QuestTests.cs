@@ -107,6 +107,7 @@ public class QuestTests : GameTest
         Assert.Contains("Island Complete: Next Island Unlocked!", screen);
         Assert.Contains("Quest1 \"Collect 15 Bitumen\"\n        Quest2 \"Meditate at the top of Vita's tree.\"\n        Quest3 \"Find Vita's tree on this island.\"\n        Quest4 \"\"", screen);
         Assert.Contains("quest: FIND_BITUMEN", screen);
+        Assert.Contains("steam: achievements GURU;", screen);
         Assert.True(tree.earthEffects.activeSelf);
         Assert.Contains("Ship not powered.", Door());
         Assert.Empty(EngineHost.exceptions);
@@ -234,6 +235,7 @@ public class QuestTests : GameTest
         Assert.Equal(Quest.GET_TOP_HORIKS_TREE, Quests.CurrentQuest());
         Assert.False(shield.on);
         Assert.Contains("Quest Complete: Destroyed Horik!", Screen());
+        Assert.Contains("steam: achievements KING_KILLER;", Screen());
         Assert.Contains("Cannot leave.", Door());
         Beside(Find<Meditate>(), new Vector3(1.5f, 0.5f, 0f));
         Type("key E", "wait 0.5");
