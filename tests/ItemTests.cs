@@ -77,7 +77,7 @@ public class ItemTests : GameTest
         // a cob ahead on the ground, a little below the eyes: in view
         var cob = Put("terrain_prefabs/static/ripe_cob_prefab", new Vector3(8.5f, 20f, 10.5f));
         Type("mouse 0 -60", "wait 0.3");
-        Assert.Contains("ripe cob\nUse: E / None\nCollect: R / None", Screen());
+        Assert.Contains("\"Ripe Cob\nUse: E / None\nCollect: R / None\"", Screen());
         // E eats it: it flies to the view, fills the stomach and goes
         Type("key E", "wait 0.5");
         Assert.Equal(Collectables.RIPE_COB, player.stomach.item.type);
@@ -215,7 +215,7 @@ public class ItemTests : GameTest
     }
 
     [Fact]
-    public void TheHudShowsTheCompassTheDustCountAndThePain()
+    public void TheHudShowsTheCompassAndThePainAndTheCraftingScreenTheDustCount()
     {
         Level();
         // the strip moves a 2048th of a turn a degree, from 120 at north
@@ -224,12 +224,16 @@ public class ItemTests : GameTest
         Assert.InRange(heading, 10f, 170f);
         Assert.Contains("HUD compass: heading " + Mathf.RoundToInt(heading) + ", strip at " + (heading / 360f * -2048f + 120f).ToString("0"), Screen());
 
-        // the dust count rises two a second (the first step at once) towards what the inventory holds
+        // over the crafting tabs, the dust count rises two a second (the first step at once) towards
+        // what the inventory holds
+        Type("key Tab", "wait 0.3");
+        Assert.Contains("SpiritDust \"0\"", Screen());
         Inventory.GainResource(Collectables.SPIRIT_DUST, 5);
         Type("wait 0.75");
         Assert.Contains("SpiritDust \"2\"", Screen());
         Type("wait 2");
         Assert.Contains("SpiritDust \"5\"", Screen());
+        Type("key Tab", "wait 0.3");
 
         // a hit shows the pain; below 25 health the low-health overlay is half up, below 10 whole
         DamageManager.instance.DamagePlayers(player.transform.position, new Damage(80f, DamageType.FIRE), 2f, false);

@@ -6,13 +6,14 @@ using UnityEngine;
 
 public static class ItemPrefabs
 {
-    // The terrain's food seeds and the item each holds.
-    static readonly (string name, Collectables type)[] food = {
-        ("scorched_peppers", Collectables.SCORCHED_PEPPER), ("ripe_cob", Collectables.RIPE_COB),
-        ("juicy_root", Collectables.JUICY_ROOT), ("squash", Collectables.SQUASH),
-        ("puffed_beans", Collectables.PUFFED_BEANS), ("lucent_cherry", Collectables.LUCENT_CHERRY),
-        ("wild_bulb", Collectables.WILD_BULB), ("rye", Collectables.RYE), ("peppy_acorn", Collectables.PEPPY_ACORN),
-        ("blood_cap", Collectables.BLOODCAP), ("briny_moss", Collectables.BRINY_MOSS), ("gurgleweed", Collectables.GURGLEWEED) };
+    // The terrain's food seeds, the item each holds and the name it shows (the inventory's label).
+    static readonly (string name, Collectables type, string label)[] food = {
+        ("scorched_peppers", Collectables.SCORCHED_PEPPER, "Scorched Peppers"), ("ripe_cob", Collectables.RIPE_COB, "Ripe Cob"),
+        ("juicy_root", Collectables.JUICY_ROOT, "Juicy Root"), ("squash", Collectables.SQUASH, "Squash"),
+        ("puffed_beans", Collectables.PUFFED_BEANS, "Puffed Beans"), ("lucent_cherry", Collectables.LUCENT_CHERRY, "Lucent Cherry"),
+        ("wild_bulb", Collectables.WILD_BULB, "Wild Bulb"), ("rye", Collectables.RYE, "Rye Grass"),
+        ("peppy_acorn", Collectables.PEPPY_ACORN, "Peppy Acorn"), ("blood_cap", Collectables.BLOODCAP, "Bloodcap"),
+        ("briny_moss", Collectables.BRINY_MOSS, "Briny Moss"), ("gurgleweed", Collectables.GURGLEWEED, "Gurgleweed") };
 
     // The pooled loot: its pool, the resource path ObjectPool loads and the item it gives.
     static readonly (PooledType pool, string path, Collectables type)[] loot = {
@@ -34,7 +35,7 @@ public static class ItemPrefabs
                 p.AddComponent<ScatteredPrefab>();
                 var item = Pickup(p, f.type, InteractionType.COLLECT_OR_USE);
                 item.collectedClip = EngineHost.Clip("sounds/items/collect_herb", 0.3f); // art
-                p.GetComponent<InteractableItem>().popUpMessage = f.name.Replace('_', ' ');
+                p.GetComponent<InteractableItem>().popUpMessage = f.label;
             }));
 
         foreach (var l in loot)

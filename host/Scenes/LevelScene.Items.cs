@@ -1,7 +1,7 @@
 // The level scene's part for items, which BuildLevel adds after the player: the pickups, loot and
 // chests (host/Prefabs/ItemPrefabs.cs), the interactable panel's text, the crafting screen on
 // ArgonMain's crafting panel with its four tabs (inventory and recipes, map, character, spell book),
-// and the HUD's compass and spirit dust count.
+// and the HUD's compass.
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
@@ -18,14 +18,11 @@ public static partial class Scenes
         var main = GameObject.Find("/ArgonMain").GetComponent<ArgonMain>();
         Label("Text", main.interactablePanel.transform, "");
 
-        // The HUD's compass strip, turned by the view's heading, and the spirit dust count.
+        // The HUD's compass strip, turned by the view's heading.
         Transform hud = main.hudPanel.transform;
         var compass = UI("Compass", hud).AddComponent<GameCompass>();
         compass.playerObject = GameObject.Find("/Main Camera").transform;
         compass.rotationObject = UI("Strip", compass.transform).GetComponent<RectTransform>();
-        var dust = Label("SpiritDust", hud, "0");
-        dust.gameObject.AddComponent<AnimatedNumerals>();
-        dust.gameObject.AddComponent<CollectableAmountText>().type = Collectables.SPIRIT_DUST;
 
         BuildCrafting(main);
     }
@@ -65,6 +62,10 @@ public static partial class Scenes
             EngineHost.Wire(ui.tabTitles[i].gameObject.AddComponent<ArgonClickableButton>().onClick, ui, "SetTab", i);
             ui.tabPanels[i] = UI(craftingTabs[i], ui.craftingView.transform);
         }
+        // the spirit dust count over the tabs
+        var dust = Label("SpiritDust", ui.tabsPanel.transform, "0");
+        dust.gameObject.AddComponent<AnimatedNumerals>();
+        dust.gameObject.AddComponent<CollectableAmountText>().type = Collectables.SPIRIT_DUST;
         ui.confirmClip = EngineHost.Clip("sounds/ui/confirm", 0.3f); // art
         ui.cancelItemClip = EngineHost.Clip("sounds/ui/cancel", 0.3f); // art
         ui.craftedItemClip = EngineHost.Clip("sounds/ui/crafted", 0.5f); // art
