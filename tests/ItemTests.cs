@@ -108,7 +108,6 @@ public class ItemTests : GameTest
         Put("terrain_prefabs/actors/random_treasure_seed", new Vector3(8.5f, 20f, 12.5f));
         Type("mouse 0 -36", "wait 0.3");
         Assert.Contains("Treasure Chest\nUse: E", Screen());
-        int dust = Inventory.GetResourceAmount(Collectables.SPIRIT_DUST);
         // a second press finds it open: one spray
         Type("key E", "key E", "key S 0.5", "wait 2.5");
         // (stepped back out of their reach) the twig comes first while the player has none; the rest
@@ -128,6 +127,28 @@ public class ItemTests : GameTest
         Assert.Equal(1, Inventory.GetResourceAmount(Collectables.VITAL_TWIG));
         Type("wait 1");
         Assert.Contains("\"+1 Vital Twig\"", Screen());
+        Assert.Empty(EngineHost.exceptions);
+    }
+
+    [Fact]
+    public void LootThatCannotBeCarriedIsRefusedOnceEveryThreeSecondsAndGoesBackToThePoolWhenTaken()
+    {
+        Level(save => save.SetInt("SPIRIT_DUST", 999));
+        System.Func<int> refusals = () => Screen().Split('\n').Count(l => l.Contains("\"I can't carry anymore Spirit Dusts\""));
+        // dust handed out by the pool at the player's feet, as SprayLoot hands it out
+        var dust = ObjectPool.instance.GetObjectFromPool(PooledType.SPIRIT_DUST, new Vector3(8.5f, 20.2f, 8.5f), true);
+        Type("wait 1");
+        Assert.Equal(1, refusals());
+        Assert.True(dust.activeInHierarchy);
+        Type("wait 2.5");
+        Assert.Equal(2, refusals());
+
+        // with room in the store it is taken within three seconds and returns to the pool
+        Inventory.SetResourceAmount(Collectables.SPIRIT_DUST, 10);
+        Type("wait 3.5");
+        Assert.Equal(11, Inventory.GetResourceAmount(Collectables.SPIRIT_DUST));
+        Assert.False(dust.activeSelf);
+        Assert.Equal(ObjectPool.instance.inactiveGrp.transform, dust.transform.parent);
         Assert.Empty(EngineHost.exceptions);
     }
 

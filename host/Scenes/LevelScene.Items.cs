@@ -122,7 +122,7 @@ public static partial class Scenes
         ui.instructionsText = Label("Instructions", tab, "");
         ui.useText = Instruction("UseInstruction", tab, "Use");
         ui.useInstruction = ui.useText.gameObject;
-        ui.cancelText = Instruction("CancelInstruction", tab, "Open Crafting");
+        ui.cancelText = Instruction("CancelInstruction", tab, "Cancel");
         ui.cancelInstruction = ui.cancelText.gameObject;
 
         // The confirmations that replace the tabs while they ask.
