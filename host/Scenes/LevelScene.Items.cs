@@ -199,7 +199,7 @@ public static partial class Scenes
         var buttons = new ArgonSelectable[SpellType.NUM_SPELLS];
         for (int i = 0; i < buttons.Length; i++)
         {
-            buttons[i] = Selectable(SpellButtonName(i), spells);
+            buttons[i] = Selectable(SpellType.names[i].Replace(" ", ""), spells);
             var gem = buttons[i].gameObject.AddComponent<AssignImbuedGemButton>();
             gem.spellBook = book;
             gem.spell = new SpellType(i);
@@ -230,8 +230,6 @@ public static partial class Scenes
         book.confirmClip = EngineHost.Clip("sounds/ui/confirm", 0.3f); // art
     }
 
-    static string SpellButtonName(int i) { return SpellType.names[i].Replace(" ", ""); }
-
     // What the item parts show besides their texts: the crafting tab, the inventory's counts and
     // the selected cell, the map's explored share and the player's icon, and the HUD's compass,
     // target bar and pain.
@@ -239,7 +237,6 @@ public static partial class Scenes
     {
         ArgonMain main = ArgonMain.instance;
         if (main == null || main.player == null) return;
-        PlayerInventory inv = main.player.inventory;
         var ui = main.craftingPanel.GetComponent<CraftingUI>();
         if (main.craftingPanel.activeInHierarchy)
         {
@@ -251,9 +248,6 @@ public static partial class Scenes
                     .Select(c => c.resource.label + " " + c.resource.amount)));
                 lines.Add("inventory cell: " + (ui.lastSelectedItem + 1) + " of " + cells.Length);
             }
-            if (ui.currentTab == 2)
-                lines.Add("character: " + string.Join(", ", ui.tabPanels[2].GetComponentsInChildren<CharacterItemUI>()
-                    .Where(c => c.resource != null && c.resource.amount > 0).Select(c => c.resource.label)));
             if (ui.currentTab == 1)
             {
                 var viewer = ui.tabPanels[1].GetComponent<MapViewer>();
@@ -264,6 +258,9 @@ public static partial class Scenes
                     + at.x.ToString("0") + ", " + at.y.ToString("0") + ") of " + viewer.mapRectTransform.sizeDelta.x.ToString("0")
                     + ", turned " + viewer.playerIcon.rotation.eulerAngles.z.ToString("0"));
             }
+            if (ui.currentTab == 2)
+                lines.Add("character: " + string.Join(", ", ui.tabPanels[2].GetComponentsInChildren<CharacterItemUI>()
+                    .Where(c => c.resource != null && c.resource.amount > 0).Select(c => c.resource.label)));
             return;
         }
         ArgonHUD hud = ArgonHUD.instance;
