@@ -77,7 +77,7 @@ public class ItemTests : GameTest
         // a cob ahead on the ground, a little below the eyes: in view
         var cob = Put("terrain_prefabs/static/ripe_cob_prefab", new Vector3(8.5f, 20f, 10.5f));
         Type("mouse 0 -60", "wait 0.3");
-        Assert.Contains("ripe cob\nUse: E / None\nCollect: R / None", Screen());
+        Assert.Contains("\"Ripe Cob\nUse: E / None\nCollect: R / None\"", Screen());
         // E eats it: it flies to the view, fills the stomach and goes
         Type("key E", "wait 0.5");
         Assert.Equal(Collectables.RIPE_COB, player.stomach.item.type);
@@ -108,7 +108,6 @@ public class ItemTests : GameTest
         Put("terrain_prefabs/actors/random_treasure_seed", new Vector3(8.5f, 20f, 12.5f));
         Type("mouse 0 -36", "wait 0.3");
         Assert.Contains("Treasure Chest\nUse: E", Screen());
-        int dust = Inventory.GetResourceAmount(Collectables.SPIRIT_DUST);
         // a second press finds it open: one spray
         Type("key E", "key E", "key S 0.5", "wait 2.5");
         // (stepped back out of their reach) the twig comes first while the player has none; the rest
@@ -128,6 +127,28 @@ public class ItemTests : GameTest
         Assert.Equal(1, Inventory.GetResourceAmount(Collectables.VITAL_TWIG));
         Type("wait 1");
         Assert.Contains("\"+1 Vital Twig\"", Screen());
+        Assert.Empty(EngineHost.exceptions);
+    }
+
+    [Fact]
+    public void LootThatCannotBeCarriedIsRefusedOnceEveryThreeSecondsAndGoesBackToThePoolWhenTaken()
+    {
+        Level(save => save.SetInt("SPIRIT_DUST", 999));
+        System.Func<int> refusals = () => Screen().Split('\n').Count(l => l.Contains("\"I can't carry anymore Spirit Dusts\""));
+        // dust handed out by the pool at the player's feet, as SprayLoot hands it out
+        var dust = ObjectPool.instance.GetObjectFromPool(PooledType.SPIRIT_DUST, new Vector3(8.5f, 20.2f, 8.5f), true);
+        Type("wait 1");
+        Assert.Equal(1, refusals());
+        Assert.True(dust.activeInHierarchy);
+        Type("wait 2.5");
+        Assert.Equal(2, refusals());
+
+        // with room in the store it is taken within three seconds and returns to the pool
+        Inventory.SetResourceAmount(Collectables.SPIRIT_DUST, 10);
+        Type("wait 3.5");
+        Assert.Equal(11, Inventory.GetResourceAmount(Collectables.SPIRIT_DUST));
+        Assert.False(dust.activeSelf);
+        Assert.Equal(ObjectPool.instance.inactiveGrp.transform, dust.transform.parent);
         Assert.Empty(EngineHost.exceptions);
     }
 
@@ -215,7 +236,7 @@ public class ItemTests : GameTest
     }
 
     [Fact]
-    public void TheHudShowsTheCompassTheDustCountAndThePain()
+    public void TheHudShowsTheCompassAndThePainAndTheCraftingScreenTheDustCount()
     {
         Level();
         // the strip moves a 2048th of a turn a degree, from 120 at north
@@ -224,12 +245,16 @@ public class ItemTests : GameTest
         Assert.InRange(heading, 10f, 170f);
         Assert.Contains("HUD compass: heading " + Mathf.RoundToInt(heading) + ", strip at " + (heading / 360f * -2048f + 120f).ToString("0"), Screen());
 
-        // the dust count rises two a second (the first step at once) towards what the inventory holds
+        // over the crafting tabs, the dust count rises two a second (the first step at once) towards
+        // what the inventory holds
+        Type("key Tab", "wait 0.3");
+        Assert.Contains("SpiritDust \"0\"", Screen());
         Inventory.GainResource(Collectables.SPIRIT_DUST, 5);
         Type("wait 0.75");
         Assert.Contains("SpiritDust \"2\"", Screen());
         Type("wait 2");
         Assert.Contains("SpiritDust \"5\"", Screen());
+        Type("key Tab", "wait 0.3");
 
         // a hit shows the pain; below 25 health the low-health overlay is half up, below 10 whole
         DamageManager.instance.DamagePlayers(player.transform.position, new Damage(80f, DamageType.FIRE), 2f, false);

@@ -1,7 +1,7 @@
 // The level scene's part for items, which BuildLevel adds after the player: the pickups, loot and
 // chests (host/Prefabs/ItemPrefabs.cs), the interactable panel's text, the crafting screen on
 // ArgonMain's crafting panel with its four tabs (inventory and recipes, map, character, spell book),
-// and the HUD's compass and spirit dust count.
+// and the HUD's compass.
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
@@ -18,14 +18,11 @@ public static partial class Scenes
         var main = GameObject.Find("/ArgonMain").GetComponent<ArgonMain>();
         Label("Text", main.interactablePanel.transform, "");
 
-        // The HUD's compass strip, turned by the view's heading, and the spirit dust count.
+        // The HUD's compass strip, turned by the view's heading.
         Transform hud = main.hudPanel.transform;
         var compass = UI("Compass", hud).AddComponent<GameCompass>();
         compass.playerObject = GameObject.Find("/Main Camera").transform;
         compass.rotationObject = UI("Strip", compass.transform).GetComponent<RectTransform>();
-        var dust = Label("SpiritDust", hud, "0");
-        dust.gameObject.AddComponent<AnimatedNumerals>();
-        dust.gameObject.AddComponent<CollectableAmountText>().type = Collectables.SPIRIT_DUST;
 
         BuildCrafting(main);
     }
@@ -65,6 +62,10 @@ public static partial class Scenes
             EngineHost.Wire(ui.tabTitles[i].gameObject.AddComponent<ArgonClickableButton>().onClick, ui, "SetTab", i);
             ui.tabPanels[i] = UI(craftingTabs[i], ui.craftingView.transform);
         }
+        // the spirit dust count over the tabs
+        var dust = Label("SpiritDust", ui.tabsPanel.transform, "0");
+        dust.gameObject.AddComponent<AnimatedNumerals>();
+        dust.gameObject.AddComponent<CollectableAmountText>().type = Collectables.SPIRIT_DUST;
         ui.confirmClip = EngineHost.Clip("sounds/ui/confirm", 0.3f); // art
         ui.cancelItemClip = EngineHost.Clip("sounds/ui/cancel", 0.3f); // art
         ui.craftedItemClip = EngineHost.Clip("sounds/ui/crafted", 0.5f); // art
@@ -121,7 +122,7 @@ public static partial class Scenes
         ui.instructionsText = Label("Instructions", tab, "");
         ui.useText = Instruction("UseInstruction", tab, "Use");
         ui.useInstruction = ui.useText.gameObject;
-        ui.cancelText = Instruction("CancelInstruction", tab, "Open Crafting");
+        ui.cancelText = Instruction("CancelInstruction", tab, "Cancel");
         ui.cancelInstruction = ui.cancelText.gameObject;
 
         // The confirmations that replace the tabs while they ask.
@@ -198,7 +199,7 @@ public static partial class Scenes
         var buttons = new ArgonSelectable[SpellType.NUM_SPELLS];
         for (int i = 0; i < buttons.Length; i++)
         {
-            buttons[i] = Selectable(SpellButtonName(i), spells);
+            buttons[i] = Selectable(SpellType.names[i].Replace(" ", ""), spells);
             var gem = buttons[i].gameObject.AddComponent<AssignImbuedGemButton>();
             gem.spellBook = book;
             gem.spell = new SpellType(i);
@@ -229,8 +230,6 @@ public static partial class Scenes
         book.confirmClip = EngineHost.Clip("sounds/ui/confirm", 0.3f); // art
     }
 
-    static string SpellButtonName(int i) { return SpellType.names[i].Replace(" ", ""); }
-
     // What the item parts show besides their texts: the crafting tab, the inventory's counts and
     // the selected cell, the map's explored share and the player's icon, and the HUD's compass,
     // target bar and pain.
@@ -238,7 +237,6 @@ public static partial class Scenes
     {
         ArgonMain main = ArgonMain.instance;
         if (main == null || main.player == null) return;
-        PlayerInventory inv = main.player.inventory;
         var ui = main.craftingPanel.GetComponent<CraftingUI>();
         if (main.craftingPanel.activeInHierarchy)
         {
@@ -250,9 +248,6 @@ public static partial class Scenes
                     .Select(c => c.resource.label + " " + c.resource.amount)));
                 lines.Add("inventory cell: " + (ui.lastSelectedItem + 1) + " of " + cells.Length);
             }
-            if (ui.currentTab == 2)
-                lines.Add("character: " + string.Join(", ", ui.tabPanels[2].GetComponentsInChildren<CharacterItemUI>()
-                    .Where(c => c.resource != null && c.resource.amount > 0).Select(c => c.resource.label)));
             if (ui.currentTab == 1)
             {
                 var viewer = ui.tabPanels[1].GetComponent<MapViewer>();
@@ -263,6 +258,9 @@ public static partial class Scenes
                     + at.x.ToString("0") + ", " + at.y.ToString("0") + ") of " + viewer.mapRectTransform.sizeDelta.x.ToString("0")
                     + ", turned " + viewer.playerIcon.rotation.eulerAngles.z.ToString("0"));
             }
+            if (ui.currentTab == 2)
+                lines.Add("character: " + string.Join(", ", ui.tabPanels[2].GetComponentsInChildren<CharacterItemUI>()
+                    .Where(c => c.resource != null && c.resource.amount > 0).Select(c => c.resource.label)));
             return;
         }
         ArgonHUD hud = ArgonHUD.instance;
