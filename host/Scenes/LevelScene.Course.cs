@@ -4,7 +4,6 @@
 // the start banner on ArgonMain's panels; the day cycle's sky colours of each biome.
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using Steamworks;
 using UnityEngine;
 
@@ -76,17 +75,6 @@ public static partial class Scenes
         // The start banner comes up with the HUD.
         var banner = Label("LevelStart", main.hudPanel.transform, "").gameObject.AddComponent<LevelStartMessage>();
         banner.levelStartClip = EngineHost.Clip("sounds/ui/level_start", 2f); // art
-        // Its quest goes to the QuestManager that the quests' part builds; until that part is in (its
-        // builder compiled), a bare one takes it: an unseen log, every seeder a blank object.
-        if (typeof(Scenes).GetMethod("BuildLevelQuests", BindingFlags.Static | BindingFlags.NonPublic) == null)
-        {
-            var quests = new GameObject("QuestManager").AddComponent<QuestManager>();
-            quests.logs = new[] { new GameObject("QuestLog").AddComponent<TMPro.TextMeshProUGUI>() };
-            quests.nextQuestText = new GameObject("NextQuest").AddComponent<TMPro.TextMeshProUGUI>();
-            quests.animateText = new AnimationCurve();
-            foreach (FieldInfo f in typeof(QuestManager).GetFields().Where(f => f.FieldType == typeof(GameObject)))
-                f.SetValue(quests, new GameObject(f.Name));
-        }
 
         // The sky colours of each biome (art: plain colours, each biome tinted its own way).
         var timeOfDay = GameObject.Find("/TimeOfDay").GetComponent<TimeOfDay>();
