@@ -184,6 +184,31 @@ public class ItemTests : GameTest
     }
 
     [Fact]
+    public void FoodInTheInventoryIsEatenAfterAskingUntilTheStomachIsFull()
+    {
+        Level(save => save.SetInt("RIPE_COB", 3));
+        // the cob's cell is the fourth row's first
+        Type("key Tab", "wait 0.3", "key DownArrow", "wait 0.3", "key DownArrow", "wait 0.3", "key DownArrow", "wait 0.3");
+        Assert.Contains("ItemLabel \"Ripe Cob\"", Screen());
+        Type("key E", "wait 0.3");
+        Assert.Contains("Warning \"Eat Ripe Cob.\"", Screen());
+        for (int left = 2; left >= 1; left--)
+        {
+            Type("key E", "wait 0.3");
+            Assert.Contains("\"Use Ripe Cob?\"", Screen());
+            Type("key Return", "wait 0.3");
+            Assert.Equal(left, Inventory.GetResourceAmount(Collectables.RIPE_COB));
+        }
+        // stomach and backup taken: the third is refused without asking, and says why when chosen anew
+        Type("key E", "wait 0.3");
+        Assert.DoesNotContain("Use Ripe Cob?", Screen());
+        Type("key Escape", "wait 0.3", "key E", "wait 0.3");
+        Assert.Contains("Warning \"Cannot eat while stomach full.\"", Screen());
+        Assert.Equal(1, Inventory.GetResourceAmount(Collectables.RIPE_COB));
+        Assert.Empty(EngineHost.exceptions);
+    }
+
+    [Fact]
     public void TheTabsShowTheCharacterAndTheSpellBookWhereAnImbuedGemRaisesASpell()
     {
         Level(save => { save.SetInt("IMBUED_DIAMOND", 1); save.SetInt("AMULET_SPEED", 1); });
