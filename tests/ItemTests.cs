@@ -291,4 +291,22 @@ public class ItemTests : GameTest
         Assert.Contains("; low health 1.00", Screen());
         Assert.Empty(EngineHost.exceptions);
     }
+
+    [Fact]
+    public void TheScrollOfTeleportationIsReadFromTheInventoryAndTakesThePlayerToTheShip()
+    {
+        Level(save => save.SetInt("ANCIENT_SCROLL", 1));
+        // the scroll's cell is the last: up and left from the first wrap round to it
+        Type("key Tab", "wait 0.3", "key UpArrow", "wait 0.3", "key LeftArrow", "wait 0.3");
+        Assert.Contains("ItemLabel \"Scroll of Teleportation\"", Screen());
+        Type("key E", "wait 0.3", "key E", "wait 0.3", "key Return", "wait 3");
+        Assert.Equal(0, Inventory.GetResourceAmount(Collectables.ANCIENT_SCROLL));
+        Assert.False(ArgonMain.instance.craftingPanel.activeSelf);
+        Assert.Equal(1f, Time.timeScale);
+        Assert.InRange((player.transform.position - Ship.instance.spawnPoint.transform.position).magnitude, 0f, 2f);
+        // the screen opens again on the inventory, with it selected
+        Type("key Tab", "wait 0.3");
+        Assert.Contains("selected: Inventory\nselected row: 1 of 1\ncrafting tab: Inventory", Screen());
+        Assert.Empty(EngineHost.exceptions);
+    }
 }
