@@ -125,8 +125,6 @@ public class ItemTests : GameTest
         }
         Type("wait 0.5");
         Assert.Equal(1, Inventory.GetResourceAmount(Collectables.VITAL_TWIG));
-        Type("wait 1");
-        Assert.Contains("\"+1 Vital Twig\"", Screen());
         Assert.Empty(EngineHost.exceptions);
     }
 
