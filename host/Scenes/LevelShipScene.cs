@@ -130,13 +130,10 @@ public static partial class Scenes
         return t;
     }
 
-    // Placeholders for prefabs whose own issues are still to come: the creature, food and hazard
+    // Placeholders for prefabs whose own issues are still to come: the food
     // seeds of the terrain (registered with their chunk, so they are switched with its distance)
     // and the debris of a destroyed block.
     static readonly string[] terrainPrefabs = {
-        "actors/bones_seed", "actors/waspet_seed", "actors/spinefish_seed", "actors/warden_seed",
-        "actors/hell_knight_seed", "actors/hell_bat_seed", "actors/noxious_wisp_seed", "actors/vile_shaman_seed",
-        "actors/root_boil_seed", "actors/dark_rose_bush_prefab", "actors/dark_spikes_seeder",
         "static/scorched_peppers_prefab", "static/ripe_cob_prefab", "static/juicy_root_prefab", "static/squash_prefab",
         "static/puffed_beans_prefab", "static/lucent_cherry_prefab", "static/wild_bulb_prefab", "static/rye_prefab",
         "static/peppy_acorn_prefab", "static/blood_cap_prefab", "static/briny_moss_prefab", "static/gurgleweed_prefab",

@@ -1,0 +1,72 @@
+// The enemies' projectiles, pooled by ObjectPool at their "enemy_attacks/*" and "block_aoe/*" paths, as
+// the engine's prefab files held them: a BaseProjectile with its mover (LineProjectile flies straight or
+// homes, GravityProjectile arcs), hitting the player's layers, and an impact object whose AreaDamage
+// hurts what is round the hit through DamageManager. Built inactive, so the pool's copies wake only
+// when handed out.
+using UnityEngine;
+
+public static class EnemyProjectiles
+{
+    public static void Register()
+    {
+        Shot("enemy_attacks/fireball", PooledType.FIREBALL, 10f, DamageType.FIRE, 20f, false);
+        Shot("enemy_attacks/acidball", PooledType.ACIDBALL, 10f, DamageType.ACID, 18f, true);
+        Shot("enemy_attacks/darkball", PooledType.DARKBALL, 8f, DamageType.ENERGY, 16f, false, true);
+        Shot("enemy_attacks/spike_shot", PooledType.SPIKE_SHOT, 8f, DamageType.BLUDGEON, 30f, false);
+        Shot("enemy_attacks/fire_shot", PooledType.FIRE_SHOT, 6f, DamageType.FIRE, 25f, false);
+        Shot("enemy_attacks/seeking_fireball", PooledType.SEEKING_FIREBALL, 12f, DamageType.FIRE, 12f, false, true);
+        Shot("enemy_attacks/little_fireball", PooledType.LITTLE_FIREBALL, 5f, DamageType.FIRE, 20f, false);
+        Shot("enemy_attacks/acid_shot", PooledType.ACID_SHOT, 6f, DamageType.ACID, 25f, false);
+    }
+
+    static LayerMask Hits { get { return LayerMask.GetMask("Player", "Ship"); } }
+
+    static void Shot(string path, PooledType type, float damage, DamageType damageType, float speed, bool arcs, bool homes = false)
+    {
+        EngineHost.RegisterAsset(path, EngineHost.Prefab(path.Substring(path.IndexOf('/') + 1), p =>
+        {
+            p.SetActive(false);
+            p.AddComponent<MeshRenderer>().sharedMaterial = Resources.Load<Material>("materials/" + p.name); // art
+            var shot = p.AddComponent<BaseProjectile>();
+            shot.pooledType = type;
+            shot.fireClips = new[] { EngineHost.Clip("sounds/enemies/" + p.name + "_fire", 0.5f) }; // art
+            shot.impactClip = EngineHost.Clip("sounds/enemies/" + p.name + "_impact", 0.5f); // art
+            shot.trailObject = Part("Trail", p.transform, Vector3.zero, false);
+            shot.trailObject.AddComponent<ParticleSystem>();
+            shot.impactObject = Part("Impact", p.transform, Vector3.zero, false);
+            shot.impactObject.AddComponent<ParticleSystem>();
+            var area = shot.impactObject.AddComponent<AreaDamage>();
+            area.damage = new Damage(damage, damageType);
+            area.radius = 1.5f;
+            area.layersToDamage = Hits;
+            area.baseProjectile = shot;
+            if (arcs)
+            {
+                var mover = p.AddComponent<GravityProjectile>();
+                mover.baseProjectile = shot;
+                mover.useOverrideMask = true;
+                mover.overrideHitMask = Hits;
+                mover.speed = speed;
+            }
+            else
+            {
+                var mover = p.AddComponent<LineProjectile>();
+                mover.baseProjectile = shot;
+                mover.useOverrideMask = true;
+                mover.overrideHitMask = Hits;
+                mover.speed = speed;
+                mover.spiralPath = false;
+                mover.homeOnTarget = homes;
+            }
+        }));
+    }
+
+    internal static GameObject Part(string name, Transform parent, Vector3 local = default(Vector3), bool active = true)
+    {
+        var g = new GameObject(name);
+        g.transform.SetParent(parent, false);
+        g.transform.localPosition = local;
+        g.SetActive(active);
+        return g;
+    }
+}

@@ -1,0 +1,35 @@
+// The level scene's part for the enemies, which BuildLevel adds after the player's: the enemy prefabs
+// and the seeds the terrain places for them, the enemies' pooled projectiles
+// (host/Prefabs/EnemyPrefabs.cs, EnemyProjectiles.cs), and EnemyManager with the night's ghasts.
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+
+public static partial class Scenes
+{
+    static partial void BuildLevelEnemies()
+    {
+        EnemyPrefabs.Register();
+    }
+
+    static readonly System.Reflection.FieldInfo currentState = typeof(StateMachine).GetField("currentState",
+        System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+
+    // The enemies within 40 units of the player: their name, hit points and what they do.
+    static partial void DescribeEnemies(List<string> lines)
+    {
+        LocalPlayerRegistry players = LocalPlayerRegistry.instance;
+        if (players == null || players.player == null || AITargetManager.instance == null) return;
+        var near = new List<AITarget>();
+        AITargetManager.instance.GetTargetsNearPosition(AITargetsEnum.ENEMY, players.player.transform.position, 40f, ref near);
+        foreach (AITarget t in near.Where(t => t && t.targetActive))
+        {
+            string state = "";
+            foreach (MonoBehaviour b in t.GetComponents<MonoBehaviour>())
+                foreach (var f in b.GetType().GetFields().Where(f => f.FieldType == typeof(StateMachine)))
+                    if (f.GetValue(b) is StateMachine m && currentState.GetValue(m) is State s) state = " " + s.label.ToString().ToLowerInvariant();
+            lines.Add("enemy: " + t.rootTransform.name.Replace("(Clone)", "") + " " + Mathf.CeilToInt(t.damageable.hitPoints) + " hp, "
+                + Mathf.RoundToInt(Vector3.Distance(t.transform.position, players.player.transform.position)) + " away" + state);
+        }
+    }
+}
