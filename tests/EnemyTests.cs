@@ -20,10 +20,15 @@ public class EnemyTests : GameTest
     void Level(Vector3 at)
     {
         Scenes.levelChunksAlong = 1;
+        // the loot the items' part builds: a body the spray throws
+        foreach (string loot in new[] { "spirit_dust", "diamond_shard", "emerald_shard", "ruby_shard", "health_pickup", "ruby_gemstone", "emerald_gemstone", "diamond_gemstone" })
+            EngineHost.RegisterAsset("loot/" + loot, EngineHost.Prefab(loot, p => { p.SetActive(false); p.AddComponent<SphereCollider>(); p.AddComponent<Rigidbody>(); }));
         var save = new GameObject("SaveLoad").AddComponent<SaveLoad>();
         save.CreateNewGameData();
         save.SaveCurrentGame();
         EngineHost.LoadScene("level");
+        // a world this small is done while the ship's loading still shows the night: the ghasts wait for the player
+        Find<EnemyManager>().enabled = false;
         terrain = TerrainManager.instance;
         var start = Find<LevelStartingOnShip>();
         for (int i = 0; terrain.chunks_active.Count < terrain.data.numChunks; i++)
@@ -34,8 +39,7 @@ public class EnemyTests : GameTest
         Type("wait 0.1");
         Set(0, 1, 0, 31, 19, 31, Vox.mat.GRASS);
         Set(0, 20, 0, 31, 255, 31, Vox.mat.AIR);
-        // what the terrain seeded goes: each test puts in its own
-        foreach (Transform t in GameObject.Find("/PREFABS").transform.Cast<Transform>().ToArray()) Object.Destroy(t.gameObject);
+        ClearSeeds();
 
         Object.Destroy(start);
         var root = (GameObject)Object.Instantiate(start.playerPrefab, at, Quaternion.identity);
@@ -45,6 +49,8 @@ public class EnemyTests : GameTest
         start.camToggle.target = ToggleTargetCam.TargetCameraEnum.FPS;
         ArgonMain.instance.forceStationary = false;
         ArgonMain.instance.loading = false;
+        TimeOfDay.instance.timeOfDay = 0.2f;
+        EnemyManager.instance.enabled = true;
         Type("wait 0.5");
     }
 
@@ -67,14 +73,131 @@ public class EnemyTests : GameTest
     }
 
     [Fact]
-    public void BonesSeesThePlayerAndThrowsFireballsFromItsAttackClip()
+    public void EachSeedPlacesItsEnemyOnTheGroundAWallACeilingInTheAirOrUnderWater()
     {
-        Level(new Vector3(8.5f, 20f, 8.5f));
-        GameObject bones = Spawn("bones_seed", new Vector3(8.5f, 20.5f, 20.5f));
-        float health = Health;
+        Level(new Vector3(2.5f, 20f, 2.5f));
+        // a roof over one corner, a wall in the middle, a pit under the water in another corner
+        Set(20, 30, 20, 31, 31, 31, Vox.mat.GRANITE);
+        Set(14, 20, 4, 15, 28, 12, Vox.mat.GRANITE);
+        Set(20, 2, 0, 31, 19, 10, Vox.mat.AIR);
+        string[] seeds = { "bones_seed", "hell_knight_seed", "hell_bat_seed", "warden_seed", "vile_shaman_seed", "noxious_wisp_seed",
+            "spinefish_seed", "waspet_seed", "root_boil_seed", "dark_spikes_seeder", "dark_rose_bush_prefab" };
+        Transform prefabs = GameObject.Find("/PREFABS").transform;
+        // each goes where the terrain's seed puts it: the chunk's corner, or a grass block for the bush
+        foreach (string seed in seeds)
+        {
+            var obj = (GameObject)Object.Instantiate(Resources.Load<GameObject>("terrain_prefabs/actors/" + seed),
+                seed == "dark_rose_bush_prefab" ? new Vector3(4.5f, 20f, 28.5f) : Vector3.zero, Quaternion.identity);
+            obj.transform.SetParent(prefabs);
+        }
         Type("wait 6");
         Assert.Empty(EngineHost.exceptions);
+        string[] placed = prefabs.Cast<Transform>().Select(t => t.name.Replace("(Clone)", "")).ToArray();
+        Assert.Equal(new[] { "bones", "dark_rose_bush", "dark_spike", "dark_spikes", "hell_bat", "hell_knight", "noxious_cloud", "noxious_wisp",
+            "root_boil", "spinefish", "vile_shaman", "warden", "waspet_nest" }, placed.Distinct().OrderBy(n => n));
+        Vector3 At(string name) { return prefabs.Cast<Transform>().First(t => t.name.StartsWith(name)).position; }
+        // the walkers stand on a floor, the boil grows on a wall and the nest hangs from a ceiling: solid
+        // behind them, air before them
+        foreach (string name in new[] { "bones", "hell_knight", "root_boil", "waspet_nest" })
+        {
+            Transform t = prefabs.Cast<Transform>().First(c => c.name.StartsWith(name));
+            Assert.True(terrain.GetWorldVoxel(terrain.WorldSpaceToWorldVoxel(t.position + t.up * 0.5f)) == 0
+                && terrain.GetWorldVoxel(terrain.WorldSpaceToWorldVoxel(t.position - t.up * 0.5f)) != 0, name + " at " + t.position + " up " + t.up);
+        }
+        Assert.True(Mathf.Abs(prefabs.Cast<Transform>().First(c => c.name.StartsWith("root_boil")).up.y) < 0.1f);
+        Assert.Equal(-1f, prefabs.Cast<Transform>().First(c => c.name.StartsWith("waspet_nest")).up.y, 3);
+        Assert.True(At("hell_bat").y > 24f && At("spinefish").y < terrain.waterLevel, At("hell_bat") + " " + At("spinefish"));
+    }
+
+    [Theory]
+    [InlineData("bones_seed", 0f)]
+    [InlineData("hell_knight_seed", 0f)]
+    [InlineData("root_boil_seed", 0f)]
+    [InlineData("hell_bat_seed", 5f)]
+    [InlineData("warden_seed", 5f)]
+    [InlineData("vile_shaman_seed", 5f)]
+    [InlineData("noxious_wisp_seed", 5f)]
+    [InlineData("waspet_seed", 8f)]
+    public void AnEnemySeesThePlayerComesAndHurtsIt(string seed, float up)
+    {
+        Level(new Vector3(8.5f, 20f, 8.5f));
+        Spawn(seed, new Vector3(8.5f, 20.5f + up, 22.5f));
+        float health = Health;
+        for (int i = 0; i < 30 && Health == health; i++) Type("wait 0.5");
+        Assert.Empty(EngineHost.exceptions);
+        Assert.True(Health < health);
+    }
+
+    [Fact]
+    public void BonesDoesNotSeeThroughAWallAndThrowsOnlyFromItsAttackClip()
+    {
+        Level(new Vector3(8.5f, 20f, 8.5f));
+        Set(0, 20, 14, 31, 30, 15, Vox.mat.GRANITE);
+        GameObject bones = Spawn("bones_seed", new Vector3(8.5f, 20.5f, 22.5f));
         var ai = bones.GetComponentInChildren<BonesAI>();
-        Assert.True(Health < health, "hp " + Health + " " + string.Join("\n", Scenes.Describe()) + " ai " + ai.transform.position + " tgt " + (ai.vision.closestTarget != null) + " active " + bones.activeSelf + " " + player.transform.position + " targets " + AITargetManager.instance);
+        Type("wait 4");
+        Assert.Null(ai.current_target);
+        Assert.Equal(100f, Health);
+
+        // the wall gone it sees the player and attacks; without its clip's event no shot leaves it
+        Set(0, 20, 14, 31, 30, 15, Vox.mat.AIR);
+        ai.animator.GetComponent<AIEvents>().triggerProjectile.persistentCalls.Clear();
+        Type("wait 4");
+        Assert.NotNull(ai.current_target);
+        Assert.DoesNotContain(Object.FindObjectsOfType<BaseProjectile>(), b => b.fired);
+    }
+
+    [Fact]
+    public void AnEnemyHurtByTheDamageManagerDiesDropsItsLootAndIsRemoved()
+    {
+        Level(new Vector3(8.5f, 20f, 8.5f));
+        GameObject bones = Spawn("bones_seed", new Vector3(8.5f, 20.5f, 22.5f));
+        var ai = bones.GetComponentInChildren<BonesAI>();
+        Type("wait 1");
+        // a spell's blast at it, as the player's spells deal theirs
+        DamageManager.instance.DamageEnemies(ai.transform.position, new Damage(20f, DamageType.FIRE), 3f, false);
+        Type("wait 0.1");
+        Assert.Equal(10f, ai.GetComponent<Damageable>().hitPoints);
+        DamageManager.instance.DamageEnemies(ai.transform.position, new Damage(20f, DamageType.FIRE), 3f, false);
+        Type("wait 1");
+        Assert.Equal(1, ArgonMain.instance.enemiesKilled);
+        Assert.False(ai.GetComponent<AITarget>().targetActive || ai.vision.enabled || ai.animator.enabled);
+        Assert.Equal(LayerMask.NameToLayer("Ragdolls"), bones.transform.Find("body/model/ribs").gameObject.layer);
+        // the spirit dust of its loot bundle, thrown from where it fell
+        Assert.InRange(GameObject.Find("/ObjectPool/active").transform.Cast<Transform>().Count(t => t.name.StartsWith("spirit_dust")), 2, 3);
+        Type("wait 10");
+        Assert.False(bones);
+        Assert.Empty(EngineHost.exceptions);
+    }
+
+    [Fact]
+    public void AtNightTheGhastsComeWithAWarningHuntThePlayerAndGoAtDay()
+    {
+        Level(new Vector3(8.5f, 20f, 8.5f));
+        EnemyManager.instance.TerrainDone();
+        GhastAI[] ghasts = EnemyManager.instance.GetComponentsInChildren<GhastAI>(true);
+        Assert.Equal(18, ghasts.Length);
+        Assert.DoesNotContain(ghasts, g => g.isActiveAndEnabled);
+
+        TimeOfDay.instance.timeOfDay = 0.6f;
+        Type("wait 7");
+        Assert.All(ghasts, g => Assert.True(g.isActiveAndEnabled));
+        Assert.Contains(ghasts, g => g.transform.position.y > 100f);
+        Assert.Contains("You feel a cold presence on the island.", string.Join("\n", EngineHost.Describe()));
+
+        // the player on a pillar under one, it comes at it and breathes on it
+        Vector3 at = ghasts[0].transform.position;
+        int x = Mathf.Clamp((int)at.x, 1, 30), z = Mathf.Clamp((int)at.z, 1, 30), top = Mathf.FloorToInt(at.y) - 8;
+        Set(x - 1, 20, z - 1, x + 1, top, z + 1, Vox.mat.GRANITE);
+        player.fpsMovement.body.velocity = Vector3.zero;
+        player.fpsMovement.transform.position = new Vector3(x + 0.5f, top + 2f, z + 0.5f);
+        float health = Health;
+        for (int i = 0; i < 16 && Health == health; i++) Type("wait 0.5");
+        Assert.True(Health < health);
+
+        TimeOfDay.instance.timeOfDay = 0.2f;
+        Type("wait 11");
+        Assert.DoesNotContain(ghasts, g => g.isActiveAndEnabled);
+        Assert.Empty(EngineHost.exceptions);
     }
 }

@@ -1,6 +1,8 @@
 using System;
 using System.IO;
+using System.Linq;
 using UnityEngine;
+using Object = UnityEngine.Object;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -29,6 +31,14 @@ public abstract class GameTest : IDisposable
         int y = 255;
         while (y > 0 && Raw(t, new radium.IntVec3(x, y, z)) == 0) y--;
         return y;
+    }
+
+    // What the terrain seeded (its creatures and hazards), gone with what it has still to plant: a test
+    // on a shaped world puts in its own.
+    protected static void ClearSeeds()
+    {
+        Object.Destroy(Find<TerrainPrefabManager>());
+        foreach (Transform t in GameObject.Find("/PREFABS").transform.Cast<Transform>().ToArray()) Object.Destroy(t.gameObject);
     }
 
     protected static T Find<T>() where T : UnityEngine.Object { return UnityEngine.Object.FindObjectOfType<T>(); }

@@ -164,13 +164,14 @@ public class LevelWorldTests : GameTest
         TerrainManager t = Load(5, terrain => terrain.chunks_active.Count == 25);
         Steps(400);
         Transform prefabs = GameObject.Find("/PREFABS").transform;
+        // the creatures and hazards that the seeds placed, each in its chunk
         Func<List<string>> actors = () => Enumerable.Range(0, prefabs.childCount).Select(i => prefabs.GetChild(i))
-            .Where(p => p.name.Contains("_seed") && !p.name.StartsWith("random_")).Select(p => p.name + t.WorldSpaceToChunkCoord(p.position) + p.position).OrderBy(s => s).ToList();
+            .Where(p => p.GetComponentInChildren<AIVision>(true) && !p.name.StartsWith("random_")).Select(p => p.name + t.WorldSpaceToChunkCoord(p.position)).OrderBy(s => s).ToList();
         List<string> first = actors();
         Assert.NotEmpty(first);
         // each spawned prefab is registered with its chunk
         ScatteredPrefab[] seeded = prefabs.GetComponentsInChildren<ScatteredPrefab>(true);
-        Assert.All(seeded, p => Assert.Contains(p, t.chunks_active[t.WorldSpaceToChunkCoord(p.transform.position)].scatteredPrefabs));
+        Assert.All(seeded, p => Assert.Contains(p, t.chunks_active[t.WorldSpaceToChunkCoord(p.prefabRoot.position)].scatteredPrefabs));
         // food stands on its ground with air above it
         foreach (Transform p in Enumerable.Range(0, prefabs.childCount).Select(i => prefabs.GetChild(i)).Where(p => p.name.Contains("ripe_cob")))
         {

@@ -28,6 +28,8 @@ public class PlayerJobsTests : GameTest
         save.SetInt("NIGHTMARE", nightmares);
         save.SaveCurrentGame();
         EngineHost.LoadScene("level");
+        // a world this small is done while the ship's loading still shows the night: no ghasts here
+        Find<EnemyManager>().enabled = false;
         terrain = TerrainManager.instance;
         var start = Find<LevelStartingOnShip>();
         Vector3 ship = start.shipRoot.position;
@@ -41,6 +43,7 @@ public class PlayerJobsTests : GameTest
         Assert.Null(GameObject.Find("loadingWall"));
         Set(0, 1, 0, 31, 19, 31, Vox.mat.GRASS);
         Set(0, 20, 0, 31, 255, 31, Vox.mat.AIR);
+        ClearSeeds();
         shape?.Invoke();
 
         // the ship back in its place, as at the end of the loading

@@ -61,6 +61,74 @@ public static class EnemyProjectiles
         }));
     }
 
+    // The lightning and fire that BlockAOE rains on the top blocks round a spot, and the Hell Knight's
+    // inferno, which shoots fire at the player from where it is raised until it burns out.
+    public static void RegisterBlockAttacks()
+    {
+        Rain("block_aoe/bolt_rain", PooledType.BOLT_RAIN, new Damage(10f, DamageType.ENERGY));
+        Rain("block_aoe/fire_rain", PooledType.FIRE_RAIN, new Damage(10f, DamageType.FIRE));
+        EngineHost.RegisterAsset("enemy_attacks/enemy_inferno_ai", EngineHost.Prefab("enemy_inferno_ai", p =>
+        {
+            p.SetActive(false);
+            p.AddComponent<MeshRenderer>().sharedMaterial = Resources.Load<Material>("materials/inferno"); // art
+            var inferno = p.AddComponent<InfernoAI>();
+            inferno.pooledType = PooledType.ENEMY_INFERNO;
+            inferno.projectileType = PooledType.FIRE_SHOT;
+            inferno.vision = p.AddComponent<AIVision>();
+            inferno.vision.targetType = AITargetsEnum.PLAYER;
+            inferno.vision.eyeLocation = p.transform;
+            inferno.vision.useDirectionalVision = false;
+            inferno.deathEffect = Part("death", p.transform, Vector3.zero, false);
+            inferno.effects = Part("flames", p.transform, Vector3.zero, false);
+            inferno.spawnClip = EngineHost.Clip("sounds/enemies/inferno_spawn", 1f); // art
+            inferno.dieClip = EngineHost.Clip("sounds/enemies/inferno_die", 1f); // art
+            inferno.loopClip = EngineHost.Clip("sounds/enemies/inferno_loop", 4f); // art
+            var damageable = p.AddComponent<Damageable>();
+            EngineHost.Wire(damageable.deathEvent, inferno, "OnDie");
+        }));
+    }
+
+    static void Rain(string path, PooledType type, Damage damage)
+    {
+        EngineHost.RegisterAsset(path, EngineHost.Prefab(path.Substring(path.IndexOf('/') + 1), p =>
+        {
+            p.SetActive(false);
+            var block = p.AddComponent<LightningBlock>();
+            block.pooledType = type;
+            block.charge = Part("charge", p.transform, Vector3.zero, false);
+            block.charge.AddComponent<ParticleSystem>();
+            block.attack = Part("attack", p.transform, Vector3.zero, false);
+            block.attack.AddComponent<ParticleSystem>();
+            block.damage = damage;
+            block.radius = 1.5f;
+            block.layersToDamage = Hits;
+        }));
+    }
+
+    // A Root Boil's spike: fired once at its target, it is not pooled.
+    internal static GameObject Spike(Transform boil)
+    {
+        var p = Part("spike", boil, new Vector3(0f, 1f, 0f));
+        p.AddComponent<MeshRenderer>().sharedMaterial = Resources.Load<Material>("materials/root_spike"); // art
+        var shot = p.AddComponent<BaseProjectile>();
+        shot.pooled = false;
+        shot.impactObject = Part("Impact", p.transform, Vector3.zero, false);
+        var area = shot.impactObject.AddComponent<AreaDamage>();
+        area.damage = new Damage(8f, DamageType.BLUDGEON);
+        area.radius = 1.5f;
+        area.layersToDamage = Hits;
+        area.baseProjectile = shot;
+        var mover = p.AddComponent<LineProjectile>();
+        mover.baseProjectile = shot;
+        mover.useOverrideMask = true;
+        mover.overrideHitMask = Hits;
+        mover.speed = 30f;
+        mover.spiralPath = false;
+        mover.homeOnTarget = false;
+        p.AddComponent<RootSpike>();
+        return p;
+    }
+
     internal static GameObject Part(string name, Transform parent, Vector3 local = default(Vector3), bool active = true)
     {
         var g = new GameObject(name);

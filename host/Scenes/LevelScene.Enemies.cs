@@ -10,6 +10,19 @@ public static partial class Scenes
     static partial void BuildLevelEnemies()
     {
         EnemyPrefabs.Register();
+        var enemies = GameObject.Find("/EnemyManager").GetComponent<EnemyManager>();
+        enemies.ghastPrefab = EnemyPrefabs.Ghast();
+        enemies.midnightClip = EngineHost.Clip("sounds/enemies/midnight", 3f); // art
+
+        // The quest shield, which the ghasts keep out of while it is up.
+        var shield = new GameObject("ShieldManager").AddComponent<ShieldManager>();
+        var mesh = new GameObject("ShieldMesh");
+        mesh.transform.parent = shield.transform;
+        mesh.AddComponent<MeshRenderer>().sharedMaterial = Resources.Load<Material>("materials/quest_shield"); // art
+        shield.shieldMesh = mesh;
+        shield.frame = new GameObject("ShieldFrame").transform;
+        shield.frame.parent = shield.transform;
+        shield.listener = GameObject.Find("/Main Camera").transform;
     }
 
     static readonly System.Reflection.FieldInfo currentState = typeof(StateMachine).GetField("currentState",

@@ -66,11 +66,10 @@ public static partial class Scenes
         deck.transform.localPosition = new Vector3(0f, 1.5f, 0f);
         deck.AddComponent<BoxCollider>().size = new Vector3(6f, 1f, 14f);
         new GameObject("PlayerTeleporter").AddComponent<PlayerTeleporter>();
-        // A teleport clears the enemies round its goal through EnemyManager; its night ghasts come with
-        // the enemies' issue, so until then it is switched off (Awake still sets the instance).
+        // A teleport clears the enemies round its goal through EnemyManager; its ghasts come with the
+        // enemies' part.
         var enemies = new GameObject("EnemyManager").AddComponent<EnemyManager>();
         enemies.timeOfDay = underwater.timeOfDay;
-        enemies.enabled = false;
 
         BuildPlayerPanels(GameObject.Find("/ArgonMain").GetComponent<ArgonMain>());
     }
