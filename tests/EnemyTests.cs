@@ -17,7 +17,7 @@ public class EnemyTests : GameTest
     float Health { get { return player.damageable.hitPoints; } }
 
     /// A new game's level loaded, the ground flat, and the player put in at a spot.
-    void Level(Vector3 at)
+    void Level(Vector3 at, params (string key, int value)[] keys)
     {
         Scenes.levelChunksAlong = 1;
         // the loot the items' part builds: a body the spray throws
@@ -25,6 +25,7 @@ public class EnemyTests : GameTest
             EngineHost.RegisterAsset("loot/" + loot, EngineHost.Prefab(loot, p => { p.SetActive(false); p.AddComponent<SphereCollider>(); p.AddComponent<Rigidbody>(); }));
         var save = new GameObject("SaveLoad").AddComponent<SaveLoad>();
         save.CreateNewGameData();
+        foreach (var (key, value) in keys) save.SetInt(key, value);
         save.SaveCurrentGame();
         EngineHost.LoadScene("level");
         // a world this small is done while the ship's loading still shows the night: the ghasts wait for the player
@@ -148,17 +149,19 @@ public class EnemyTests : GameTest
     }
 
     [Fact]
-    public void AnEnemyHurtByTheDamageManagerDiesDropsItsLootAndIsRemoved()
+    public void ThePlayersZapsKillAnEnemyThatDropsItsLootAndIsRemoved()
     {
-        Level(new Vector3(8.5f, 20f, 8.5f));
-        GameObject bones = Spawn("bones_seed", new Vector3(8.5f, 20.5f, 22.5f));
+        Level(new Vector3(8.5f, 20f, 8.5f), ("zap_level", 1), ("MANA", 400));
+        GameObject bones = Spawn("bones_seed", new Vector3(8.5f, 20.5f, 18.5f));
         var ai = bones.GetComponentInChildren<BonesAI>();
-        Type("wait 1");
-        // a spell's blast at it, as the player's spells deal theirs
-        DamageManager.instance.DamageEnemies(ai.transform.position, new Damage(20f, DamageType.FIRE), 3f, false);
-        Type("wait 0.1");
-        Assert.Equal(10f, ai.GetComponent<Damageable>().hitPoints);
-        DamageManager.instance.DamageEnemies(ai.transform.position, new Damage(20f, DamageType.FIRE), 3f, false);
+        Damageable damageable = ai.GetComponent<Damageable>();
+        // the wand ready with Zap, the mana full as the ship's furnace leaves it (Zap takes 200)
+        player.wandManager.StartCoroutine(player.wandManager.SelectSpellAtStartUp());
+        Type("wait 1", "key Alpha2", "wait 1");
+        player.FillAllManaBars();
+        // a zap (30) at it, aimed at it by the wand, fells it
+        for (int i = 0; i < 10 && damageable.hitPoints > 0f; i++) Type("key Mouse0", "wait 1");
+        Assert.True(damageable.hitPoints <= 0f);
         Type("wait 1");
         Assert.Equal(1, ArgonMain.instance.enemiesKilled);
         Assert.False(ai.GetComponent<AITarget>().targetActive || ai.vision.enabled || ai.animator.enabled);

@@ -98,6 +98,7 @@ public static class EnemyPrefabs
         target.targetActive = true;
         target.damageable = a.damageable;
         target.rootTransform = root.transform;
+        target.targetTransform = hull.transform; // where sight and aim go: the middle of the creature
         a.audio = a.body.AddComponent<AIAudio>();
         string name = root.name;
         a.audio.footsteps = new[] { EngineHost.Clip("sounds/enemies/" + name + "_step", 0.2f) }; // art
