@@ -110,23 +110,76 @@ public class EnemyTests : GameTest
         Assert.True(At("hell_bat").y > 24f && At("spinefish").y < terrain.waterLevel, At("hell_bat") + " " + At("spinefish"));
     }
 
+    // The first hurt is a whole number of the attack's blows: a projectile's or a burst's AreaDamage,
+    // the Hell Knight's slash or fire shot, the Vile Shaman's seeking fireball or lightning, a cloud.
     [Theory]
-    [InlineData("bones_seed", 0f)]
-    [InlineData("hell_knight_seed", 0f)]
-    [InlineData("root_boil_seed", 0f)]
-    [InlineData("hell_bat_seed", 5f)]
-    [InlineData("warden_seed", 5f)]
-    [InlineData("vile_shaman_seed", 5f)]
-    [InlineData("noxious_wisp_seed", 5f)]
-    [InlineData("waspet_seed", 8f)]
-    public void AnEnemySeesThePlayerComesAndHurtsIt(string seed, float up)
+    [InlineData("bones_seed", 0f, 10f)]
+    [InlineData("hell_knight_seed", 0f, 20f, 6f)]
+    [InlineData("root_boil_seed", 0f, 8f)]
+    [InlineData("hell_bat_seed", 5f, 8f)]
+    [InlineData("warden_seed", 5f, 10f)]
+    [InlineData("vile_shaman_seed", 5f, 12f, 10f)]
+    [InlineData("noxious_wisp_seed", 5f, 3f)]
+    [InlineData("waspet_seed", 8f, 15f)]
+    public void AnEnemySeesThePlayerComesAndHurtsIt(string seed, float up, params float[] blows)
     {
         Level(new Vector3(8.5f, 20f, 8.5f));
         Spawn(seed, new Vector3(8.5f, 20.5f + up, 22.5f));
         float health = Health;
-        for (int i = 0; i < 30 && Health == health; i++) Type("wait 0.5");
+        for (int i = 0; i < 150 && Health == health; i++) Type("wait 0.1");
+        float hurt = health - Health;
+        Assert.Contains(blows, b => hurt > 0f && Mathf.Abs(hurt / b - Mathf.Round(hurt / b)) < 0.001f);
         Assert.Empty(EngineHost.exceptions);
-        Assert.True(Health < health);
+    }
+
+    [Theory]
+    [InlineData("spinefish_seed", 10f)]
+    [InlineData("dark_spikes_seeder", 25f)]
+    [InlineData("dark_rose_bush_prefab", 5f)]
+    public void TheSpinefishAndTheHazardsHurtThePlayerThatComesNear(string seed, float hurt)
+    {
+        Level(new Vector3(8.5f, 20f, 8.5f));
+        Transform body = player.fpsMovement.transform;
+        if (seed == "spinefish_seed")
+        {
+            // a pond under the water line, the player swimming in it
+            Set(0, 3, 0, 31, 19, 31, Vox.mat.AIR);
+            body.position = new Vector3(8.5f, 5f, 8.5f);
+            Spawn(seed, new Vector3(8.5f, 5.5f, 16.5f));
+        }
+        else if (seed == "dark_spikes_seeder")
+        {
+            // spikes under a roof, the player below them
+            Set(0, 30, 0, 31, 31, 31, Vox.mat.GRANITE);
+            Spawn(seed, new Vector3(8.5f, 29.5f, 8.5f));
+        }
+        else
+        {
+            // the player walks into the roses
+            var bush = (GameObject)Object.Instantiate(Resources.Load<GameObject>("terrain_prefabs/actors/" + seed), new Vector3(16.5f, 20f, 16.5f), Quaternion.identity);
+            bush.transform.parent = GameObject.Find("/PREFABS").transform;
+            Type("wait 0.5");
+            Vector3 rose = bush.transform.Cast<Transform>().Where(t => t.name.StartsWith("dark_rose"))
+                .OrderBy(t => (t.position - bush.transform.position).sqrMagnitude).Last().position;
+            body.position = new Vector3(rose.x, 21f, rose.z);
+        }
+        // the first hurt is the bite, the falling spike's blast or the prick, as each is set
+        float health = Health;
+        for (int i = 0; i < 150 && Health == health; i++) Type("wait 0.1");
+        Assert.Equal(health - hurt, Health);
+        Assert.Empty(EngineHost.exceptions);
+    }
+
+    [Fact]
+    public void ATeleportClearsTheEnemiesRoundItsGoal()
+    {
+        Level(new Vector3(8.5f, 20f, 8.5f));
+        GameObject near = Spawn("bones_seed", new Vector3(4.5f, 20.5f, 4.5f)), far = Spawn("hell_bat_seed", new Vector3(30.5f, 40f, 30.5f));
+        Type("wait 0.5");
+        Find<PlayerTeleporter>().TeleportPlayer(new GameObject("goal") { transform = { position = new Vector3(2.5f, 21f, 2.5f) } }.transform);
+        Type("wait 0.1");
+        Assert.False(near);
+        Assert.True(far);
     }
 
     [Fact]

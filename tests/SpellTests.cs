@@ -30,6 +30,8 @@ public class SpellTests : GameTest
         foreach (var (key, value) in save) saveLoad.SetInt(key, value);
         saveLoad.SaveCurrentGame();
         EngineHost.LoadScene("level");
+        // a world this small is done while the ship's loading still shows the night: no ghasts here
+        Find<EnemyManager>().enabled = false;
         terrain = TerrainManager.instance;
         var start = Object.FindObjectOfType<LevelStartingOnShip>();
         for (int i = 0; terrain.chunks_active.Count < terrain.data.numChunks; i++)
@@ -44,6 +46,7 @@ public class SpellTests : GameTest
                 for (int y = 1; y < 256; y++) voxels.SetVoxel(new IntVec3(x, y, z), (byte)(y < 20 ? Vox.mat.GRASS : Vox.mat.AIR));
         voxels.surfaceStateInitialized = false;
         voxels.InitializeSurfaceBlockState();
+        ClearSeeds();
         Object.Destroy(start);
         var root = (GameObject)Object.Instantiate(start.playerPrefab, new Vector3(16.5f, 20f, 16.5f), Quaternion.identity);
         player = root.GetComponentInChildren<FPSPlayer>();

@@ -460,7 +460,6 @@ public static class EnemyPrefabs
         {
             p.AddComponent<MeshFilter>();
             p.AddComponent<MeshRenderer>().sharedMaterial = Resources.Load<Material>("materials/dark_rose"); // art
-            p.AddComponent<BoxCollider>();
             p.AddComponent<AutoDestructable>();
             p.AddComponent<DarkRose>();
         });
