@@ -108,7 +108,10 @@ public class SprayLoot : MonoBehaviour
     static float vertForce = 6.5f;
 
     void OnDie() {
-        TriggerLoot();
+        // Mended: OnDie reaches a disabled component too, so the Waspet that disables this before
+        // bursting on its target still dropped its loot.
+        if (enabled)
+            TriggerLoot();
     }
 
     IEnumerator Spray() {

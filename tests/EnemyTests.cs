@@ -63,11 +63,16 @@ public class EnemyTests : GameTest
                     terrain.data.allChunks[new IntVec3(0, 0, 0)].voxels.SetVoxel(new IntVec3(x, y, z), (byte)m);
     }
 
-    // The enemy that a terrain seed places, put in at a spot as the seed puts it.
-    static GameObject Spawn(string seed, Vector3 at)
+    // The enemy that a terrain seed places, and it put in at a spot as the seed puts it.
+    static GameObject Prefab(string seed)
     {
         GameObject s = Resources.Load<GameObject>("terrain_prefabs/actors/" + seed);
-        var prefab = (GameObject)s.GetComponents<MonoBehaviour>().Select(b => b.GetType().GetField("prefab")?.GetValue(b)).First(p => p != null);
+        return (GameObject)s.GetComponents<MonoBehaviour>().Select(b => b.GetType().GetField("prefab")?.GetValue(b)).First(p => p != null);
+    }
+
+    static GameObject Spawn(string seed, Vector3 at)
+    {
+        GameObject prefab = Prefab(seed);
         var obj = (GameObject)Object.Instantiate(prefab, at, Quaternion.identity);
         obj.transform.parent = GameObject.Find("/PREFABS").transform;
         return obj;
@@ -168,6 +173,25 @@ public class EnemyTests : GameTest
         for (int i = 0; i < 150 && Health == health; i++) Type("wait 0.1");
         Assert.Equal(health - hurt, Health);
         Assert.Empty(EngineHost.exceptions);
+    }
+
+    [Fact]
+    public void AWaspetBurstingOnThePlayerDropsNoLootButOneKilledDoes()
+    {
+        Level(new Vector3(8.5f, 20f, 8.5f));
+        Transform active = ObjectPool.instance.activeGrp.transform;
+        GameObject burst = Prefab("waspet_seed").GetComponentInChildren<WaspetNestAI>().waspetPrefab;
+        var waspet = (GameObject)Object.Instantiate(burst, new Vector3(8.5f, 24f, 20.5f), Quaternion.identity);
+        float health = Health;
+        for (int i = 0; i < 100 && waspet; i++) Type("wait 0.1");
+        Assert.True(Health < health);
+        Assert.Equal(0, active.childCount);
+
+        waspet = (GameObject)Object.Instantiate(burst, new Vector3(8.5f, 24f, 28.5f), Quaternion.identity);
+        Type("wait 0.5");
+        DamageManager.instance.DamageEnemies(waspet.GetComponentInChildren<WaspetAI>().transform.position, new Damage(20f, DamageType.FIRE), 2f, false);
+        Type("wait 1");
+        Assert.True(active.Cast<Transform>().Count(t => t.name.StartsWith("spirit_dust")) > 0);
     }
 
     [Fact]
