@@ -175,6 +175,29 @@ public class EnemyTests : GameTest
         Assert.Empty(EngineHost.exceptions);
     }
 
+    // Each dies as its Die state runs it, counted as killed or not, and its body goes after its time.
+    [Theory]
+    [InlineData("bones_seed", 0f, 1, 10f)]
+    [InlineData("hell_knight_seed", 0f, 1, 10f)]
+    [InlineData("root_boil_seed", 0f, 0, 6f)]
+    [InlineData("hell_bat_seed", 5f, 1, 10f)]
+    [InlineData("warden_seed", 5f, 1, 10f)]
+    [InlineData("vile_shaman_seed", 5f, 1, 20f)]
+    [InlineData("noxious_wisp_seed", 5f, 0, 7f)]
+    public void AnEnemyKilledDiesAndIsRemovedAfterItsTime(string seed, float up, int counted, float removed)
+    {
+        Level(new Vector3(8.5f, 20f, 8.5f));
+        GameObject enemy = Spawn(seed, new Vector3(8.5f, 20.5f + up, 28.5f));
+        Type("wait 0.5");
+        DamageManager.instance.DamageEnemies(enemy.GetComponentInChildren<AITarget>().targetTransform.position, new Damage(500f, DamageType.ENERGY), 1f, false);
+        Type("wait " + (removed - 1f));
+        Assert.True(enemy);
+        Assert.Equal(counted, ArgonMain.instance.enemiesKilled);
+        Type("wait 1.5");
+        Assert.False(enemy);
+        Assert.Empty(EngineHost.exceptions);
+    }
+
     [Fact]
     public void AWaspetBurstingOnThePlayerDropsNoLootButOneKilledDoes()
     {
