@@ -147,9 +147,10 @@ public class EnemyTests : GameTest
         Transform body = player.fpsMovement.transform;
         if (seed == "spinefish_seed")
         {
-            // a pond under the water line, the player swimming in it
+            // a pond under the water line, the player on a rock in it with its head above the water
             Set(0, 3, 0, 31, 19, 31, Vox.mat.AIR);
-            body.position = new Vector3(8.5f, 5f, 8.5f);
+            Set(7, 3, 7, 9, 8, 9, Vox.mat.GRANITE);
+            body.position = new Vector3(8.5f, 10f, 8.5f);
             Spawn(seed, new Vector3(8.5f, 5.5f, 16.5f));
         }
         else if (seed == "dark_spikes_seeder")

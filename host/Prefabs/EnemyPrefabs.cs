@@ -227,6 +227,7 @@ public static class EnemyPrefabs
         {
             Actor a = Body(root, 20f, PathSettings.PathSurface.FLYING, 4f, 1f);
             a.movement.pathSettings.collisionSource = PathSettings.PathCollisionSource.MANUAL;
+            a.movement.pathSettings.maxAltitude = 9; // under the water line
             a.body.AddComponent<PathSpring>().target = a.path;
             var ai = a.body.AddComponent<SpinefishAI>();
             ai.animator = Model(a);
