@@ -1,11 +1,10 @@
-// The enemy prefabs ("actors/*") and the seeds the terrain places for them ("terrain_prefabs/actors/*"),
-// as the engine's prefab files held them. An enemy is a root (registered with its chunk through
+// The enemy prefabs and the seeds the terrain places for them ("terrain_prefabs/actors/*"), as the
+// engine's prefab files held them. An enemy is a root (registered with its chunk through
 // ScatteredPrefab, destroyed by its Die state) holding the point that VoxelMovement moves along its
 // paths and the body that springs after it: the AI with its Damageable, AITarget (ENEMY), AIVision,
 // AIAudio and collider on the NPCs layer, and an Animator whose animation events (the clips' own data)
 // fire the attacks when the AI sets their trigger.
 using UnityEngine;
-using UnityEngine.Events;
 
 public static class EnemyPrefabs
 {
@@ -84,7 +83,7 @@ public static class EnemyPrefabs
         a.movement.pathSettings = new PathSettings
         {
             pathSurface = surface,
-            collisionSource = surface == PathSettings.PathSurface.STICKY ? PathSettings.PathCollisionSource.SINGLE_BLOCK : PathSettings.PathCollisionSource.ONE_ABOVE,
+            collisionSource = PathSettings.PathCollisionSource.ONE_ABOVE,
             minAltitude = 2,
         };
         a.vision = a.body.AddComponent<AIVision>();
@@ -110,9 +109,9 @@ public static class EnemyPrefabs
     }
 
     // The animated model under the body, with its Animator.
-    static Animator Model(Actor a, Transform parent = null)
+    static Animator Model(Actor a)
     {
-        var model = Part("model", parent ?? a.body.transform, new Vector3(0f, a.lift, 0f));
+        var model = Part("model", a.body.transform, new Vector3(0f, a.lift, 0f));
         model.AddComponent<SkinnedMeshRenderer>().sharedMaterial = Resources.Load<Material>("materials/" + a.root.name); // art
         return a.animator = model.AddComponent<Animator>();
     }
@@ -174,8 +173,8 @@ public static class EnemyPrefabs
             EngineHost.Wire(events.triggerProjectile, ai.spellLauncher, "TriggerProjectile");
             EngineHost.AddAnimationEvent(animator, "attack_loop", 0.6f, "TriggerProjectile", 1.2f);
             EngineHost.AddAnimationEvent(animator, "walking", 0.4f, "PlayFootstep", 0.8f);
-            // the ragdoll's bones, kinematic until it dies
             Loot(a, LootBundle.EASY_ENEMY);
+            // the ragdoll's bones, kinematic until it dies
             root.AddComponent<AIRagdollManager>();
             var ribs = Part("ribs", animator.transform, new Vector3(0f, 1f, 0f));
             ribs.layer = a.body.layer;
@@ -184,7 +183,7 @@ public static class EnemyPrefabs
         });
     }
 
-    // A flyer: springs after its path point, with an AISpellLauncher whose shot its clip's event spawns.
+    // A flyer: its body springs after its path point through the air.
     static Actor Flyer(GameObject root, float hitPoints, float speed)
     {
         Actor a = Body(root, hitPoints, PathSettings.PathSurface.FLYING, speed, 1.5f);
