@@ -27,6 +27,8 @@ public class ItemTests : GameTest
         save?.Invoke(data);
         data.SaveCurrentGame();
         EngineHost.LoadScene("level");
+        // a world this small is done while the ship's loading still shows the night: no ghasts here
+        Find<EnemyManager>().enabled = false;
         terrain = TerrainManager.instance;
         var start = Find<LevelStartingOnShip>();
         Vector3 ship = start.shipRoot.position;

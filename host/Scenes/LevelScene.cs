@@ -55,9 +55,9 @@ public static partial class Scenes
         BuildLevelShip();
         BuildLevelPlayer();
         BuildLevelSpells();
+        BuildLevelEnemies(); // before the items, whose random enemy and trap seeds pick among the enemies
         BuildLevelItems();
         BuildLevelCourse();
-        BuildLevelEnemies();
         BuildLevelQuests();
     }
 
