@@ -20,9 +20,6 @@ public class EnemyTests : GameTest
     void Level(Vector3 at, params (string key, int value)[] keys)
     {
         Scenes.levelChunksAlong = 1;
-        // the loot the items' part builds: a body the spray throws
-        foreach (string loot in new[] { "spirit_dust", "diamond_shard", "emerald_shard", "ruby_shard", "health_pickup", "ruby_gemstone", "emerald_gemstone", "diamond_gemstone" })
-            EngineHost.RegisterAsset("loot/" + loot, EngineHost.Prefab(loot, p => { p.SetActive(false); p.AddComponent<SphereCollider>(); p.AddComponent<Rigidbody>(); }));
         var save = new GameObject("SaveLoad").AddComponent<SaveLoad>();
         save.CreateNewGameData();
         foreach (var (key, value) in keys) save.SetInt(key, value);

@@ -206,7 +206,7 @@ public class LevelWorldTests : GameTest
     public void TheMinimapFillsInAsChunksBecomeActive()
     {
         TerrainManager t = Load(3, terrain => terrain.chunks_active.Count > 0);
-        Texture2D map = (Texture2D)GameObject.Find("/Canvas/Map").GetComponent<Image>().sprite.texture;
+        Texture2D map = MapManager.instance.mapImage.sprite.texture;
         var grey = (Color)new Color32(20, 20, 128, 64);
         Func<TerrainChunk, bool> drawn = c =>
         {

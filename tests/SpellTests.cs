@@ -117,6 +117,41 @@ public class SpellTests : GameTest
     }
 
     [Fact]
+    public void SeekersSwarmBoltAndInfernoFireUpToTheirLimits()
+    {
+        Level(("bolt_level", 1), ("VITAL_TWIG", 1), ("seekers_level", 1), ("swarm_level", 1), ("CHARRED_SWITCH", 1), ("scorch_level", 1),
+            ("inferno_level", 1), ("MANA", 400), ("ADAMANT", 300), ("FLAMESTONE", 300));
+        // Seekers: six a second, three adamant each
+        Type("key Alpha4", "wait 1");
+        Type("hold Mouse0", "wait 0.4", "release Mouse0");
+        Assert.Equal(3, Out("seeker"));
+        Assert.Equal(291f, player.GetAdamant());
+
+        // Swarm: thirty adamant a wasp, three wasps at level 1 however long it is held
+        Type("key Alpha5", "wait 2", "hold Mouse0", "wait 3", "release Mouse0");
+        Assert.Equal(3, Out("swarm_wasp"));
+
+        // Bolt: a two-second charge gives a bolt for fifty mana, and no second while it lives
+        Type("key Alpha3", "wait 2.5", "hold Mouse0", "wait 2.1");
+        Assert.Equal(1, Out("bolt"));
+        Assert.Equal(350f, player.GetMana());
+        Type("wait 1", "release Mouse0", "wait 3", "key Mouse0 2.1");
+        Assert.Equal(1, Out("bolt"));
+        Assert.Equal(400f, player.GetMana());
+
+        // Inferno: released after a second's charge, a spirit for eighty flamestone that dies after ten
+        // seconds (through its Damageable) and is back in the pool four seconds later
+        Type("key Alpha8", "wait 1", "key Mouse0 1.2");
+        Assert.Equal(1, Out("inferno_ai"));
+        Assert.Equal(220f, player.GetFlamestone());
+        Type("wait 9");
+        Assert.Equal(1, Out("inferno_ai"));
+        Type("wait 5.5");
+        Assert.Equal(0, Out("inferno_ai"));
+        Assert.Empty(EngineHost.exceptions);
+    }
+
+    [Fact]
     public void FlameBurstChargesFliesAndBlastsAHotCraterThatPushesThePlayer()
     {
         Level(("CHARRED_SWITCH", 1), ("scorch_level", 1), ("inferno_level", 1), ("flame_burst_level", 1), ("FLAMESTONE", 300));

@@ -50,15 +50,22 @@ public class TerrainTests : GameTest
         Assert.Contains("Terrain Manager using seed: " + terrain.seed, log.ToString());
         Assert.DoesNotContain("Exception", log.ToString());
 
-        // ground in every column, natural materials on top, sand at and under the water line
+        // ground in every column, natural materials on top (but where a landmark stands); at and under the
+        // water line a beach of sand, or the rock under it where a cave opened the column: never grass
+        var landmarks = new HashSet<(int, int)>(terrain.currentBiome.assets.landmarks.SelectMany(l => l.voxelModel.voxels.Select(
+            v => (l.location.x + l.offset.x + v.pos.x, l.location.z + l.offset.z + v.pos.z))));
+        var wet = new List<byte>();
         for (int x = 0; x < 96; x++)
             for (int z = 0; z < 96; z++)
             {
+                if (landmarks.Contains((x, z))) continue;
                 int top = Top(terrain, x, z);
                 byte m = Raw(terrain, new IntVec3(x, top, z));
                 Assert.True(top > 0 && Vox.ground[m], "column " + x + "," + z);
-                if (top <= terrain.waterBlockLevel) Assert.Equal((byte)Vox.mat.SAND, m);
+                if (top <= terrain.waterBlockLevel) wet.Add(m);
             }
+        Assert.All(wet, m => Assert.False(Vox.grass[m]));
+        if (wet.Count > 0) Assert.Contains((byte)Vox.mat.SAND, wet);
 
         if (biome == BiomeEnum.GASPING_BURROWS)
         {

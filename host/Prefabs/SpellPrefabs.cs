@@ -7,7 +7,6 @@ using UnityEngine;
 
 public static class SpellPrefabs
 {
-    static int Layer(string name) { return LayerMask.NameToLayer(name); }
     static LayerMask Enemies { get { return LayerMask.GetMask("NPCs", "NPCGhosts"); } }
     // what the player's projectiles stop at besides the voxels (never the player's own body)
     static LayerMask HitMask { get { return LayerMask.GetMask("NPCs", "NPCGhosts", "Ship", "Quest Shields"); } }

@@ -1,6 +1,6 @@
-// The level scene's part for the enemies, which BuildLevel adds after the player's: the enemy prefabs
-// and the seeds the terrain places for them, the enemies' pooled projectiles
-// (host/Prefabs/EnemyPrefabs.cs, EnemyProjectiles.cs), and EnemyManager with the night's ghasts.
+// The level scene's part for the enemies: EnemyManager's night ghasts, and the enemies near the player
+// on `screen`. The enemy prefabs, the seeds the terrain places for them and their pooled projectiles
+// (host/Prefabs/EnemyPrefabs.cs, EnemyProjectiles.cs) are registered with the level's scene.
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
@@ -9,20 +9,9 @@ public static partial class Scenes
 {
     static partial void BuildLevelEnemies()
     {
-        EnemyPrefabs.Register();
         var enemies = GameObject.Find("/EnemyManager").GetComponent<EnemyManager>();
         enemies.ghastPrefab = EnemyPrefabs.Ghast();
         enemies.midnightClip = EngineHost.Clip("sounds/enemies/midnight", 3f); // art
-
-        // The quest shield, which the ghasts keep out of while it is up.
-        var shield = new GameObject("ShieldManager").AddComponent<ShieldManager>();
-        var mesh = new GameObject("ShieldMesh");
-        mesh.transform.parent = shield.transform;
-        mesh.AddComponent<MeshRenderer>().sharedMaterial = Resources.Load<Material>("materials/quest_shield"); // art
-        shield.shieldMesh = mesh;
-        shield.frame = new GameObject("ShieldFrame").transform;
-        shield.frame.parent = shield.transform;
-        shield.listener = GameObject.Find("/Main Camera").transform;
     }
 
     static readonly System.Reflection.FieldInfo currentState = typeof(StateMachine).GetField("currentState",

@@ -13,6 +13,7 @@ public static partial class Scenes
     {
         EngineHost.RegisterScene("level", BuildLevel);
         EngineHost.RegisterAsset(PlayerPrefab.Path, PlayerPrefab.Build());
+        EnemyPrefabs.Register(); // before the level's parts, whose seeds pick among the enemies' own
     }
 
     static void BuildLevel()

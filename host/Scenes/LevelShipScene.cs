@@ -84,7 +84,8 @@ public static partial class Scenes
         ship.hidingMotwort = Child("HidingMotwort", ship.animationRoot).gameObject;
         ship.furnaceInteractable = Child("Furnace", ship.animationRoot).gameObject.AddComponent<InteractableItem>();
         ship.spawnPoint = Child("SpawnPoint", ship.animationRoot, new Vector3(0f, 2f, 0f)).gameObject;
-        ship.hidingPoint = Child("HidingPoint", ship.animationRoot, new Vector3(0f, 1f, -2f)).gameObject;
+        // The player hidden here "reappears above ship" seconds later, where the deck may have bobbed 4 up.
+        ship.hidingPoint = Child("HidingPoint", ship.animationRoot, new Vector3(0f, 8f, -2f)).gameObject;
         var particles = Child("Particles", ship.animationRoot).gameObject;
         particles.AddComponent<ParticleSystem>();
         particles.AddComponent<FadeOffParticles>();
@@ -134,9 +135,6 @@ public static partial class Scenes
     // seeds of the terrain (registered with their chunk, so they are switched with its distance)
     // and the debris of a destroyed block.
     static readonly string[] terrainPrefabs = {
-        "static/scorched_peppers_prefab", "static/ripe_cob_prefab", "static/juicy_root_prefab", "static/squash_prefab",
-        "static/puffed_beans_prefab", "static/lucent_cherry_prefab", "static/wild_bulb_prefab", "static/rye_prefab",
-        "static/peppy_acorn_prefab", "static/blood_cap_prefab", "static/briny_moss_prefab", "static/gurgleweed_prefab",
         "static/retch_cap_prefab" };
 
     static void RegisterTerrainPlaceholders()
