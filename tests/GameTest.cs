@@ -33,12 +33,12 @@ public abstract class GameTest : IDisposable
         return y;
     }
 
-    // What the terrain seeded (its creatures and hazards), gone with what it has still to plant: a test
-    // on a shaped world puts in its own.
+    // What the terrain seeded (its creatures and hazards), gone at once with what it has still to plant,
+    // so no seed spawns in the next frame: a test on a shaped world puts in its own.
     protected static void ClearSeeds()
     {
-        Object.Destroy(Find<TerrainPrefabManager>());
-        foreach (Transform t in GameObject.Find("/PREFABS").transform.Cast<Transform>().ToArray()) Object.Destroy(t.gameObject);
+        Object.DestroyImmediate(Find<TerrainPrefabManager>());
+        foreach (Transform t in GameObject.Find("/PREFABS").transform.Cast<Transform>().ToArray()) Object.DestroyImmediate(t.gameObject);
     }
 
     protected static T Find<T>() where T : UnityEngine.Object { return UnityEngine.Object.FindObjectOfType<T>(); }
