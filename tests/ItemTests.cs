@@ -48,7 +48,7 @@ public class ItemTests : GameTest
             for (int z = 0; z < 32; z++) voxels.EditVoxel(new IntVec3(x, 19, z), (byte)Vox.mat.GRASS);
 
         // and bare: what the terrain seeded stood on the ground that is gone
-        foreach (Transform seeded in GameObject.Find("/PREFABS").transform) Object.Destroy(seeded.gameObject);
+        ClearSeeds();
         Object.Destroy(start);
         start.shipRoot.position = ship;
         var root = (GameObject)Object.Instantiate(start.playerPrefab, new Vector3(8f, 20f, 8f), Quaternion.identity);
