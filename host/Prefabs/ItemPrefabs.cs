@@ -46,6 +46,15 @@ public static class ItemPrefabs
                 p.AddComponent<SphereCollider>().radius = 0.2f;
                 p.AddComponent<Rigidbody>();
                 p.AddComponent<TerrainCollisionGenerator>().radius = 1;
+                // its model bobs and turns, dimmed by the terrain's light where it lies
+                var model = new GameObject("Model");
+                model.transform.SetParent(p.transform, false);
+                model.AddComponent<MeshRenderer>();
+                var anim = model.AddComponent<ProceduralAnim>();
+                anim.speed = 90f;
+                anim.magnitude = 0.1f;
+                anim.frequency = 2f;
+                model.AddComponent<UseTerrainLighting>();
                 var item = Pickup(p, l.type, InteractionType.COLLECT);
                 item.isPooled = true;
                 item.poolType = l.pool;

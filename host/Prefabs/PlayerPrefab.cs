@@ -50,6 +50,7 @@ public static class PlayerPrefab
             playerCam.fpsMovement = movement;
             playerCam.camTranslation = camera.transform;
             playerCam.target = body.transform;
+            camera.AddComponent<PlayerPostEffects>();
             var zoom = camera.AddComponent<PlayerZoom>();
             zoom.player = player;
             zoom.smoothMouse = look;
@@ -77,11 +78,17 @@ public static class PlayerPrefab
                 var effects = Part(name + "_effects", model.transform, Vector3.zero);
                 effects.AddComponent<ParticleSystem>(); // the glow of a ready wand, which TurnOn and TurnOff fade
                 effects.AddComponent<FadeOffParticles>();
+                var flare = Part("Flare", effects.transform, Vector3.zero);
+                flare.AddComponent<ProFlare>();
+                flare.AddComponent<FadeOffFlare>();
+                var glow = Part("Glow", effects.transform, Vector3.zero); // the gem's glow, shown while the wand is ready
+                glow.AddComponent<MeshRenderer>();
+                glow.AddComponent<FadeOffMesh>();
                 wand.wandEffects[(int)w] = new WandEffects
                 {
                     wandType = w,
                     effectsRoot = effects,
-                    flare = Part("Flare", effects.transform, Vector3.zero),
+                    flare = flare,
                     gemMaterial = Resources.Load<Material>("materials/" + name + "_gem"), // art
                     staffMaterial = mesh.GetComponent<MeshRenderer>().sharedMaterial,
                     mesh = mesh,

@@ -286,6 +286,12 @@ public static class SpellPrefabs
         b.pooledType = type;
         b.impactObject = Effect("Impact", p.transform);
         b.trailObject = Effect("Trail", p.transform);
+        b.trailObject.AddComponent<TrailRenderer>();
+        b.trailObject.AddComponent<FadeOffTrailRenderer>();
+        // its light, which fades out at the impact, moved out of the voxel it hit
+        var light = Part("Light", b.trailObject.transform);
+        light.AddComponent<Light>();
+        light.AddComponent<FadeOffLight>();
         b.fizzleObject = Effect("Fizzle", p.transform);
         b.fireClips = new[] { EngineHost.Clip("sounds/spells/" + p.name + "_fire", 0.3f) }; // art
         b.impactClip = EngineHost.Clip("sounds/spells/" + p.name + "_impact", 0.5f); // art

@@ -154,5 +154,7 @@ public static partial class Scenes
             p.AddComponent<AudioSource>();
             p.AddComponent<TerrainDebris>().spawnClip = EngineHost.Clip("sounds/terrain/debris", 0.2f);
         }));
+        // the pool keeps these, though no code takes one (TerrainPrefabSeed seeds the terrain's prefabs)
+        EngineHost.RegisterAsset("misc/prefab_seeder", EngineHost.Prefab("prefab_seeder", p => { p.SetActive(false); p.AddComponent<PrefabSeeder>(); }));
     }
 }
