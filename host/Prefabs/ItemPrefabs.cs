@@ -46,10 +46,11 @@ public static class ItemPrefabs
                 p.AddComponent<SphereCollider>().radius = 0.2f;
                 p.AddComponent<Rigidbody>();
                 p.AddComponent<TerrainCollisionGenerator>().radius = 1;
+                p.AddComponent<SimpleBuoyancy>(); // floats as a sphere of the collider's radius
                 // its model bobs and turns, dimmed by the terrain's light where it lies
                 var model = new GameObject("Model");
                 model.transform.SetParent(p.transform, false);
-                model.AddComponent<MeshRenderer>();
+                model.AddComponent<MeshRenderer>().sharedMaterial = Resources.Load<Material>("materials/" + l.path); // art
                 var anim = model.AddComponent<ProceduralAnim>();
                 anim.speed = 90f;
                 anim.magnitude = 0.1f;

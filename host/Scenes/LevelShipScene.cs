@@ -66,7 +66,7 @@ public static partial class Scenes
         bar.GetComponent<RectTransform>().sizeDelta = new Vector2(400f, 20f);
         bar.AddComponent<Image>();
         var ready = UI("Ready", main.loadingPanel.transform);
-        Label("Text", ready.transform, "Press any button to begin");
+        Label("Text", ready.transform, "Press any button to begin").gameObject.AddComponent<ArgonAnimateTextPulse>(); // pulses while time stands still
 
         // The ship, at the world's west edge; it flies in from 300 units further west while loading.
         var shipRoot = new GameObject("ShipRoot").transform;
