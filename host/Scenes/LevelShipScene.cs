@@ -134,9 +134,6 @@ public static partial class Scenes
     // seeds of the terrain (registered with their chunk, so they are switched with its distance)
     // and the debris of a destroyed block.
     static readonly string[] terrainPrefabs = {
-        "static/scorched_peppers_prefab", "static/ripe_cob_prefab", "static/juicy_root_prefab", "static/squash_prefab",
-        "static/puffed_beans_prefab", "static/lucent_cherry_prefab", "static/wild_bulb_prefab", "static/rye_prefab",
-        "static/peppy_acorn_prefab", "static/blood_cap_prefab", "static/briny_moss_prefab", "static/gurgleweed_prefab",
         "static/retch_cap_prefab" };
 
     static void RegisterTerrainPlaceholders()
