@@ -41,15 +41,6 @@ public class CourseTests : GameTest
             for (int y = 60; y < 256; y++)
                 for (int z = 0; z < 32; z++)
                     voxels.SetVoxel(new radium.IntVec3(x, y, z), (byte)Vox.mat.AIR);
-        // the quests' part, as far as the start banner's call needs it: the quest log and the tree's seeder
-        EngineHost.Build(() =>
-        {
-            var quests = new GameObject("QuestManager").AddComponent<QuestManager>();
-            quests.logs = new[] { new GameObject("Log").AddComponent<TMPro.TextMeshProUGUI>() };
-            quests.nextQuestText = new GameObject("NextQuest").AddComponent<TMPro.TextMeshProUGUI>();
-            quests.meditationSeeder = new GameObject("MeditationSeeder");
-            quests.animateText = new AnimationCurve();
-        });
         var root = (GameObject)Object.Instantiate(start.playerPrefab, start.playerSpawnPoint.position, Quaternion.identity);
         root.transform.parent = start.playersGroup;
         player = root.GetComponentInChildren<FPSPlayer>();
@@ -111,7 +102,8 @@ public class CourseTests : GameTest
         player.inventory.GainResource(Collectables.SHIP_FUEL, 1);
         player.inventory.GainResource(Collectables.SPIRIT_DUST_COLLECTED, 7);
         Use(ship.furnaceInteractable);
-        Assert.True(ship.furnaceOn);
+        Assert.True(ship.furnaceOn && ship.shipLight.enabled);
+        Assert.Equal(10f, ship.smoke.emissionRate);
         Assert.Equal(0, player.inventory.GetResourceAmount(Collectables.SHIP_FUEL));
         Assert.Contains("ship: furnace on", Screen());
         Use(door);
@@ -135,6 +127,94 @@ public class CourseTests : GameTest
         Assert.Equal("level_select", EngineHost.currentScene);
         Assert.Equal(0, SaveLoad.instance.GetInt("level_0"));
         Assert.Equal(1, SaveLoad.instance.GetInt("level_1"));
+        Assert.Empty(EngineHost.exceptions);
+    }
+
+    [Fact]
+    public void AfterTheLastBiomeTheLevelCompleteScreenGoesToTheEnd()
+    {
+        Level(Biome.Labels.Length - 1);
+        ArgonMain.instance.levelComplete = true;
+        Type("wait 7", "key E", "wait 1");
+        Assert.Equal("end_cutscene", EngineHost.currentScene);
+        Assert.Empty(EngineHost.exceptions);
+    }
+
+    [Fact]
+    public void TheStartBannerShowsTheBiomeAtTwoSecondsStartsItsQuestAndHidesAtNine()
+    {
+        Level(1);
+        Assert.DoesNotContain("Florid Vale", Screen());
+        Type("wait 1.2");
+        Assert.Contains("\"Florid Vale\nTraveling to the Florid Peak\"", Screen());
+        Assert.Equal(Quest.FIND_SPIRIT_TREE, QuestManager.instance.CurrentQuest());
+        Type("wait 7");
+        Assert.DoesNotContain("Florid Vale", Screen());
+        Assert.Empty(EngineHost.exceptions);
+    }
+
+    [Fact]
+    public void DayTurnsToNightAndHidingInTheShipSkipsToTheMorning()
+    {
+        Level();
+        var hatch = GameObject.Find("/ShipRoot/Ship/Model/Hatch").transform;
+        Color day = RenderSettings.ambientLight;
+        Use(hatch);
+        Assert.Contains("\"I cannot hide till the moon is up.\"", Screen());
+
+        // the clock runs (600 s a day): from late afternoon into the night, and the sky darkens
+        TimeOfDay.instance.timeOfDay = 0.55f;
+        Type("wait 30");
+        Assert.Equal(0.6f, TimeOfDay.instance.timeOfDay, 2);
+        Assert.Contains(" (night)", Screen());
+        Assert.True(RenderSettings.ambientLight.grayscale < day.grayscale / 3f, RenderSettings.ambientLight + " by day " + day);
+
+        // hidden in the ship the night passes: morning, the player back on the deck, hungry
+        player.EatItem(player.inventory.GetResource(Collectables.RYE));
+        Use(hatch);
+        Assert.True(ArgonMain.instance.hiding);
+        Type("wait 10");
+        Assert.False(ArgonMain.instance.hiding || player.damageable.invincible);
+        Assert.InRange(TimeOfDay.instance.timeOfDay, 0.01f, 0.02f);
+        Assert.Contains(" (day)", Screen());
+        Assert.True(player.gameObject.activeInHierarchy);
+        Assert.True(Vector3.Distance(player.transform.position, ship.hidingPoint.transform.position) < 2f);
+        Assert.Null(player.stomach.item);
+        Assert.Empty(EngineHost.exceptions);
+    }
+
+    [Fact]
+    public void MusicTurnsToCombatWhileDangerIsRaisedAndBackAfter()
+    {
+        Level();
+        // an enemy that attacks raises the danger each frame it attacks
+        for (int i = 0; i < 40; i++)
+        {
+            MusicManager.instance.PlayerIsInDanger();
+            Type("wait 0.1");
+        }
+        // combat comes in after 1.5 s in danger, full 2 s later; the danger falls from 3 s after the
+        // last one, and below half combat fades out over 6 s
+        Assert.Contains("music: combat 01_florid_vale_combat 100%, peace 01_florid_vale_peace 100%", Screen());
+        Type("wait 5");
+        Assert.Contains("_combat 100%", Screen());
+        Type("wait 9");
+        Assert.Contains("_combat 0%, peace 01_florid_vale_peace 100%", Screen());
+        Assert.Empty(EngineHost.exceptions);
+    }
+
+    [Fact]
+    public void EatingWhileStarvingIsAnAchievementAndEatingAStat()
+    {
+        var log = new StringWriter();
+        TextWriter console = System.Console.Out;
+        System.Console.SetOut(log);
+        Level();
+        player.EatItem(player.inventory.GetResource(Collectables.RYE));
+        Type("wait 0.5");
+        System.Console.SetOut(console);
+        Assert.Contains("Achievement 'STARVING' unlocked!", log.ToString());
+        Assert.Contains("steam: achievements STARVING; stats NUM_WINS 0, NUM_DEATHS 0, FOOD_EATEN 1", Screen());
         Assert.Empty(EngineHost.exceptions);
     }
 }

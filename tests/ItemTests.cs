@@ -17,7 +17,7 @@ public class ItemTests : GameTest
 
     PlayerInventory Inventory { get { return player.inventory; } }
 
-    /// A new game's save (set up further by the test), the level loaded, the ground flat, and the
+    /// A new game's save (set up further by the test), the level loaded, the ground flat and bare, and the
     /// player put in at (8, 21, 8) facing north, as LevelStartingOnShip puts it on the deck.
     void Level(System.Action<SaveLoad> save = null)
     {
@@ -41,7 +41,12 @@ public class ItemTests : GameTest
             for (int z = 0; z < 32; z++)
                 for (int y = 1; y < 256; y++)
                     voxels.SetVoxel(new IntVec3(x, y, z), (byte)(y < 20 ? Vox.mat.GRASS : Vox.mat.AIR));
+        // the top marked as the surface, for the collision boxes round the loot
+        for (int x = 0; x < 32; x++)
+            for (int z = 0; z < 32; z++) voxels.EditVoxel(new IntVec3(x, 19, z), (byte)Vox.mat.GRASS);
 
+        // and bare: what the terrain seeded stood on the ground that is gone
+        foreach (Transform seeded in GameObject.Find("/PREFABS").transform) Object.Destroy(seeded.gameObject);
         Object.Destroy(start);
         start.shipRoot.position = ship;
         var root = (GameObject)Object.Instantiate(start.playerPrefab, new Vector3(8f, 20f, 8f), Quaternion.identity);
@@ -70,14 +75,14 @@ public class ItemTests : GameTest
     {
         Level();
         // a cob ahead on the ground, a little below the eyes: in view
-        Put("terrain_prefabs/static/ripe_cob_prefab", new Vector3(8.5f, 20f, 10.5f));
+        var cob = Put("terrain_prefabs/static/ripe_cob_prefab", new Vector3(8.5f, 20f, 10.5f));
         Type("mouse 0 -60", "wait 0.3");
         Assert.Contains("ripe cob\nUse: E / None\nCollect: R / None", Screen());
         // E eats it: it flies to the view, fills the stomach and goes
         Type("key E", "wait 0.5");
         Assert.Equal(Collectables.RIPE_COB, player.stomach.item.type);
         Assert.Equal(0, Inventory.GetResourceAmount(Collectables.RIPE_COB));
-        Assert.Empty(GameObject.Find("/PREFABS").GetComponentsInChildren<CollectableItem>());
+        Assert.False(cob);
 
         // R stores the next one, and the notification names it
         Put("terrain_prefabs/static/ripe_cob_prefab", new Vector3(8.5f, 20f, 10.5f));
@@ -87,11 +92,153 @@ public class ItemTests : GameTest
 
         // with the store full, collecting is refused and the cob stays, ready again
         Inventory.SetResourceAmount(Collectables.RIPE_COB, Inventory.GetResourceMax(Collectables.RIPE_COB));
-        Put("terrain_prefabs/static/ripe_cob_prefab", new Vector3(8.5f, 20f, 10.5f));
+        cob = Put("terrain_prefabs/static/ripe_cob_prefab", new Vector3(8.5f, 20f, 10.5f));
         Type("wait 0.2", "key R", "wait 0.5");
         Assert.Contains("\"I can't carry anymore Ripe Cobs\"", Screen());
-        Assert.Single(GameObject.Find("/PREFABS").GetComponentsInChildren<CollectableItem>());
+        Assert.True(cob && cob.transform.position == new Vector3(8.5f, 20f, 10.5f));
         Assert.Contains("Collect: R", Screen());
+        Assert.Empty(EngineHost.exceptions);
+    }
+
+    [Fact]
+    public void AChestOpensWithUseAndSpraysLootThatIsPickedUpByWalkingIntoIt()
+    {
+        Level(save => save.SetInt("VITAL_TWIG", 0));
+        // the treasure seed, as TerrainBlocksOfInterest puts it on a marker block, becomes a chest
+        Put("terrain_prefabs/actors/random_treasure_seed", new Vector3(8.5f, 20f, 12.5f));
+        Type("mouse 0 -36", "wait 0.3");
+        Assert.Contains("Treasure Chest\nUse: E", Screen());
+        int dust = Inventory.GetResourceAmount(Collectables.SPIRIT_DUST);
+        // a second press finds it open: one spray
+        Type("key E", "key E", "key S 0.5", "wait 2.5");
+        // (stepped back out of their reach) the twig comes first while the player has none; the rest
+        // lie round the chest
+        var loot = ObjectPool.instance.activeGrp.GetComponentsInChildren<CollectableItem>();
+        Assert.Single(loot, l => l.type == Collectables.VITAL_TWIG);
+        Assert.All(loot, l => Assert.InRange(l.transform.position.y, 19.9f, 21f));
+
+        // walking to the twig (the view faces north: W is +z, D is +x) picks it up on the way
+        var twig = loot.First(l => l.type == Collectables.VITAL_TWIG).transform;
+        for (int i = 0; i < 100 && twig.gameObject.activeInHierarchy && twig.parent == ObjectPool.instance.activeGrp.transform; i++)
+        {
+            Vector3 d = twig.position - player.transform.position;
+            Type(Mathf.Abs(d.x) > Mathf.Abs(d.z) ? (d.x > 0 ? "key D 0.1" : "key A 0.1") : (d.z > 0 ? "key W 0.1" : "key S 0.1"));
+        }
+        Type("wait 0.5");
+        Assert.Equal(1, Inventory.GetResourceAmount(Collectables.VITAL_TWIG));
+        Type("wait 1");
+        Assert.Contains("\"+1 Vital Twig\"", Screen());
+        Assert.Empty(EngineHost.exceptions);
+    }
+
+    [Fact]
+    public void TheCraftingScreenCraftsARecipeWithEnoughInputsAndShowsWhatIsShort()
+    {
+        Level(save => { save.SetInt("DIAMOND_SHARD", 25); save.SetInt("SPIRIT_DUST", 30); });
+        Type("key Tab", "wait 0.5");
+        Assert.Contains("crafting tab: Inventory", Screen());
+        Assert.Contains("inventory: Diamond Shard 25, Diamond 1, Radiant Stalk 1, Mana Charge 200, Spirit Dust 30", Screen());
+        Assert.Contains("ItemLabel \"Diamond Shard\"", Screen());
+
+        // E on the shards goes to their recipes, E on the first asks, Return crafts: 20 shards and 20 dust make a diamond
+        Type("key E", "wait 0.3");
+        Assert.Contains("Warning \"x20 Diamond Shard + x20 Spirit Dust makes x1 Diamond\"", Screen());
+        Type("key E", "wait 0.3");
+        Assert.Contains("\"Craft x1 Diamond?\"", Screen());
+        Type("key Return", "wait 0.5");
+        Assert.Contains("inventory: Diamond Shard 5, Diamond 2, Radiant Stalk 1, Mana Charge 200, Spirit Dust 10", Screen());
+        Assert.Contains("\"Crafted 1 Diamond\"", Screen());
+
+        // again: five shards are short, so the recipe tells it and E does not ask
+        Type("key E", "wait 0.3", "key E", "wait 0.3");
+        Assert.Contains("Warning \"Not enough materials! \n\n5 / 20 Diamond Shard\n10 / 20 Spirit Dust\"", Screen());
+        Assert.DoesNotContain("Craft x1 Diamond?", Screen());
+        Assert.Equal(5, Inventory.GetResourceAmount(Collectables.DIAMOND_SHARD));
+
+        // Escape goes back to the grid, Tab closes the screen
+        Type("key Escape", "wait 0.5", "key Tab", "wait 0.3");
+        Assert.False(ArgonMain.instance.craftingPanel.activeSelf);
+        Assert.Equal(1f, Time.timeScale);
+        Assert.Empty(EngineHost.exceptions);
+    }
+
+    [Fact]
+    public void TheTabsShowTheCharacterAndTheSpellBookWhereAnImbuedGemRaisesASpell()
+    {
+        Level(save => { save.SetInt("IMBUED_DIAMOND", 1); save.SetInt("AMULET_SPEED", 1); });
+        Type("key Tab", "wait 0.3", "key X", "wait 0.3", "key X", "wait 0.3");
+        Assert.Contains("crafting tab: Character", Screen());
+        Assert.Contains("ItemLabel \"Amulet of Protection\"", Screen());
+        Type("key RightArrow", "wait 0.3");
+        Assert.Contains("ItemLabel \"Amulet of Speed\"", Screen());
+        Assert.Contains("character: Amulet of Speed, Hungry", Screen());
+
+        // the spell book: Seekers want the Vital Twig, and Return on them is refused
+        Type("key X", "wait 0.3", "key DownArrow", "wait 0.3");
+        Assert.Contains("selected: Seekers", Screen());
+        Assert.Contains("Instructions \"Spell requires Vital Twig wand.\"", Screen());
+        Type("key Return", "wait 0.3");
+        Assert.DoesNotContain("ConfirmSpell", Screen());
+
+        // Spark Shot takes the imbued diamond, after asking, and rises to level 2 in the save
+        Type("key UpArrow", "wait 0.3", "key Return", "wait 0.3");
+        Assert.Contains("\"Assign an Imbued Diamond to Spark Shot Spell?\"", Screen());
+        Type("key Return", "wait 0.5");
+        Assert.Contains("SpellName \"Spark Shot 2\"", Screen());
+        Assert.Equal(2, SaveLoad.instance.GetInt("spark_shot_level"));
+        Assert.Equal(0, Inventory.GetResourceAmount(Collectables.IMBUED_DIAMOND));
+        Assert.Contains("\"I assigned my Imbued Diamond to Spark Shot!\"", Screen());
+        Assert.Contains("Instructions \"Requires an Imbued Diamond.\"", Screen());
+        Assert.Empty(EngineHost.exceptions);
+    }
+
+    [Fact]
+    public void MShowsTheMapWithTheExploredAreaAndThePlayersPlace()
+    {
+        Level();
+        // the one-chunk world is 32 fog cells across, the map 512 units: the player at (8, 8) is 128 along
+        Type("key M", "wait 0.3");
+        Assert.Contains("crafting tab: Map", Screen());
+        Assert.Contains("map: explored 21 of 1024 cells; player at (-128, 128) of 512, turned 90", Screen());
+
+        // M closes it; ten units east, the map shows the player there and more explored
+        Type("wait 0.5", "key M", "wait 0.3");
+        Assert.False(ArgonMain.instance.craftingPanel.activeSelf);
+        Type("key D 1.5", "wait 0.5", "key M", "wait 0.3");
+        Assert.InRange(player.transform.position.x, 12f, 24f);
+        string map = Screen().Split('\n').Single(l => l.StartsWith("map: "));
+        int explored = int.Parse(map.Split(' ')[2]);
+        Assert.InRange(explored, 22, 200);
+        Vector3 at = player.transform.position / 32f * 512f;
+        Assert.Contains("player at (" + (-at.z).ToString("0") + ", " + at.x.ToString("0") + ")", map);
+        Assert.Empty(EngineHost.exceptions);
+    }
+
+    [Fact]
+    public void TheHudShowsTheCompassTheDustCountAndThePain()
+    {
+        Level();
+        // the strip moves a 2048th of a turn a degree, from 120 at north
+        Type("mouse 90 0", "wait 0.5");
+        float heading = Camera.main.transform.eulerAngles.y;
+        Assert.InRange(heading, 10f, 170f);
+        Assert.Contains("HUD compass: heading " + Mathf.RoundToInt(heading) + ", strip at " + (heading / 360f * -2048f + 120f).ToString("0"), Screen());
+
+        // the dust count rises two a second (the first step at once) towards what the inventory holds
+        Inventory.GainResource(Collectables.SPIRIT_DUST, 5);
+        Type("wait 0.75");
+        Assert.Contains("SpiritDust \"2\"", Screen());
+        Type("wait 2");
+        Assert.Contains("SpiritDust \"5\"", Screen());
+
+        // a hit shows the pain; below 25 health the low-health overlay is half up, below 10 whole
+        DamageManager.instance.DamagePlayers(player.transform.position, new Damage(80f, DamageType.FIRE), 2f, false);
+        Type("wait 0.1");
+        Assert.Contains("; pain ", Screen());
+        Assert.Contains("; low health 0.50", Screen());
+        DamageManager.instance.DamagePlayers(player.transform.position, new Damage(12f, DamageType.FIRE), 2f, false);
+        Type("wait 0.1");
+        Assert.Contains("; low health 1.00", Screen());
         Assert.Empty(EngineHost.exceptions);
     }
 }

@@ -121,7 +121,7 @@ public static partial class Scenes
         ui.instructionsText = Label("Instructions", tab, "");
         ui.useText = Instruction("UseInstruction", tab, "Use");
         ui.useInstruction = ui.useText.gameObject;
-        ui.cancelText = Instruction("CancelInstruction", tab, "Cancel");
+        ui.cancelText = Instruction("CancelInstruction", tab, "Open Crafting");
         ui.cancelInstruction = ui.cancelText.gameObject;
 
         // The confirmations that replace the tabs while they ask.
@@ -250,6 +250,9 @@ public static partial class Scenes
                     .Select(c => c.resource.label + " " + c.resource.amount)));
                 lines.Add("inventory cell: " + (ui.lastSelectedItem + 1) + " of " + cells.Length);
             }
+            if (ui.currentTab == 2)
+                lines.Add("character: " + string.Join(", ", ui.tabPanels[2].GetComponentsInChildren<CharacterItemUI>()
+                    .Where(c => c.resource != null && c.resource.amount > 0).Select(c => c.resource.label)));
             if (ui.currentTab == 1)
             {
                 var viewer = ui.tabPanels[1].GetComponent<MapViewer>();
@@ -265,7 +268,7 @@ public static partial class Scenes
         ArgonHUD hud = ArgonHUD.instance;
         if (hud == null || !hud.hudPanel.activeInHierarchy) return;
         var compass = hud.hudPanel.GetComponentInChildren<GameCompass>();
-        string line = "HUD: heading " + Mathf.RoundToInt(compass.playerObject.eulerAngles.y) + ", compass strip at "
+        string line = "HUD compass: heading " + Mathf.RoundToInt(compass.playerObject.eulerAngles.y) + ", strip at "
             + compass.rotationObject.anchoredPosition.x.ToString("0");
         if (hud.targetHealthBarBg.activeSelf)
             line += "; target " + hud.currentTarget.name + " " + Mathf.RoundToInt(100f * hud.currentTarget.damageable.hitPoints / hud.currentTarget.damageable.maxHitPoints) + "%";
