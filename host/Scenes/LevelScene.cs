@@ -58,6 +58,7 @@ public static partial class Scenes
         BuildLevelItems();
         BuildLevelCourse();
         BuildLevelEnemies();
+        BuildLevelBosses();
         BuildLevelQuests();
     }
 
@@ -66,5 +67,6 @@ public static partial class Scenes
     static partial void BuildLevelItems();
     static partial void BuildLevelCourse();
     static partial void BuildLevelEnemies();
+    static partial void BuildLevelBosses();
     static partial void BuildLevelQuests();
 }

@@ -1,0 +1,121 @@
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// The bosses in the level scene, on a world of 3 x 3 chunks: the save set to the boss's biome as the
+/// level select sets it, the chain taken to the summoning circle, the boss summoned with E; it fights
+/// the player, takes the damage that the spells deal through DamageManager, dies and completes its quest.
+public class BossTests : GameTest
+{
+    TerrainManager terrain;
+    FPSPlayer player;
+
+    static void Type(params string[] commands) { Program.Run(new StringReader(string.Join("\n", commands)), TextWriter.Null); }
+
+    static string Screen() { return string.Join("\n", EngineHost.Describe().Concat(Scenes.Describe())); }
+
+    static QuestManager Quests { get { return QuestManager.instance; } }
+
+    float Health { get { return player.damageable.hitPoints; } }
+
+    // A new game's save set to the biome, the level loaded to its last chunk, the player put in at the
+    // world's corner and the HUD up.
+    void Level(BiomeEnum biome)
+    {
+        Scenes.levelChunksAlong = 3;
+        var save = new GameObject("SaveLoad").AddComponent<SaveLoad>();
+        save.CreateNewGameData();
+        save.SetInt("current_level_biome", (int)biome);
+        save.SaveCurrentGame();
+        EngineHost.LoadScene("level");
+        terrain = TerrainManager.instance;
+        var start = Find<LevelStartingOnShip>();
+        for (int i = 0; terrain.chunks_active.Count < terrain.data.numChunks; i++)
+        {
+            Assert.True(i < 5000, "the world did not load");
+            EngineHost.Step(Program.FrameTime);
+        }
+        ClearSeeds();
+        Object.Destroy(start);
+        var root = (GameObject)Object.Instantiate(start.playerPrefab, new Vector3(1.5f, Top(terrain, 1, 1) + 1f, 1.5f), Quaternion.identity);
+        root.transform.parent = start.playersGroup;
+        player = root.GetComponentInChildren<FPSPlayer>();
+        player.fpsMovement.body.isKinematic = true;
+        start.camToggle.fpsCam = player.fpsCamTransform.gameObject;
+        start.camToggle.target = ToggleTargetCam.TargetCameraEnum.FPS;
+        ArgonMain.instance.forceStationary = false;
+        ArgonMain.instance.loading = false;
+        Type("wait 2.5");
+        ArgonMain.instance.hudPanel.SetActive(true);
+    }
+
+    void Beside(Component target, Vector3 offset)
+    {
+        player.fpsMovement.transform.position = target.transform.position + offset + Vector3.up;
+        Type("wait 0.5");
+        player.mouseLook.ForceFaceDirection(target.transform.position - player.fpsCamTransform.position);
+        Type("wait 0.2");
+    }
+
+    // The chain from the circle's quest: found, then summoned standing in it with E.
+    GameObject Summon(Quest findCircle, string boss)
+    {
+        Quests.AddNewQuest(findCircle);
+        Type("wait 0.5");
+        Beside(Find<SummonCircle>(), new Vector3(0.3f, -1.5f, 0f));
+        Type("wait 2", "key E", "wait 0.5");
+        return Object.FindObjectsOfType<Transform>().Single(t => t.name == QuestPrefabs.BossPath + boss + "(Clone)").gameObject;
+    }
+
+    // A spell's hit: damage through DamageManager round the body, as the player's spells deal it.
+    static void Hit(Component body, float amount)
+    {
+        DamageManager.instance.DamageEnemies(body.transform.position + Vector3.up, new Damage(amount, DamageType.FIRE), 3f, false);
+    }
+
+    static bool Pooled(string name) { return ObjectPool.instance.activeGrp.GetComponentsInChildren<Transform>().Any(t => t.name.Contains(name)); }
+
+    [Fact]
+    public void HorikIsSummonedFightsBehindItsShieldDiesAndDropsTheSwitch()
+    {
+        Level(BiomeEnum.GOLDEN_WASTE);
+        GameObject horik = Summon(Quest.FIND_WASTE_TREE, "horik");
+        Assert.Equal(Quest.KILL_HORIK, Quests.CurrentQuest());
+        var ai = horik.GetComponentInChildren<HorikAI>();
+        var damageable = ai.GetComponent<Damageable>();
+        float health = Health;
+        player.fpsMovement.transform.position = ai.transform.position + new Vector3(6f, 0f, 0f);
+
+        // shielded while it eyes the player, it takes no hit; then it attacks: the doom wall comes down
+        // from the shield's top and its seeking fireball hurts the player by the shot's damage
+        bool blocked = false, wall = false;
+        for (int i = 0; i < 100 && Health == health; i++)
+        {
+            Type("wait 0.1");
+            if (ai.boxShield.on)
+            {
+                Hit(ai, 50f);
+                blocked |= damageable.hitPoints == 500f;
+            }
+            wall |= ai.doomWall.wallTransform.gameObject.activeSelf;
+        }
+        Assert.True(blocked && wall);
+        Assert.Equal(health - 12f, Health);
+
+        // unshielded it takes the hits; it dies, completes its quest and drops the charred switch
+        for (int i = 0; i < 200 && damageable.hitPoints > 0f; i++)
+        {
+            if (!ai.boxShield.on) Hit(ai, 60f);
+            Type("wait 0.1");
+        }
+        Assert.True(damageable.hitPoints <= 0f);
+        Type("wait 3.5");
+        Assert.Equal(Quest.GET_TOP_HORIKS_TREE, Quests.CurrentQuest());
+        Assert.Contains("Quest Complete: Destroyed Horik!", Screen());
+        Assert.True(Pooled("charred_switch"));
+        Assert.False(ai.doomWall.wallTransform.gameObject.activeSelf);
+        Assert.Equal(1, ArgonMain.instance.enemiesKilled);
+        Assert.Empty(EngineHost.exceptions);
+    }
+}
