@@ -58,6 +58,14 @@ public class BossTests : GameTest
         Type("wait 0.2");
     }
 
+    // Puts the player's feet on a pillar raised from the ground to a spot.
+    void Pillar(Vector3 at)
+    {
+        int x = (int)at.x, z = (int)at.z;
+        for (int y = Top(terrain, x, z) + 1; y < (int)at.y; y++) terrain.EditTerrain(new radium.IntVec3(x, y, z), (byte)Vox.mat.SLAG);
+        player.fpsMovement.transform.position = new Vector3(x + 0.5f, (int)at.y, z + 0.5f);
+    }
+
     // The chain from the circle's quest: found, then summoned standing in it with E.
     GameObject Summon(Quest findCircle, string boss)
     {
@@ -117,5 +125,54 @@ public class BossTests : GameTest
         Assert.False(ai.doomWall.wallTransform.gameObject.activeSelf);
         Assert.Equal(1, ArgonMain.instance.enemiesKilled);
         Assert.Empty(EngineHost.exceptions);
+    }
+
+    [Fact]
+    public void BloatLashesWithTentaclesSpitsTetheredPoppersAndDies()
+    {
+        Level(BiomeEnum.MOTTLED_SLAG);
+        GameObject bloat = Summon(Quest.FIND_SLAG_TREE, "bloat");
+        Assert.Equal(Quest.KILL_BLOAT, Quests.CurrentQuest());
+        var ai = bloat.GetComponentInChildren<BloatAI>();
+        Pillar(ai.transform.position + new Vector3(6f, -6f, 0f));
+
+        // it spits a popper from the pool, tethered to it, that shoots acid; its tentacles rise round the player
+        float health = Health;
+        for (int i = 0; i < 100 && (EnemyManager.instance.poppers.Count == 0 || Health == health); i++) Type("wait 0.1");
+        PopperAI popper = EnemyManager.instance.poppers[0];
+        Assert.Equal(ai.transform, popper.tetherTransform);
+        // the popper's acid shot or a tentacle's lash
+        Assert.Contains(health - Health, new[] { 6f, 20f, 26f });
+        for (int i = 0; i < 50 && ai.vineAttackA.activeVines + ai.vineAttackB.activeVines == 0; i++) Type("wait 0.1");
+        Assert.True(ai.vineAttackA.activeVines + ai.vineAttackB.activeVines > 0);
+
+        // the popper dies of a hit and leaves the registry; Bloat dies of the spells and completes its quest
+        Hit(popper, 20f);
+        Type("wait 0.1");
+        Assert.DoesNotContain(popper, EnemyManager.instance.poppers);
+        var damageable = ai.GetComponent<Damageable>();
+        for (int i = 0; i < 4; i++) Hit(ai, 100f);
+        Type("wait 0.1");
+        Assert.True(damageable.hitPoints <= 0f);
+        Type("wait 3.5");
+        Assert.Equal(Quest.GET_TOP_BLOAT_TREE, Quests.CurrentQuest());
+        Type("wait 7");
+        Assert.False(bloat);
+        Assert.Empty(EngineHost.exceptions);
+    }
+
+    [Fact]
+    public void Explore()
+    {
+        Level(BiomeEnum.FLORID_PEAKS);
+        GameObject boss = Summon(Quest.FIND_PEAK_TREE, "silken_mother");
+        Assert.Equal(Quest.KILL_SILKEN_MOTHER, Quests.CurrentQuest());
+        var ai = boss.GetComponentInChildren<SilkenMotherAI>();
+        player.fpsMovement.transform.position = ai.transform.position + new Vector3(6f, 0f, 0f);
+        for (int i = 0; i < 30; i++)
+        {
+            Type("wait 1");
+            System.Console.WriteLine("X " + i + " " + string.Join(" | ", Scenes.Describe().Where(l => l.StartsWith("enemy"))) + " hp " + Health + " ai " + ai.transform.position + " pl " + player.transform.position + " ticks " + Object.FindObjectsOfType<DarkTickAI>().Length + " swarm " + (ai.lastSpawnedSwarm != null) + " " + string.Join(";", EngineHost.exceptions));
+        }
     }
 }
