@@ -161,18 +161,50 @@ public class BossTests : GameTest
         Assert.Empty(EngineHost.exceptions);
     }
 
+    // Waits up to a time for a condition.
+    static void Until(System.Func<bool> done, float seconds = 10f)
+    {
+        for (float t = 0f; t < seconds && !done(); t += 0.1f) Type("wait 0.1");
+        Assert.True(done());
+    }
+
     [Fact]
-    public void Explore()
+    public void TheSilkenMotherBitesSpitsBatsAndAcidItsNestSeedsTicksThatLeapAndBurst()
     {
         Level(BiomeEnum.FLORID_PEAKS);
         GameObject boss = Summon(Quest.FIND_PEAK_TREE, "silken_mother");
         Assert.Equal(Quest.KILL_SILKEN_MOTHER, Quests.CurrentQuest());
         var ai = boss.GetComponentInChildren<SilkenMotherAI>();
+
+        // close by, it bites
         player.fpsMovement.transform.position = ai.transform.position + new Vector3(6f, 0f, 0f);
-        for (int i = 0; i < 30; i++)
-        {
-            Type("wait 1");
-            System.Console.WriteLine("X " + i + " " + string.Join(" | ", Scenes.Describe().Where(l => l.StartsWith("enemy"))) + " hp " + Health + " ai " + ai.transform.position + " pl " + player.transform.position + " ticks " + Object.FindObjectsOfType<DarkTickAI>().Length + " swarm " + (ai.lastSpawnedSwarm != null) + " " + string.Join(";", EngineHost.exceptions));
-        }
+        float health = Health;
+        Until(() => Health < health);
+        Assert.Equal(health - 30f, Health);
+
+        // farther off, it spits a swarm of bats, then acid from its clip's event
+        player.damageable.hitPoints = 100f;
+        player.fpsMovement.transform.position = ai.transform.position + new Vector3(25f, 0f, 0f);
+        Until(() => ai.lastSpawnedSwarm != null);
+        HellBatAI[] bats = ai.lastSpawnedSwarm.GetComponentsInChildren<HellBatAI>();
+        Assert.Equal(3, bats.Length);
+        Until(() => Pooled("acidball"));
+
+        // the nest on the tree let out its ticks; one that sees the player leaps at it and bursts
+        DarkTickAI[] ticks = Object.FindObjectsOfType<DarkTickAI>();
+        Assert.InRange(ticks.Length, 10, 14);
+        Assert.False(Find<DarkNest>());
+        player.damageable.hitPoints = 100f;
+        player.fpsMovement.transform.position = ticks[0].transform.position + new Vector3(4f, 1f, 0f);
+        Until(() => ticks[0].explosion.activeSelf);
+        Assert.True(Health < 100f);
+
+        // the spells kill a bat and the mother, whose death completes her quest
+        Hit(bats[0], 30f);
+        for (int i = 0; i < 5; i++) Hit(ai, 100f);
+        Type("wait 3.5");
+        Assert.False(bats[0].GetComponent<AITarget>().targetActive);
+        Assert.Equal(Quest.GET_TOP_MOTHERS_TREE, Quests.CurrentQuest());
+        Assert.Empty(EngineHost.exceptions);
     }
 }
