@@ -46,8 +46,9 @@ public class BossTests : GameTest
         start.camToggle.target = ToggleTargetCam.TargetCameraEnum.FPS;
         ArgonMain.instance.forceStationary = false;
         ArgonMain.instance.loading = false;
-        Type("wait 2.5");
+        Type("wait 0.1");
         ArgonMain.instance.hudPanel.SetActive(true);
+        Type("wait 2.5");
     }
 
     void Beside(Component target, Vector3 offset)
@@ -69,7 +70,7 @@ public class BossTests : GameTest
     // The chain from the circle's quest: found, then summoned standing in it with E.
     GameObject Summon(Quest findCircle, string boss)
     {
-        Quests.AddNewQuest(findCircle);
+        if (Quests.CurrentQuest() != findCircle) Quests.AddNewQuest(findCircle);
         Type("wait 0.5");
         Beside(Find<SummonCircle>(), new Vector3(0.3f, -1.5f, 0f));
         Type("wait 2", "key E", "wait 0.5");
@@ -206,5 +207,57 @@ public class BossTests : GameTest
         Assert.False(bats[0].GetComponent<AITarget>().targetActive);
         Assert.Equal(Quest.GET_TOP_MOTHERS_TREE, Quests.CurrentQuest());
         Assert.Empty(EngineHost.exceptions);
+    }
+
+    [Fact]
+    public void ThePrimeTormentsEyesDieInTheirShieldsOrderItDropsEggsThatHatchPoppersAndItsDeathEndsTheChain()
+    {
+        Level(BiomeEnum.GASPING_BURROWS);
+        GameObject boss = Summon(Quest.SCALE_THE_GREAT_STUMP, "prime_torment");
+        Assert.Equal(Quest.KILL_THE_PRIME_TORMENT, Quests.CurrentQuest());
+        var ai = boss.GetComponentInChildren<PrimeTormentAI>();
+        Pillar(ai.transform.position + new Vector3(8f, -4f, 0f));
+
+        // its lower mouth drops an egg that hatches a popper tethered to it; the doom wall comes down
+        Until(() => EnemyManager.instance.poppers.Count > 0, 20f);
+        Assert.Equal(ai.transform, EnemyManager.instance.poppers[0].tetherTransform);
+        Until(() => ai.doomWall.wallTransform.gameObject.activeSelf, 15f);
+
+        // the left and bottom eyes are shielded until the one before them is out: top, left, bottom
+        System.Action<int> hit = e => DamageManager.instance.DamageEnemies(ai.eyes[e].damageable.transform.position, new Damage(500f, DamageType.FIRE), 0.5f, false);
+        hit(2);
+        hit(1);
+        Type("wait 0.1");
+        Assert.Equal(1500, ai.GetTotalHitPointsLeft());
+        hit(0);
+        Type("wait 0.1");
+        Assert.True(ai.eyes[0].dead && ai.eyes[0].destroyedGeo.activeSelf);
+        hit(2);
+        hit(1);
+        Type("wait 0.1");
+        Assert.Equal(500, ai.GetTotalHitPointsLeft());
+        Assert.True(ai.eyes[1].dead);
+        hit(2);
+        Type("wait 4.7");
+        Assert.Contains("DEEPROOT_SAVIOR", Screen());
+        Assert.DoesNotContain("HARDCORE", Screen());
+        Type("wait 3.5");
+        Assert.Equal(Quest.RELEASE_TORMENTED_SOULS, Quests.CurrentQuest());
+        Assert.Empty(EngineHost.exceptions);
+    }
+
+    [Fact]
+    public void Explore()
+    {
+        Level(BiomeEnum.GASPING_BURROWS);
+        GameObject boss = Summon(Quest.SCALE_THE_GREAT_STUMP, "prime_torment");
+        Assert.Equal(Quest.KILL_THE_PRIME_TORMENT, Quests.CurrentQuest());
+        var ai = boss.GetComponentInChildren<PrimeTormentAI>();
+        Pillar(ai.transform.position + new Vector3(8f, -4f, 0f));
+        for (int i = 0; i < 30; i++)
+        {
+            Type("wait 1");
+            if (i == 0) System.Console.WriteLine("E " + EngineHost.exceptions[0]); System.Console.WriteLine("X " + i + " " + string.Join(" | ", Scenes.Describe().Where(l => l.StartsWith("enemy"))) + " hp " + Health + " ai " + ai.transform.position + " pl " + player.transform.position + " poppers " + EnemyManager.instance.poppers.Count + " eggs " + Object.FindObjectsOfType<PopperEgg>().Length + " wall " + ai.doomWall.wallTransform.gameObject.activeSelf + " shields " + string.Join(",", ai.eyes.Select(e => e.shield.on)) + " " + string.Join(";", EngineHost.exceptions));
+        }
     }
 }
