@@ -21,12 +21,13 @@ public class BossTests : GameTest
 
     // A new game's save set to the biome, the level loaded to its last chunk, the player put in at the
     // world's corner and the HUD up.
-    void Level(BiomeEnum biome)
+    void Level(BiomeEnum biome, bool sideQuest = false)
     {
         Scenes.levelChunksAlong = 3;
         var save = new GameObject("SaveLoad").AddComponent<SaveLoad>();
         save.CreateNewGameData();
         save.SetInt("current_level_biome", (int)biome);
+        save.SetAsBool("current_level_sidequest", sideQuest);
         save.SaveCurrentGame();
         EngineHost.LoadScene("level");
         terrain = TerrainManager.instance;
@@ -247,17 +248,35 @@ public class BossTests : GameTest
     }
 
     [Fact]
-    public void Explore()
+    public void TheDemonPortalsWildSkullsCastFireballsAndChargeToBurstAtLowHealth()
     {
-        Level(BiomeEnum.GASPING_BURROWS);
-        GameObject boss = Summon(Quest.SCALE_THE_GREAT_STUMP, "prime_torment");
-        Assert.Equal(Quest.KILL_THE_PRIME_TORMENT, Quests.CurrentQuest());
-        var ai = boss.GetComponentInChildren<PrimeTormentAI>();
-        Pillar(ai.transform.position + new Vector3(8f, -4f, 0f));
-        for (int i = 0; i < 30; i++)
-        {
-            Type("wait 1");
-            if (i == 0) System.Console.WriteLine("E " + EngineHost.exceptions[0]); System.Console.WriteLine("X " + i + " " + string.Join(" | ", Scenes.Describe().Where(l => l.StartsWith("enemy"))) + " hp " + Health + " ai " + ai.transform.position + " pl " + player.transform.position + " poppers " + EnemyManager.instance.poppers.Count + " eggs " + Object.FindObjectsOfType<PopperEgg>().Length + " wall " + ai.doomWall.wallTransform.gameObject.activeSelf + " shields " + string.Join(",", ai.eyes.Select(e => e.shield.on)) + " " + string.Join(";", EngineHost.exceptions));
-        }
+        Level(BiomeEnum.FLORID_VALE, true);
+        Assert.Equal(Quest.FIND_DEMON_PORTAL, Quests.CurrentQuest());
+        WildSkullAI[] skulls = Object.FindObjectsOfType<WildSkullAI>();
+        Assert.Equal(6, skulls.Length);
+        WildSkullAI skull = skulls[0];
+        Pillar(skull.transform.position + new Vector3(8f, -2f, 0f));
+
+        // it casts a little fireball from its attack clip
+        float health = Health;
+        Until(() => Health < health);
+        Assert.Equal(health - 5f, Health);
+
+        // hit down to 10 hit points it charges the player and bursts on it, spraying its loot
+        Hit(skull, 20f);
+        health = Health;
+        Until(() => skull.deathEffect.activeSelf);
+        Type("wait 0.2");
+        Assert.Equal(health - 20f, Health);
+        Assert.True(player.inventory.GetResourceAmount(Collectables.SPIRIT_DUST) > 0 || Pooled("spirit_dust"));
+
+        // another dies of a spell's hit where it is; each is gone after 6 seconds
+        Hit(skulls[1], 30f);
+        Type("wait 0.1");
+        Assert.True(skulls[1].deathEffect.activeSelf);
+        Type("wait 6");
+        Assert.False(skull);
+        Assert.False(skulls[1]);
+        Assert.Empty(EngineHost.exceptions);
     }
 }
