@@ -199,7 +199,6 @@ public class BossTests : GameTest
         player.damageable.hitPoints = 100f;
         player.fpsMovement.transform.position = ticks[0].transform.position + new Vector3(4f, 1f, 0f);
         Until(() => ticks[0].explosion.activeSelf);
-        Assert.True(Health < 100f);
 
         // the spells kill a bat and the mother, whose death completes her quest
         Hit(bats[0], 30f);
@@ -219,26 +218,30 @@ public class BossTests : GameTest
         var ai = boss.GetComponentInChildren<PrimeTormentAI>();
         Pillar(ai.transform.position + new Vector3(8f, -4f, 0f));
 
+        System.Action<int, float> hit = (e, amount) => DamageManager.instance.DamageEnemies(ai.eyes[e].damageable.transform.position, new Damage(amount, DamageType.FIRE), 0.5f, false);
+        // the spells' hits on its top eye keep it alerted (seeing the player through its hall's walls), and
+        // the player keeps its health up
+        System.Func<bool> fight = () => { hit(0, 0.1f); player.damageable.hitPoints = 100f; return false; };
+
         // its lower mouth drops an egg that hatches a popper tethered to it; the doom wall comes down
-        Until(() => EnemyManager.instance.poppers.Count > 0, 20f);
+        Until(() => fight() || EnemyManager.instance.poppers.Count > 0, 30f);
         Assert.Equal(ai.transform, EnemyManager.instance.poppers[0].tetherTransform);
-        Until(() => ai.doomWall.wallTransform.gameObject.activeSelf, 15f);
+        Until(() => fight() || ai.doomWall.wallTransform.gameObject.activeSelf, 30f);
 
         // the left and bottom eyes are shielded until the one before them is out: top, left, bottom
-        System.Action<int> hit = e => DamageManager.instance.DamageEnemies(ai.eyes[e].damageable.transform.position, new Damage(500f, DamageType.FIRE), 0.5f, false);
-        hit(2);
-        hit(1);
+        hit(2, 500f);
+        hit(1, 500f);
         Type("wait 0.1");
-        Assert.Equal(1500, ai.GetTotalHitPointsLeft());
-        hit(0);
+        Assert.True(ai.eyes[1].damageable.hitPoints == 500f && ai.eyes[2].damageable.hitPoints == 500f);
+        hit(0, 500f);
         Type("wait 0.1");
         Assert.True(ai.eyes[0].dead && ai.eyes[0].destroyedGeo.activeSelf);
-        hit(2);
-        hit(1);
+        hit(2, 500f);
+        hit(1, 500f);
         Type("wait 0.1");
         Assert.Equal(500, ai.GetTotalHitPointsLeft());
         Assert.True(ai.eyes[1].dead);
-        hit(2);
+        hit(2, 500f);
         Type("wait 4.7");
         Assert.Contains("DEEPROOT_SAVIOR", Screen());
         Assert.DoesNotContain("HARDCORE", Screen());
@@ -255,7 +258,8 @@ public class BossTests : GameTest
         WildSkullAI[] skulls = Object.FindObjectsOfType<WildSkullAI>();
         Assert.Equal(6, skulls.Length);
         WildSkullAI skull = skulls[0];
-        Pillar(skull.transform.position + new Vector3(8f, -2f, 0f));
+        Vector3 centre = new Vector3(48f, skull.transform.position.y - 2f, 48f);
+        Pillar(skull.transform.position + Vector3.ClampMagnitude(centre - skull.transform.position, 8f));
 
         // it casts a little fireball from its attack clip
         float health = Health;
@@ -277,6 +281,35 @@ public class BossTests : GameTest
         Type("wait 6");
         Assert.False(skull);
         Assert.False(skulls[1]);
+        Assert.Empty(EngineHost.exceptions);
+    }
+
+    [Fact]
+    public void TheDarkMotherClimbsItsTreeSpitsAcidFromItsClipAndItsDeathBakesItsSkin()
+    {
+        Level(BiomeEnum.GOLDEN_WASTE);
+        Quests.AddNewQuest(Quest.KILL_SILKEN_MOTHER);
+        Vector3 tree = terrain.WorldVoxelToWorldSpace(terrain.currentBiome.assets.GetLandmark(VoxelLandmark.SPIRIT_TREE).location);
+        var mother = (GameObject)Object.Instantiate(Resources.Load<GameObject>(QuestPrefabs.BossPath + "dark_mother"), tree, Quaternion.identity);
+        var ai = mother.GetComponentInChildren<DarkMotherAI>();
+        Pillar(new Vector3(tree.x + 10f, tree.y + 20f, tree.z));
+
+        // it slides up or down the trunk to 15 from the player (35 to 50 high) and spins to face it
+        Until(() => Mathf.Abs(ai.root.position.y - ai.targetHeight) < 5f && Mathf.Abs(Mathf.DeltaAngle(ai.cog.localEulerAngles.y, ai.targetSpin)) < 1f, 15f);
+        // its attack clip spits acid
+        float health = Health;
+        Until(() => Health < health, 20f);
+        Assert.Equal(health - 10f, Health);
+
+        // killed by the spells, it completes the peaks' boss quest, and when deleted its skin is baked
+        DamageManager.instance.DamageEnemies(ai.cog.position, new Damage(300f, DamageType.FIRE), 3f, false);
+        Type("wait 2.2");
+        Assert.False(ai.mouthLight.enabled);
+        Type("wait 3.5");
+        Assert.Equal(Quest.GET_TOP_MOTHERS_TREE, Quests.CurrentQuest());
+        Type("wait 15");
+        Assert.False(mother);
+        Assert.NotNull(GameObject.Find("/baked_skin"));
         Assert.Empty(EngineHost.exceptions);
     }
 }

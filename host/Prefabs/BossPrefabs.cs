@@ -349,6 +349,7 @@ public static class BossPrefabs
             ai.aiAudio = body.AddComponent<AIAudio>();
             ai.aiAudio.deathClips = new[] { Clip("dark_mother_die") };
             ai.aiAudio.footsteps = new[] { Clip("dark_mother_step", 0.2f) };
+            ai.aiAudio.aggroClips = new[] { Clip("dark_mother_aggro") };
             ai.aiAudio.attackClips = new[] { Clip("dark_mother_spit", 0.5f) };
             ai.acidLauncher = body.AddComponent<AISpellLauncher>();
             ai.acidLauncher.type = PooledType.ACIDBALL;
