@@ -17,14 +17,12 @@ public class EnemyTests : GameTest
     float Health { get { return player.damageable.hitPoints; } }
 
     /// A new game's level loaded, the ground flat, and the player put in at a spot.
-    void Level(Vector3 at)
+    void Level(Vector3 at, params (string key, int value)[] keys)
     {
         Scenes.levelChunksAlong = 1;
-        // the loot the items' part builds: a body the spray throws
-        foreach (string loot in new[] { "spirit_dust", "diamond_shard", "emerald_shard", "ruby_shard", "health_pickup", "ruby_gemstone", "emerald_gemstone", "diamond_gemstone" })
-            EngineHost.RegisterAsset("loot/" + loot, EngineHost.Prefab(loot, p => { p.SetActive(false); p.AddComponent<SphereCollider>(); p.AddComponent<Rigidbody>(); }));
         var save = new GameObject("SaveLoad").AddComponent<SaveLoad>();
         save.CreateNewGameData();
+        foreach (var (key, value) in keys) save.SetInt(key, value);
         save.SaveCurrentGame();
         EngineHost.LoadScene("level");
         // a world this small is done while the ship's loading still shows the night: the ghasts wait for the player
@@ -62,11 +60,16 @@ public class EnemyTests : GameTest
                     terrain.data.allChunks[new IntVec3(0, 0, 0)].voxels.SetVoxel(new IntVec3(x, y, z), (byte)m);
     }
 
-    // The enemy that a terrain seed places, put in at a spot as the seed puts it.
-    static GameObject Spawn(string seed, Vector3 at)
+    // The enemy that a terrain seed places, and it put in at a spot as the seed puts it.
+    static GameObject Prefab(string seed)
     {
         GameObject s = Resources.Load<GameObject>("terrain_prefabs/actors/" + seed);
-        var prefab = (GameObject)s.GetComponents<MonoBehaviour>().Select(b => b.GetType().GetField("prefab")?.GetValue(b)).First(p => p != null);
+        return (GameObject)s.GetComponents<MonoBehaviour>().Select(b => b.GetType().GetField("prefab")?.GetValue(b)).First(p => p != null);
+    }
+
+    static GameObject Spawn(string seed, Vector3 at)
+    {
+        GameObject prefab = Prefab(seed);
         var obj = (GameObject)Object.Instantiate(prefab, at, Quaternion.identity);
         obj.transform.parent = GameObject.Find("/PREFABS").transform;
         return obj;
@@ -109,23 +112,119 @@ public class EnemyTests : GameTest
         Assert.True(At("hell_bat").y > 24f && At("spinefish").y < terrain.waterLevel, At("hell_bat") + " " + At("spinefish"));
     }
 
+    // The first hurt is a whole number of the attack's blows: a projectile's or a burst's AreaDamage,
+    // the Hell Knight's slash or fire shot, the Vile Shaman's seeking fireball or lightning, a cloud.
     [Theory]
-    [InlineData("bones_seed", 0f)]
-    [InlineData("hell_knight_seed", 0f)]
-    [InlineData("root_boil_seed", 0f)]
-    [InlineData("hell_bat_seed", 5f)]
-    [InlineData("warden_seed", 5f)]
-    [InlineData("vile_shaman_seed", 5f)]
-    [InlineData("noxious_wisp_seed", 5f)]
-    [InlineData("waspet_seed", 8f)]
-    public void AnEnemySeesThePlayerComesAndHurtsIt(string seed, float up)
+    [InlineData("bones_seed", 0f, 10f)]
+    [InlineData("hell_knight_seed", 0f, 20f, 6f)]
+    [InlineData("root_boil_seed", 0f, 8f)]
+    [InlineData("hell_bat_seed", 5f, 8f)]
+    [InlineData("warden_seed", 5f, 10f)]
+    [InlineData("vile_shaman_seed", 5f, 12f, 10f)]
+    [InlineData("noxious_wisp_seed", 5f, 3f)]
+    [InlineData("waspet_seed", 8f, 15f)]
+    public void AnEnemySeesThePlayerComesAndHurtsIt(string seed, float up, params float[] blows)
     {
         Level(new Vector3(8.5f, 20f, 8.5f));
         Spawn(seed, new Vector3(8.5f, 20.5f + up, 22.5f));
         float health = Health;
-        for (int i = 0; i < 30 && Health == health; i++) Type("wait 0.5");
+        for (int i = 0; i < 150 && Health == health; i++) Type("wait 0.1");
+        float hurt = health - Health;
+        Assert.Contains(blows, b => hurt > 0f && Mathf.Abs(hurt / b - Mathf.Round(hurt / b)) < 0.001f);
         Assert.Empty(EngineHost.exceptions);
+    }
+
+    [Theory]
+    [InlineData("spinefish_seed", 10f)]
+    [InlineData("dark_spikes_seeder", 25f)]
+    [InlineData("dark_rose_bush_prefab", 5f)]
+    public void TheSpinefishAndTheHazardsHurtThePlayerThatComesNear(string seed, float hurt)
+    {
+        Level(new Vector3(8.5f, 20f, 8.5f));
+        Transform body = player.fpsMovement.transform;
+        if (seed == "spinefish_seed")
+        {
+            // a pond under the water line, the player on a rock in it with its head above the water
+            Set(0, 3, 0, 31, 19, 31, Vox.mat.AIR);
+            Set(7, 3, 7, 9, 8, 9, Vox.mat.GRANITE);
+            body.position = new Vector3(8.5f, 10f, 8.5f);
+            Spawn(seed, new Vector3(8.5f, 5.5f, 16.5f));
+        }
+        else if (seed == "dark_spikes_seeder")
+        {
+            // spikes under a roof, the player below them
+            Set(0, 30, 0, 31, 31, 31, Vox.mat.GRANITE);
+            Spawn(seed, new Vector3(8.5f, 29.5f, 8.5f));
+        }
+        else
+        {
+            // the player walks into the roses
+            var bush = (GameObject)Object.Instantiate(Resources.Load<GameObject>("terrain_prefabs/actors/" + seed), new Vector3(16.5f, 20f, 16.5f), Quaternion.identity);
+            bush.transform.parent = GameObject.Find("/PREFABS").transform;
+            Type("wait 0.5");
+            Vector3 rose = bush.transform.Cast<Transform>().Where(t => t.name.StartsWith("dark_rose"))
+                .OrderBy(t => (t.position - bush.transform.position).sqrMagnitude).Last().position;
+            body.position = new Vector3(rose.x, 21f, rose.z);
+        }
+        // the first hurt is the bite, the falling spike's blast or the prick, as each is set
+        float health = Health;
+        for (int i = 0; i < 150 && Health == health; i++) Type("wait 0.1");
+        Assert.Equal(health - hurt, Health);
+        Assert.Empty(EngineHost.exceptions);
+    }
+
+    // Each dies as its Die state runs it, counted as killed or not, and its body goes after its time.
+    [Theory]
+    [InlineData("bones_seed", 0f, 1, 10f)]
+    [InlineData("hell_knight_seed", 0f, 1, 10f)]
+    [InlineData("root_boil_seed", 0f, 0, 6f)]
+    [InlineData("hell_bat_seed", 5f, 1, 10f)]
+    [InlineData("warden_seed", 5f, 1, 10f)]
+    [InlineData("vile_shaman_seed", 5f, 1, 20f)]
+    [InlineData("noxious_wisp_seed", 5f, 0, 7f)]
+    public void AnEnemyKilledDiesAndIsRemovedAfterItsTime(string seed, float up, int counted, float removed)
+    {
+        Level(new Vector3(8.5f, 20f, 8.5f));
+        GameObject enemy = Spawn(seed, new Vector3(8.5f, 20.5f + up, 28.5f));
+        Type("wait 0.5");
+        DamageManager.instance.DamageEnemies(enemy.GetComponentInChildren<AITarget>().targetTransform.position, new Damage(500f, DamageType.ENERGY), 1f, false);
+        Type("wait " + (removed - 1f));
+        Assert.True(enemy);
+        Assert.Equal(counted, ArgonMain.instance.enemiesKilled);
+        Type("wait 1.5");
+        Assert.False(enemy);
+        Assert.Empty(EngineHost.exceptions);
+    }
+
+    [Fact]
+    public void AWaspetBurstingOnThePlayerDropsNoLootButOneKilledDoes()
+    {
+        Level(new Vector3(8.5f, 20f, 8.5f));
+        Transform active = ObjectPool.instance.activeGrp.transform;
+        GameObject burst = Prefab("waspet_seed").GetComponentInChildren<WaspetNestAI>().waspetPrefab;
+        var waspet = (GameObject)Object.Instantiate(burst, new Vector3(8.5f, 24f, 20.5f), Quaternion.identity);
+        float health = Health;
+        for (int i = 0; i < 100 && waspet; i++) Type("wait 0.1");
         Assert.True(Health < health);
+        Assert.Equal(0, active.childCount);
+
+        waspet = (GameObject)Object.Instantiate(burst, new Vector3(8.5f, 24f, 28.5f), Quaternion.identity);
+        Type("wait 0.5");
+        DamageManager.instance.DamageEnemies(waspet.GetComponentInChildren<WaspetAI>().transform.position, new Damage(20f, DamageType.FIRE), 2f, false);
+        Type("wait 1");
+        Assert.True(active.Cast<Transform>().Count(t => t.name.StartsWith("spirit_dust")) > 0);
+    }
+
+    [Fact]
+    public void ATeleportClearsTheEnemiesRoundItsGoal()
+    {
+        Level(new Vector3(8.5f, 20f, 8.5f));
+        GameObject near = Spawn("bones_seed", new Vector3(4.5f, 20.5f, 4.5f)), far = Spawn("hell_bat_seed", new Vector3(30.5f, 40f, 30.5f));
+        Type("wait 0.5");
+        Find<PlayerTeleporter>().TeleportPlayer(new GameObject("goal") { transform = { position = new Vector3(2.5f, 21f, 2.5f) } }.transform);
+        Type("wait 0.1");
+        Assert.False(near);
+        Assert.True(far);
     }
 
     [Fact]
@@ -148,17 +247,19 @@ public class EnemyTests : GameTest
     }
 
     [Fact]
-    public void AnEnemyHurtByTheDamageManagerDiesDropsItsLootAndIsRemoved()
+    public void ThePlayersZapsKillAnEnemyThatDropsItsLootAndIsRemoved()
     {
-        Level(new Vector3(8.5f, 20f, 8.5f));
-        GameObject bones = Spawn("bones_seed", new Vector3(8.5f, 20.5f, 22.5f));
+        Level(new Vector3(8.5f, 20f, 8.5f), ("zap_level", 1), ("MANA", 400));
+        GameObject bones = Spawn("bones_seed", new Vector3(8.5f, 20.5f, 18.5f));
         var ai = bones.GetComponentInChildren<BonesAI>();
-        Type("wait 1");
-        // a spell's blast at it, as the player's spells deal theirs
-        DamageManager.instance.DamageEnemies(ai.transform.position, new Damage(20f, DamageType.FIRE), 3f, false);
-        Type("wait 0.1");
-        Assert.Equal(10f, ai.GetComponent<Damageable>().hitPoints);
-        DamageManager.instance.DamageEnemies(ai.transform.position, new Damage(20f, DamageType.FIRE), 3f, false);
+        Damageable damageable = ai.GetComponent<Damageable>();
+        // the wand ready with Zap, the mana full as the ship's furnace leaves it (Zap takes 200)
+        player.wandManager.StartCoroutine(player.wandManager.SelectSpellAtStartUp());
+        Type("wait 1", "key Alpha2", "wait 1");
+        player.FillAllManaBars();
+        // a zap (30) at it, aimed at it by the wand, fells it
+        for (int i = 0; i < 10 && damageable.hitPoints > 0f; i++) Type("key Mouse0", "wait 1");
+        Assert.True(damageable.hitPoints <= 0f);
         Type("wait 1");
         Assert.Equal(1, ArgonMain.instance.enemiesKilled);
         Assert.False(ai.GetComponent<AITarget>().targetActive || ai.vision.enabled || ai.animator.enabled);

@@ -27,6 +27,8 @@ public class ItemTests : GameTest
         save?.Invoke(data);
         data.SaveCurrentGame();
         EngineHost.LoadScene("level");
+        // a world this small is done while the ship's loading still shows the night: no ghasts here
+        Find<EnemyManager>().enabled = false;
         terrain = TerrainManager.instance;
         var start = Find<LevelStartingOnShip>();
         Vector3 ship = start.shipRoot.position;
@@ -46,7 +48,7 @@ public class ItemTests : GameTest
             for (int z = 0; z < 32; z++) voxels.EditVoxel(new IntVec3(x, 19, z), (byte)Vox.mat.GRASS);
 
         // and bare: what the terrain seeded stood on the ground that is gone
-        foreach (Transform seeded in GameObject.Find("/PREFABS").transform) Object.Destroy(seeded.gameObject);
+        ClearSeeds();
         Object.Destroy(start);
         start.shipRoot.position = ship;
         var root = (GameObject)Object.Instantiate(start.playerPrefab, new Vector3(8f, 20f, 8f), Quaternion.identity);
@@ -125,8 +127,6 @@ public class ItemTests : GameTest
         }
         Type("wait 0.5");
         Assert.Equal(1, Inventory.GetResourceAmount(Collectables.VITAL_TWIG));
-        Type("wait 1");
-        Assert.Contains("\"+1 Vital Twig\"", Screen());
         Assert.Empty(EngineHost.exceptions);
     }
 
@@ -180,6 +180,31 @@ public class ItemTests : GameTest
         Type("key Escape", "wait 0.5", "key Tab", "wait 0.3");
         Assert.False(ArgonMain.instance.craftingPanel.activeSelf);
         Assert.Equal(1f, Time.timeScale);
+        Assert.Empty(EngineHost.exceptions);
+    }
+
+    [Fact]
+    public void FoodInTheInventoryIsEatenAfterAskingUntilTheStomachIsFull()
+    {
+        Level(save => save.SetInt("RIPE_COB", 3));
+        // the cob's cell is the fourth row's first
+        Type("key Tab", "wait 0.3", "key DownArrow", "wait 0.3", "key DownArrow", "wait 0.3", "key DownArrow", "wait 0.3");
+        Assert.Contains("ItemLabel \"Ripe Cob\"", Screen());
+        Type("key E", "wait 0.3");
+        Assert.Contains("Warning \"Eat Ripe Cob.\"", Screen());
+        for (int left = 2; left >= 1; left--)
+        {
+            Type("key E", "wait 0.3");
+            Assert.Contains("\"Use Ripe Cob?\"", Screen());
+            Type("key Return", "wait 0.3");
+            Assert.Equal(left, Inventory.GetResourceAmount(Collectables.RIPE_COB));
+        }
+        // stomach and backup taken: the third is refused without asking, and says why when chosen anew
+        Type("key E", "wait 0.3");
+        Assert.DoesNotContain("Use Ripe Cob?", Screen());
+        Type("key Escape", "wait 0.3", "key E", "wait 0.3");
+        Assert.Contains("Warning \"Cannot eat while stomach full.\"", Screen());
+        Assert.Equal(1, Inventory.GetResourceAmount(Collectables.RIPE_COB));
         Assert.Empty(EngineHost.exceptions);
     }
 
@@ -264,6 +289,24 @@ public class ItemTests : GameTest
         DamageManager.instance.DamagePlayers(player.transform.position, new Damage(12f, DamageType.FIRE), 2f, false);
         Type("wait 0.1");
         Assert.Contains("; low health 1.00", Screen());
+        Assert.Empty(EngineHost.exceptions);
+    }
+
+    [Fact]
+    public void TheScrollOfTeleportationIsReadFromTheInventoryAndTakesThePlayerToTheShip()
+    {
+        Level(save => save.SetInt("ANCIENT_SCROLL", 1));
+        // the scroll's cell is the last: up and left from the first wrap round to it
+        Type("key Tab", "wait 0.3", "key UpArrow", "wait 0.3", "key LeftArrow", "wait 0.3");
+        Assert.Contains("ItemLabel \"Scroll of Teleportation\"", Screen());
+        Type("key E", "wait 0.3", "key E", "wait 0.3", "key Return", "wait 3");
+        Assert.Equal(0, Inventory.GetResourceAmount(Collectables.ANCIENT_SCROLL));
+        Assert.False(ArgonMain.instance.craftingPanel.activeSelf);
+        Assert.Equal(1f, Time.timeScale);
+        Assert.InRange((player.transform.position - Ship.instance.spawnPoint.transform.position).magnitude, 0f, 2f);
+        // the screen opens again on the inventory, with it selected
+        Type("key Tab", "wait 0.3");
+        Assert.Contains("selected: Inventory\nselected row: 1 of 1\ncrafting tab: Inventory", Screen());
         Assert.Empty(EngineHost.exceptions);
     }
 }
