@@ -184,20 +184,24 @@ public class BossTests : GameTest
         Until(() => Health < health);
         Assert.Equal(health - 30f, Health);
 
-        // farther off, it spits a swarm of bats, then acid from its clip's event
+        // farther off, it spits a swarm of bats (which go for the player, one alerted by a hit), then acid
+        // from its clip's event
         player.damageable.hitPoints = 100f;
         player.fpsMovement.transform.position = ai.transform.position + new Vector3(25f, 0f, 0f);
         Until(() => ai.lastSpawnedSwarm != null);
         HellBatAI[] bats = ai.lastSpawnedSwarm.GetComponentsInChildren<HellBatAI>();
         Assert.Equal(3, bats.Length);
+        DamageManager.instance.DamageEnemies(bats[0].transform.position, new Damage(0.1f, DamageType.FIRE), 0.5f, false);
+        Until(() => Scenes.Describe().Any(l => l.StartsWith("enemy: hell_bat") && l.EndsWith(" attack")));
         Until(() => Pooled("acidball"));
 
-        // the nest on the tree let out its ticks; one that sees the player leaps at it and bursts
-        DarkTickAI[] ticks = Object.FindObjectsOfType<DarkTickAI>();
-        Assert.InRange(ticks.Length, 10, 14);
+        // the nest on the tree let out its ticks (those burst so far counted as killed); one alerted by a
+        // hit leaps at the player and bursts
         Assert.False(Find<DarkNest>());
-        player.damageable.hitPoints = 100f;
+        DarkTickAI[] ticks = Object.FindObjectsOfType<DarkTickAI>().Where(t => !t.explosion.activeSelf).ToArray();
+        Assert.InRange(ticks.Length + ArgonMain.instance.enemiesKilled, 10, 14);
         player.fpsMovement.transform.position = ticks[0].transform.position + new Vector3(4f, 1f, 0f);
+        DamageManager.instance.DamageEnemies(ticks[0].transform.position, new Damage(0.1f, DamageType.FIRE), 0.5f, false);
         Until(() => ticks[0].explosion.activeSelf);
 
         // the spells kill a bat and the mother, whose death completes her quest
