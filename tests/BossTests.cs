@@ -21,13 +21,14 @@ public class BossTests : GameTest
 
     // A new game's save set to the biome, the level loaded to its last chunk, the player put in at the
     // world's corner and the HUD up.
-    void Level(BiomeEnum biome, bool sideQuest = false)
+    void Level(BiomeEnum biome, bool sideQuest = false, params (string key, int value)[] keys)
     {
         Scenes.levelChunksAlong = 3;
         var save = new GameObject("SaveLoad").AddComponent<SaveLoad>();
         save.CreateNewGameData();
         save.SetInt("current_level_biome", (int)biome);
         save.SetAsBool("current_level_sidequest", sideQuest);
+        foreach (var (key, value) in keys) save.SetInt(key, value);
         save.SaveCurrentGame();
         EngineHost.LoadScene("level");
         terrain = TerrainManager.instance;
@@ -58,6 +59,13 @@ public class BossTests : GameTest
         Type("wait 0.5");
         player.mouseLook.ForceFaceDirection(target.transform.position - player.fpsCamTransform.position);
         Type("wait 0.2");
+    }
+
+    // A spot a distance from a point toward the middle of the world (48, 48 on 3 x 3 chunks), and up.
+    static Vector3 Inward(Vector3 at, float distance, float up = 0f)
+    {
+        Vector3 toMiddle = new Vector3(48f - at.x, 0f, 48f - at.z).normalized;
+        return at + toMiddle * distance + Vector3.up * up;
     }
 
     // Puts the player's feet on a pillar raised from the ground to a spot.
@@ -95,7 +103,7 @@ public class BossTests : GameTest
         var ai = horik.GetComponentInChildren<HorikAI>();
         var damageable = ai.GetComponent<Damageable>();
         float health = Health;
-        player.fpsMovement.transform.position = ai.transform.position + new Vector3(6f, 0f, 0f);
+        player.fpsMovement.transform.position = Inward(ai.transform.position, 6f);
 
         // shielded while it eyes the player, it takes no hit; then it attacks: the doom wall comes down
         // from the shield's top and its seeking fireball hurts the player by the shot's damage
@@ -126,19 +134,22 @@ public class BossTests : GameTest
         Assert.True(Pooled("charred_switch"));
         Assert.False(ai.doomWall.wallTransform.gameObject.activeSelf);
         Assert.Equal(1, ArgonMain.instance.enemiesKilled);
+        Assert.True(EngineHost.exceptions.Count == 0, "pl " + player.transform.position + " " + player.fpsMovement.transform.position + " horik " + ai.transform.position + " " + Health);
         Assert.Empty(EngineHost.exceptions);
     }
 
     [Fact]
     public void BloatLashesWithTentaclesSpitsTetheredPoppersAndDies()
     {
-        Level(BiomeEnum.MOTTLED_SLAG);
+        Level(BiomeEnum.MOTTLED_SLAG, false, ("zap_level", 1), ("MANA", 400));
         GameObject bloat = Summon(Quest.FIND_SLAG_TREE, "bloat");
         Assert.Equal(Quest.KILL_BLOAT, Quests.CurrentQuest());
         var ai = bloat.GetComponentInChildren<BloatAI>();
-        Pillar(ai.transform.position + new Vector3(6f, -6f, 0f));
+        Pillar(Inward(ai.transform.position, 6f, -6f));
 
         // it spits a popper from the pool, tethered to it, that shoots acid; its tentacles rise round the player
+        // (who has the health to stand them a while)
+        player.damageable.maxHitPoints = player.damageable.hitPoints = 1000f;
         float health = Health;
         for (int i = 0; i < 100 && (EnemyManager.instance.poppers.Count == 0 || Health == health); i++) Type("wait 0.1");
         PopperAI popper = EnemyManager.instance.poppers[0];
@@ -148,10 +159,19 @@ public class BossTests : GameTest
         for (int i = 0; i < 50 && ai.vineAttackA.activeVines + ai.vineAttackB.activeVines == 0; i++) Type("wait 0.1");
         Assert.True(ai.vineAttackA.activeVines + ai.vineAttackB.activeVines > 0);
 
-        // the popper dies of a hit and leaves the registry; Bloat dies of the spells and completes its quest
-        Hit(popper, 20f);
-        Type("wait 0.1");
+        // a zap (30) from the wand, turned to the popper, fells it and it leaves the registry
+        player.wandManager.StartCoroutine(player.wandManager.SelectSpellAtStartUp());
+        Type("wait 0.5", "key Alpha2", "wait 0.5");
+        var popperHealth = popper.GetComponent<Damageable>();
+        for (int i = 0; i < 5 && popperHealth.hitPoints > 0f; i++)
+        {
+            player.FillAllManaBars();
+            player.mouseLook.ForceFaceDirection(popper.transform.position - player.fpsCamTransform.position);
+            Type("key Mouse0", "wait 1");
+        }
         Assert.DoesNotContain(popper, EnemyManager.instance.poppers);
+
+        // Bloat dies of the spells and completes its quest
         var damageable = ai.GetComponent<Damageable>();
         for (int i = 0; i < 4; i++) Hit(ai, 100f);
         Type("wait 0.1");
@@ -179,7 +199,7 @@ public class BossTests : GameTest
         var ai = boss.GetComponentInChildren<SilkenMotherAI>();
 
         // close by, it bites
-        player.fpsMovement.transform.position = ai.transform.position + new Vector3(6f, 0f, 0f);
+        player.fpsMovement.transform.position = Inward(ai.transform.position, 6f);
         float health = Health;
         Until(() => Health < health);
         Assert.Equal(health - 30f, Health);
@@ -187,7 +207,7 @@ public class BossTests : GameTest
         // farther off, it spits a swarm of bats (which go for the player, one alerted by a hit), then acid
         // from its clip's event
         player.damageable.hitPoints = 100f;
-        player.fpsMovement.transform.position = ai.transform.position + new Vector3(25f, 0f, 0f);
+        player.fpsMovement.transform.position = Inward(ai.transform.position, 25f);
         Until(() => ai.lastSpawnedSwarm != null);
         HellBatAI[] bats = ai.lastSpawnedSwarm.GetComponentsInChildren<HellBatAI>();
         Assert.Equal(3, bats.Length);
@@ -200,7 +220,7 @@ public class BossTests : GameTest
         Assert.False(Find<DarkNest>());
         DarkTickAI[] ticks = Object.FindObjectsOfType<DarkTickAI>().Where(t => !t.explosion.activeSelf).ToArray();
         Assert.InRange(ticks.Length + ArgonMain.instance.enemiesKilled, 10, 14);
-        player.fpsMovement.transform.position = ticks[0].transform.position + new Vector3(4f, 1f, 0f);
+        player.fpsMovement.transform.position = Inward(ticks[0].transform.position, 4f, 1f);
         DamageManager.instance.DamageEnemies(ticks[0].transform.position, new Damage(0.1f, DamageType.FIRE), 0.5f, false);
         Until(() => ticks[0].explosion.activeSelf);
 
@@ -220,7 +240,7 @@ public class BossTests : GameTest
         GameObject boss = Summon(Quest.SCALE_THE_GREAT_STUMP, "prime_torment");
         Assert.Equal(Quest.KILL_THE_PRIME_TORMENT, Quests.CurrentQuest());
         var ai = boss.GetComponentInChildren<PrimeTormentAI>();
-        Pillar(ai.transform.position + new Vector3(8f, -4f, 0f));
+        Pillar(Inward(ai.transform.position, 8f, -4f));
 
         System.Action<int, float> hit = (e, amount) => DamageManager.instance.DamageEnemies(ai.eyes[e].damageable.transform.position, new Damage(amount, DamageType.FIRE), 0.5f, false);
         // the spells' hits on its top eye keep it alerted (seeing the player through its hall's walls), and
@@ -261,9 +281,9 @@ public class BossTests : GameTest
         Assert.Equal(Quest.FIND_DEMON_PORTAL, Quests.CurrentQuest());
         WildSkullAI[] skulls = Object.FindObjectsOfType<WildSkullAI>();
         Assert.Equal(6, skulls.Length);
-        WildSkullAI skull = skulls[0];
-        Vector3 centre = new Vector3(48f, skull.transform.position.y - 2f, 48f);
-        Pillar(skull.transform.position + Vector3.ClampMagnitude(centre - skull.transform.position, 8f));
+        // the one nearest the world's middle (the spiral may reach past its edge)
+        WildSkullAI skull = skulls.OrderBy(s => new Vector2(s.transform.position.x - 48f, s.transform.position.z - 48f).magnitude).First();
+        Pillar(Inward(skull.transform.position, 8f, -2f));
 
         // it casts a little fireball from its attack clip
         float health = Health;
