@@ -1,0 +1,339 @@
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// The bosses in the level scene, on a world of 3 x 3 chunks: the save set to the boss's biome as the
+/// level select sets it, the chain taken to the summoning circle, the boss summoned with E; it fights
+/// the player, takes the damage that the spells deal through DamageManager, dies and completes its quest.
+public class BossTests : GameTest
+{
+    TerrainManager terrain;
+    FPSPlayer player;
+
+    static void Type(params string[] commands) { Program.Run(new StringReader(string.Join("\n", commands)), TextWriter.Null); }
+
+    static string Screen() { return string.Join("\n", EngineHost.Describe().Concat(Scenes.Describe())); }
+
+    static QuestManager Quests { get { return QuestManager.instance; } }
+
+    float Health { get { return player.damageable.hitPoints; } }
+
+    // A new game's save set to the biome, the level loaded to its last chunk, the player put in at the
+    // world's corner and the HUD up.
+    void Level(BiomeEnum biome, bool sideQuest = false, params (string key, int value)[] keys)
+    {
+        Scenes.levelChunksAlong = 3;
+        var save = new GameObject("SaveLoad").AddComponent<SaveLoad>();
+        save.CreateNewGameData();
+        save.SetInt("current_level_biome", (int)biome);
+        save.SetAsBool("current_level_sidequest", sideQuest);
+        foreach (var (key, value) in keys) save.SetInt(key, value);
+        save.SaveCurrentGame();
+        EngineHost.LoadScene("level");
+        terrain = TerrainManager.instance;
+        var start = Find<LevelStartingOnShip>();
+        for (int i = 0; terrain.chunks_active.Count < terrain.data.numChunks; i++)
+        {
+            Assert.True(i < 5000, "the world did not load");
+            EngineHost.Step(Program.FrameTime);
+        }
+        ClearSeeds();
+        Object.Destroy(start);
+        var root = (GameObject)Object.Instantiate(start.playerPrefab, new Vector3(1.5f, Top(terrain, 1, 1) + 1f, 1.5f), Quaternion.identity);
+        root.transform.parent = start.playersGroup;
+        player = root.GetComponentInChildren<FPSPlayer>();
+        player.fpsMovement.body.isKinematic = true;
+        start.camToggle.fpsCam = player.fpsCamTransform.gameObject;
+        start.camToggle.target = ToggleTargetCam.TargetCameraEnum.FPS;
+        ArgonMain.instance.forceStationary = false;
+        ArgonMain.instance.loading = false;
+        Type("wait 0.1");
+        ArgonMain.instance.hudPanel.SetActive(true);
+        Type("wait 2.5");
+    }
+
+    void Beside(Component target, Vector3 offset)
+    {
+        player.fpsMovement.transform.position = target.transform.position + offset + Vector3.up;
+        Type("wait 0.5");
+        player.mouseLook.ForceFaceDirection(target.transform.position - player.fpsCamTransform.position);
+        Type("wait 0.2");
+    }
+
+    // A spot a distance from a point toward the middle of the world (48, 48 on 3 x 3 chunks), and up.
+    static Vector3 Inward(Vector3 at, float distance, float up = 0f)
+    {
+        Vector3 toMiddle = new Vector3(48f - at.x, 0f, 48f - at.z).normalized;
+        return at + toMiddle * distance + Vector3.up * up;
+    }
+
+    // Puts the player's feet on a pillar raised from the ground to a spot.
+    void Pillar(Vector3 at)
+    {
+        int x = (int)at.x, z = (int)at.z;
+        for (int y = Top(terrain, x, z) + 1; y < (int)at.y; y++) terrain.EditTerrain(new radium.IntVec3(x, y, z), (byte)Vox.mat.SLAG);
+        player.fpsMovement.transform.position = new Vector3(x + 0.5f, (int)at.y, z + 0.5f);
+    }
+
+    // The chain from the circle's quest: found, then summoned standing in it with E.
+    GameObject Summon(Quest findCircle, string boss)
+    {
+        if (Quests.CurrentQuest() != findCircle) Quests.AddNewQuest(findCircle);
+        Type("wait 0.5");
+        Beside(Find<SummonCircle>(), new Vector3(0.3f, -1.5f, 0f));
+        Type("wait 2", "key E", "wait 0.5");
+        return Object.FindObjectsOfType<Transform>().Single(t => t.name == QuestPrefabs.BossPath + boss + "(Clone)").gameObject;
+    }
+
+    // A spell's hit: damage through DamageManager round the body, as the player's spells deal it.
+    static void Hit(Component body, float amount)
+    {
+        DamageManager.instance.DamageEnemies(body.transform.position + Vector3.up, new Damage(amount, DamageType.FIRE), 3f, false);
+    }
+
+    static bool Pooled(string name) { return ObjectPool.instance.activeGrp.GetComponentsInChildren<Transform>().Any(t => t.name.Contains(name)); }
+
+    [Fact]
+    public void HorikIsSummonedFightsBehindItsShieldDiesAndDropsTheSwitch()
+    {
+        Level(BiomeEnum.GOLDEN_WASTE);
+        GameObject horik = Summon(Quest.FIND_WASTE_TREE, "horik");
+        Assert.Equal(Quest.KILL_HORIK, Quests.CurrentQuest());
+        var ai = horik.GetComponentInChildren<HorikAI>();
+        var damageable = ai.GetComponent<Damageable>();
+        float health = Health;
+        player.fpsMovement.transform.position = Inward(ai.transform.position, 6f);
+
+        // shielded while it eyes the player, it takes no hit; then it attacks: the doom wall comes down
+        // from the shield's top and its seeking fireball hurts the player by the shot's damage
+        bool blocked = false, wall = false;
+        for (int i = 0; i < 100 && Health == health; i++)
+        {
+            Type("wait 0.1");
+            if (ai.boxShield.on)
+            {
+                Hit(ai, 50f);
+                blocked |= damageable.hitPoints == 500f;
+            }
+            wall |= ai.doomWall.wallTransform.gameObject.activeSelf;
+        }
+        Assert.True(blocked && wall);
+        Assert.Equal(health - 12f, Health);
+
+        // unshielded it takes the hits; it dies, completes its quest and drops the charred switch
+        for (int i = 0; i < 200 && damageable.hitPoints > 0f; i++)
+        {
+            if (!ai.boxShield.on) Hit(ai, 60f);
+            Type("wait 0.1");
+        }
+        Assert.True(damageable.hitPoints <= 0f);
+        Type("wait 3.5");
+        Assert.Equal(Quest.GET_TOP_HORIKS_TREE, Quests.CurrentQuest());
+        Assert.Contains("Quest Complete: Destroyed Horik!", Screen());
+        Assert.True(Pooled("charred_switch"));
+        Assert.False(ai.doomWall.wallTransform.gameObject.activeSelf);
+        Assert.Equal(1, ArgonMain.instance.enemiesKilled);
+        Assert.True(EngineHost.exceptions.Count == 0, "pl " + player.transform.position + " " + player.fpsMovement.transform.position + " horik " + ai.transform.position + " " + Health);
+        Assert.Empty(EngineHost.exceptions);
+    }
+
+    [Fact]
+    public void BloatLashesWithTentaclesSpitsTetheredPoppersAndDies()
+    {
+        Level(BiomeEnum.MOTTLED_SLAG, false, ("zap_level", 1), ("MANA", 400));
+        GameObject bloat = Summon(Quest.FIND_SLAG_TREE, "bloat");
+        Assert.Equal(Quest.KILL_BLOAT, Quests.CurrentQuest());
+        var ai = bloat.GetComponentInChildren<BloatAI>();
+        Pillar(Inward(ai.transform.position, 6f, -6f));
+
+        // it spits a popper from the pool, tethered to it, that shoots acid; its tentacles rise round the player
+        // (who has the health to stand them a while)
+        player.damageable.maxHitPoints = player.damageable.hitPoints = 1000f;
+        float health = Health;
+        for (int i = 0; i < 100 && (EnemyManager.instance.poppers.Count == 0 || Health == health); i++) Type("wait 0.1");
+        PopperAI popper = EnemyManager.instance.poppers[0];
+        Assert.Equal(ai.transform, popper.tetherTransform);
+        // the popper's acid shot or a tentacle's lash
+        Assert.Contains(health - Health, new[] { 6f, 20f, 26f });
+        for (int i = 0; i < 50 && ai.vineAttackA.activeVines + ai.vineAttackB.activeVines == 0; i++) Type("wait 0.1");
+        Assert.True(ai.vineAttackA.activeVines + ai.vineAttackB.activeVines > 0);
+
+        // a zap (30) from the wand, turned to the popper, fells it and it leaves the registry
+        player.wandManager.StartCoroutine(player.wandManager.SelectSpellAtStartUp());
+        Type("wait 0.5", "key Alpha2", "wait 0.5");
+        var popperHealth = popper.GetComponent<Damageable>();
+        for (int i = 0; i < 5 && popperHealth.hitPoints > 0f; i++)
+        {
+            player.FillAllManaBars();
+            player.mouseLook.ForceFaceDirection(popper.transform.position - player.fpsCamTransform.position);
+            Type("key Mouse0", "wait 1");
+        }
+        Assert.DoesNotContain(popper, EnemyManager.instance.poppers);
+
+        // Bloat dies of the spells and completes its quest
+        var damageable = ai.GetComponent<Damageable>();
+        for (int i = 0; i < 4; i++) Hit(ai, 100f);
+        Type("wait 0.1");
+        Assert.True(damageable.hitPoints <= 0f);
+        Type("wait 3.5");
+        Assert.Equal(Quest.GET_TOP_BLOAT_TREE, Quests.CurrentQuest());
+        Type("wait 7");
+        Assert.False(bloat);
+        Assert.Empty(EngineHost.exceptions);
+    }
+
+    // Waits up to a time for a condition.
+    static void Until(System.Func<bool> done, float seconds = 10f)
+    {
+        for (float t = 0f; t < seconds && !done(); t += 0.1f) Type("wait 0.1");
+        Assert.True(done());
+    }
+
+    [Fact]
+    public void TheSilkenMotherBitesSpitsBatsAndAcidItsNestSeedsTicksThatLeapAndBurst()
+    {
+        Level(BiomeEnum.FLORID_PEAKS);
+        GameObject boss = Summon(Quest.FIND_PEAK_TREE, "silken_mother");
+        Assert.Equal(Quest.KILL_SILKEN_MOTHER, Quests.CurrentQuest());
+        var ai = boss.GetComponentInChildren<SilkenMotherAI>();
+
+        // close by, it bites
+        player.fpsMovement.transform.position = Inward(ai.transform.position, 6f);
+        float health = Health;
+        Until(() => Health < health);
+        Assert.Equal(health - 30f, Health);
+
+        // farther off, it spits a swarm of bats (which go for the player, one alerted by a hit), then acid
+        // from its clip's event
+        player.damageable.hitPoints = 100f;
+        player.fpsMovement.transform.position = Inward(ai.transform.position, 25f);
+        Until(() => ai.lastSpawnedSwarm != null);
+        HellBatAI[] bats = ai.lastSpawnedSwarm.GetComponentsInChildren<HellBatAI>();
+        Assert.Equal(3, bats.Length);
+        DamageManager.instance.DamageEnemies(bats[0].transform.position, new Damage(0.1f, DamageType.FIRE), 0.5f, false);
+        Until(() => Scenes.Describe().Any(l => l.StartsWith("enemy: hell_bat") && l.EndsWith(" attack")));
+        Until(() => Pooled("acidball"));
+
+        // the nest on the tree let out its ticks (those burst so far counted as killed); one alerted by a
+        // hit leaps at the player and bursts
+        Assert.False(Find<DarkNest>());
+        DarkTickAI[] ticks = Object.FindObjectsOfType<DarkTickAI>().Where(t => !t.explosion.activeSelf).ToArray();
+        Assert.InRange(ticks.Length + ArgonMain.instance.enemiesKilled, 10, 14);
+        player.fpsMovement.transform.position = Inward(ticks[0].transform.position, 4f, 1f);
+        DamageManager.instance.DamageEnemies(ticks[0].transform.position, new Damage(0.1f, DamageType.FIRE), 0.5f, false);
+        Until(() => ticks[0].explosion.activeSelf);
+
+        // the spells kill a bat and the mother, whose death completes her quest
+        Hit(bats[0], 30f);
+        for (int i = 0; i < 5; i++) Hit(ai, 100f);
+        Type("wait 3.5");
+        Assert.False(bats[0].GetComponent<AITarget>().targetActive);
+        Assert.Equal(Quest.GET_TOP_MOTHERS_TREE, Quests.CurrentQuest());
+        Assert.Empty(EngineHost.exceptions);
+    }
+
+    [Fact]
+    public void ThePrimeTormentsEyesDieInTheirShieldsOrderItDropsEggsThatHatchPoppersAndItsDeathEndsTheChain()
+    {
+        Level(BiomeEnum.GASPING_BURROWS);
+        GameObject boss = Summon(Quest.SCALE_THE_GREAT_STUMP, "prime_torment");
+        Assert.Equal(Quest.KILL_THE_PRIME_TORMENT, Quests.CurrentQuest());
+        var ai = boss.GetComponentInChildren<PrimeTormentAI>();
+        Pillar(Inward(ai.transform.position, 8f, -4f));
+
+        System.Action<int, float> hit = (e, amount) => DamageManager.instance.DamageEnemies(ai.eyes[e].damageable.transform.position, new Damage(amount, DamageType.FIRE), 0.5f, false);
+        // the spells' hits on its top eye keep it alerted (seeing the player through its hall's walls), and
+        // the player keeps its health up
+        System.Func<bool> fight = () => { hit(0, 0.1f); player.damageable.hitPoints = 100f; return false; };
+
+        // its lower mouth drops an egg that hatches a popper tethered to it; the doom wall comes down
+        Until(() => fight() || EnemyManager.instance.poppers.Count > 0, 30f);
+        Assert.Equal(ai.transform, EnemyManager.instance.poppers[0].tetherTransform);
+        Until(() => fight() || ai.doomWall.wallTransform.gameObject.activeSelf, 30f);
+
+        // the left and bottom eyes are shielded until the one before them is out: top, left, bottom
+        hit(2, 500f);
+        hit(1, 500f);
+        Type("wait 0.1");
+        Assert.True(ai.eyes[1].damageable.hitPoints == 500f && ai.eyes[2].damageable.hitPoints == 500f);
+        hit(0, 500f);
+        Type("wait 0.1");
+        Assert.True(ai.eyes[0].dead && ai.eyes[0].destroyedGeo.activeSelf);
+        hit(2, 500f);
+        hit(1, 500f);
+        Type("wait 0.1");
+        Assert.Equal(500, ai.GetTotalHitPointsLeft());
+        Assert.True(ai.eyes[1].dead);
+        hit(2, 500f);
+        Type("wait 4.7");
+        Assert.Contains("DEEPROOT_SAVIOR", Screen());
+        Assert.DoesNotContain("HARDCORE", Screen());
+        Type("wait 3.5");
+        Assert.Equal(Quest.RELEASE_TORMENTED_SOULS, Quests.CurrentQuest());
+        Assert.Empty(EngineHost.exceptions);
+    }
+
+    [Fact]
+    public void TheDemonPortalsWildSkullsCastFireballsAndChargeToBurstAtLowHealth()
+    {
+        Level(BiomeEnum.FLORID_VALE, true);
+        Assert.Equal(Quest.FIND_DEMON_PORTAL, Quests.CurrentQuest());
+        WildSkullAI[] skulls = Object.FindObjectsOfType<WildSkullAI>();
+        Assert.Equal(6, skulls.Length);
+        // the one nearest the world's middle (the spiral may reach past its edge)
+        WildSkullAI skull = skulls.OrderBy(s => new Vector2(s.transform.position.x - 48f, s.transform.position.z - 48f).magnitude).First();
+        Pillar(Inward(skull.transform.position, 8f, -2f));
+
+        // it casts a little fireball from its attack clip
+        float health = Health;
+        Until(() => Health < health);
+        Assert.Equal(health - 5f, Health);
+
+        // hit down to 10 hit points it charges the player and bursts on it, spraying its loot
+        Hit(skull, 20f);
+        health = Health;
+        Until(() => skull.deathEffect.activeSelf);
+        Type("wait 0.2");
+        Assert.Equal(health - 20f, Health);
+        Assert.True(player.inventory.GetResourceAmount(Collectables.SPIRIT_DUST) > 0 || Pooled("spirit_dust"));
+
+        // another dies of a spell's hit where it is; each is gone after 6 seconds
+        Hit(skulls[1], 30f);
+        Type("wait 0.1");
+        Assert.True(skulls[1].deathEffect.activeSelf);
+        Type("wait 6");
+        Assert.False(skull);
+        Assert.False(skulls[1]);
+        Assert.Empty(EngineHost.exceptions);
+    }
+
+    [Fact]
+    public void TheDarkMotherClimbsItsTreeSpitsAcidFromItsClipAndItsDeathBakesItsSkin()
+    {
+        Level(BiomeEnum.GOLDEN_WASTE);
+        Quests.AddNewQuest(Quest.KILL_SILKEN_MOTHER);
+        Vector3 tree = terrain.WorldVoxelToWorldSpace(terrain.currentBiome.assets.GetLandmark(VoxelLandmark.SPIRIT_TREE).location);
+        var mother = (GameObject)Object.Instantiate(Resources.Load<GameObject>(QuestPrefabs.BossPath + "dark_mother"), tree, Quaternion.identity);
+        var ai = mother.GetComponentInChildren<DarkMotherAI>();
+        Pillar(new Vector3(tree.x + 10f, tree.y + 20f, tree.z));
+
+        // it slides up or down the trunk to 15 from the player (35 to 50 high) and spins to face it
+        Until(() => Mathf.Abs(ai.root.position.y - ai.targetHeight) < 5f && Mathf.Abs(Mathf.DeltaAngle(ai.cog.localEulerAngles.y, ai.targetSpin)) < 1f, 15f);
+        // its attack clip spits acid
+        float health = Health;
+        Until(() => Health < health, 20f);
+        Assert.Equal(health - 10f, Health);
+
+        // killed by the spells, it completes the peaks' boss quest, and when deleted its skin is baked
+        DamageManager.instance.DamageEnemies(ai.cog.position, new Damage(300f, DamageType.FIRE), 3f, false);
+        Type("wait 2.2");
+        Assert.False(ai.mouthLight.enabled);
+        Type("wait 3.5");
+        Assert.Equal(Quest.GET_TOP_MOTHERS_TREE, Quests.CurrentQuest());
+        Type("wait 15");
+        Assert.False(mother);
+        Assert.NotNull(GameObject.Find("/baked_skin"));
+        Assert.Empty(EngineHost.exceptions);
+    }
+}
