@@ -92,8 +92,7 @@ public class MapManager : MonoBehaviour
 
         
 
-        // Clamps to 0..worldExtents, so a coordinate equal to the extent maps to fog index
-        // fogWidth; ClearFog skips out-of-range cells.
+        // Clamps to 0..worldExtents; a coordinate at an edge maps to the last fog cell.
         voxelPosition.x = voxelPosition.x < 0 ? 0 : voxelPosition.x;
         voxelPosition.x = voxelPosition.x > terrain.worldExtents.x ? terrain.worldExtents.x : voxelPosition.x;
         voxelPosition.z = voxelPosition.z < 0 ? 0 : voxelPosition.z;
@@ -102,12 +101,12 @@ public class MapManager : MonoBehaviour
         
         // World x becomes the fog row and world z becomes a flipped fog column, matching the
         // rotated minimap layout; e.g. x = half the extent with fogWidth 32 gives row 16.
-        pos.z = (int)((float)voxelPosition.x / (float)terrain.worldExtents.x * fogWidth);
-        pos.x = (int)((1f - (float)voxelPosition.z / (float)terrain.worldExtents.z) * fogWidth);
+        pos.z = Mathf.Min((int)((float)voxelPosition.x / (float)terrain.worldExtents.x * fogWidth), fogWidth - 1);
+        pos.x = Mathf.Min((int)((1f - (float)voxelPosition.z / (float)terrain.worldExtents.z) * fogWidth), fogWidth - 1);
 
         int offset = pos.z * fogWidth + pos.x;
         // Any alpha below 1 means the center cell is already fully cleared, so the whole stamp is
-        // skipped. An index of 32 at the far edge falls outside the array.
+        // skipped.
         if(fogColors[offset].a < 1)
             return;
 

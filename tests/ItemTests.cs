@@ -257,6 +257,10 @@ public class ItemTests : GameTest
         Assert.InRange(explored, 22, 200);
         Vector3 at = player.transform.position / 32f * 512f;
         Assert.Contains("player at (" + (-at.z).ToString("0") + ", " + at.x.ToString("0") + ")", map);
+
+        // at the world's far edge the fog clears its last cells
+        player.fpsMovement.transform.position = new Vector3(32f, 20.5f, 0f);
+        Type("wait 0.5");
         Assert.Empty(EngineHost.exceptions);
     }
 
