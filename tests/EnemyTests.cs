@@ -19,21 +19,8 @@ public class EnemyTests : GameTest
     /// A new game's level loaded, the ground flat, and the player put in at a spot.
     void Level(Vector3 at, params (string key, int value)[] keys)
     {
-        Scenes.levelChunksAlong = 1;
-        var save = new GameObject("SaveLoad").AddComponent<SaveLoad>();
-        save.CreateNewGameData();
-        foreach (var (key, value) in keys) save.SetInt(key, value);
-        save.SaveCurrentGame();
-        EngineHost.LoadScene("level");
-        // a world this small is done while the ship's loading still shows the night: the ghasts wait for the player
-        Find<EnemyManager>().enabled = false;
-        terrain = TerrainManager.instance;
+        terrain = LoadOneChunkLevel(save => { foreach (var (key, value) in keys) save.SetInt(key, value); }, out _);
         var start = Find<LevelStartingOnShip>();
-        for (int i = 0; terrain.chunks_active.Count < terrain.data.numChunks; i++)
-        {
-            Assert.True(i < 3000, "the world did not load");
-            EngineHost.Step(Program.FrameTime);
-        }
         Type("wait 0.1");
         Set(0, 1, 0, 31, 19, 31, Vox.mat.GRASS);
         Set(0, 20, 0, 31, 255, 31, Vox.mat.AIR);

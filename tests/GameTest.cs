@@ -41,6 +41,29 @@ public abstract class GameTest : IDisposable
         foreach (Transform t in GameObject.Find("/PREFABS").transform.Cast<Transform>().ToArray()) Object.DestroyImmediate(t.gameObject);
     }
 
+    /// A new game's save (set further by `save`), the level loaded on a world of one chunk, and its chunks
+    /// all in. Such a world is done while the ship's loading still shows the night, so the ghasts are kept
+    /// back (a test that wants them switches EnemyManager on). `ship` is the ship's place before the
+    /// loading flew it.
+    protected static TerrainManager LoadOneChunkLevel(Action<SaveLoad> save, out Vector3 ship)
+    {
+        Scenes.levelChunksAlong = 1;
+        var data = new GameObject("SaveLoad").AddComponent<SaveLoad>();
+        data.CreateNewGameData();
+        save?.Invoke(data);
+        data.SaveCurrentGame();
+        EngineHost.LoadScene("level");
+        Find<EnemyManager>().enabled = false;
+        TerrainManager terrain = TerrainManager.instance;
+        ship = Find<LevelStartingOnShip>().shipRoot.position;
+        for (int i = 0; terrain.chunks_active.Count < terrain.data.numChunks; i++)
+        {
+            Assert.True(i < 3000, "the world did not load");
+            EngineHost.Step(Program.FrameTime);
+        }
+        return terrain;
+    }
+
     protected static T Find<T>() where T : UnityEngine.Object { return UnityEngine.Object.FindObjectOfType<T>(); }
 
     public void Dispose()

@@ -21,22 +21,9 @@ public class ItemTests : GameTest
     /// player put in at (8, 21, 8) facing north, as LevelStartingOnShip puts it on the deck.
     void Level(System.Action<SaveLoad> save = null)
     {
-        Scenes.levelChunksAlong = 1;
-        var data = new GameObject("SaveLoad").AddComponent<SaveLoad>();
-        data.CreateNewGameData();
-        save?.Invoke(data);
-        data.SaveCurrentGame();
-        EngineHost.LoadScene("level");
-        // a world this small is done while the ship's loading still shows the night: no ghasts here
-        Find<EnemyManager>().enabled = false;
-        terrain = TerrainManager.instance;
+        Vector3 ship;
+        terrain = LoadOneChunkLevel(save, out ship);
         var start = Find<LevelStartingOnShip>();
-        Vector3 ship = start.shipRoot.position;
-        for (int i = 0; terrain.chunks_active.Count < terrain.data.numChunks; i++)
-        {
-            Assert.True(i < 3000, "the world did not load");
-            EngineHost.Step(Program.FrameTime);
-        }
         Type("wait 0.1");
         VoxelContainer voxels = terrain.data.allChunks[new IntVec3(0, 0, 0)].voxels;
         for (int x = 0; x < 32; x++)

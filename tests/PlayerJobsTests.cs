@@ -22,22 +22,9 @@ public class PlayerJobsTests : GameTest
     /// player put in at a spot as LevelStartingOnShip puts it on the deck.
     void Level(Vector3 at, System.Action shape = null, int nightmares = 0)
     {
-        Scenes.levelChunksAlong = 1;
-        var save = new GameObject("SaveLoad").AddComponent<SaveLoad>();
-        save.CreateNewGameData();
-        save.SetInt("NIGHTMARE", nightmares);
-        save.SaveCurrentGame();
-        EngineHost.LoadScene("level");
-        // a world this small is done while the ship's loading still shows the night: no ghasts here
-        Find<EnemyManager>().enabled = false;
-        terrain = TerrainManager.instance;
+        Vector3 ship;
+        terrain = LoadOneChunkLevel(save => save.SetInt("NIGHTMARE", nightmares), out ship);
         var start = Find<LevelStartingOnShip>();
-        Vector3 ship = start.shipRoot.position;
-        for (int i = 0; terrain.chunks_active.Count < terrain.data.numChunks; i++)
-        {
-            Assert.True(i < 3000, "the world did not load");
-            EngineHost.Step(Program.FrameTime);
-        }
         // the ship's loading wall goes once every chunk is in
         Type("wait 0.1");
         Assert.Null(GameObject.Find("loadingWall"));

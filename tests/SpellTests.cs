@@ -24,21 +24,8 @@ public class SpellTests : GameTest
         PlayerPrefs.SetInt("look_sensitivity", 100);
         PlayerPrefs.SetInt("invert_look", 1);
         PlayerPrefs.SetInt("smooth_look", 0);
-        Scenes.levelChunksAlong = 1;
-        var saveLoad = new GameObject("SaveLoad").AddComponent<SaveLoad>();
-        saveLoad.CreateNewGameData();
-        foreach (var (key, value) in save) saveLoad.SetInt(key, value);
-        saveLoad.SaveCurrentGame();
-        EngineHost.LoadScene("level");
-        // a world this small is done while the ship's loading still shows the night: no ghasts here
-        Find<EnemyManager>().enabled = false;
-        terrain = TerrainManager.instance;
-        var start = Object.FindObjectOfType<LevelStartingOnShip>();
-        for (int i = 0; terrain.chunks_active.Count < terrain.data.numChunks; i++)
-        {
-            Assert.True(i < 3000, "the world did not load");
-            EngineHost.Step(Program.FrameTime);
-        }
+        terrain = LoadOneChunkLevel(saveLoad => { foreach (var (key, value) in save) saveLoad.SetInt(key, value); }, out _);
+        var start = Find<LevelStartingOnShip>();
         Type("wait 0.1");
         var voxels = terrain.data.allChunks[new IntVec3(0, 0, 0)].voxels;
         for (int x = 0; x < 32; x++)
