@@ -10,7 +10,7 @@ public static class Program
 
     public static int Main(string[] args)
     {
-        string scene = "startup";
+        string scene = "splash";
         for (int i = 0; i < args.Length; i++)
         {
             if (args[i] == "--data" && i + 1 < args.Length) EngineHost.dataPath = args[++i];

@@ -5,6 +5,27 @@ using Xunit;
 public class StartupTests : GameTest
 {
     [Fact]
+    public void TheSplashImageFadesInAndOnlyAKeyAfterItsMinTimeSkipsItIntoTheTitle()
+    {
+        EngineHost.LoadScene("splash");
+        var splash = Find<Splash>();
+        Program.Run(new System.IO.StringReader("wait 1\nkey Return\nwait 0.5"), System.IO.TextWriter.Null);
+        Assert.InRange(splash.mySplash.color.a, 0.6f, 0.9f);
+        Assert.Equal("splash", EngineHost.currentScene);
+        Program.Run(new System.IO.StringReader("wait 1\nkey Return"), System.IO.TextWriter.Null);
+        Assert.Equal("startup", EngineHost.currentScene);
+
+        // unskipped, it fades out and loads the title after its fadeTime
+        EngineHost.LoadScene("splash");
+        Program.Wait(9.8f);
+        Assert.Equal("splash", EngineHost.currentScene);
+        Assert.InRange(Find<Splash>().mySplash.color.a, -0.1f, 0.1f);
+        Program.Wait(0.4f);
+        Assert.Equal("startup", EngineHost.currentScene);
+        Assert.Empty(EngineHost.exceptions);
+    }
+
+    [Fact]
     public void SplashFadesInOutThenIntoTheMenu()
     {
         EngineHost.LoadScene("startup");

@@ -35,6 +35,7 @@ public static partial class Scenes
                 lines.Add("selected: " + manager.currentSelection.name);
         foreach (ArgonScrollList list in Object.FindObjectsOfType<ArgonScrollList>())
             if (list.GetSelectedIndex() >= 0) lines.Add("selected row: " + (list.GetSelectedIndex() + 1) + " of " + list.GetItems().Count);
+        foreach (Splash splash in Object.FindObjectsOfType<Splash>()) lines.Add("splash [alpha " + splash.mySplash.color.a.ToString("0.00") + "]");
         DescribeOptions(lines);
         DescribePlayer(lines);
         DescribeSpells(lines);
