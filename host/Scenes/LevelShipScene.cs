@@ -1,7 +1,7 @@
 // The level scene's ship and interface: the level's UI (ArgonMain with its panels and the loading
 // panel), the ship that flies in while the world loads (LevelStartingOnShip, Ship), the in-level
-// tutorial, the grass, the object pool, the clouds, and the placeholder prefabs that the terrain
-// seeds until their own issues build them. BuildLevel calls it after the terrain.
+// tutorial, the grass, the object pool, the clouds, the placeholder of the one prefab the terrain seeds
+// that no item builds, and the debris of a destroyed block. BuildLevel calls it after the terrain.
 using UnityEngine;
 using UnityEngine.UI;
 using UnityStandardAssets.ImageEffects;
@@ -107,7 +107,7 @@ public static partial class Scenes
 
         var start = new GameObject("LevelStartingOnShip").AddComponent<LevelStartingOnShip>();
         start.avatarToHide = Child("Avatar", ship.animationRoot).gameObject;
-        start.playerPrefab = Resources.Load<GameObject>("player/player"); // built with the player's issue
+        start.playerPrefab = Resources.Load<GameObject>("player/player"); // host/Prefabs/PlayerPrefab.cs
         start.playerSpawnPoint = ship.spawnPoint.transform;
         start.playersGroup = new GameObject("Players").transform;
         start.camToggle = camToggle;
@@ -131,9 +131,9 @@ public static partial class Scenes
         return t;
     }
 
-    // Placeholders for prefabs whose own issues are still to come: the food
-    // seeds of the terrain (registered with their chunk, so they are switched with its distance)
-    // and the debris of a destroyed block.
+    // The retch cap, which the terrain seeds but no item or collectable names, stands as a plain
+    // placeholder (registered with its chunk, so it is switched with its distance); then the debris of a
+    // destroyed block.
     static readonly string[] terrainPrefabs = {
         "static/retch_cap_prefab" };
 

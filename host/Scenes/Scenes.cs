@@ -19,7 +19,7 @@ public static partial class Scenes
         RegisterLevel();
     }
 
-    // Scene builders whose game code is not in the build yet leave these out.
+    // The level scene's builder, in LevelScene.cs.
     static partial void RegisterLevel();
 
     // The engine's built-in layers, then the project's own (layer 15 is the one the terrain draws in).
