@@ -143,6 +143,10 @@ public class CourseTests : GameTest
         Assert.Contains("\"Spirit Dust\"", Screen());
         Assert.Contains("\"x7\"", Screen());
         Assert.Contains("\"Final Score: 700\"", Screen());
+        Assert.Contains("\"Total Time: 00h:", Screen());
+        // past the ending, the title
+        Type("key Return", "wait 0.5");
+        Assert.Equal("startup", EngineHost.currentScene);
         Assert.Empty(EngineHost.exceptions);
     }
 

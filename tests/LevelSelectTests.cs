@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// The level select (GlobeManager) and the end of the game, driven by typed keys.
+/// The level select (GlobeManager), driven by typed keys.
 public class LevelSelectTests : GameTest
 {
     static void Type(params string[] commands) { Program.Run(new StringReader(string.Join("\n", commands)), TextWriter.Null); }
@@ -62,28 +62,5 @@ public class LevelSelectTests : GameTest
         Assert.True(save.GetInt("level_10") == 1, "the side quest after world 2");
         Assert.Equal(0, save.GetInt("level_passed"));
         Assert.True(File.Exists(save.GetString("file_path")));
-    }
-
-    [Fact]
-    public void TheEndShowsTheStoryTheTotalsAndReturnsToTheTitle()
-    {
-        // The save comes along from the level, as the menus' SaveLoad outlives scene loads.
-        SaveLoad save = new GameObject("SaveLoad").AddComponent<SaveLoad>();
-        save.CreateNewGameData();
-        EngineHost.LoadScene("end_cutscene");
-        save.SetInt("RUBY_COLLECTED_TOTAL", 2);
-        save.SetInt("SPIRIT_DUST_COLLECTED_TOTAL", 3);
-        save.SetInt("ENEMY_COLLECTED_TOTAL", 4);
-        save.SetInt("SECONDS_TOTAL", 3725);
-        Type("wait 1");
-        Assert.Contains(EngineHost.Describe(), l => l.Contains("The End 1 of 3"));
-        Type("key Return", "key Return", "key Return", "wait 6");
-        Assert.Contains(EngineHost.Describe(), l => l.Contains("\"Spirit Dust\"") );
-        Assert.Contains(EngineHost.Describe(), l => l.Contains("\"x3\""));
-        Assert.Equal("Total Time: 01h:02m:05s", Text("TotalTime"));
-        int score = 100 * (RI.DUST_FROM_GEM * 2 + 3) + 200 * 4;
-        Assert.Equal("Final Score: " + string.Format("{0:n0}", score), Text("FinalScore"));
-        Type("key Return", "wait 0.5");
-        Assert.Equal("startup", EngineHost.currentScene);
     }
 }

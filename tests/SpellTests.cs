@@ -117,6 +117,10 @@ public class SpellTests : GameTest
         // Swarm: thirty adamant a wasp, three wasps at level 1 however long it is held
         Type("key Alpha5", "wait 2", "hold Mouse0", "wait 3", "release Mouse0");
         Assert.Equal(3, Out("swarm_wasp"));
+        // landed, they join the swarm's flock, which gathers them round it (at the player)
+        Flock flock = Find<SwarmAI>().flock;
+        Assert.Equal(3, flock.actors.Count);
+        Assert.All(flock.actors, w => Assert.InRange(Vector3.Distance(w.position, flock.transform.position), 0f, 1.5f));
 
         // Bolt: a two-second charge gives a bolt for fifty mana, and no second while it lives
         Type("key Alpha3", "wait 2.5", "hold Mouse0", "wait 2.1");

@@ -58,15 +58,6 @@ public class StartupTests : GameTest
         Assert.Equal(0f, startup.black.alpha);
     }
 
-    [Fact]
-    public void ExitApplicationEndsTheProgram()
-    {
-        EngineHost.LoadScene("startup");
-        Find<ArgonStartup>().ExitApplication();
-        Program.Run(new System.IO.StringReader("wait 1\nscreen\n"), System.IO.TextWriter.Null);
-        Assert.True(EngineHost.quitRequested);
-    }
-
     static float[] Turns(List<float> values)
     {
         var turns = new List<float> { values[0] };

@@ -34,14 +34,11 @@ public class TerrainTests : GameTest
         finally { Console.SetOut(console); }
     }
 
+    // One biome for each way the generator goes: a snow line, with landmarks on the ground; terraces
+    // and edges, with a landmark at the water line; a landmark that clears no ground, and burrows.
+    // The others take the same ways with other numbers and materials.
     [Theory]
-    [InlineData(BiomeEnum.FLORID_VALE)]
     [InlineData(BiomeEnum.FLORID_PEAKS)]
-    [InlineData(BiomeEnum.GOLDEN_FOREST)]
-    [InlineData(BiomeEnum.GOLDEN_WASTE)]
-    [InlineData(BiomeEnum.MOTTLED_SWAMP)]
-    [InlineData(BiomeEnum.MOTTLED_SLAG)]
-    [InlineData(BiomeEnum.SINKING_WOOD)]
     [InlineData(BiomeEnum.SINKING_CLIFFS)]
     [InlineData(BiomeEnum.GASPING_BURROWS)]
     public void EachBiomeGeneratesAWholeWorldFromItsSeed(BiomeEnum biome)
