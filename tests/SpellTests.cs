@@ -186,7 +186,9 @@ public class SpellTests : GameTest
         Assert.False(spell.block.activeSelf);
         Assert.Equal(1, Out("block_shot"));
         Assert.Equal(adamant - 15f, player.GetAdamant());
+        // the chunk's mesh is rebuilt on the mesher's thread
         Type("wait 1");
+        for (int i = 0; i < 300 && before.SequenceEqual(tris()); i++) Type("wait 0.1");
         Assert.NotEqual(before, tris());
 
         // let go before it arrives: it falls as debris
