@@ -249,6 +249,8 @@ namespace UnityEngine
                 return S.r + B.r - m;
             }
             float dist = B.SegmentDistance(S.a, S.b, out float ts);
+            // A core through a triangle's face is inside it (the search would leave it a hair to either side).
+            if (B.kind == Tri && B.Crosses(S.a, S.b)) dist = 0f;
             Vector3 q = Vector3.LerpUnclamped(S.a, S.b, ts);
             point = B.Closest(q);
             if (dist > 1e-5f) { n = (q - point) / dist; return S.r - dist; }
@@ -264,6 +266,16 @@ namespace UnityEngine
                 if (down < best) { best = down; n = -u; }
             }
             return best;
+        }
+
+        // Whether the segment passes through the triangle's face.
+        bool Crosses(Vector3 sa, Vector3 sb)
+        {
+            Vector3 n = Vector3.Cross(b - a, c - a);
+            float da = Vector3.Dot(sa - a, n), db = Vector3.Dot(sb - a, n);
+            if (da * db > 0f || da == db) return false;
+            Vector3 p = Vector3.LerpUnclamped(sa, sb, da / (da - db));
+            return (OnTriangle(p, a, b, c) - p).sqrMagnitude < 1e-10f;
         }
 
         Vector3[] Corners()

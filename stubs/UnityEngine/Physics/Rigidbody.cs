@@ -12,6 +12,7 @@ namespace UnityEngine
         [NonSerialized] internal static readonly List<Rigidbody> all = new List<Rigidbody>();
         [NonSerialized] internal Vector3 acceleration, velocityChange, torque;
         [NonSerialized] internal Quaternion? pendingRotation;
+        [NonSerialized] internal Vector3 stepStart, stepEnd; // where the last fixed step took the body from and to
 
         public Rigidbody() { all.Add(this); Simulation.Hook(); }
 

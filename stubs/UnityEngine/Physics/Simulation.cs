@@ -91,15 +91,53 @@ namespace UnityEngine
                 size = Math.Min(size, Math.Max(0.02f, Math.Min(x.x, Math.Min(x.y, x.z))));
                 reach.Encapsulate(e.bounds);
             }
-            reach.Expand(2f * (step.magnitude + reach.extents.magnitude + 0.1f));
+            // the last step, if nothing has moved the body since
+            Vector3 back = t.position == body.stepEnd ? body.stepStart - t.position : Vector3.zero;
+            reach.Expand(2f * (step.magnitude + back.magnitude + reach.extents.magnitude + 0.1f));
             var others = world.FindAll(e => !ReferenceEquals(e.body, body) && !e.c.isTrigger && e.bounds.Intersects(reach)
                 && (e.body == null || e.body.detectCollisions));
+            if (back.magnitude > size) SweepBack(body, solid, others, back, size);
+            body.stepStart = t.position;
             int n = Mathf.Clamp(Mathf.CeilToInt(step.magnitude / size), 1, MaxSubsteps);
             for (int i = 0; i < n; i++)
             {
                 t.position += step / n;
                 Resolve(body, solid, others, dt, dt / n);
             }
+            body.stepEnd = t.position;
+        }
+
+        // A collider may come only after a fast body has gone through it (the player's floor is rebuilt round
+        // the body before each step), and the push-out would then take the body out on the far side. So the
+        // last step is swept again against the colliders now in place: a body that it took deeper than its
+        // sub-step into one goes back to where it met it.
+        static void SweepBack(Rigidbody body, List<Entry> solid, List<Entry> others, Vector3 back, float size)
+        {
+            float length = back.magnitude, best = length;
+            Vector3 d = back / -length, normal = Vector3.zero;
+            var mine = new List<Piece>();
+            var theirs = new List<Piece>();
+            Collider.stamp++;
+            foreach (Entry e in solid)
+            {
+                mine.Clear();
+                e.c.AddPieces(mine, everywhere);
+                foreach (Piece p in mine)
+                {
+                    if (p.kind != Piece.Swept) continue;
+                    Bounds path = p.bounds;
+                    path.Encapsulate(new Bounds(p.bounds.center + back, p.bounds.size));
+                    foreach (Entry o in others)
+                    {
+                        if (o.body != null && o.body.Dynamic || Physics.Ignores(e.c.gameObject.layer, o.c.gameObject.layer) || !o.bounds.Intersects(path)) continue;
+                        theirs.Clear();
+                        o.c.AddPieces(theirs, path);
+                        foreach (Piece q in theirs)
+                            if (q.Cast(p.a + back, p.b + back, p.r, d, best, out float distance, out _, out Vector3 n)) { best = distance; normal = n; }
+                    }
+                }
+            }
+            if ((length - best) * -Vector3.Dot(d, normal) > size) body.transform.position += back + d * best;
         }
 
         static Vector3 Inertia(Rigidbody body, List<Entry> solid)
