@@ -48,7 +48,7 @@ public static partial class Scenes
 
         // The level-complete screen: a row for each stat that UpdateStatsAfterLevel carries into its total.
         var camToggle = Camera.main.GetComponent<ToggleTargetCam>();
-        camToggle.levelDoneCam = Child("LevelDoneCam", ship.transform.parent, new Vector3(-25f, 15f, -25f));
+        camToggle.levelDoneCam = Child("LevelDoneCam", ship.transform, new Vector3(-25f, 15f, -25f));
         camToggle.levelDoneCam.LookAt(ship.transform);
         Transform panel = main.levelCompletePanel.transform;
         var done = panel.gameObject.AddComponent<LevelCompleteScreen>();

@@ -1,7 +1,9 @@
 // The level scene's ship and interface: the level's UI (ArgonMain with its panels and the loading
-// panel), the ship that flies in while the world loads (LevelStartingOnShip, Ship), the in-level
-// tutorial, the grass, the object pool, the clouds, and the placeholder prefabs that the terrain
-// seeds until their own issues build them. BuildLevel calls it after the terrain.
+// panel), the ship that flies in while the world loads (LevelStartingOnShip, Ship) and its
+// mooring, the in-level tutorial, the grass, the object pool, the clouds, and the placeholder
+// prefabs that the terrain seeds until their own issues build them. BuildLevel calls it after the
+// terrain.
+using radium;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityStandardAssets.ImageEffects;
@@ -68,10 +70,13 @@ public static partial class Scenes
         var ready = UI("Ready", main.loadingPanel.transform);
         Label("Text", ready.transform, "Press any button to begin").gameObject.AddComponent<ArgonAnimateTextPulse>(); // pulses while time stands still
 
-        // The ship, at the world's west edge; it flies in from 300 units further west while loading.
+        // The ship, moored off the island's west edge, its starboard side over the edge; it flies in from
+        // 300 units further west while loading. Its root stands on the sea, the ship above it as high as
+        // the ground of the edge makes it (ShipMooring).
         var shipRoot = new GameObject("ShipRoot").transform;
-        shipRoot.position = new Vector3(16f, 110f, levelChunksAlong * 16f);
+        shipRoot.position = new Vector3(-2f, 10f, levelChunksAlong * 16f);
         var body = Child("Ship", shipRoot);
+        body.gameObject.AddComponent<ShipMooring>().deckZ = levelChunksAlong * 16;
         var ship = body.gameObject.AddComponent<Ship>();
         ship.animationRoot = Child("Model", body);
         ship.timeOfDay = timeOfDay;
@@ -92,8 +97,8 @@ public static partial class Scenes
 
         var camToggle = camera.AddComponent<ToggleTargetCam>();
         camToggle.target = ToggleTargetCam.TargetCameraEnum.SHIP;
-        camToggle.shipCam = Child("ShipCam", shipRoot, new Vector3(-20f, 10f, 0f));
-        camToggle.hidingCam = Child("HidingCam", shipRoot, new Vector3(0f, 6f, -12f));
+        camToggle.shipCam = Child("ShipCam", body, new Vector3(-20f, 10f, 0f));
+        camToggle.hidingCam = Child("HidingCam", body, new Vector3(0f, 6f, -12f));
         ship.toggleCam = camToggle;
 
         var tutorial = UI("Tutorial", canvas.transform, false).AddComponent<TutorialManager>();
@@ -156,5 +161,29 @@ public static partial class Scenes
         }));
         // the pool keeps these, though no code takes one (TerrainPrefabSeed seeds the terrain's prefabs)
         EngineHost.RegisterAsset("misc/prefab_seeder", EngineHost.Prefab("prefab_seeder", p => { p.SetActive(false); p.AddComponent<PrefabSeeder>(); }));
+    }
+}
+
+// The world is new at each start, so the ship's height comes from it: once the island's edge beside the
+// deck is in, the ship (under the root that the loading flies) stands a short step above the highest
+// ground of the edge's first three columns along the deck, which its starboard side reaches over.
+public class ShipMooring : MonoBehaviour
+{
+    public int deckZ; // the world voxel z of the deck's middle
+
+    void Update()
+    {
+        TerrainManager terrain = TerrainManager.instance;
+        if (!terrain.chunks_active.ContainsKey(terrain.WorldVoxelToChunkCoord(new IntVec3(0, 0, deckZ - 7)))
+            || !terrain.chunks_active.ContainsKey(terrain.WorldVoxelToChunkCoord(new IntVec3(0, 0, deckZ + 7)))) return;
+        int top = 0;
+        for (int x = 0; x < 3; x++)
+            for (int z = deckZ - 7; z <= deckZ + 7; z++)
+                for (int y = 255; y > top; y--)
+                    if (terrain.GetWorldVoxel(new IntVec3(x, y, z)) != 0) { top = y; break; }
+        // the deck's top, 2 above the model that bobs 2 up and down round this place, stays 1 to 5 above
+        // that ground (whose surface is a voxel above the top one)
+        transform.localPosition = new Vector3(0f, top + 2f - transform.parent.position.y, 0f);
+        enabled = false;
     }
 }
