@@ -16,9 +16,9 @@ public class CourseTests : GameTest
 
     static string Screen() { return string.Join("\n", EngineHost.Describe().Concat(Scenes.Describe())); }
 
-    /// A new game's save in the given biome, the level loaded, the sky above the ground cleared, and
-    /// the level started as LevelStartingOnShip starts it: the player on the deck, the clock at dawn,
-    /// the furnace out, the HUD up.
+    /// A new game's save in the given biome, the level loaded, the sky above the ground cleared, the
+    /// terrain's creatures gone (the ship is moored beside them), and the level started as
+    /// LevelStartingOnShip starts it: the player on the deck, the clock at dawn, the furnace out, the HUD up.
     void Level(int biome = 1)
     {
         Scenes.levelChunksAlong = 1;
@@ -41,6 +41,7 @@ public class CourseTests : GameTest
             for (int y = 60; y < 256; y++)
                 for (int z = 0; z < 32; z++)
                     voxels.SetVoxel(new radium.IntVec3(x, y, z), (byte)Vox.mat.AIR);
+        ClearSeeds();
         var root = (GameObject)Object.Instantiate(start.playerPrefab, start.playerSpawnPoint.position, Quaternion.identity);
         root.transform.parent = start.playersGroup;
         player = root.GetComponentInChildren<FPSPlayer>();

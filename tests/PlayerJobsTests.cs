@@ -19,8 +19,9 @@ public class PlayerJobsTests : GameTest
     static string Screen() { return string.Join("\n", EngineHost.Describe().Concat(Scenes.Describe())); }
 
     /// A new game's save, the level loaded to its last chunk, the ground flattened (and shaped), and the
-    /// player put in at a spot as LevelStartingOnShip puts it on the deck.
-    void Level(Vector3 at, System.Action shape = null, int nightmares = 0)
+    /// player put in at a spot as LevelStartingOnShip puts it on the deck; with no spot, the ground as it
+    /// came and the player on the deck.
+    void Level(Vector3? at, System.Action shape = null, int nightmares = 0)
     {
         Vector3 ship;
         terrain = LoadOneChunkLevel(save => save.SetInt("NIGHTMARE", nightmares), out ship);
@@ -28,15 +29,14 @@ public class PlayerJobsTests : GameTest
         // the ship's loading wall goes once every chunk is in
         Type("wait 0.1");
         Assert.Null(GameObject.Find("loadingWall"));
-        Set(0, 1, 0, 31, 19, 31, Vox.mat.GRASS);
-        Set(0, 20, 0, 31, 255, 31, Vox.mat.AIR);
+        if (at != null) Flatten();
         ClearSeeds();
         shape?.Invoke();
 
         // the ship back in its place, as at the end of the loading
-        Object.Destroy(start);
+        Object.DestroyImmediate(start);
         start.shipRoot.position = ship;
-        var root = (GameObject)Object.Instantiate(start.playerPrefab, at, Quaternion.identity);
+        var root = (GameObject)Object.Instantiate(start.playerPrefab, at ?? start.playerSpawnPoint.position, Quaternion.identity);
         root.transform.parent = start.playersGroup;
         player = root.GetComponentInChildren<FPSPlayer>();
         start.camToggle.fpsCam = player.fpsCamTransform.gameObject;
@@ -45,6 +45,12 @@ public class PlayerJobsTests : GameTest
         ArgonMain.instance.loading = false;
         ArgonMain.instance.hudPanel.SetActive(true);
         Type("wait 0.5");
+    }
+
+    void Flatten()
+    {
+        Set(0, 1, 0, 31, 19, 31, Vox.mat.GRASS);
+        Set(0, 20, 0, 31, 255, 31, Vox.mat.AIR);
     }
 
     // The world voxels in the box (inclusive) set to a material.
@@ -146,6 +152,29 @@ public class PlayerJobsTests : GameTest
         Type("key Space 3");
         Assert.False(Movement.belowWater || Camera.main.GetComponent<CameraUnderwater>().underwater);
         Assert.Equal(0f, Movement.timeUnderwater);
+        Assert.Empty(EngineHost.exceptions);
+    }
+
+    [Fact]
+    public void ANewPlayerStepsOffTheDeckOntoTheIslandAndAFallOf100EndsOnTheGround()
+    {
+        // the ship moored beside the island's edge: hungry, so with no levitation, a step to starboard
+        Level(null);
+        Assert.True(Has(Collectables.HUNGRY) && Movement.touchingGround);
+        Type("key D 1.5", "wait 2");
+        Vector3 at = Movement.transform.position;
+        Assert.True(at.x > 0.5f && Movement.touchingGround, at.ToString());
+        Assert.InRange(Y - Top(terrain, (int)at.x, (int)at.z), 1f, 3f);
+        Assert.True(player.damageable.hitPoints > 0f);
+
+        // from 100 above flat ground the landing comes at about 100 a second, which kills (60 does), on the ground
+        Flatten();
+        Movement.transform.position = new Vector3(16.5f, 21f, 16.5f);
+        Type("wait 0.5");
+        Movement.transform.position = new Vector3(16.5f, 121.1f, 16.5f);
+        Type("wait 3");
+        Assert.True(player.damageable.hitPoints <= 0f && ArgonMain.instance.levelFailed);
+        Assert.InRange(Y, 20f, 21f);
         Assert.Empty(EngineHost.exceptions);
     }
 
