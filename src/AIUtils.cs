@@ -8,8 +8,10 @@ public static class AIUtils {
 
 	/// <summary>
 	/// A random air point minDist to maxDist units away horizontally, at the origin's height give or
-	/// take 10 units but at least 10 units above the ground there, kept inside the world. A null
-	/// terrain (captured before TerrainManager woke) falls back to the instance.
+	/// take 10 units but kept 5 to 20 units above the ground there (a flyer is seeded 5 up, and sees
+	/// 25 units, a ghast 40), so a flyer high up comes down within sight of a player on the ground;
+	/// kept inside the world. A null terrain (captured before TerrainManager woke) falls back to the
+	/// instance.
 	/// </summary>
 	public static Vector3 GetRandFlightPatrolPoint(TerrainManager terrain, Vector3 origin, float minDist, float maxDist) {
 		if (terrain == null) terrain = TerrainManager.instance;
@@ -21,7 +23,7 @@ public static class AIUtils {
 		p = terrain.ClampPointToWorld(p);
 
 		float ground = terrain.GetHighestPointAtPoint(p).y;
-		p.y = Mathf.Max(p.y, ground + 10f);
+		p.y = Mathf.Clamp(p.y, ground + 5f, ground + 20f);
 		p = terrain.ClampPointToWorld(p);
 
 		IntVec3 air = terrain.FindClosestAirBlock(terrain.WorldSpaceToWorldVoxel(p), 5);

@@ -273,14 +273,10 @@ public class EnemyTests : GameTest
         Assert.Contains(ghasts, g => g.transform.position.y > 100f);
         Assert.Contains("You feel a cold presence on the island.", string.Join("\n", EngineHost.Describe()));
 
-        // the player on a pillar under one, it comes at it and breathes on it
-        Vector3 at = ghasts[0].transform.position;
-        int x = Mathf.Clamp((int)at.x, 1, 30), z = Mathf.Clamp((int)at.z, 1, 30), top = Mathf.FloorToInt(at.y) - 8;
-        Set(x - 1, 20, z - 1, x + 1, top, z + 1, Vox.mat.GRANITE);
-        player.fpsMovement.body.velocity = Vector3.zero;
-        player.fpsMovement.transform.position = new Vector3(x + 0.5f, top + 2f, z + 0.5f);
+        // they come down from their height to the player on the ground, and one breathes on it
+        for (int i = 0; i < 1200 && !ghasts.Any(g => g.breathAttackTarget.activeSelf); i++) Type("wait 0.1");
         float health = Health;
-        for (int i = 0; i < 16 && Health == health; i++) Type("wait 0.5");
+        Type("wait 1.5");
         Assert.True(Health < health);
 
         TimeOfDay.instance.timeOfDay = 0.2f;
