@@ -109,7 +109,6 @@ public class EnemyTests : GameTest
     [InlineData("warden_seed", 5f, 10f)]
     [InlineData("vile_shaman_seed", 5f, 12f, 10f)]
     [InlineData("noxious_wisp_seed", 5f, 3f)]
-    [InlineData("waspet_seed", 8f, 15f)]
     public void AnEnemySeesThePlayerComesAndHurtsIt(string seed, float up, params float[] blows)
     {
         Level(new Vector3(8.5f, 20f, 8.5f));
@@ -118,6 +117,22 @@ public class EnemyTests : GameTest
         for (int i = 0; i < 400 && Health == health; i++) Type("wait 0.1");
         float hurt = health - Health;
         Assert.Contains(blows, b => hurt > 0f && Mathf.Abs(hurt / b - Mathf.Round(hurt / b)) < 0.001f);
+        Assert.Empty(EngineHost.exceptions);
+    }
+
+    // The nest's seed hangs it from a roof, turned over; its waspets come out below it, fly at the player
+    // and burst on it.
+    [Fact]
+    public void AWaspetNestHungFromACeilingLetsOutWaspetsThatStingThePlayer()
+    {
+        Level(new Vector3(8.5f, 20f, 8.5f));
+        Set(0, 30, 0, 31, 31, 31, Vox.mat.GRANITE);
+        var seed = (GameObject)Object.Instantiate(Resources.Load<GameObject>("terrain_prefabs/actors/waspet_seed"), Vector3.zero, Quaternion.identity);
+        seed.transform.parent = GameObject.Find("/PREFABS").transform;
+        float health = Health;
+        for (int i = 0; i < 400 && Health == health; i++) Type("wait 0.1");
+        Assert.Equal(-1f, Find<WaspetNestAI>().transform.up.y, 3);
+        Assert.True(health - Health > 0f && (health - Health) % 15f == 0f, "hurt " + (health - Health));
         Assert.Empty(EngineHost.exceptions);
     }
 

@@ -266,12 +266,14 @@ public static class EnemyPrefabs
     }
 
     // The waspets' nest: hangs from a ceiling and lets out a waspet every five seconds while it lasts.
+    // The seed turns the root's up onto the surface's normal, so its parts stand out along local up:
+    // the ball just off the rock, and the spawn point in the open past it.
     static GameObject WaspetNest(GameObject waspet)
     {
         return EngineHost.Prefab("waspet_nest", root =>
         {
             var scattered = root.AddComponent<ScatteredPrefab>();
-            var body = Part("body", root.transform);
+            var body = Part("body", root.transform, new Vector3(0f, 1f, 0f));
             body.layer = LayerMask.NameToLayer("NPCs");
             scattered.prefabRoot = body.transform;
             body.AddComponent<SphereCollider>().radius = 1f;
@@ -286,7 +288,7 @@ public static class EnemyPrefabs
             var nest = body.AddComponent<WaspetNestAI>();
             nest.waspetPrefab = waspet;
             nest.damageable = damageable;
-            nest.spawnPoint = Part("spawn", root.transform, new Vector3(0f, -2f, 0f)).transform;
+            nest.spawnPoint = Part("spawn", root.transform, new Vector3(0f, 2.5f, 0f)).transform;
         });
     }
 
