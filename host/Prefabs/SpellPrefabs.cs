@@ -164,17 +164,17 @@ public static class SpellPrefabs
         Pooled("player_attacks/spark_shot", "spark_shot", p =>
         {
             var b = Projectile(p, PooledType.SPARK_SHOT, 40f, false, false);
-            Damage(b, DamageType.ENERGY, 8f, 1f);
+            Damage(b, DamageType.ENERGY, 8f);
         });
         Pooled("player_attacks/seeker", "seeker", p =>
         {
             var b = Projectile(p, PooledType.SEEKER, 25f, true, true);
-            Damage(b, DamageType.BLUDGEON, 5f, 1.5f);
+            Damage(b, DamageType.BLUDGEON, 5f);
         });
         Pooled("player_attacks/inferno_shot", "inferno_shot", p =>
         {
             var b = Projectile(p, PooledType.INFERNO_SHOT, 30f, false, true);
-            Damage(b, DamageType.FIRE, 10f, 1.5f);
+            Damage(b, DamageType.FIRE, 10f);
         });
         // the spell sets damage, speed and what the impact does to the terrain by its level
         Pooled("player_attacks/block_shot", "block_shot", p =>
@@ -306,11 +306,15 @@ public static class SpellPrefabs
         return b;
     }
 
-    static void Damage(BaseProjectile b, DamageType type, float amount, float radius)
+    // The impact stands where the projectile was in the physics step that met the body, up to one step
+    // (speed x 0.02 s, 0.8 units for a Spark Shot) short of its surface, and the falloff is measured to
+    // the middle of the body's collider (a hell knight's ends are 1.5 units from it): a radius of 3 lets
+    // a direct hit on any seeded creature take most of the spell's damage.
+    static void Damage(BaseProjectile b, DamageType type, float amount)
     {
         var d = b.impactObject.AddComponent<AreaDamage>();
         d.damage = new Damage(amount, type);
-        d.radius = radius;
+        d.radius = 3f;
         d.useFalloff = true;
         d.layersToDamage = Enemies;
         d.baseProjectile = b;
