@@ -28,6 +28,8 @@ public class HeatManager : MonoBehaviour {
 
 	private Dictionary<IntVec3, InfernoBlock> hotBlocks = new Dictionary<IntVec3, InfernoBlock>();
 	private List<IntVec3> toCool = new List<IntVec3>();
+	private Dictionary<Damageable, float> burning = new Dictionary<Damageable, float>();
+	private float timeSinceDamage;
 	private TerrainManager terrain;
 
 	void Awake () {
@@ -66,7 +68,6 @@ public class HeatManager : MonoBehaviour {
 			block = obj.GetComponent<InfernoBlock>();
 			block.voxel = wsVoxel;
 			block.temperature = 0f;
-			block.timeSinceDamage = 0f;
 			hotBlocks.Add(wsVoxel, block);
 		}
 
@@ -78,8 +79,16 @@ public class HeatManager : MonoBehaviour {
 		}
 	}
 
+	/// <summary>
+	/// Every timePerDamage seconds each Damageable standing on hot voxels is burnt once, by the
+	/// hottest of them, as FireManager hurts once per tick.
+	/// </summary>
 	void Update () {
 		toCool.Clear();
+		burning.Clear();
+		timeSinceDamage += Time.deltaTime;
+		bool tick = timeSinceDamage >= timePerDamage;
+		if (tick) timeSinceDamage = 0f;
 		foreach (KeyValuePair<IntVec3, InfernoBlock> pair in hotBlocks) {
 			InfernoBlock block = pair.Value;
 			block.temperature -= coolingPerSecond * Time.deltaTime;
@@ -93,11 +102,16 @@ public class HeatManager : MonoBehaviour {
 			if (block.smoke != null) block.smoke.emissionRate = 10f * heat;
 			if (block.mesh != null) block.mesh.enabled = heat > 0.1f;
 
-			block.timeSinceDamage += Time.deltaTime;
-			if (block.timeSinceDamage >= timePerDamage) {
-				block.timeSinceDamage = 0f;
-				DamageManager.instance.DamageAll(block.transform.position, new Damage(damage.amount * heat, damage.type), terrain.voxelSize, false);
+			if (!tick) continue;
+			Collider[] hits = Physics.OverlapSphere(block.transform.position, terrain.voxelSize, DamageManager.instance.allDamageable);
+			for (int i = 0; i < hits.Length; i++) {
+				Damageable d = Damageable.FindDamageable(hits[i]);
+				float hottest;
+				if (d && (!burning.TryGetValue(d, out hottest) || heat > hottest)) burning[d] = heat;
 			}
+		}
+		foreach (KeyValuePair<Damageable, float> pair in burning) {
+			pair.Key.AddDamage(new Damage(damage.amount * pair.Value, damage.type));
 		}
 
 		for (int i = 0; i < toCool.Count; i++) {
