@@ -68,11 +68,25 @@ public class BossTests : GameTest
         return at + toMiddle * distance + Vector3.up * up;
     }
 
-    // Puts the player's feet on a pillar raised from the ground to a spot.
+    // A spot a distance from a boss, and up: toward the middle of the world or, where the ground stands
+    // between, the first heading round from there that the boss's eye sees.
+    Vector3 InSight(Component boss, float distance, float up)
+    {
+        Vector3 eye = boss.GetComponent<AIVision>().eyeLocation.position, inward = Inward(boss.transform.position, distance, up) - boss.transform.position;
+        for (int i = 0; i < 16; i++)
+        {
+            Vector3 at = boss.transform.position + Quaternion.Euler(0f, 22.5f * i, 0f) * inward;
+            if (at.x > 1f && at.x < 95f && at.z > 1f && at.z < 95f && !terrain.RayCast(eye, (at - eye).normalized, (at - eye).magnitude, out _)) return at;
+        }
+        return boss.transform.position + inward;
+    }
+
+    // Puts the player's feet on a pillar raised from the ground under a spot.
     void Pillar(Vector3 at)
     {
-        int x = (int)at.x, z = (int)at.z;
-        for (int y = Top(terrain, x, z) + 1; y < (int)at.y; y++) terrain.EditTerrain(new radium.IntVec3(x, y, z), (byte)Vox.mat.SLAG);
+        int x = (int)at.x, z = (int)at.z, ground = (int)at.y - 1;
+        while (ground > 0 && Raw(terrain, new radium.IntVec3(x, ground, z)) == 0) ground--;
+        for (int y = ground + 1; y < (int)at.y; y++) terrain.EditTerrain(new radium.IntVec3(x, y, z), (byte)Vox.mat.SLAG);
         player.fpsMovement.transform.position = new Vector3(x + 0.5f, (int)at.y, z + 0.5f);
     }
 
@@ -103,7 +117,7 @@ public class BossTests : GameTest
         var ai = horik.GetComponentInChildren<HorikAI>();
         var damageable = ai.GetComponent<Damageable>();
         float health = Health;
-        player.fpsMovement.transform.position = Inward(ai.transform.position, 6f);
+        player.fpsMovement.transform.position = InSight(ai, 6f, 0f);
 
         // shielded while it eyes the player, it takes no hit; then it attacks: the doom wall comes down
         // from the shield's top and its seeking fireball hurts the player by the shot's damage
@@ -145,7 +159,7 @@ public class BossTests : GameTest
         GameObject bloat = Summon(Quest.FIND_SLAG_TREE, "bloat");
         Assert.Equal(Quest.KILL_BLOAT, Quests.CurrentQuest());
         var ai = bloat.GetComponentInChildren<BloatAI>();
-        Pillar(Inward(ai.transform.position, 6f, -6f));
+        Pillar(InSight(ai, 6f, -6f));
 
         // it spits a popper from the pool, tethered to it, that shoots acid; its tentacles rise round the player
         // (who has the health to stand them a while)
@@ -159,16 +173,21 @@ public class BossTests : GameTest
         for (int i = 0; i < 50 && ai.vineAttackA.activeVines + ai.vineAttackB.activeVines == 0; i++) Type("wait 0.1");
         Assert.True(ai.vineAttackA.activeVines + ai.vineAttackB.activeVines > 0);
 
-        // a zap (30) from the wand, turned to the popper, fells it and it leaves the registry
+        // a zap (30) from the wand, turned to the popper from just over it (so that no other popper, the
+        // Bloat or the ground stands in the line) and cast when the wand's aim holds it, fells it and it
+        // leaves the registry; a zap that the popper flew out of before its damage came is cast again
         player.wandManager.StartCoroutine(player.wandManager.SelectSpellAtStartUp());
         Type("wait 0.5", "key Alpha2", "wait 0.5");
         var popperHealth = popper.GetComponent<Damageable>();
-        for (int i = 0; i < 5 && popperHealth.hitPoints > 0f; i++)
+        BaseSpell zap = Object.FindObjectOfType<ZapSpell>().spell;
+        for (int i = 0; i < 300 && popperHealth.hitPoints > 0f; i++)
         {
+            player.fpsMovement.transform.position = popper.transform.position + Vector3.up * 3f;
             player.FillAllManaBars();
             player.mouseLook.ForceFaceDirection(popper.transform.position - player.fpsCamTransform.position);
-            Type("key Mouse0", "wait 1");
+            Type(zap.isReady && zap.aimTargetObj == popper.GetComponent<AITarget>().targetTransform ? "key Mouse0" : "wait 0.1");
         }
+        Type("wait 0.1");
         Assert.DoesNotContain(popper, EnemyManager.instance.poppers);
 
         // Bloat dies of the spells and completes its quest
@@ -197,32 +216,42 @@ public class BossTests : GameTest
         GameObject boss = Summon(Quest.FIND_PEAK_TREE, "silken_mother");
         Assert.Equal(Quest.KILL_SILKEN_MOTHER, Quests.CurrentQuest());
         var ai = boss.GetComponentInChildren<SilkenMotherAI>();
+        // the player kept a distance from her toward the world's middle, and she alerted by a spell's
+        // light hit, so that neither a hill hides it from her nor her walk takes it out of an attack's range
+        System.Func<float, bool> keep = distance =>
+        {
+            player.fpsMovement.transform.position = Inward(ai.transform.position, distance);
+            ai.GetComponent<Damageable>().AddDamage(0.1f, DamageType.FIRE);
+            return false;
+        };
+        // after the bite, the player's health kept up, so that the ticks' bursts, the bats and the acid do
+        // not kill it
+        System.Func<bool> alive = () => { player.damageable.hitPoints = 100f; return false; };
 
         // close by, it bites
-        player.fpsMovement.transform.position = Inward(ai.transform.position, 6f);
         float health = Health;
-        Until(() => Health < health);
+        Until(() => keep(6f) || Health < health);
         Assert.Equal(health - 30f, Health);
 
-        // farther off, it spits a swarm of bats (which go for the player, one alerted by a hit), then acid
-        // from its clip's event
-        player.damageable.hitPoints = 100f;
-        player.fpsMovement.transform.position = Inward(ai.transform.position, 25f);
-        Until(() => ai.lastSpawnedSwarm != null);
+        // the nest on the tree let out its ticks (those burst so far counted as killed); the one farthest
+        // from her, alerted by a hit, leaps at the player and bursts, and the spells kill the others
+        Until(() => alive() || !Find<DarkNest>());
+        DarkTickAI[] ticks = Object.FindObjectsOfType<DarkTickAI>().Where(t => !t.explosion.activeSelf).ToArray();
+        Assert.InRange(ticks.Length + ArgonMain.instance.enemiesKilled, 10, 14);
+        DarkTickAI tick = ticks.OrderBy(t => (t.transform.position - ai.transform.position).sqrMagnitude).Last();
+        player.fpsMovement.transform.position = tick.transform.position + (tick.transform.position - ai.transform.position).normalized * 4f + Vector3.up;
+        DamageManager.instance.DamageEnemies(tick.transform.position, new Damage(0.1f, DamageType.FIRE), 0.5f, false);
+        Until(() => alive() || tick.explosion.activeSelf);
+        foreach (DarkTickAI other in ticks.Where(t => t && !t.explosion.activeSelf)) Hit(other, 10f);
+
+        // farther off (15 to 40), it spits a swarm of bats (which go for the player, one alerted by a hit),
+        // then acid from its clip's event
+        Until(() => alive() || keep(20f) || ai.lastSpawnedSwarm != null);
         HellBatAI[] bats = ai.lastSpawnedSwarm.GetComponentsInChildren<HellBatAI>();
         Assert.Equal(3, bats.Length);
         DamageManager.instance.DamageEnemies(bats[0].transform.position, new Damage(0.1f, DamageType.FIRE), 0.5f, false);
-        Until(() => Scenes.Describe().Any(l => l.StartsWith("enemy: hell_bat") && l.EndsWith(" attack")));
-        Until(() => Pooled("acidball"));
-
-        // the nest on the tree let out its ticks (those burst so far counted as killed); one alerted by a
-        // hit leaps at the player and bursts
-        Assert.False(Find<DarkNest>());
-        DarkTickAI[] ticks = Object.FindObjectsOfType<DarkTickAI>().Where(t => !t.explosion.activeSelf).ToArray();
-        Assert.InRange(ticks.Length + ArgonMain.instance.enemiesKilled, 10, 14);
-        player.fpsMovement.transform.position = Inward(ticks[0].transform.position, 4f, 1f);
-        DamageManager.instance.DamageEnemies(ticks[0].transform.position, new Damage(0.1f, DamageType.FIRE), 0.5f, false);
-        Until(() => ticks[0].explosion.activeSelf);
+        Until(() => alive() || keep(20f) || Scenes.Describe().Any(l => l.StartsWith("enemy: hell_bat") && l.EndsWith(" attack")));
+        Until(() => alive() || keep(20f) || Pooled("acidball"));
 
         // the spells kill a bat and the mother, whose death completes her quest
         Hit(bats[0], 30f);
@@ -283,11 +312,12 @@ public class BossTests : GameTest
         Assert.Equal(6, skulls.Length);
         // the one nearest the world's middle (the spiral may reach past its edge)
         WildSkullAI skull = skulls.OrderBy(s => new Vector2(s.transform.position.x - 48f, s.transform.position.z - 48f).magnitude).First();
-        Pillar(Inward(skull.transform.position, 8f, -2f));
+        Pillar(InSight(skull, 8f, -2f));
 
-        // it casts a little fireball from its attack clip
+        // it casts a little fireball from its attack clip (2 to 5 s apart, and a shot may miss: awaited for
+        // as long as the player's hunger, which first hurts it 20 s after it came in, leaves)
         float health = Health;
-        Until(() => Health < health);
+        Until(() => Health < health, 15f);
         Assert.Equal(health - 5f, Health);
 
         // hit down to 10 hit points it charges the player and bursts on it, spraying its loot

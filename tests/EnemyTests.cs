@@ -37,6 +37,8 @@ public class EnemyTests : GameTest
         TimeOfDay.instance.timeOfDay = 0.2f;
         EnemyManager.instance.enabled = true;
         Type("wait 0.5");
+        // fed, so that its hunger (10 every 20 s) is not the first hurt that a test awaits
+        player.EatItem(player.inventory.GetResource(Collectables.RYE));
     }
 
     void Set(int x0, int y0, int z0, int x1, int y1, int z1, Vox.mat m)
