@@ -117,7 +117,10 @@ public class BossTests : GameTest
         var ai = horik.GetComponentInChildren<HorikAI>();
         var damageable = ai.GetComponent<Damageable>();
         float health = Health;
-        player.fpsMovement.transform.position = InSight(ai, 6f, 0f);
+        // more than 3 over the ground, where its fire rain (for a target within 3 of the ground) does not
+        // come with the fireball
+        Vector3 at = InSight(ai, 6f, 0f);
+        player.fpsMovement.transform.position = new Vector3(at.x, Mathf.Max(at.y, terrain.GetGroundHeight(at) + 4f), at.z);
 
         // shielded while it eyes the player, it takes no hit; then it attacks: the doom wall comes down
         // from the shield's top and its seeking fireball hurts the player by the shot's damage
