@@ -133,9 +133,10 @@ public class EnemyTests : GameTest
         Transform body = player.fpsMovement.transform;
         if (seed == "spinefish_seed")
         {
-            // a pond under the water line, the player on a rock in it with its head above the water
+            // a pond under the water line, the player on a rock in it with its head above the water; the
+            // rock a voxel wide, so the fish (which bites within 2 of the player) can swim close enough
             Set(0, 3, 0, 31, 19, 31, Vox.mat.AIR);
-            Set(7, 3, 7, 9, 8, 9, Vox.mat.GRANITE);
+            Set(8, 3, 8, 8, 8, 8, Vox.mat.GRANITE);
             body.position = new Vector3(8.5f, 10f, 8.5f);
             Spawn(seed, new Vector3(8.5f, 5.5f, 16.5f));
         }
