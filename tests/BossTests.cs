@@ -208,7 +208,7 @@ public class BossTests : GameTest
     // Waits up to a time for a condition.
     static void Until(System.Func<bool> done, float seconds = 10f)
     {
-        for (float t = 0f; t < seconds && !done(); t += 0.1f) Type("wait 0.1");
+        for (float t = 0f; t < seconds && !done(); t += 0.1f) Tenth();
         Assert.True(done());
     }
 

@@ -117,7 +117,7 @@ public class EnemyTests : GameTest
         Level(new Vector3(8.5f, 20f, 8.5f));
         Spawn(seed, new Vector3(8.5f, 20.5f + up, 22.5f));
         float health = Health;
-        for (int i = 0; i < 400 && Health == health; i++) Type("wait 0.1");
+        for (int i = 0; i < 400 && Health == health; i++) Tenth();
         float hurt = health - Health;
         Assert.Contains(blows, b => hurt > 0f && Mathf.Abs(hurt / b - Mathf.Round(hurt / b)) < 0.001f);
         Assert.Empty(EngineHost.exceptions);
@@ -158,7 +158,7 @@ public class EnemyTests : GameTest
         }
         // the first hurt is the bite, the falling spike's blast or the prick, as each is set
         float health = Health;
-        for (int i = 0; i < 400 && Health == health; i++) Type("wait 0.1");
+        for (int i = 0; i < 400 && Health == health; i++) Tenth();
         Assert.Equal(health - hurt, Health);
         Assert.Empty(EngineHost.exceptions);
     }

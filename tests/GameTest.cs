@@ -66,6 +66,19 @@ public abstract class GameTest : IDisposable
 
     protected static T Find<T>() where T : UnityEngine.Object { return UnityEngine.Object.FindObjectOfType<T>(); }
 
+    static readonly System.Reflection.FieldInfo pathOf = typeof(VoxelMovement).GetField("path", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+
+    /// Runs the game a tenth of a second, then gives the pathfinder's threads up to a fifth of a second to
+    /// finish the paths asked for, so that on a loaded machine the creatures are not left standing while
+    /// the game's time runs on.
+    protected static void Tenth()
+    {
+        Program.Run(new StringReader("wait 0.1"), TextWriter.Null);
+        var watch = System.Diagnostics.Stopwatch.StartNew();
+        while (watch.ElapsedMilliseconds < 200 && Object.FindObjectsOfType<VoxelMovement>().Any(m => pathOf.GetValue(m) is VoxelPathBase p && p.updatesInProgress > 0))
+            System.Threading.Thread.Sleep(1);
+    }
+
     public void Dispose()
     {
         EngineHost.Reset();
