@@ -37,6 +37,8 @@ public class EnemyTests : GameTest
         TimeOfDay.instance.timeOfDay = 0.2f;
         EnemyManager.instance.enabled = true;
         Type("wait 0.5");
+        // fed, so that its hunger (10 every 20 s) is not the first hurt that a test awaits
+        player.EatItem(player.inventory.GetResource(Collectables.RYE));
     }
 
     void Set(int x0, int y0, int z0, int x1, int y1, int z1, Vox.mat m)
@@ -114,7 +116,7 @@ public class EnemyTests : GameTest
         Level(new Vector3(8.5f, 20f, 8.5f));
         Spawn(seed, new Vector3(8.5f, 20.5f + up, 22.5f));
         float health = Health;
-        for (int i = 0; i < 400 && Health == health; i++) Type("wait 0.1");
+        for (int i = 0; i < 400 && Health == health; i++) Tenth();
         float hurt = health - Health;
         Assert.Contains(blows, b => hurt > 0f && Mathf.Abs(hurt / b - Mathf.Round(hurt / b)) < 0.001f);
         Assert.Empty(EngineHost.exceptions);
@@ -146,9 +148,10 @@ public class EnemyTests : GameTest
         Transform body = player.fpsMovement.transform;
         if (seed == "spinefish_seed")
         {
-            // a pond under the water line, the player on a rock in it with its head above the water
+            // a pond under the water line, the player on a rock in it with its head above the water; the
+            // rock a voxel wide, so the fish (which bites within 2 of the player) can swim close enough
             Set(0, 3, 0, 31, 19, 31, Vox.mat.AIR);
-            Set(7, 3, 7, 9, 8, 9, Vox.mat.GRANITE);
+            Set(8, 3, 8, 8, 8, 8, Vox.mat.GRANITE);
             body.position = new Vector3(8.5f, 10f, 8.5f);
             Spawn(seed, new Vector3(8.5f, 5.5f, 16.5f));
         }
@@ -170,7 +173,7 @@ public class EnemyTests : GameTest
         }
         // the first hurt is the bite, the falling spike's blast or the prick, as each is set
         float health = Health;
-        for (int i = 0; i < 400 && Health == health; i++) Type("wait 0.1");
+        for (int i = 0; i < 400 && Health == health; i++) Tenth();
         Assert.Equal(health - hurt, Health);
         Assert.Empty(EngineHost.exceptions);
     }
