@@ -268,7 +268,7 @@ public static partial class Scenes
         var compass = hud.hudPanel.GetComponentInChildren<GameCompass>();
         string line = "HUD compass: heading " + Mathf.RoundToInt(compass.playerObject.eulerAngles.y) + ", strip at "
             + compass.rotationObject.anchoredPosition.x.ToString("0");
-        if (hud.targetHealthBarBg.activeSelf)
+        if (hud.targetHealthBarBg.activeSelf && hud.currentTarget != null)
             line += "; target " + hud.currentTarget.name + " " + Mathf.RoundToInt(100f * hud.currentTarget.damageable.hitPoints / hud.currentTarget.damageable.maxHitPoints) + "%";
         if (hud.painFadeObj.alpha > 0f) line += "; pain " + hud.painFadeObj.alpha.ToString("0.00");
         if (hud.lowHealthFadeObj.alpha > 0f) line += "; low health " + hud.lowHealthFadeObj.alpha.ToString("0.00");
