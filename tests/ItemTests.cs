@@ -216,6 +216,13 @@ public class ItemTests : GameTest
         // Spark Shot takes the imbued diamond, after asking, and rises to level 2 in the save
         Type("key UpArrow", "wait 0.3", "key Return", "wait 0.3");
         Assert.Contains("\"Assign an Imbued Diamond to Spark Shot Spell?\"", Screen());
+        // Escape answers it (and, as on the other tabs but the recipes, closes the screen): opened again the
+        // book shows its spells with Spark Shot selected, and Return asks again
+        Type("key Escape", "wait 0.3", "key Tab", "wait 0.3");
+        Assert.Contains("selected: SparkShot", Screen());
+        Assert.DoesNotContain("ConfirmSpell", Screen());
+        Type("key Return", "wait 0.3");
+        Assert.Contains("\"Assign an Imbued Diamond to Spark Shot Spell?\"", Screen());
         Type("key Return", "wait 0.5");
         Assert.Contains("SpellName \"Spark Shot 2\"", Screen());
         Assert.Equal(2, SaveLoad.instance.GetInt("spark_shot_level"));

@@ -47,8 +47,11 @@ public static partial class Scenes
     {
         GameObject panel = main.craftingPanel;
         panel.SetActive(false);
+        // the selection manager first, so that a question's cancel reaches it before CraftingUI reads the
+        // same cancel as closing the screen
+        var selection = panel.AddComponent<ArgonSelectionManager>();
         var ui = panel.AddComponent<CraftingUI>();
-        ui.selectionManager = panel.AddComponent<ArgonSelectionManager>();
+        ui.selectionManager = selection;
         ui.tabsPanel = UI("Tabs", panel.transform);
         ui.craftingView = UI("View", panel.transform);
         ui.selectedListColor = new Color(0.98f, 0.815f, 0f);
