@@ -5,7 +5,8 @@ using UnityEngine;
 using Xunit;
 
 /// The item jobs in the level scene, driven by typed keys, on a world of one chunk whose ground the
-/// test flattens at height 20: food, the chest and its loot, the crafting screen's tabs and the map.
+/// test flattens at height 20: food, the chest and its loot, the crafting screen's tabs and the map; and the
+/// chests that the terrain puts in its buildings, on a bigger world.
 public class ItemTests : GameTest
 {
     TerrainManager terrain;
@@ -93,8 +94,8 @@ public class ItemTests : GameTest
     public void AChestOpensWithUseAndSpraysLootThatIsPickedUpByWalkingIntoIt()
     {
         Level(save => save.SetInt("VITAL_TWIG", 0));
-        // the treasure seed, as TerrainBlocksOfInterest puts it on a marker block, becomes a chest
-        Put("terrain_prefabs/actors/random_treasure_seed", new Vector3(8.5f, 20f, 12.5f));
+        // a chest, as the treasure seed puts it on a marker block
+        Put("loot/treasure_chest", new Vector3(8.5f, 20f, 12.5f));
         Type("mouse 0 -36", "wait 0.3");
         Assert.Contains("Treasure Chest\nUse: E", Screen());
         // a second press finds it open: one spray
@@ -114,6 +115,41 @@ public class ItemTests : GameTest
         }
         Type("wait 0.5");
         Assert.Equal(1, Inventory.GetResourceAmount(Collectables.VITAL_TWIG));
+        Assert.Empty(EngineHost.exceptions);
+    }
+
+    [Fact]
+    public void TheTerrainsBuildingsHoldAChestOrALumpOfBitumenOnTheirFloors()
+    {
+        // the first level's biome on a world of 4 x 4 chunks: its 40 buildings get more than a hundred tries
+        Scenes.levelChunksAlong = 4;
+        var save = new GameObject("SaveLoad").AddComponent<SaveLoad>();
+        save.CreateNewGameData();
+        save.SaveCurrentGame();
+        EngineHost.LoadScene("level");
+        terrain = TerrainManager.instance;
+        // the markers' keeper goes once the terrain is done and every chunk's markers are used
+        for (int i = 0; Find<TerrainBlocksOfInterest>() != null; i++)
+        {
+            Assert.True(i < 5000, "the markers were not used");
+            EngineHost.Step(Program.FrameTime);
+        }
+        Type("wait 0.5");
+
+        // each building's treasure marker, on its floor at (0, 1, 2), became the seed's chest or Bitumen
+        var building = Resources.Load<TextAsset>("voxels/buildings/florid_peaks/building");
+        var markers = terrain.data.allChunks.Values.SelectMany(c => c.voxelModelLocations)
+            .Where(l => l.set.byteFiles.Contains(building)).Select(l => l.pos + new IntVec3(0, 1, 2)).ToList();
+        var chests = Object.FindObjectsOfType<TreasureChest>().Select(c => c.transform.parent).ToList();
+        var lumps = Object.FindObjectsOfType<CollectableItem>().Where(c => c.type == Collectables.BITUMEN && c.gameObject.activeInHierarchy)
+            .Select(c => c.transform).ToList();
+        Assert.NotEmpty(chests);
+        Assert.NotEmpty(lumps);
+        Assert.All(chests.Concat(lumps), t =>
+        {
+            Assert.Equal("PREFABS", t.parent.name);
+            Assert.Contains(terrain.WorldSpaceToWorldVoxel(t.position + new Vector3(0f, 0.5f, 0f)), markers);
+        });
         Assert.Empty(EngineHost.exceptions);
     }
 

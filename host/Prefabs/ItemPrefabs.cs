@@ -1,7 +1,7 @@
 // The pickups, as the engine's prefab files held them: the terrain's food (a CollectableItem that is
 // eaten on "Use" and stored on "Collect"), the pooled loot that SprayLoot and TreasureChest hand out
-// (`loot/*`, picked up by walking into it), the treasure chest, and the three seeds that
-// TerrainBlocksOfInterest puts on the treasure, trap and enemy marker blocks.
+// (`loot/*`, picked up by walking into it), the treasure chest, the buildings' placeholder model, and the
+// three seeds that TerrainBlocksOfInterest puts on the treasure, trap and enemy marker blocks.
 using UnityEngine;
 
 public static class ItemPrefabs
@@ -25,7 +25,7 @@ public static class ItemPrefabs
         (PooledType.AMULET_PROTECTION, "amulet_protection", Collectables.AMULET_PROTECTION), (PooledType.AMULET_SPEED, "amulet_speed", Collectables.AMULET_SPEED),
         (PooledType.AMULET_BRAVERY, "amulet_bravery", Collectables.AMULET_BRAVERY), (PooledType.AMULET_RESISTANCE, "amulet_resistance", Collectables.AMULET_RESISTANCE),
         (PooledType.AMULET_STRENGTH, "amulet_strength", Collectables.AMULET_STRENGTH), (PooledType.ANCIENT_SCROLL, "ancient_scroll", Collectables.ANCIENT_SCROLL),
-        (PooledType.TERRAIN_LOOT, "terrain_loot", Collectables.SPIRIT_DUST) };
+        (PooledType.TERRAIN_LOOT, "terrain_loot", Collectables.BITUMEN) };
 
     public static void Register()
     {
@@ -87,7 +87,20 @@ public static class ItemPrefabs
         });
         EngineHost.RegisterAsset("loot/treasure_chest", chest);
 
-        Seed("random_treasure_seed", chest);
+        // The buildings that the scatter sets stamp on the ground (missing art): a plain brick hut, its
+        // doorway to -z, whose floor holds the marker voxels that TerrainBlocksOfInterest turns into the seeds.
+        TextAsset building = QuestPrefabs.Model(3, 0, 4, (x, y, z) => y == 1 && x == 0 && z == 2 ? Vox.mat.TREASURE
+            : y == 1 && x == -2 && z == -1 ? Vox.mat.TRAP : y == 1 && x == 2 && z == -1 ? Vox.mat.ENEMY
+            : y == 4 ? Vox.mat.ROOF_TILE : y == 0 || ((Mathf.Abs(x) == 3 || Mathf.Abs(z) == 3) && (z != -3 || Mathf.Abs(x) > 1)) ? Vox.mat.BRICK : Vox.mat.AIR);
+        foreach (string biome in new[] { "florid_peaks", "golden_waste", "mottled_slag", "sinking_cliffs", "gasping_burrows" })
+            EngineHost.RegisterAsset("voxels/buildings/" + biome + "/building", building);
+
+        // The terrain's own loot, Bitumen, lies on the treasure places that hold no chest, five to a lump,
+        // till it is taken.
+        GameObject bitumen = Resources.Load<GameObject>("loot/terrain_loot");
+        bitumen.GetComponent<CollectableItem>().number = 5;
+        bitumen.GetComponent<CollectableItem>().doTimeOut = false;
+        Seed("random_treasure_seed", chest, bitumen);
         Seed("random_trap_seed", Terrain("actors/dark_spikes_seeder"), Terrain("actors/dark_rose_bush_prefab"));
         Seed("random_enemy_seed", Terrain("actors/bones_seed"), Terrain("actors/hell_knight_seed"), Terrain("actors/warden_seed"),
             Terrain("actors/vile_shaman_seed"), Terrain("actors/root_boil_seed"), Terrain("actors/waspet_seed"));
