@@ -99,7 +99,9 @@ public class CourseTests : GameTest
         Assert.Contains("\"Requires 1 Ship Fuel (Craft from Bitumen + Spirit Dust)\"", Screen());
 
         // a crafted fuel goes into the furnace; the door then ends the level
-        player.inventory.GainResource(Collectables.SHIP_FUEL, 1);
+        TakeBitumen(player, 3);
+        player.inventory.SetResourceAmount(Collectables.SPIRIT_DUST, RI.DUST_IN_FUEL);
+        CraftFuel();
         player.inventory.GainResource(Collectables.SPIRIT_DUST_COLLECTED, 7);
         Use(ship.furnaceInteractable);
         Assert.True(ship.furnaceOn && ship.shipLight.enabled);

@@ -64,6 +64,29 @@ public abstract class GameTest : IDisposable
         return terrain;
     }
 
+    static void Keys(string commands) { Program.Run(new StringReader(commands.Replace(", ", "\n")), TextWriter.Null); }
+
+    /// Bitumen as the terrain hands it out: lumps (five each) as its treasure places hold them, walked into
+    /// (put at the player's feet).
+    protected static void TakeBitumen(FPSPlayer player, int lumps)
+    {
+        for (int i = 0; i < lumps; i++)
+        {
+            var lump = (GameObject)Object.Instantiate(Resources.Load<GameObject>("loot/terrain_loot"), player.transform.position, Quaternion.identity);
+            lump.transform.parent = GameObject.Find("/PREFABS").transform;
+            lump.SetActive(true);
+            Keys("wait 0.5");
+        }
+    }
+
+    /// Ship Fuel crafted on the crafting screen from 15 Bitumen and 10 Spirit Dust: E on the Bitumen (the
+    /// third row's fifth cell), E on its first recipe, Return, Tab.
+    protected static void CraftFuel()
+    {
+        Keys("key Tab, wait 0.5" + string.Concat(Enumerable.Repeat(", key DownArrow, wait 0.1", 2)) + string.Concat(Enumerable.Repeat(", key RightArrow, wait 0.1", 4))
+            + ", key E, wait 0.3, key E, wait 0.3, key Return, wait 0.5, key Tab, wait 0.3");
+    }
+
     protected static T Find<T>() where T : UnityEngine.Object { return UnityEngine.Object.FindObjectOfType<T>(); }
 
     public void Dispose()

@@ -168,12 +168,11 @@ public class QuestTests : GameTest
         Assert.Equal(Quest.FIND_BITUMEN, Quests.CurrentQuest());
         Assert.Contains("Ship not powered.", Door());
 
-        // the fuel quests complete themselves: enough bitumen, then a ship fuel
-        player.inventory.SetResourceAmount(Collectables.BITUMEN, RI.COAL_IN_FUEL);
-        Type("wait 0.1");
+        // the fuel quests complete themselves: enough bitumen taken, then a ship fuel crafted
+        TakeBitumen(player, 3);
         Assert.Equal(Quest.CRAFT_FUEL, Quests.CurrentQuest());
-        player.inventory.SetResourceAmount(Collectables.SHIP_FUEL, 1);
-        Type("wait 0.1");
+        player.inventory.SetResourceAmount(Collectables.SPIRIT_DUST, RI.DUST_IN_FUEL);
+        CraftFuel();
         Assert.Equal(Quest.LEAVE_ISLAND, Quests.CurrentQuest());
         Type("wait 3.5");
         Assert.Contains("Quest1 \"Add fuel to furnace and leave island.\"", Screen());
