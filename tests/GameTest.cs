@@ -38,6 +38,7 @@ public abstract class GameTest : IDisposable
     protected static void ClearSeeds()
     {
         Object.DestroyImmediate(Find<TerrainPrefabManager>());
+        Object.DestroyImmediate(Find<TerrainBlocksOfInterest>());
         foreach (Transform t in GameObject.Find("/PREFABS").transform.Cast<Transform>().ToArray()) Object.DestroyImmediate(t.gameObject);
     }
 

@@ -161,7 +161,8 @@ public class LevelWorldTests : GameTest
     [Fact]
     public void PrefabsAreSeededPerChunkFromTheSeedAndFollowTheirChunksDistance()
     {
-        TerrainManager t = Load(5, terrain => terrain.chunks_active.Count == 25);
+        // the buildings' markers left unused: their seeds pick with the shared random, not the chunk's
+        TerrainManager t = Load(5, terrain => { UnityEngine.Object.Destroy(Find<TerrainBlocksOfInterest>()); return terrain.chunks_active.Count == 25; });
         Steps(400);
         Transform prefabs = GameObject.Find("/PREFABS").transform;
         // the creatures and hazards that the seeds placed, each in its chunk

@@ -50,10 +50,12 @@ public class TerrainTests : GameTest
         Assert.Contains("Terrain Manager using seed: " + terrain.seed, log.ToString());
         Assert.DoesNotContain("Exception", log.ToString());
 
-        // ground in every column, natural materials on top (but where a landmark stands); at and under the
-        // water line a beach of sand, or the rock under it where a cave opened the column: never grass
+        // ground in every column, natural materials on top (but where a landmark or a building stands); at and
+        // under the water line a beach of sand, or the rock under it where a cave opened the column: never grass
         var landmarks = new HashSet<(int, int)>(terrain.currentBiome.assets.landmarks.SelectMany(l => l.voxelModel.voxels.Select(
             v => (l.location.x + l.offset.x + v.pos.x, l.location.z + l.offset.z + v.pos.z))));
+        landmarks.UnionWith(terrain.data.allChunks.Values.SelectMany(c => c.voxelModelLocations).SelectMany(l => l.set.models[l.model_idx].voxels
+            .Select(v => (l.pos.x + v.pos.x, l.pos.z + v.pos.z))));
         var wet = new List<byte>();
         for (int x = 0; x < 96; x++)
             for (int z = 0; z < 96; z++)
