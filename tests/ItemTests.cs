@@ -136,10 +136,11 @@ public class ItemTests : GameTest
         }
         Type("wait 0.5");
 
-        // each building's treasure marker, on its floor at (0, 1, 2), became the seed's chest or Bitumen
+        // each building's treasure marker, on its floor at (0, 1, 2), became the seed's chest or Bitumen (a lump
+        // falls where another building's marker under it was taken out)
         var building = Resources.Load<TextAsset>("voxels/buildings/florid_peaks/building");
         var markers = terrain.data.allChunks.Values.SelectMany(c => c.voxelModelLocations)
-            .Where(l => l.set.byteFiles.Contains(building)).Select(l => l.pos + new IntVec3(0, 1, 2)).ToList();
+            .Where(l => l.set.byteFiles.Contains(building)).Select(l => (l.pos.x, l.pos.z + 2)).ToList();
         var chests = Object.FindObjectsOfType<TreasureChest>().Select(c => c.transform.parent).ToList();
         var lumps = Object.FindObjectsOfType<CollectableItem>().Where(c => c.type == Collectables.BITUMEN && c.gameObject.activeInHierarchy)
             .Select(c => c.transform).ToList();
@@ -148,7 +149,8 @@ public class ItemTests : GameTest
         Assert.All(chests.Concat(lumps), t =>
         {
             Assert.Equal("PREFABS", t.parent.name);
-            Assert.Contains(terrain.WorldSpaceToWorldVoxel(t.position + new Vector3(0f, 0.5f, 0f)), markers);
+            IntVec3 v = terrain.WorldSpaceToWorldVoxel(t.position);
+            Assert.Contains((v.x, v.z), markers);
         });
         Assert.Empty(EngineHost.exceptions);
     }
