@@ -13,7 +13,7 @@ public class LevelWorldTests : GameTest
 {
     readonly StringWriter log = new StringWriter();
 
-    TerrainManager Load(int chunksAlong, Func<TerrainManager, bool> until)
+    TerrainManager Load(int chunksAlong, Func<TerrainManager, bool> until, Action atStart = null)
     {
         Scenes.levelChunksAlong = chunksAlong;
         TextWriter console = Console.Out;
@@ -21,6 +21,7 @@ public class LevelWorldTests : GameTest
         try
         {
             EngineHost.LoadScene("level");
+            atStart?.Invoke();
             TerrainManager terrain = TerrainManager.instance;
             var watch = System.Diagnostics.Stopwatch.StartNew();
             do
@@ -162,7 +163,7 @@ public class LevelWorldTests : GameTest
     public void PrefabsAreSeededPerChunkFromTheSeedAndFollowTheirChunksDistance()
     {
         // the buildings' markers left unused: their seeds pick with the shared random, not the chunk's
-        TerrainManager t = Load(5, terrain => { UnityEngine.Object.Destroy(Find<TerrainBlocksOfInterest>()); return terrain.chunks_active.Count == 25; });
+        TerrainManager t = Load(5, terrain => terrain.chunks_active.Count == 25, () => UnityEngine.Object.DestroyImmediate(Find<TerrainBlocksOfInterest>()));
         Steps(400);
         Transform prefabs = GameObject.Find("/PREFABS").transform;
         // the creatures and hazards that the seeds placed, each in its chunk
