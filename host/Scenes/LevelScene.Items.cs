@@ -47,8 +47,11 @@ public static partial class Scenes
     {
         GameObject panel = main.craftingPanel;
         panel.SetActive(false);
+        // the selection manager first, so that a question's cancel reaches it before CraftingUI reads the
+        // same cancel as closing the screen
+        var selection = panel.AddComponent<ArgonSelectionManager>();
         var ui = panel.AddComponent<CraftingUI>();
-        ui.selectionManager = panel.AddComponent<ArgonSelectionManager>();
+        ui.selectionManager = selection;
         ui.tabsPanel = UI("Tabs", panel.transform);
         ui.craftingView = UI("View", panel.transform);
         ui.selectedListColor = new Color(0.98f, 0.815f, 0f);
@@ -268,7 +271,7 @@ public static partial class Scenes
         var compass = hud.hudPanel.GetComponentInChildren<GameCompass>();
         string line = "HUD compass: heading " + Mathf.RoundToInt(compass.playerObject.eulerAngles.y) + ", strip at "
             + compass.rotationObject.anchoredPosition.x.ToString("0");
-        if (hud.targetHealthBarBg.activeSelf)
+        if (hud.targetHealthBarBg.activeSelf && hud.currentTarget != null)
             line += "; target " + hud.currentTarget.name + " " + Mathf.RoundToInt(100f * hud.currentTarget.damageable.hitPoints / hud.currentTarget.damageable.maxHitPoints) + "%";
         if (hud.painFadeObj.alpha > 0f) line += "; pain " + hud.painFadeObj.alpha.ToString("0.00");
         if (hud.lowHealthFadeObj.alpha > 0f) line += "; low health " + hud.lowHealthFadeObj.alpha.ToString("0.00");
