@@ -3,21 +3,21 @@ using System.Collections.Generic;
 
 /// <summary>
 /// Turns a grid of density samples into the triangles of the surface where the density crosses
-/// 0.5 (solid above, air below). Each cube of eight samples is cut into six tetrahedra along its
-/// main diagonal, which every neighbouring cube cuts the same way, so the surface has no cracks.
-/// Triangles face the air side.
+/// 0.5 (solid above, air below). Each cube of eight samples is cut into 24 tetrahedra, each from
+/// the cube's centre to one of its faces' centre and an edge of that face. A centre takes the mean
+/// density of its corners, sharpened (twice as far from 0.5) so that a step of one sample comes out
+/// as an even slope. A cube and its mirror images give mirrored surfaces (a step is a slope
+/// whichever way it faces), and a face shared by two cubes is cut the same way in both, so the
+/// surface has no cracks. Triangles face the air side.
 /// </summary>
 public static class MarchingCubes
 {
 	const float ISO = 0.5f;
 
-	// the six tetrahedra of a cube, as corner indices (corner bit 1 = +x, 2 = +y, 4 = +z)
-	static readonly int[,] tetrahedra = {
-		{0, 1, 3, 7}, {0, 1, 5, 7}, {0, 2, 3, 7}, {0, 2, 6, 7}, {0, 4, 5, 7}, {0, 4, 6, 7}
-	};
-
-	static readonly Vector3[] corner = new Vector3[8];
-	static readonly float[] density = new float[8];
+	// the cube's corners (bit 1 = +x, 2 = +y, 4 = +z), its faces' centres (8 + face, the faces -x,
+	// +x, -y, +y, -z, +z) and its centre (14)
+	static readonly Vector3[] corner = new Vector3[15];
+	static readonly float[] density = new float[15];
 	static readonly List<int> inside = new List<int>(4);
 	static readonly List<int> outside = new List<int>(4);
 
@@ -34,13 +34,32 @@ public static class MarchingCubes
 		for (int x = 0; x < sx - 1; x++) {
 			for (int y = 0; y < sy - 1; y++) {
 				for (int z = 0; z < sz - 1; z++) {
+					corner[14] = Vector3.zero;
+					density[14] = 0f;
 					for (int c = 0; c < 8; c++) {
 						int cx = x + (c & 1), cy = y + ((c >> 1) & 1), cz = z + ((c >> 2) & 1);
 						density[c] = voxels[cx, cy, cz];
 						corner[c] = offset + new Vector3(cx, cy, cz) * voxelSize;
+						corner[14] += corner[c] / 8f;
+						density[14] += density[c] / 8f;
 					}
-					for (int t = 0; t < 6; t++) {
-						PolygonizeTetrahedron(tetrahedra[t, 0], tetrahedra[t, 1], tetrahedra[t, 2], tetrahedra[t, 3], verts, index);
+					density[14] = Mathf.Clamp01(density[14] * 2f - 0.5f);
+					for (int f = 0; f < 6; f++) {
+						int axis = 1 << (f / 2), side = f % 2 == 0 ? 0 : axis;
+						corner[8 + f] = Vector3.zero;
+						density[8 + f] = 0f;
+						for (int c = 0; c < 8; c++) {
+							if ((c & axis) != side) continue;
+							corner[8 + f] += corner[c] / 4f;
+							density[8 + f] += density[c] / 4f;
+						}
+						density[8 + f] = Mathf.Clamp01(density[8 + f] * 2f - 0.5f);
+						for (int c = 0; c < 8; c++) {
+							for (int e = 1; e < 8; e <<= 1) {
+								if ((c & axis) == side && e != axis && (c & e) == 0)
+									PolygonizeTetrahedron(14, 8 + f, c, c | e, verts, index);
+							}
+						}
 					}
 				}
 			}
@@ -92,6 +111,9 @@ public static class MarchingCubes
 
 	static void AddTriangle(Vector3 p0, Vector3 p1, Vector3 p2, Vector3 toAir, List<Vector3> verts, List<int> index)
 	{
+		// a crossing at a centre of density 0.5 can fold a triangle flat
+		if (Vector3.Cross(p1 - p0, p2 - p0).sqrMagnitude < 1e-12f)
+			return;
 		int first = verts.Count;
 		verts.Add(p0);
 		// clockwise seen from the air side, as the engine faces triangles (its face normal is
