@@ -114,8 +114,10 @@ public abstract partial class Biome
                 if (l.useDebugLocation) { depth = 0.1f; side = 0.5f; }
                 int x = (int)(depth * terrain.worldExtents.x);
                 int z = (int)(side * terrain.worldExtents.z);
-                // landmarks placed earlier have flattened the ground already
-                l.location = new IntVec3(x, l.placeOnSurface ? GroundHeight(x, z) : waterLine, z);
+                // landmarks placed earlier have flattened the ground already; one whose model would
+                // reach past the world's top is sunk until it fits
+                int y = l.placeOnSurface ? GroundHeight(x, z) : waterLine;
+                l.location = new IntVec3(x, Mathf.Min(y, height - 1 - l.offset.y - modelBounds[l.voxelModel][1].y), z);
                 placed.Add(l);
             }
             initialized = true;
@@ -167,19 +169,22 @@ public abstract partial class Biome
     }
 
     /// <summary>
-    /// The world voxel y of the first air above the ground (ignoring caves and models).
+    /// The world voxel y of the first air above the ground (ignoring caves and models). Where
+    /// landmarks' clearings overlap, the one the point lies deepest in shapes it.
     /// </summary>
     int GroundHeight(int x, int z)
     {
         int h = NaturalHeight(x, z);
+        float best = 8;
+        LandmarkVoxelAssetSet nearest = null;
         foreach (LandmarkVoxelAssetSet l in placed)
         {
             if (l.cutOutRadius <= 0) { continue; }
             float d = new Vector2(x - l.location.x, z - l.location.z).magnitude - l.cutOutRadius;
-            if (d <= 0) { return l.location.y; }
-            if (d < 8) { return Mathf.RoundToInt(Mathf.Lerp(l.location.y, h, d / 8f)); }
+            if (d < best) { best = d; nearest = l; }
         }
-        return h;
+        if (nearest == null) { return h; }
+        return best <= 0 ? nearest.location.y : Mathf.RoundToInt(Mathf.Lerp(nearest.location.y, h, best / 8f));
     }
 
     BiomeColor Region(int x, int z)
