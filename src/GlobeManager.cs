@@ -49,16 +49,17 @@ public class GlobeManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// One node a world along the route, lng 0 to 180, with side quest branches on worlds 3, 5 and 7
+	/// One node a world along the route, from the first biome that is played (world 1, Florid Vale;
+	/// world 0 is never used) to the last, lng 20 to 180, with side quest branches on worlds 3, 5 and 7
 	/// that leave from the world before and rejoin at the world after. Levels are indexed in the
-	/// order they are made: 0-9 the route, then the side quests.
+	/// order they are made: 0-8 the route (level w - 1 is world w), then the side quests.
 	/// </summary>
 	void BuildNodes()
 	{
 		LevelNode prev = null;
-		for (int w = 0; w < NUM_WORLDS; w++)
+		for (int w = 1; w < NUM_WORLDS; w++)
 		{
-			LevelNode node = new LevelNode(this, (w % 2 == 0 ? 8f : -8f), w * 20f, false, w, w);
+			LevelNode node = new LevelNode(this, (w % 2 == 0 ? 8f : -8f), w * 20f, false, w, w - 1);
 			node.AddEdge(prev);
 			nodes.Add(node);
 			prev = node;
@@ -67,8 +68,8 @@ public class GlobeManager : MonoBehaviour
 		foreach (int w in sideWorlds)
 		{
 			LevelNode side = new LevelNode(this, 30f, w * 20f, true, w, nodes.Count);
-			side.AddEdge(nodes[w - 1]);
-			nodes[w + 1].AddEdge(side);
+			side.AddEdge(nodes[w - 2]);
+			nodes[w].AddEdge(side);
 			nodes.Add(side);
 		}
 		foreach (LevelNode node in nodes)

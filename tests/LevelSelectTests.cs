@@ -24,16 +24,16 @@ public class LevelSelectTests : GameTest
     public void OnlyUnlockedLevelsStart()
     {
         SaveLoad save = StartLevelSelect();
-        Assert.Equal("Deeproot Grove", Text("LevelName"));
-        Type("key RightArrow");
         Assert.Equal("Florid Vale", Text("LevelName"));
+        Type("key RightArrow");
+        Assert.Equal("Florid Peaks", Text("LevelName"));
         Assert.Equal("Locked", Text("LevelMessage"));
         Type("key Return", "wait 0.5");
         Assert.Equal("level_select", EngineHost.currentScene);
         Type("key LeftArrow", "key Return", "wait 0.5");
         Assert.Equal("level", EngineHost.currentScene);
         Assert.Equal(0, save.GetInt("current_level"));
-        Assert.Equal(0, save.GetInt("current_level_biome"));
+        Assert.Equal(1, save.GetInt("current_level_biome"));
     }
 
     [Fact]
@@ -49,17 +49,17 @@ public class LevelSelectTests : GameTest
         Assert.Equal("level_select", EngineHost.currentScene);
         EngineHost.LoadScene("level_select");
         Type("wait 0.1", "key Return", "wait 0.5");
-        Assert.Equal(1, save.GetInt("current_level_biome"));
+        Assert.Equal(2, save.GetInt("current_level_biome"));
         Assert.Equal("level", EngineHost.currentScene);
     }
 
     [Fact]
     public void APassedLevelUnlocksTheLevelsAfterItOnce()
     {
-        SaveLoad save = StartLevelSelect(s => { s.SetInt("current_level", 2); s.SetInt("level_2", 1); s.SetInt("seconds_played", 90); });
-        Assert.Equal(0, save.GetInt("level_2"));
-        Assert.Equal(1, save.GetInt("level_3"));
-        Assert.True(save.GetInt("level_10") == 1, "the side quest after world 2");
+        SaveLoad save = StartLevelSelect(s => { s.SetInt("current_level", 1); s.SetInt("level_1", 1); s.SetInt("seconds_played", 90); });
+        Assert.Equal(0, save.GetInt("level_1"));
+        Assert.Equal(1, save.GetInt("level_2"));
+        Assert.True(save.GetInt("level_9") == 1, "the side quest after world 2");
         Assert.Equal(0, save.GetInt("level_passed"));
         Assert.True(File.Exists(save.GetString("file_path")));
     }
