@@ -64,6 +64,51 @@ public abstract class GameTest : IDisposable
         return terrain;
     }
 
+    /// Puts the player on the step four below the top of the stair round one of the landmarks' towers
+    /// (QuestPrefabs: half width c, its top, the step at place 0 topped at first; middle the world voxel of its
+    /// foot's middle) and walks it up, from the last step straight onto the top, and on to the spots given.
+    protected static void Climb(FPSPlayer player, radium.IntVec3 middle, int c, int top, int first, params Vector3[] spots)
+    {
+        TerrainManager terrain = TerrainManager.instance;
+        int turn = 8 * c + 8, last = top - 1 - first;
+        var steps = new System.Collections.Generic.List<Vector3>();
+        radium.IntVec3 step = new radium.IntVec3();
+        for (int k = 4; k >= 0; k--)
+            for (int x = -c - 2; x <= c + 2; x++)
+                for (int z = -c - 2; z <= c + 2; z++)
+                    if (Math.Max(Math.Abs(x), Math.Abs(z)) == c + 2 && QuestPrefabs.Stair(x, z, c) == ((last - k) % turn + turn) % turn)
+                        steps.Add(terrain.WorldVoxelToWorldSpace(middle + (step = new radium.IntVec3(x, top - 1 - k, z))));
+        radium.IntVec3 onTop = Math.Abs(step.x) == c + 2 ? new radium.IntVec3(Math.Sign(step.x) * (c - 1), top, step.z) : new radium.IntVec3(step.x, top, Math.Sign(step.z) * (c - 1));
+        steps.Add(terrain.WorldVoxelToWorldSpace(middle + onTop));
+        player.fpsMovement.transform.position = steps[0] + Vector3.up * 1.6f;
+        Walk(player, steps.Skip(1).Concat(spots).ToArray());
+    }
+
+    /// Walks the player with W through the spots, turned toward each by its look as a player turns (a player
+    /// held where it was put is let go for the walk, and held again where it ends).
+    protected static void Walk(FPSPlayer player, params Vector3[] spots)
+    {
+        Transform body = player.fpsMovement.transform;
+        bool held = player.fpsMovement.body.isKinematic;
+        player.fpsMovement.body.isKinematic = false;
+        EngineHost.SetKey(KeyCode.W, true);
+        foreach (Vector3 spot in spots)
+        {
+            for (int i = 0; ; i++)
+            {
+                Vector3 to = spot - body.position;
+                to.y = 0f;
+                if (to.magnitude < 0.5f) break;
+                Assert.True(i < 400, "the walk stopped at " + body.position + " short of " + spot);
+                player.mouseLook.ForceFaceDirection(to);
+                Program.Wait(0.05f);
+            }
+        }
+        EngineHost.SetKey(KeyCode.W, false);
+        Program.Wait(0.5f);
+        player.fpsMovement.body.isKinematic = held;
+    }
+
     protected static T Find<T>() where T : UnityEngine.Object { return UnityEngine.Object.FindObjectOfType<T>(); }
 
     public void Dispose()

@@ -3,9 +3,10 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// The quest chains in the level scene, on a world of 3 x 3 chunks: the save set to a biome as the
-/// level select sets it, the player put in at the world's corner farthest from the chain's landmark,
-/// then moved beside each quest object (held where it is put) and turned to face it.
+/// The quest chains in the level scene, on a world of 3 x 3 chunks (more where the chain's landmarks need
+/// the room): the save set to a biome as the level select sets it, the player put in at the world's
+/// corner farthest from the chain's landmark (held where it is put), then put on the stair of each quest
+/// object's landmark model, a few steps below its top, walked up to the object and turned to face it.
 public class QuestTests : GameTest
 {
     TerrainManager terrain;
@@ -17,11 +18,11 @@ public class QuestTests : GameTest
 
     static QuestManager Quests { get { return QuestManager.instance; } }
 
-    /// A new game's save set to the level, the level loaded to its last chunk, and the player put in as
-    /// LevelStartingOnShip puts it, the HUD (and with it the start banner) up.
-    void Level(BiomeEnum biome, bool sideQuest, VoxelLandmark farFrom)
+    /// A new game's save set to the level, the level loaded to its last chunk, what the terrain seeded
+    /// cleared, and the player put in as LevelStartingOnShip puts it, the HUD (and with it the start banner) up.
+    void Level(BiomeEnum biome, bool sideQuest, VoxelLandmark farFrom, int chunks = 3)
     {
-        Scenes.levelChunksAlong = 3;
+        Scenes.levelChunksAlong = chunks;
         var save = new GameObject("SaveLoad").AddComponent<SaveLoad>();
         save.CreateNewGameData();
         save.SetInt("current_level_biome", (int)biome);
@@ -36,11 +37,12 @@ public class QuestTests : GameTest
             Assert.True(i < 5000, "the world did not load");
             EngineHost.Step(Program.FrameTime);
         }
+        ClearSeeds();
         Object.Destroy(start);
         start.shipRoot.position = ship;
-        // the world's corner farthest from the landmark: more than 45 away on a world 96 wide
+        // the world's corner farthest from the landmark: more than 45 away on a world 96 wide or more
         Vector3 p = terrain.WorldVoxelToWorldSpace(Landmark(farFrom).location);
-        int x = p.x < 48 ? 94 : 1, z = p.z < 48 ? 94 : 1;
+        int x = p.x < chunks * 16 ? chunks * 32 - 2 : 1, z = p.z < chunks * 16 ? chunks * 32 - 2 : 1;
         var root = (GameObject)Object.Instantiate(start.playerPrefab, new Vector3(x + 0.5f, Top(terrain, x, z) + 1f, z + 0.5f), Quaternion.identity);
         root.transform.parent = start.playersGroup;
         player = root.GetComponentInChildren<FPSPlayer>();
@@ -56,13 +58,18 @@ public class QuestTests : GameTest
 
     LandmarkVoxelAssetSet Landmark(VoxelLandmark type) { return terrain.currentBiome.assets.GetLandmark(type); }
 
-    // Puts the player's feet at an offset from an object and turns its view onto the object.
-    void Beside(Component target, Vector3 offset)
+    // Turns the player's view onto an object.
+    void Face(Component target)
     {
-        player.fpsMovement.transform.position = target.transform.position + offset + Vector3.up;
-        Type("wait 0.5");
         player.mouseLook.ForceFaceDirection(target.transform.position - player.fpsCamTransform.position);
         Type("wait 0.2");
+    }
+
+    // Up the stair of the spirit tree (a tower of half width 6, 39 high) to its top, beside the meditation spot.
+    void ClimbTree(Meditate spot)
+    {
+        Climb(player, Landmark(VoxelLandmark.SPIRIT_TREE).location, 6, 39, 0, spot.transform.position + new Vector3(1.5f, 0f, 0f));
+        Face(spot);
     }
 
     // The door answers Use: locked, or (unlocked) the furnace is still cold.
@@ -97,9 +104,9 @@ public class QuestTests : GameTest
         Type("wait 1.5");
         Assert.Equal(Quest.MEDITATE_ON_TREE, Quests.CurrentQuest());
 
-        // at the top of the tree, facing the spot: E meditates; the fuel quest follows and the door opens
+        // up the tree's stair to its top, facing the spot: E meditates; the fuel quest follows and the door opens
         Assert.True(Raw(terrain, terrain.WorldSpaceToWorldVoxel(top)) != 0 && Top(terrain, (int)top.x, (int)top.z) == (int)top.y);
-        Beside(tree, new Vector3(1.5f, 0.5f, 0f));
+        ClimbTree(tree);
         Assert.Contains("Meditate in Vita's energy\nUse: E", Screen());
         Type("key E", "wait 3.5");
         screen = Screen();
@@ -116,7 +123,7 @@ public class QuestTests : GameTest
     [Fact]
     public void ACollectChainFindsTheItemNearbyAndTakesItWithE()
     {
-        Level(BiomeEnum.SINKING_CLIFFS, false, VoxelLandmark.QUEST_LANDMARK);
+        Level(BiomeEnum.SINKING_CLIFFS, false, VoxelLandmark.QUEST_LANDMARK, 16);
         Type("wait 2.5");
         Assert.Equal(Quest.FIND_PAZUZU_TREEHOUSE, Quests.CurrentQuest());
         // the shackles lie on the temple's top, at the landmark's key point
@@ -127,8 +134,10 @@ public class QuestTests : GameTest
         Type("wait 4");
         Assert.Equal(Quest.FIND_PAZUZU_TREEHOUSE, Quests.CurrentQuest());
 
-        // found within 45 of it, then taken with E: into the inventory, and the spirit tree's quest follows
-        Beside(shackles, new Vector3(1.5f, -0.5f, 0f));
+        // found within 45 of it on the temple's stair (a tower of half width 4, 91 high), taken at its top with
+        // E: into the inventory, and the spirit tree's quest follows
+        Climb(player, temple.location, 4, 91, 0, shackles.transform.position + new Vector3(1.5f, 0f, 0f));
+        Face(shackles);
         Type("wait 3.5");
         Assert.Equal(Quest.GET_GOLDEN_SHACKLES, Quests.CurrentQuest());
         Assert.Contains("Take the Golden Shackles\nUse: E", Screen());
@@ -145,7 +154,7 @@ public class QuestTests : GameTest
     [Fact]
     public void ASideQuestLevelBuildsTheDemonPortalWhichIsFoundClosedWithEAndLeadsToTheFuel()
     {
-        Level(BiomeEnum.FLORID_VALE, true, VoxelLandmark.QUEST_LANDMARK);
+        Level(BiomeEnum.FLORID_VALE, true, VoxelLandmark.QUEST_LANDMARK, 12);
         Type("wait 2.5");
         Assert.Equal(Quest.FIND_DEMON_PORTAL, Quests.CurrentQuest());
         // a spiral of 32 platforms up from the landmark's key point, a wild skull on every sixth, the portal on the top one
@@ -153,11 +162,17 @@ public class QuestTests : GameTest
         var portal = Find<DemonPortal>();
         float rise = portal.transform.position.y - terrain.WorldVoxelToWorldSpace(landmark.location + landmark.asset.keyPoints[0]).y;
         Assert.InRange(rise, 58f, 62f);
-        Assert.Equal(6, GameObject.Find("/PREFABS").GetComponentsInChildren<Transform>().Count(t => t.name == "actors/wild_skull(Clone)"));
+        Assert.Equal(6, GameObject.Find("/PREFABS").GetComponentsInChildren<Transform>(true).Count(t => t.name == "actors/wild_skull(Clone)"));
         Type("wait 3");
         Assert.Equal(Quest.FIND_DEMON_PORTAL, Quests.CurrentQuest());
 
-        Beside(portal, new Vector3(1.5f, -0.5f, 0f));
+        // up the stair of the tower in the spiral's middle (half width 1) to its top, 2 above the highest the
+        // last platform comes, out along the bridge toward the last platform's angle, and off it onto the platform
+        const int high = 88;
+        Vector3 middle = terrain.WorldVoxelToWorldSpace(landmark.location + new radium.IntVec3(0, high, 0));
+        Vector3 along = new Vector3(Mathf.Sin(15f - 15f / 32f), 0f, Mathf.Cos(15f - 15f / 32f)), over = middle + along * Vector3.Dot(portal.transform.position - middle, along);
+        Climb(player, landmark.location, 1, high, high - 14, over, over + new Vector3(along.z, 0f, -along.x) * 3f);
+        Face(portal);
         Type("wait 1");
         Assert.Equal(Quest.CLOSE_DEMON_PORTAL, Quests.CurrentQuest());
         Assert.Contains("Close the Demon Portal\nUse: E", Screen());
@@ -182,9 +197,10 @@ public class QuestTests : GameTest
 
     static GameObject Named(string name) { return Object.FindObjectsOfType<Transform>().Single(t => t.name == name).gameObject; }
 
-    // The boss's death completes its quest (the bosses' code does it when they die).
-    static void KillBoss(Quest kill)
+    // The boss's death takes it and completes its quest (the bosses' code does it when they die).
+    static void KillBoss(Quest kill, GameObject boss)
     {
+        Object.Destroy(boss);
         Quests.CompleteQuest(kill);
         Type("wait 3.5");
     }
@@ -192,27 +208,31 @@ public class QuestTests : GameTest
     [Fact]
     public void ABossChainFindsTheCircleSummonsInsideTheShieldAndAfterTheBossMeditates()
     {
-        Level(BiomeEnum.GOLDEN_WASTE, false, VoxelLandmark.SPIRIT_TREE);
+        Level(BiomeEnum.GOLDEN_WASTE, false, VoxelLandmark.SPIRIT_TREE, 6);
         Vector3 far = player.fpsMovement.transform.position;
         Type("wait 2.5");
+        // the crown on the sarcophagus (a tower of half width 4, 24 high), up its stair
         var crown = Find<QuestCollectable>();
-        Beside(crown, new Vector3(1.5f, -0.5f, 0f));
+        Climb(player, Landmark(VoxelLandmark.QUEST_LANDMARK).location, 4, 24, 0, crown.transform.position + new Vector3(1.5f, 0f, 0f));
+        Face(crown);
         Type("wait 3.5", "key E");
         player.fpsMovement.transform.position = far;
         Type("wait 3.5");
         Assert.Equal(Quest.FIND_WASTE_TREE, Quests.CurrentQuest());
 
-        // the circle at the tree's third key point (half a voxel back), found within 45
+        // the circle at the tree's third key point (half a voxel back), found within 45, on the platform it
+        // stamps on the top of the tower under it (half width 4, 18 high), up its stair
         LandmarkVoxelAssetSet tree = Landmark(VoxelLandmark.SPIRIT_TREE);
         var circle = Find<SummonCircle>();
         Assert.Equal(terrain.WorldVoxelToWorldSpace(tree.location + tree.asset.keyPoints[2]) - new Vector3(0.5f, 0f, 0f), circle.transform.position);
-        Beside(circle, new Vector3(3f, -1.5f, 0f));
+        Climb(player, tree.location + new radium.IntVec3(26, 0, -20), 4, 18, 0, circle.transform.position + new Vector3(3f, 0f, 0f));
         Type("wait 2");
         Assert.Equal(Quest.SUMMON_HORIK, Quests.CurrentQuest());
         // it can be used only standing in it
         var use = circle.GetComponent<InteractableItem>();
         Assert.False(use.enabled);
-        Beside(circle, new Vector3(0.3f, -1.5f, 0f));
+        Walk(player, circle.transform.position);
+        Face(circle);
         Assert.True(use.enabled);
         Assert.Contains("Summon Horik\nUse: E", Screen());
         Type("key E", "wait 0.5");
@@ -231,13 +251,13 @@ public class QuestTests : GameTest
         Type("wait 0.5");
         Assert.All(shield.GetComponents<BoxCollider>(), b => Assert.False(b.enabled));
 
-        KillBoss(Quest.KILL_HORIK);
+        KillBoss(Quest.KILL_HORIK, boss);
         Assert.Equal(Quest.GET_TOP_HORIKS_TREE, Quests.CurrentQuest());
         Assert.False(shield.on);
         Assert.Contains("Quest Complete: Destroyed Horik!", Screen());
         Assert.Contains("steam: achievements KING_KILLER;", Screen());
         Assert.Contains("Cannot leave.", Door());
-        Beside(Find<Meditate>(), new Vector3(1.5f, 0.5f, 0f));
+        ClimbTree(Find<Meditate>());
         Type("key E", "wait 0.5");
         Assert.Equal(Quest.FIND_BITUMEN, Quests.CurrentQuest());
         Assert.Contains("Ship not powered.", Door());
@@ -251,8 +271,12 @@ public class QuestTests : GameTest
         string saveFile = SaveLoad.instance.GetString("file_path");
         Type("wait 2.5");
         Assert.Equal(Quest.SCALE_THE_GREAT_STUMP, Quests.CurrentQuest());
+        // up the stair round the stump (half width 20, 216 above its foot) to its rim, round to the circle
         var circle = Find<SummonCircle>();
-        Beside(circle, new Vector3(0.3f, -1.5f, 0f));
+        LandmarkVoxelAssetSet stump = Landmark(VoxelLandmark.BOSS_SPAWN);
+        Climb(player, stump.location + stump.offset, 20, 16, 0, terrain.WorldVoxelToWorldSpace(stump.location + new radium.IntVec3(-18, 216, -18)),
+            circle.transform.position);
+        Face(circle);
         Type("wait 2");
         Assert.Equal(Quest.SUMMON_THE_PRIME_TORMENT, Quests.CurrentQuest());
         Assert.Contains("Summon The Prime Torment\nUse: E", Screen());
@@ -261,14 +285,15 @@ public class QuestTests : GameTest
         Assert.Equal(circle.transform.position + new Vector3(20f, -10f, 0f), Named("actors/bosses/prime_torment(Clone)").transform.position);
         Assert.Equal(48f, ShieldManager.instance.shieldWidth);
 
-        // the soul in the hall under the circle: E releases it, the save goes and the end follows
-        KillBoss(Quest.KILL_THE_PRIME_TORMENT);
+        // the soul on the floor of the pit inside the rim: down into it, E releases it, the save goes and the
+        // end follows
+        KillBoss(Quest.KILL_THE_PRIME_TORMENT, Named("actors/bosses/prime_torment(Clone)"));
         Assert.Equal(Quest.RELEASE_TORMENTED_SOULS, Quests.CurrentQuest());
-        LandmarkVoxelAssetSet stump = Landmark(VoxelLandmark.BOSS_SPAWN);
         var soul = Find<TormentedSoul>();
         Assert.Equal(terrain.WorldVoxelToWorldSpace(stump.location + stump.asset.keyPoints[1]), soul.transform.position);
         Assert.True(File.Exists(saveFile));
-        Beside(soul, new Vector3(1.5f, -0.5f, 0f));
+        Walk(player, soul.transform.position - new Vector3(2.5f, 0f, 0f));
+        Face(soul);
         Type("key E", "wait 1");
         Assert.False(File.Exists(saveFile));
         Type("wait 4");

@@ -1,13 +1,14 @@
 // The quests' prefabs, which QuestManager's seeder fields held: each seeder is a LandmarkSeeder that
 // places its landmark object (the meditation spot, the demon portal, the summoning circle, a quest
 // item, the tormented soul) at a landmark of the level's biome; and the landmarks' voxel models
-// (missing art): plain placeholder shapes of the size that the code's key points expect.
+// (missing art): plain placeholder towers of the size that the code's key points expect, each with a
+// stair that a walking player climbs to them.
 using System.Collections.Generic;
 using UnityEngine;
 
 public static class QuestPrefabs
 {
-    // Where the bosses' issue registers the summoned prefabs; until then the path gives a blank one.
+    // The folder under which BossPrefabs registers the summoned bosses.
     public const string BossPath = "actors/bosses/";
 
     // A voxel model (8-byte records: sign and size of x, y and z, material, alpha) of the voxels in the
@@ -29,30 +30,67 @@ public static class QuestPrefabs
 
     static TextAsset Disc(int r, Vox.mat m) { return Model(r, 0, 0, (x, y, z) => x * x + z * z <= r * r ? m : Vox.mat.AIR); }
 
-    // Each model tops out just below its first key point, where the quest object stands.
+    // The stair 3 wide that winds up round a square tower of half width c, turning left on a landing at
+    // each corner: its place along a turn at (x, z), from 0 at the south side's west end (heading east),
+    // or -1 off it.
+    public static int Stair(int x, int z, int c)
+    {
+        for (int side = 0; side < 4; side++)
+        {
+            if (z < -c && z >= -c - 3 && x >= -c && x <= c + 3) return side * (2 * c + 2) + Mathf.Min(x + c, 2 * c + 1);
+            int t = x; x = z; z = -t;
+        }
+        return -1;
+    }
+
+    // A square tower of half width c up to top, and its stair from the ground: a step two voxels thick
+    // and a voxel higher at each place along it, the one at place 0 topped at height first (and a turn,
+    // 8c + 8, higher), the last one beside the tower's top.
+    static bool Tower(int x, int y, int z, int c, int top, int first = 0)
+    {
+        int s = Stair(x, z, c), turn = 8 * c + 8;
+        return y <= top && (Mathf.Max(Mathf.Abs(x), Mathf.Abs(z)) <= c || s >= 0 && y < top && ((y + 1 - first - s) % turn + turn) % turn < 2);
+    }
+
+    // Each model is a tower whose top is just below its first key point, where the quest object stands,
+    // with a stair up to it that a walking player climbs a voxel a step.
     public static void RegisterLandmarkModels()
     {
-        // a trunk and a canopy whose top is below the key point (0, 40, 6) of the peaks' trees
-        TextAsset tree = Model(6, 0, 39, (x, y, z) => y < 36 ? (Mathf.Abs(x) <= 1 && Mathf.Abs(z) <= 1 ? Vox.mat.WOOD : Vox.mat.AIR)
-            : (x * x + z * z <= 36 ? Vox.mat.LEAVES : Vox.mat.AIR));
+        // a tree (a tower with leaves on top) whose top is below the key point (0, 40, 6) of the peaks' trees,
+        // and a tower under the summoning circle at (26, 21, -20), which stamps its platform two below it
+        TextAsset tree = Model(33, 0, 39, (x, y, z) => Tower(x, y, z, 6, 39) ? (y < 36 ? Vox.mat.WOOD : Vox.mat.LEAVES)
+            : Tower(x - 26, y, z + 20, 4, 18) ? Vox.mat.WOOD : Vox.mat.AIR);
         foreach (string biome in new[] { "florid_peaks", "golden_waste", "mottled_swamp", "sinking_cliffs" })
         {
             string path = "voxels/" + biome + "/spirit_trees/spirit_tree";
             if (Resources.Load<TextAsset>(path).bytes.Length == 0) EngineHost.RegisterAsset(path, tree);
         }
-        EngineHost.RegisterAsset("voxels/temples/demon_portal_platform", Model(4, 0, 24, (x, y, z) => Vox.mat.DARK_GRANITE));
-        EngineHost.RegisterAsset("voxels/temples/silken_web_castle", Model(4, 0, 26, (x, y, z) => Vox.mat.BRICK));
-        EngineHost.RegisterAsset("voxels/temples/horik_sarcophagus", Model(4, 0, 24, (x, y, z) => Vox.mat.SANDSTONE));
-        EngineHost.RegisterAsset("voxels/temples/pazuzu_tree_house_temple", Model(4, 0, 91, (x, y, z) => Vox.mat.WOOD));
-        // stamped 200 above the ground: a stump down to it, its top wide enough for the circle at (-19, 17, -1),
-        // and under the top a hall (a hole in its roof) whose floor holds the key point (0, 3, 0)
-        EngineHost.RegisterAsset("voxels/gasping_burrows/prime_torment_castle", Model(20, -200, 16, (x, y, z) =>
-            x * x + z * z > (y < 0 ? 36 : 400) || (y >= 3 && x * x + z * z <= (y <= 12 ? 225 : 4)) ? Vox.mat.AIR : Vox.mat.DARK_WOOD));
-        // stamped 120 above the water line: a hill up to it with the bile's chamber at (0, -102, 0) and a
-        // tunnel out to +x, its top wide enough for the key points at 11 above
-        EngineHost.RegisterAsset("voxels/mottled_slag/spirit_trees/mottled_slag_spirit_tree_02", Model(8, -120, 10,
-            (x, y, z) => x * x + z * z > 64 || (y >= -102 && y <= -100 && ((Mathf.Abs(x) <= 2 && Mathf.Abs(z) <= 2) || (x >= 0 && Mathf.Abs(z) <= 1 && y <= -101)))
-                ? Vox.mat.AIR : Vox.mat.SLAG));
+        // The demon portal's platform. In the slag it holds the summoning circle at (0, 25, 0). Elsewhere
+        // DemonPortal builds its spiral round that point (n = 25 + 60 s platforms, s the biome over 8, 2 up a
+        // step from 2 below it, each give or take 2 + 6 s, the last at angle 15 - 15 / n) and moves onto the
+        // last: a thin tower in the middle, clear of the spiral, rises to 2 above the highest the last comes,
+        // and a bridge 3 wide from its top reaches out along that angle over it.
+        int level = SaveLoad.instance == null ? 0 : SaveLoad.instance.GetInt("current_level_biome");
+        float spread = level / 8f, angle = 15f - 15f / (25 + (int)(spread * 60)), sin = Mathf.Sin(angle), cos = Mathf.Cos(angle);
+        int high = 2 * (25 + (int)(spread * 60)) + (int)(6f * spread) + 24;
+        EngineHost.RegisterAsset("voxels/temples/demon_portal_platform", level == (int)BiomeEnum.MOTTLED_SLAG
+            ? Model(7, 0, 24, (x, y, z) => Tower(x, y, z, 4, 24) ? Vox.mat.DARK_GRANITE : Vox.mat.AIR)
+            : Model(40, 0, high, (x, y, z) => Tower(x, y, z, 1, high, high - 14) || y == high && x * sin + z * cos >= 0f
+                && x * sin + z * cos <= 40f && Mathf.Abs(x * cos - z * sin) <= 1.5f ? Vox.mat.DARK_GRANITE : Vox.mat.AIR));
+        EngineHost.RegisterAsset("voxels/temples/silken_web_castle", Model(7, 0, 26, (x, y, z) => Tower(x, y, z, 4, 26) ? Vox.mat.BRICK : Vox.mat.AIR));
+        EngineHost.RegisterAsset("voxels/temples/horik_sarcophagus", Model(7, 0, 24, (x, y, z) => Tower(x, y, z, 4, 24) ? Vox.mat.SANDSTONE : Vox.mat.AIR));
+        EngineHost.RegisterAsset("voxels/temples/pazuzu_tree_house_temple", Model(7, 0, 91, (x, y, z) => Tower(x, y, z, 4, 91) ? Vox.mat.WOOD : Vox.mat.AIR));
+        // stamped 200 above the ground: a hollow stump, its stair from 30 below that, and on top a rim wide
+        // enough for the circle at (-19, 17, -1) round an open pit whose floor holds the key point (0, 3, 0),
+        // where the Prime Torment rises with its eyes in the open
+        EngineHost.RegisterAsset("voxels/gasping_burrows/prime_torment_castle", Model(23, -230, 16, (x, y, z) =>
+            Tower(x, y, z, 20, 16) && (Mathf.Max(Mathf.Abs(x), Mathf.Abs(z)) > 19 || y >= 0 && (Mathf.Max(Mathf.Abs(x), Mathf.Abs(z)) > 15 || y < 3))
+                ? Vox.mat.DARK_WOOD : Vox.mat.AIR));
+        // stamped 120 above the water line: a tower up to it round the bile's chamber at (0, -102, 0), whose
+        // tunnel east comes out where the stair passes
+        EngineHost.RegisterAsset("voxels/mottled_slag/spirit_trees/mottled_slag_spirit_tree_02", Model(7, -120, 10,
+            (x, y, z) => Tower(x, y, z, 4, 10, 3) && !(y >= -102 && y <= -100 && Mathf.Abs(x) <= 2 && Mathf.Abs(z) <= 2
+                || y >= -102 && y <= -101 && x >= 0 && x <= 4 && Mathf.Abs(z) <= 1) ? Vox.mat.SLAG : Vox.mat.AIR));
     }
 
     static Transform Child(string name, GameObject parent)
@@ -117,7 +155,7 @@ public static class QuestPrefabs
             portal.medPlatformAsset = Disc(3, Vox.mat.DARK_GRANITE);
             portal.smallPlatformAsset = Disc(2, Vox.mat.DARK_GRANITE);
             portal.rings = Child("Rings", g).gameObject;
-            portal.wildSkullPrefab = Resources.Load<GameObject>("actors/wild_skull"); // the bosses' issue
+            portal.wildSkullPrefab = Resources.Load<GameObject>("actors/wild_skull"); // BossPrefabs registers it
             portal.closedClip = EngineHost.Clip("sounds/quests/portal_closed", 3f); // art
             portal.ambientLoop = EngineHost.Clip("sounds/quests/portal_loop", 6f); // art
             Effects(g);
@@ -161,7 +199,7 @@ public static class QuestPrefabs
     }
 
     // The wall of spinning rows that Horik and the Prime Torment bring down from the arena shield's top
-    // (their `doomWall`): built under the boss's prefab by the bosses' issue. Its rows burn the player
+    // (their `doomWall`), which BossPrefabs builds under the boss's prefab. Its rows burn the player
     // they touch.
     public static DoomWall DoomWall(Transform boss)
     {
