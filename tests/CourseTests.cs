@@ -16,12 +16,12 @@ public class CourseTests : GameTest
 
     static string Screen() { return string.Join("\n", EngineHost.Describe().Concat(Scenes.Describe())); }
 
-    /// A new game's save in the given biome, the level loaded, the sky above the ground cleared, and
-    /// the level started as LevelStartingOnShip starts it: the player on the deck, the clock at dawn,
-    /// the furnace out, the HUD up.
-    void Level(int biome = 1)
+    /// A new game's save in the given biome, the level loaded, the sky above the ground cleared (in the
+    /// ship's chunk), and the level started as LevelStartingOnShip starts it: the player on the deck, the
+    /// clock at dawn, the furnace out, the HUD up.
+    void Level(int biome = 1, int chunks = 1)
     {
-        Scenes.levelChunksAlong = 1;
+        Scenes.levelChunksAlong = chunks;
         var save = new GameObject("SaveLoad").AddComponent<SaveLoad>();
         save.CreateNewGameData();
         save.SetInt("current_level_biome", biome);
@@ -36,7 +36,7 @@ public class CourseTests : GameTest
             Assert.True(i < 3000, "the world did not load");
             EngineHost.Step(Program.FrameTime);
         }
-        VoxelContainer voxels = terrain.data.allChunks[new radium.IntVec3(0, 0, 0)].voxels;
+        VoxelContainer voxels = terrain.data.allChunks[new radium.IntVec3(0, 0, chunks / 2)].voxels;
         for (int x = 0; x < 32; x++)
             for (int y = 60; y < 256; y++)
                 for (int z = 0; z < 32; z++)
@@ -87,12 +87,22 @@ public class CourseTests : GameTest
     [Fact]
     public void TheFurnaceFueledAndTheDoorOpenedThePlayerLeavesAndTheLevelIsPassed()
     {
-        Level();
+        Level(1, 3);
         ShipDoor door = ShipDoor.instance;
         Use(door);
         Assert.Contains("\"Cannot leave. You have unfinished business here.\"", Screen());
-        // the quests open the door (FIND_BITUMEN, LEAVE_ISLAND, the level's last quest) as here
-        door.UnlockDoor();
+        // the quests open the door (FIND_BITUMEN, LEAVE_ISLAND, the level's last quest): here the tree's
+        // stair (a tower of half width 6, 39 high) climbed, E meditates on its top, and the game takes the
+        // player back to the deck
+        ClearSeeds();
+        Type("wait 1.5");
+        var spot = Find<Meditate>();
+        Climb(player, TerrainManager.instance.currentBiome.assets.GetLandmark(VoxelLandmark.SPIRIT_TREE).location, 6, 39, 0,
+            spot.transform.position + new Vector3(1.5f, 0f, 0f));
+        player.mouseLook.ForceFaceDirection(spot.transform.position - Camera.main.transform.position);
+        Type("wait 0.2", "key E", "wait 0.5");
+        ArgonMain.instance.TeleportToShip();
+        Type("wait 4");
         Use(door);
         Assert.Contains("\"Ship not powered. Add 1 Ship Fuel to furnace.\"", Screen());
         Use(ship.furnaceInteractable);
