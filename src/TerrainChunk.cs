@@ -229,8 +229,6 @@ public class TerrainChunk {
     {
 		lightMap.LoadRawTextureData(voxelLighting);
 		lightMap.Apply();
-
-		hasLighting = true;
 	}
 			
 	public void SetPrefabsActive(bool visible)

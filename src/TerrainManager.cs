@@ -1686,6 +1686,8 @@ public bool TotalRayCast(Vector3 origin, Vector3 direction, float distance, out 
                 terrain_lights.AddSunLights(chunk);
                 terrain_lights.PropagateLight();
                 terrain_lights.SetInteriorBlockLighting(chunk);
+                // The chunk's own light is done; its texture waits till its neighbours' are too.
+                chunk.hasLighting = true;
                 chunk.grassMeshNeedsUpdated = true; //for LOD 0 chunks
 
                 //queue vines updated in the vine generator

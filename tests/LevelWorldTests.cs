@@ -66,8 +66,9 @@ public class LevelWorldTests : GameTest
         TerrainManager t = Load(25, terrain =>
         {
             start = start ?? Find<LevelStartingOnShip>();
-            // the bar follows the active chunks: 400 wide at 600
-            Assert.Equal(Math.Min(terrain.chunks_active.Count, 600) * 400f / 600f, start.progressBar.bar.GetComponent<RectTransform>().sizeDelta.x, 0);
+            // the bar follows the active chunks: 400 wide at 600 (from the second frame on: the loading's
+            // first step runs in its Start, before the terrain's first upload)
+            if (seen.Count > 0) Assert.Equal(Math.Min(terrain.chunks_active.Count, 600) * 400f / 600f, start.progressBar.bar.GetComponent<RectTransform>().sizeDelta.x, 0);
             seen.Add(terrain.chunks_active.Count);
             return start.ready.activeInHierarchy;
         });
