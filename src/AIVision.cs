@@ -110,7 +110,9 @@ public class AIVision : MonoBehaviour {
             {
                 if (useRayCast)
                 {
-                    bool collisionFound = terrain.TotalRayCast(eyeLocation.position, target.direction, target.distance, out hit,
+                    // A target at the eye has no direction to cast in (the voxel cast throws on it); it
+                    // counts as not hit, as a physics ray with no direction gives.
+                    bool collisionFound = target.direction != Vector3.zero && terrain.TotalRayCast(eyeLocation.position, target.direction, target.distance, out hit,
                         targetLayers);
                     // The target counts as visible only if the ray hits a physics collider on a
                     // target layer; a voxel hit or no hit at all counts as blocked.
