@@ -52,7 +52,7 @@ public class MottledSlag : Biome
 {
     public MottledSlag(TerrainManager t) : base(t)
     {
-        baseHeight = 22; hillHeight = 10; peakHeight = 150; terrace = 16; cavesPerChunk = 2;
+        baseHeight = 12; hillHeight = 10; peakHeight = 150; terrace = 16; cavesPerChunk = 2;
         regionTops = new Vox.mat[] { Vox.mat.SANDY_GRASS, Vox.mat.GRASS, Vox.mat.DRY_GRASS };
         subMat = Vox.mat.SLAG; cliffMat = Vox.mat.BASALT; deepMat = Vox.mat.DARK_GRANITE; edgeMat = Vox.mat.DARK_GRANITE_TO_SANDGRASS;
     }

@@ -121,37 +121,47 @@ public class ItemTests : GameTest
     [Fact]
     public void TheTerrainsBuildingsHoldAChestOrALumpOfBitumenOnTheirFloors()
     {
-        // the first level's biome on a world of 4 x 4 chunks: its 40 buildings get more than a hundred tries
-        Scenes.levelChunksAlong = 4;
+        // the first level's biome on a world of 4 x 4 chunks: its 40 buildings get more than a hundred tries; and
+        // the slag, whose 25 stand on the sand at the water line, on one of 20 x 20: each world has three places or more
         var save = new GameObject("SaveLoad").AddComponent<SaveLoad>();
         save.CreateNewGameData();
-        save.SaveCurrentGame();
-        EngineHost.LoadScene("level");
-        terrain = TerrainManager.instance;
-        // the markers' keeper goes once the terrain is done and every chunk's markers are used
-        for (int i = 0; Find<TerrainBlocksOfInterest>() != null; i++)
+        var chests = new System.Collections.Generic.List<Transform>();
+        var lumps = new System.Collections.Generic.List<Transform>();
+        foreach (var (biome, chunks) in new[] { (BiomeEnum.FLORID_VALE, 4), (BiomeEnum.MOTTLED_SLAG, 20) })
         {
-            Assert.True(i < 5000, "the markers were not used");
-            EngineHost.Step(Program.FrameTime);
-        }
-        Type("wait 0.5");
+            Scenes.levelChunksAlong = chunks;
+            save.SetInt("current_level_biome", (int)biome);
+            save.SaveCurrentGame();
+            EngineHost.LoadScene("level");
+            Find<EnemyManager>().enabled = false; // no night's ghasts before the player is in
+            terrain = TerrainManager.instance;
+            // the markers' keeper goes once the terrain is done and every chunk's markers are used
+            for (int i = 0; Find<TerrainBlocksOfInterest>() != null; i++)
+            {
+                Assert.True(i < 5000, "the markers were not used");
+                EngineHost.Step(Program.FrameTime);
+            }
+            Type("wait 0.5");
 
-        // each building's treasure marker, on its floor at (0, 1, 2), became the seed's chest or Bitumen (a lump
-        // falls where another building's marker under it was taken out)
-        var building = Resources.Load<TextAsset>("voxels/buildings/florid_peaks/building");
-        var markers = terrain.data.allChunks.Values.SelectMany(c => c.voxelModelLocations)
-            .Where(l => l.set.byteFiles.Contains(building)).Select(l => (l.pos.x, l.pos.z + 2)).ToList();
-        var chests = Object.FindObjectsOfType<TreasureChest>().Select(c => c.transform.parent).ToList();
-        var lumps = Object.FindObjectsOfType<CollectableItem>().Where(c => c.type == Collectables.BITUMEN && c.gameObject.activeInHierarchy)
-            .Select(c => c.transform).ToList();
+            // each building's treasure marker, on its floor at (0, 1, 2), became the seed's chest or Bitumen (a lump
+            // falls where another building's marker under it was taken out)
+            var building = Resources.Load<TextAsset>("voxels/buildings/florid_peaks/building");
+            var markers = terrain.data.allChunks.Values.SelectMany(c => c.voxelModelLocations)
+                .Where(l => l.set.byteFiles.Contains(building)).Select(l => (l.pos.x, l.pos.z + 2)).ToList();
+            var found = Object.FindObjectsOfType<TreasureChest>().Select(c => c.transform.parent).Concat(Object.FindObjectsOfType<CollectableItem>()
+                .Where(c => c.type == Collectables.BITUMEN && c.gameObject.activeInHierarchy).Select(c => c.transform)).ToList();
+            Assert.True(found.Count >= 3, biome + ": " + found.Count + " treasure places");
+            Assert.All(found, t =>
+            {
+                Assert.Equal("PREFABS", t.parent.name);
+                IntVec3 v = terrain.WorldSpaceToWorldVoxel(t.position);
+                Assert.Contains((v.x, v.z), markers);
+            });
+            chests.AddRange(found.Where(t => t.GetComponentInChildren<TreasureChest>() != null));
+            lumps.AddRange(found.Where(t => t.GetComponent<CollectableItem>() != null));
+        }
         Assert.NotEmpty(chests);
         Assert.NotEmpty(lumps);
-        Assert.All(chests.Concat(lumps), t =>
-        {
-            Assert.Equal("PREFABS", t.parent.name);
-            IntVec3 v = terrain.WorldSpaceToWorldVoxel(t.position);
-            Assert.Contains((v.x, v.z), markers);
-        });
         Assert.Empty(EngineHost.exceptions);
     }
 
