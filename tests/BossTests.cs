@@ -3,13 +3,15 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// The bosses in the level scene, on a world of 3 x 3 chunks: the save set to the boss's biome as the
+/// The bosses in the level scene, on a world of 3 x 3 chunks (6 x 6 where a spirit tree's towers need the
+/// room): the save set to the boss's biome as the
 /// level select sets it, the chain taken to the summoning circle, the boss summoned with E; it fights
 /// the player, takes the damage that the spells deal through DamageManager, dies and completes its quest.
 public class BossTests : GameTest
 {
     TerrainManager terrain;
     FPSPlayer player;
+    int along;
 
     static void Type(params string[] commands) { Program.Run(new StringReader(string.Join("\n", commands)), TextWriter.Null); }
 
@@ -23,7 +25,7 @@ public class BossTests : GameTest
     // world's corner and the HUD up.
     void Level(BiomeEnum biome, bool sideQuest = false, params (string key, int value)[] keys)
     {
-        Scenes.levelChunksAlong = 3;
+        Scenes.levelChunksAlong = along = biome == BiomeEnum.FLORID_PEAKS || biome == BiomeEnum.GOLDEN_WASTE ? 6 : 3;
         var save = new GameObject("SaveLoad").AddComponent<SaveLoad>();
         save.CreateNewGameData();
         save.SetInt("current_level_biome", (int)biome);
@@ -53,18 +55,10 @@ public class BossTests : GameTest
         Type("wait 2.5");
     }
 
-    void Beside(Component target, Vector3 offset)
+    // A spot a distance from a point toward the middle of the world, and up.
+    Vector3 Inward(Vector3 at, float distance, float up = 0f)
     {
-        player.fpsMovement.transform.position = target.transform.position + offset + Vector3.up;
-        Type("wait 0.5");
-        player.mouseLook.ForceFaceDirection(target.transform.position - player.fpsCamTransform.position);
-        Type("wait 0.2");
-    }
-
-    // A spot a distance from a point toward the middle of the world (48, 48 on 3 x 3 chunks), and up.
-    static Vector3 Inward(Vector3 at, float distance, float up = 0f)
-    {
-        Vector3 toMiddle = new Vector3(48f - at.x, 0f, 48f - at.z).normalized;
+        Vector3 toMiddle = new Vector3(along * 16f - at.x, 0f, along * 16f - at.z).normalized;
         return at + toMiddle * distance + Vector3.up * up;
     }
 
@@ -76,7 +70,7 @@ public class BossTests : GameTest
         for (int i = 0; i < 16; i++)
         {
             Vector3 at = boss.transform.position + Quaternion.Euler(0f, 22.5f * i, 0f) * inward;
-            if (at.x > 1f && at.x < 95f && at.z > 1f && at.z < 95f && !terrain.RayCast(eye, (at - eye).normalized, (at - eye).magnitude, out _)) return at;
+            if (at.x > 1f && at.x < along * 32f - 1f && at.z > 1f && at.z < along * 32f - 1f && !terrain.RayCast(eye, (at - eye).normalized, (at - eye).magnitude, out _)) return at;
         }
         return boss.transform.position + inward;
     }
@@ -90,12 +84,23 @@ public class BossTests : GameTest
         player.fpsMovement.transform.position = new Vector3(x + 0.5f, (int)at.y, z + 0.5f);
     }
 
-    // The chain from the circle's quest: found, then summoned standing in it with E.
+    // The chain from the circle's quest: the circle found and the boss summoned standing in it with E, up the
+    // stair of the landmark's tower under it (QuestPrefabs) as a player climbs it: the tree's tower under its
+    // third key point, the slag's platform, the stump to its rim.
     GameObject Summon(Quest findCircle, string boss)
     {
         if (Quests.CurrentQuest() != findCircle) Quests.AddNewQuest(findCircle);
         Type("wait 0.5");
-        Beside(Find<SummonCircle>(), new Vector3(0.3f, -1.5f, 0f));
+        var circle = Find<SummonCircle>();
+        Vector3 at = circle.transform.position;
+        if (terrain.biome == BiomeEnum.GASPING_BURROWS)
+        {
+            LandmarkVoxelAssetSet stump = terrain.currentBiome.assets.GetLandmark(VoxelLandmark.BOSS_SPAWN);
+            Climb(player, stump.location + stump.offset, 20, 16, 0, terrain.WorldVoxelToWorldSpace(stump.location + new radium.IntVec3(-18, 216, -18)), at);
+        }
+        else if (terrain.biome == BiomeEnum.MOTTLED_SLAG) Climb(player, terrain.currentBiome.assets.GetLandmark(VoxelLandmark.QUEST_LANDMARK).location, 4, 24, 0, at);
+        else Climb(player, terrain.currentBiome.assets.GetLandmark(VoxelLandmark.SPIRIT_TREE).location + new radium.IntVec3(26, 0, -20), 4, 18, 0, at);
+        player.mouseLook.ForceFaceDirection(at - player.fpsCamTransform.position);
         Type("wait 2", "key E", "wait 0.5");
         return Object.FindObjectsOfType<Transform>().Single(t => t.name == QuestPrefabs.BossPath + boss + "(Clone)").gameObject;
     }
@@ -152,6 +157,25 @@ public class BossTests : GameTest
         Assert.False(ai.doomWall.wallTransform.gameObject.activeSelf);
         Assert.Equal(1, ArgonMain.instance.enemiesKilled);
         Assert.True(EngineHost.exceptions.Count == 0, "pl " + player.transform.position + " " + player.fpsMovement.transform.position + " horik " + ai.transform.position + " " + Health);
+        Assert.Empty(EngineHost.exceptions);
+    }
+
+    [Fact]
+    public void ASummonedBossIsNotSwitchedOffWithItsChunkWhileThePlayerIsAway()
+    {
+        Level(BiomeEnum.GOLDEN_WASTE);
+        GameObject horik = Summon(Quest.FIND_WASTE_TREE, "horik");
+        var ai = horik.GetComponentInChildren<HorikAI>();
+        Vector3 at = InSight(ai, 6f, 0f);
+        player.fpsMovement.transform.position = new Vector3(at.x, Mathf.Max(at.y, terrain.GetGroundHeight(at) + 4f), at.z);
+        Until(() => ai.doomWall.wallTransform.gameObject.activeSelf, 30f);
+
+        // the player far off over the sea, past where the chunks switch their prefabs off: the boss fights on,
+        // and its doom wall comes down to the ground and goes
+        player.fpsMovement.transform.position += new Vector3(-400f, 0f, 0f);
+        Type("wait 31");
+        Assert.True(horik.activeInHierarchy);
+        Assert.False(ai.doomWall.wallTransform.gameObject.activeSelf);
         Assert.Empty(EngineHost.exceptions);
     }
 

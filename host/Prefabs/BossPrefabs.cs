@@ -21,7 +21,13 @@ public static class BossPrefabs
         Boss("dark_mother", DarkMother());
     }
 
-    static void Boss(string name, GameObject prefab) { Asset(QuestPrefabs.BossPath + name, prefab); }
+    // A boss that the code summons is not one of the terrain's scattered prefabs, which their chunk
+    // switches off while the player is away.
+    static void Boss(string name, GameObject prefab)
+    {
+        Object.DestroyImmediate(prefab.GetComponent<ScatteredPrefab>());
+        Asset(QuestPrefabs.BossPath + name, prefab);
+    }
 
     // Named by its path, as the engine names what Resources.Load gives.
     static void Asset(string path, GameObject prefab)

@@ -57,20 +57,18 @@ public static class QuestPrefabs
     public static void RegisterLandmarkModels()
     {
         // a tree (a tower with leaves on top) whose top is below the key point (0, 40, 6) of the peaks' trees,
-        // and a tower under the summoning circle at (26, 21, -20), which stamps its platform two below it
+        // a tower under the summoning circle at (26, 21, -20), which stamps its platform two below it, and one
+        // under the boss's key point, where the boss stands (-21, 20, -20 in the peaks, -21, 28, -20 in the waste)
+        int level = SaveLoad.instance == null ? 0 : SaveLoad.instance.GetInt("current_level_biome"), perch = level == (int)BiomeEnum.FLORID_PEAKS ? 19 : 27;
         TextAsset tree = Model(33, 0, 39, (x, y, z) => Tower(x, y, z, 6, 39) ? (y < 36 ? Vox.mat.WOOD : Vox.mat.LEAVES)
-            : Tower(x - 26, y, z + 20, 4, 18) ? Vox.mat.WOOD : Vox.mat.AIR);
+            : Tower(x - 26, y, z + 20, 4, 18) || Tower(x + 21, y, z + 20, 4, perch) ? Vox.mat.WOOD : Vox.mat.AIR);
         foreach (string biome in new[] { "florid_peaks", "golden_waste", "mottled_swamp", "sinking_cliffs" })
-        {
-            string path = "voxels/" + biome + "/spirit_trees/spirit_tree";
-            if (Resources.Load<TextAsset>(path).bytes.Length == 0) EngineHost.RegisterAsset(path, tree);
-        }
+            EngineHost.RegisterAsset("voxels/" + biome + "/spirit_trees/spirit_tree", tree);
         // The demon portal's platform. In the slag it holds the summoning circle at (0, 25, 0). Elsewhere
         // DemonPortal builds its spiral round that point (n = 25 + 60 s platforms, s the biome over 8, 2 up a
         // step from 2 below it, each give or take 2 + 6 s, the last at angle 15 - 15 / n) and moves onto the
         // last: a thin tower in the middle, clear of the spiral, rises to 2 above the highest the last comes,
         // and a bridge 3 wide from its top reaches out along that angle over it.
-        int level = SaveLoad.instance == null ? 0 : SaveLoad.instance.GetInt("current_level_biome");
         float spread = level / 8f, angle = 15f - 15f / (25 + (int)(spread * 60)), sin = Mathf.Sin(angle), cos = Mathf.Cos(angle);
         int high = 2 * (25 + (int)(spread * 60)) + (int)(6f * spread) + 24;
         EngineHost.RegisterAsset("voxels/temples/demon_portal_platform", level == (int)BiomeEnum.MOTTLED_SLAG
