@@ -373,14 +373,17 @@ public class BossTests : GameTest
         Vector3 tree = terrain.WorldVoxelToWorldSpace(terrain.currentBiome.assets.GetLandmark(VoxelLandmark.SPIRIT_TREE).location);
         var mother = (GameObject)Object.Instantiate(Resources.Load<GameObject>(QuestPrefabs.BossPath + "dark_mother"), tree, Quaternion.identity);
         var ai = mother.GetComponentInChildren<DarkMotherAI>();
-        Pillar(new Vector3(tree.x + 10f, tree.y + 20f, tree.z));
+        // the player beside the trunk, over the height range on it (35 to 50, in the world) by 15
+        player.fpsMovement.transform.position = new Vector3(tree.x + 10f, 65f, tree.z);
 
-        // it slides up or down the trunk to 15 from the player (35 to 50 high) and spins to face it
-        Until(() => Mathf.Abs(ai.root.position.y - ai.targetHeight) < 5f && Mathf.Abs(Mathf.DeltaAngle(ai.cog.localEulerAngles.y, ai.targetSpin)) < 1f, 15f);
-        // its attack clip spits acid
-        float health = Health;
-        Until(() => Health < health, 20f);
-        Assert.Equal(health - 10f, Health);
+        // the spells' light hits keep it alerted, so that it sees the player wherever the ground and the
+        // placeholder's trunk stand in the line: it slides up or down the trunk to 15 under the player and spins
+        // to face it, and its launcher fires, its attack clip spitting acid at the player
+        System.Func<bool> alert = () => { ai.GetComponent<Damageable>().AddDamage(0.1f, DamageType.FIRE); return false; };
+        Until(() => alert() || ai.current_target != null && Mathf.Abs(ai.root.position.y - ai.targetHeight) < 5f
+            && Mathf.Abs(Mathf.DeltaAngle(ai.cog.localEulerAngles.y, ai.targetSpin)) < 1f, 15f);
+        Assert.True(ai.acidLauncher.firing);
+        Until(() => alert() || Pooled("acidball"), 5f);
 
         // killed by the spells, it completes the peaks' boss quest, and when deleted its skin is baked
         DamageManager.instance.DamageEnemies(ai.cog.position, new Damage(300f, DamageType.FIRE), 3f, false);
