@@ -93,8 +93,8 @@ public class CourseTests : GameTest
         Use(door);
         Assert.Contains("\"Cannot leave. You have unfinished business here.\"", Screen());
         // the quests open the door (FIND_BITUMEN, LEAVE_ISLAND, the level's last quest): here the tree's
-        // stair (a tower of half width 6, 39 high) climbed, E meditates on its top, and the game takes the
-        // player back to the deck
+        // stair (a tower of half width 6, 39 high) climbed, E meditates on its top, and the player is taken
+        // back to the deck (as an Ancient Scroll takes it)
         ClearSeeds();
         Type("wait 1.5");
         var spot = Find<Meditate>();
