@@ -12,8 +12,6 @@ public class CourseTests : GameTest
     FPSPlayer player;
     Ship ship;
 
-    static void Type(params string[] commands) { Program.Run(new StringReader(string.Join("\n", commands)), TextWriter.Null); }
-
     static string Screen() { return string.Join("\n", EngineHost.Describe().Concat(Scenes.Describe())); }
 
     /// A new game's save in the given biome, the level loaded, the sky above the ground cleared (in the

@@ -12,8 +12,6 @@ public class EnemyTests : GameTest
     TerrainManager terrain;
     FPSPlayer player;
 
-    static void Type(params string[] commands) { Program.Run(new StringReader(string.Join("\n", commands)), TextWriter.Null); }
-
     float Health { get { return player.damageable.hitPoints; } }
 
     /// A new game's level loaded, the ground flat, and the player put in at a spot.

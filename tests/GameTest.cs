@@ -65,7 +65,8 @@ public abstract class GameTest : IDisposable
         return terrain;
     }
 
-    static void Keys(string commands) { Program.Run(new StringReader(commands.Replace(", ", "\n")), TextWriter.Null); }
+    /// Types the commands into the host, as a user types them, one a line.
+    protected static void Type(params string[] commands) { Program.Run(new StringReader(string.Join("\n", commands)), TextWriter.Null); }
 
     /// Bitumen as the terrain hands it out: lumps (five each) as its treasure places hold them, walked into
     /// (put at the player's feet).
@@ -76,7 +77,7 @@ public abstract class GameTest : IDisposable
             var lump = (GameObject)Object.Instantiate(Resources.Load<GameObject>("loot/terrain_loot"), player.transform.position, Quaternion.identity);
             lump.transform.parent = GameObject.Find("/PREFABS").transform;
             lump.SetActive(true);
-            Keys("wait 0.5");
+            Type("wait 0.5");
         }
     }
 
@@ -84,8 +85,9 @@ public abstract class GameTest : IDisposable
     /// third row's fifth cell), E on its first recipe, Return, Tab.
     protected static void CraftFuel()
     {
-        Keys("key Tab, wait 0.5" + string.Concat(Enumerable.Repeat(", key DownArrow, wait 0.1", 2)) + string.Concat(Enumerable.Repeat(", key RightArrow, wait 0.1", 4))
-            + ", key E, wait 0.3, key E, wait 0.3, key Return, wait 0.5, key Tab, wait 0.3");
+        Type("key Tab", "wait 0.5", "key DownArrow", "wait 0.1", "key DownArrow", "wait 0.1", "key RightArrow", "wait 0.1", "key RightArrow",
+            "wait 0.1", "key RightArrow", "wait 0.1", "key RightArrow", "wait 0.1", "key E", "wait 0.3", "key E", "wait 0.3", "key Return",
+            "wait 0.5", "key Tab", "wait 0.3");
     }
 
     /// Puts the player on the step four below the top of the stair round one of the landmarks' towers
@@ -142,7 +144,7 @@ public abstract class GameTest : IDisposable
     /// the game's time runs on.
     protected static void Tenth()
     {
-        Program.Run(new StringReader("wait 0.1"), TextWriter.Null);
+        Type("wait 0.1");
         var watch = System.Diagnostics.Stopwatch.StartNew();
         while (watch.ElapsedMilliseconds < 200 && Object.FindObjectsOfType<VoxelMovement>().Any(m => pathOf.GetValue(m) is VoxelPathBase p && p.updatesInProgress > 0))
             System.Threading.Thread.Sleep(1);

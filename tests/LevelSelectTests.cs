@@ -6,7 +6,6 @@ using Xunit;
 /// The level select (GlobeManager), driven by typed keys.
 public class LevelSelectTests : GameTest
 {
-    static void Type(params string[] commands) { Program.Run(new StringReader(string.Join("\n", commands)), TextWriter.Null); }
     static string Text(string name) { return GameObject.Find(name).GetComponent<TMPro.TextMeshProUGUI>().text; }
 
     // The level select with a new game's save; the level scene itself is not built here.

@@ -10,11 +10,6 @@ public class MenuTests : GameTest
 {
     const string AfterSplash = "wait 9";
 
-    static void Type(params string[] commands)
-    {
-        Program.Run(new StringReader(string.Join("\n", commands)), TextWriter.Null);
-    }
-
     static string Selected() { return Scenes.Describe().FirstOrDefault(l => l.StartsWith("selected: ")); }
 
     static ArgonSelectable Button(string name) { return GameObject.Find(name).GetComponent<ArgonSelectable>(); }

@@ -7,7 +7,6 @@ using Xunit;
 /// The options pages of the title scene driven by typed keys; a restart keeps what they set.
 public class OptionsTests : GameTest
 {
-    static void Type(params string[] commands) { Program.Run(new StringReader(string.Join("\n", commands)), TextWriter.Null); }
 
     static string[] Repeat(string command, int times) { return Enumerable.Repeat(command, times).ToArray(); }
 

@@ -14,8 +14,6 @@ public class PlayerJobsTests : GameTest
     FPSMovement Movement { get { return player.fpsMovement; } }
     float Y { get { return Movement.transform.position.y; } }
 
-    static void Type(params string[] commands) { Program.Run(new StringReader(string.Join("\n", commands)), TextWriter.Null); }
-
     static string Screen() { return string.Join("\n", EngineHost.Describe().Concat(Scenes.Describe())); }
 
     /// A new game's save, the level loaded to its last chunk, the ground flattened (and shaped), and the

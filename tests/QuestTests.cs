@@ -12,8 +12,6 @@ public class QuestTests : GameTest
     TerrainManager terrain;
     FPSPlayer player;
 
-    static void Type(params string[] commands) { Program.Run(new StringReader(string.Join("\n", commands)), TextWriter.Null); }
-
     static string Screen() { return string.Join("\n", EngineHost.Describe().Concat(Scenes.Describe())); }
 
     static QuestManager Quests { get { return QuestManager.instance; } }

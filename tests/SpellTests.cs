@@ -12,8 +12,6 @@ public class SpellTests : GameTest
     FPSPlayer player;
     WandManager Wand { get { return player.wandManager; } }
 
-    static void Type(params string[] commands) { Program.Run(new StringReader(string.Join("\n", commands)), TextWriter.Null); }
-
     static string Screen() { return string.Join("\n", EngineHost.Describe().Concat(Scenes.Describe())); }
 
     // A new game's save with the given keys set (wands, spell levels, ammo), the level loaded, the
