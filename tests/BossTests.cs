@@ -94,7 +94,7 @@ public class BossTests : GameTest
         if (terrain.biome == BiomeEnum.GASPING_BURROWS)
         {
             LandmarkVoxelAssetSet stump = terrain.currentBiome.assets.GetLandmark(VoxelLandmark.BOSS_SPAWN);
-            Climb(player, stump.location + stump.offset, 20, 16, 0, terrain.WorldVoxelToWorldSpace(stump.location + new radium.IntVec3(-18, 216, -18)), at);
+            Climb(player, stump.location + stump.offset, 25, 16, 0, terrain.WorldVoxelToWorldSpace(stump.location + new radium.IntVec3(-18, 216, -18)), at);
         }
         else if (terrain.biome == BiomeEnum.MOTTLED_SLAG) Climb(player, terrain.currentBiome.assets.GetLandmark(VoxelLandmark.QUEST_LANDMARK).location, 4, 24, 0, at);
         else Climb(player, terrain.currentBiome.assets.GetLandmark(VoxelLandmark.SPIRIT_TREE).location + new radium.IntVec3(26, 0, -20), 4, 18, 0, at);

@@ -90,16 +90,21 @@ public abstract class GameTest : IDisposable
             "wait 0.5", "key Tab", "wait 0.3");
     }
 
-    /// Puts the player on the step four below the top of the stair round one of the landmarks' towers
+    /// Puts the player on the step four (or `below`) under the top of the stair round one of the landmarks' towers
     /// (QuestPrefabs: half width c, its top, the step at place 0 topped at first; middle the world voxel of its
     /// foot's middle) and walks it up, from the last step straight onto the top, and on to the spots given.
     protected static void Climb(FPSPlayer player, radium.IntVec3 middle, int c, int top, int first, params Vector3[] spots)
+    {
+        Climb(player, middle, c, top, first, 4, spots);
+    }
+
+    protected static void Climb(FPSPlayer player, radium.IntVec3 middle, int c, int top, int first, int below, params Vector3[] spots)
     {
         TerrainManager terrain = TerrainManager.instance;
         int turn = 8 * c + 8, last = top - 1 - first;
         var steps = new System.Collections.Generic.List<Vector3>();
         radium.IntVec3 step = new radium.IntVec3();
-        for (int k = 4; k >= 0; k--)
+        for (int k = below; k >= 0; k--)
             for (int x = -c - 2; x <= c + 2; x++)
                 for (int z = -c - 2; z <= c + 2; z++)
                     if (Math.Max(Math.Abs(x), Math.Abs(z)) == c + 2 && QuestPrefabs.Stair(x, z, c) == ((last - k) % turn + turn) % turn)

@@ -268,10 +268,10 @@ public class QuestTests : GameTest
         string saveFile = SaveLoad.instance.GetString("file_path");
         Type("wait 2.5");
         Assert.Equal(Quest.SCALE_THE_GREAT_STUMP, Quests.CurrentQuest());
-        // up the stair round the stump (half width 20, 216 above its foot) to its rim, round to the circle
+        // up the stair round the stump (half width 25, 216 above its foot) to its rim, round to the circle
         var circle = Find<SummonCircle>();
         LandmarkVoxelAssetSet stump = Landmark(VoxelLandmark.BOSS_SPAWN);
-        Climb(player, stump.location + stump.offset, 20, 16, 0, terrain.WorldVoxelToWorldSpace(stump.location + new radium.IntVec3(-18, 216, -18)),
+        Climb(player, stump.location + stump.offset, 25, 16, 0, terrain.WorldVoxelToWorldSpace(stump.location + new radium.IntVec3(-18, 216, -18)),
             circle.transform.position);
         Face(circle);
         Type("wait 2");
@@ -281,6 +281,10 @@ public class QuestTests : GameTest
         Assert.Equal(Quest.KILL_THE_PRIME_TORMENT, Quests.CurrentQuest());
         Assert.Equal(circle.transform.position + new Vector3(20f, -10f, 0f), Named("actors/bosses/prime_torment(Clone)").transform.position);
         Assert.Equal(48f, ShieldManager.instance.shieldWidth);
+        // with the shield up, back up the stair from 10 below its roof (200) to the rim, as a player who died or fell climbs
+        int below = 216 + stump.location.y - 190;
+        Climb(player, stump.location + stump.offset, 25, 16, 0, below, terrain.WorldVoxelToWorldSpace(stump.location + new radium.IntVec3(-18, 216, -18)));
+        Assert.True(ShieldManager.instance.on);
 
         // the soul on the floor of the pit inside the rim: down into it, E releases it, the save goes and the
         // end follows

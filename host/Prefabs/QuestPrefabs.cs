@@ -80,9 +80,10 @@ public static class QuestPrefabs
         EngineHost.RegisterAsset("voxels/temples/pazuzu_tree_house_temple", Model(7, 0, 91, (x, y, z) => Tower(x, y, z, 4, 91) ? Vox.mat.WOOD : Vox.mat.AIR));
         // stamped 200 above the ground: a hollow stump, its stair from 30 below that, and on top a rim wide
         // enough for the circle at (-19, 17, -1) round an open pit whose floor holds the key point (0, 3, 0),
-        // where the Prime Torment rises with its eyes in the open
-        EngineHost.RegisterAsset("voxels/gasping_burrows/prime_torment_castle", Model(23, -230, 16, (x, y, z) =>
-            Tower(x, y, z, 20, 16) && (Mathf.Max(Mathf.Abs(x), Mathf.Abs(z)) > 19 || y >= 0 && (Mathf.Max(Mathf.Abs(x), Mathf.Abs(z)) > 15 || y < 3))
+        // where the Prime Torment rises with its eyes in the open; the stump is 25 each side of its middle, so
+        // that its stair (26 to 28) passes outside the summoned boss's shield (its walls 24 out, its roof at 200)
+        EngineHost.RegisterAsset("voxels/gasping_burrows/prime_torment_castle", Model(28, -230, 16, (x, y, z) =>
+            Tower(x, y, z, 25, 16) && (Mathf.Max(Mathf.Abs(x), Mathf.Abs(z)) > 24 || y >= 0 && (Mathf.Max(Mathf.Abs(x), Mathf.Abs(z)) > 15 || y < 3))
                 ? Vox.mat.DARK_WOOD : Vox.mat.AIR));
         // stamped 120 above the water line: a tower up to it round the bile's chamber at (0, -102, 0), whose
         // tunnel east comes out where the stair passes
