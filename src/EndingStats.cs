@@ -105,7 +105,7 @@ public class EndingStats : MonoBehaviour
 		int gr = SaveLoad.instance.GetInt(Collectables.EMERALD_COLLECTED_TOTAL.ToString());
 		int gs = SaveLoad.instance.GetInt(Collectables.RUBY_COLLECTED_TOTAL.ToString());
 
-		int mx = SaveLoad.instance.GetInt(Collectables.SPIRIT_DUST_COLLECTED_TOTAL.ToString()); // read RUBY_COLLECTED_TOTAL again, so rubies counted twice and dust never
+		int mx = SaveLoad.instance.GetInt(Collectables.SPIRIT_DUST_COLLECTED_TOTAL.ToString());
 		int e = SaveLoad.instance.GetInt(Collectables.ENEMY_COLLECTED_TOTAL.ToString());
 
 		int mod = 100;
