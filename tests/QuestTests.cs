@@ -271,8 +271,8 @@ public class QuestTests : GameTest
         // up the stair round the stump (half width 25, 216 above its foot) to its rim, round to the circle
         var circle = Find<SummonCircle>();
         LandmarkVoxelAssetSet stump = Landmark(VoxelLandmark.BOSS_SPAWN);
-        Climb(player, stump.location + stump.offset, 25, 16, 0, terrain.WorldVoxelToWorldSpace(stump.location + new radium.IntVec3(-18, 216, -18)),
-            circle.transform.position);
+        Vector3 rim = terrain.WorldVoxelToWorldSpace(stump.location + new radium.IntVec3(-18, 216, -18));
+        Climb(player, stump.location + stump.offset, 25, 16, 0, rim, circle.transform.position);
         Face(circle);
         Type("wait 2");
         Assert.Equal(Quest.SUMMON_THE_PRIME_TORMENT, Quests.CurrentQuest());
@@ -283,7 +283,7 @@ public class QuestTests : GameTest
         Assert.Equal(48f, ShieldManager.instance.shieldWidth);
         // with the shield up, back up the stair from 10 below its roof (200) to the rim, as a player who died or fell climbs
         int below = 216 + stump.location.y - 190;
-        Climb(player, stump.location + stump.offset, 25, 16, 0, below, terrain.WorldVoxelToWorldSpace(stump.location + new radium.IntVec3(-18, 216, -18)));
+        Climb(player, stump.location + stump.offset, 25, 16, 0, below, rim);
         Assert.True(ShieldManager.instance.on);
 
         // the soul on the floor of the pit inside the rim: down into it, E releases it, the save goes and the
