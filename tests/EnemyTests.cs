@@ -147,8 +147,10 @@ public class EnemyTests : GameTest
         if (seed == "spinefish_seed")
         {
             // a pond under the water line, the player on a rock in it with its head above the water; the
-            // rock a voxel wide, so the fish (which bites within 2 of the player) can swim close enough
-            Set(0, 3, 0, 31, 19, 31, Vox.mat.AIR);
+            // rock a voxel wide, so the fish (which bites within 2 of the player) can swim close enough.
+            // The pond is walled in the chunk and small, so that a patrol (to a point up to 25 away) ends
+            // at its edge within the 20 round it that the fish sees, and soon
+            Set(2, 3, 2, 15, 19, 19, Vox.mat.AIR);
             Set(8, 3, 8, 8, 8, 8, Vox.mat.GRANITE);
             body.position = new Vector3(8.5f, 10f, 8.5f);
             Spawn(seed, new Vector3(8.5f, 5.5f, 16.5f));
