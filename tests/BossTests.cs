@@ -20,7 +20,7 @@ public class BossTests : GameTest
     float Health { get { return player.damageable.hitPoints; } }
 
     // A new game's save set to the biome, the level loaded to its last chunk, the player put in at the
-    // world's corner and the HUD up.
+    // world's corner, the HUD up and the player fed.
     void Level(BiomeEnum biome, bool sideQuest = false, params (string key, int value)[] keys)
     {
         Scenes.levelChunksAlong = along = biome == BiomeEnum.FLORID_PEAKS || biome == BiomeEnum.GOLDEN_WASTE ? 6 : 3;
@@ -51,6 +51,8 @@ public class BossTests : GameTest
         Type("wait 0.1");
         ArgonMain.instance.hudPanel.SetActive(true);
         Type("wait 2.5");
+        // fed, so that its hunger (10 every 20 s) is not the first hurt that a test awaits
+        player.EatItem(player.inventory.GetResource(Collectables.RYE));
     }
 
     // A spot a distance from a point toward the middle of the world, and up.
@@ -121,14 +123,16 @@ public class BossTests : GameTest
         var damageable = ai.GetComponent<Damageable>();
         float health = Health;
         // more than 3 over the ground, where its fire rain (for a target within 3 of the ground) does not
-        // come with the fireball
-        Vector3 at = InSight(ai, 6f, 0f);
+        // come with the fireball; 6 over Horik, above the bumps of the ground between them and out of reach
+        // of the loot that it sprays when it dies
+        Vector3 at = InSight(ai, 6f, 6f);
         player.fpsMovement.transform.position = new Vector3(at.x, Mathf.Max(at.y, terrain.GetGroundHeight(at) + 4f), at.z);
 
         // shielded while it eyes the player, it takes no hit; then it attacks: the doom wall comes down
-        // from the shield's top and its seeking fireball hurts the player by the shot's damage
+        // from the shield's top and its seeking fireball hurts the player by the shot's damage. The time
+        // holds a dodge that takes it out of sight and its patrol back to where it saw the player.
         bool blocked = false, wall = false;
-        for (int i = 0; i < 100 && Health == health; i++)
+        for (int i = 0; i < 200 && Health == health; i++)
         {
             Type("wait 0.1");
             if (ai.boxShield.on)
