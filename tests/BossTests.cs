@@ -278,6 +278,9 @@ public class BossTests : GameTest
         Until(() => alive() || keep(20f) || ai.lastSpawnedSwarm != null);
         HellBatAI[] bats = ai.lastSpawnedSwarm.GetComponentsInChildren<HellBatAI>();
         Assert.Equal(3, bats.Length);
+        // the hit a tenth after they came out: a Damageable takes none before its Start, which the bats
+        // that came out in the tenth's last frame have not run yet
+        Tenth();
         DamageManager.instance.DamageEnemies(bats[0].transform.position, new Damage(0.1f, DamageType.FIRE), 0.5f, false);
         Until(() => alive() || keep(20f) || Scenes.Describe().Any(l => l.StartsWith("enemy: hell_bat") && l.EndsWith(" attack")));
         Until(() => alive() || keep(20f) || Pooled("acidball"));
