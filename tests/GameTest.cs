@@ -93,6 +93,9 @@ public abstract class GameTest : IDisposable
     /// Puts the player on the step four (or `below`) under the top of the stair round one of the landmarks' towers
     /// (QuestPrefabs: half width c, its top, the step at place 0 topped at first; middle the world voxel of its
     /// foot's middle) and walks it up, from the last step straight onto the top, and on to the spots given.
+    /// Where the ground or another landmark covers steps of that run, the player begins on the first step
+    /// above the highest covered one (a step with the player's height of air over it), or where none is
+    /// clear on the top, as a player who came up the hill onto the stair where it comes out.
     protected static void Climb(FPSPlayer player, radium.IntVec3 middle, int c, int top, int first, params Vector3[] spots)
     {
         Climb(player, middle, c, top, first, 4, spots);
@@ -103,16 +106,20 @@ public abstract class GameTest : IDisposable
         TerrainManager terrain = TerrainManager.instance;
         int turn = 8 * c + 8, last = top - 1 - first;
         var steps = new System.Collections.Generic.List<Vector3>();
+        int from = 0;
         radium.IntVec3 step = new radium.IntVec3();
         for (int k = below; k >= 0; k--)
             for (int x = -c - 2; x <= c + 2; x++)
                 for (int z = -c - 2; z <= c + 2; z++)
                     if (Math.Max(Math.Abs(x), Math.Abs(z)) == c + 2 && QuestPrefabs.Stair(x, z, c) == ((last - k) % turn + turn) % turn)
+                    {
                         steps.Add(terrain.WorldVoxelToWorldSpace(middle + (step = new radium.IntVec3(x, top - 1 - k, z))));
+                        if (terrain.GetWorldVoxel(middle + step + new radium.IntVec3(0, 1, 0)) != 0 || terrain.GetWorldVoxel(middle + step + new radium.IntVec3(0, 2, 0)) != 0) from = steps.Count;
+                    }
         radium.IntVec3 onTop = Math.Abs(step.x) == c + 2 ? new radium.IntVec3(Math.Sign(step.x) * (c - 1), top, step.z) : new radium.IntVec3(step.x, top, Math.Sign(step.z) * (c - 1));
         steps.Add(terrain.WorldVoxelToWorldSpace(middle + onTop));
-        player.fpsMovement.transform.position = steps[0] + Vector3.up * 1.6f;
-        Walk(player, steps.Skip(1).Concat(spots).ToArray());
+        player.fpsMovement.transform.position = steps[from] + Vector3.up * 1.6f;
+        Walk(player, steps.Skip(from + 1).Concat(spots).ToArray());
     }
 
     /// Walks the player with W through the spots, turned toward each by its look as a player turns (a player
