@@ -95,7 +95,8 @@ public abstract class GameTest : IDisposable
     /// foot's middle) and walks it up, from the last step straight onto the top, and on to the spots given.
     /// Where the ground or another landmark covers steps of that run, the player begins on the first step
     /// above the highest covered one (a step with the player's height of air over it), or where none is
-    /// clear on the top, as a player who came up the hill onto the stair where it comes out.
+    /// clear on the top (on the ground over it, where that covers the top too), as a player who came up
+    /// the hill onto the stair or the top where it comes out.
     protected static void Climb(FPSPlayer player, radium.IntVec3 middle, int c, int top, int first, params Vector3[] spots)
     {
         Climb(player, middle, c, top, first, 4, spots);
@@ -118,7 +119,9 @@ public abstract class GameTest : IDisposable
                     }
         radium.IntVec3 onTop = Math.Abs(step.x) == c + 2 ? new radium.IntVec3(Math.Sign(step.x) * (c - 1), top, step.z) : new radium.IntVec3(step.x, top, Math.Sign(step.z) * (c - 1));
         steps.Add(terrain.WorldVoxelToWorldSpace(middle + onTop));
-        player.fpsMovement.transform.position = steps[from] + Vector3.up * 1.6f;
+        Vector3 start = steps[from];
+        while (terrain.GetWorldVoxel(terrain.WorldSpaceToWorldVoxel(start) + new radium.IntVec3(0, 1, 0)) != 0) start += Vector3.up;
+        player.fpsMovement.transform.position = start + Vector3.up * 1.6f;
         Walk(player, steps.Skip(from + 1).Concat(spots).ToArray());
     }
 
