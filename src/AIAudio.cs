@@ -109,7 +109,7 @@ public class AIAudio : MonoBehaviour
 			audioSource.loop = true;
 			audioSource.clip = ambientLoop;
 			audioSource.rolloffMode = AudioRolloffMode.Linear;
-			audioSource.maxDistance = maxDistance;
+			audioSource.maxDistance = ambientMaxDistance;
 			audioSource.spatialBlend = 1f;
 			ambientFader = audioLocation.AddComponent<AudioLoopFader>();
 			ambientFader.loopingSource = audioSource;
