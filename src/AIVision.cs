@@ -114,9 +114,9 @@ public class AIVision : MonoBehaviour {
                     // counts as not hit, as a physics ray with no direction gives.
                     bool collisionFound = target.direction != Vector3.zero && terrain.TotalRayCast(eyeLocation.position, target.direction, target.distance, out hit,
                         targetLayers);
-                    // The target counts as visible only if the ray hits a physics collider on a
-                    // target layer; a voxel hit or no hit at all counts as blocked.
-                    target.isVisible = collisionFound && hit.useVoxelRay == false && ((1 << hit.physxHit.collider.gameObject.layer) & targetLayers) != 0;
+                    // The target counts as visible only if the ray hits one of the target's own
+                    // colliders; a voxel hit, another collider or no hit at all counts as blocked.
+                    target.isVisible = collisionFound && hit.useVoxelRay == false && System.Array.IndexOf(target.target.colliders, hit.physxHit.collider) >= 0;
                 }
                 else
                 {
@@ -135,10 +135,6 @@ public class AIVision : MonoBehaviour {
                     if (!target.isVisible)
                         continue;
                 }
-                // visionRange is an angle in degrees but is compared here with a distance, so with
-                // the default of 45 nothing farther than 45 units is picked.
-                if (visionRange < target.distance)
-                    continue;
 				closestDist = target.distance;
                 closestTarget = target;
             }

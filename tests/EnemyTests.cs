@@ -243,8 +243,17 @@ public class EnemyTests : GameTest
         Assert.Null(ai.current_target);
         Assert.Equal(100f, Health);
 
-        // the wall gone it sees the player and attacks; without its clip's event no shot leaves it
+        // nor through a collider on the ship's layer (as the ship's hull is) in the wall's place
         Set(0, 20, 14, 31, 30, 15, Vox.mat.AIR);
+        var hull = new GameObject("Hull");
+        hull.layer = LayerMask.NameToLayer("Ship");
+        hull.transform.position = new Vector3(16f, 25f, 15f);
+        hull.AddComponent<BoxCollider>().size = new Vector3(32f, 10f, 2f);
+        Type("wait 4");
+        Assert.Null(ai.current_target);
+
+        // the wall gone it sees the player and attacks; without its clip's event no shot leaves it
+        Object.Destroy(hull);
         ai.animator.GetComponent<AIEvents>().triggerProjectile.persistentCalls.Clear();
         Type("wait 4");
         Assert.NotNull(ai.current_target);
