@@ -51,9 +51,17 @@ public class ArgonCutscene : MonoBehaviour {
         // in the same frame.
         if (input.confirmPress && movie.isPlaying) {
             movie.Pause();
+            source.Pause();
+            if(sourceVoice != null) {
+                sourceVoice.Pause();
+            }
         }
         else if (input.confirmPress && !movie.isPlaying) {
             movie.Play();
+            source.UnPause();
+            if(sourceVoice != null) {
+                sourceVoice.UnPause();
+            }
         }
 
         if (movie.isPlaying) {

@@ -82,7 +82,14 @@ public class MenuTests : GameTest
         Assert.Equal(1, save.ints["NIGHTMARE"]);
         Assert.True(GameObject.Find("NewGameCutscene").activeInHierarchy);
 
-        Type("wait 29");
+        // Return pauses the movie with its sound, and plays both on again
+        var cutscene = GameObject.Find("NewGameCutscene").GetComponent<ArgonCutscene>();
+        Type("wait 1", "key Return", "wait 1");
+        Assert.False(cutscene.movie.isPlaying || cutscene.source.isPlaying);
+        Type("key Return", "wait 0.1");
+        Assert.True(cutscene.movie.isPlaying && cutscene.source.isPlaying);
+
+        Type("wait 28");
         Assert.Equal("startup", EngineHost.currentScene);
         Type("wait 2");
         Assert.Equal("level_select", EngineHost.currentScene);

@@ -32,7 +32,7 @@ namespace UnityEngine
         public AudioRolloffMode rolloffMode = AudioRolloffMode.Logarithmic;
         public Audio.AudioMixerGroup outputAudioMixerGroup;
         [SerializeField] float vol = 1f;
-        [NonSerialized] bool playing;
+        [NonSerialized] bool playing, paused;
         [NonSerialized] float position, mark, oneShotEnd;
 
         public float volume { get { return vol; } set { vol = Mathf.Clamp01(value); } }
@@ -63,11 +63,22 @@ namespace UnityEngine
         {
             if (!clip) return;
             playing = true;
+            paused = false;
             position = 0f;
             mark = Time.unscaledTime;
         }
 
-        public void Stop() { playing = false; position = 0f; oneShotEnd = 0f; }
+        public void Stop() { playing = paused = false; position = 0f; oneShotEnd = 0f; }
+
+        // Pause holds the clip's position; UnPause plays on from it.
+        public void Pause() { Position(); paused = playing; playing = false; }
+        public void UnPause()
+        {
+            if (!paused) return;
+            paused = false;
+            playing = true;
+            mark = Time.unscaledTime;
+        }
 
         public void PlayOneShot(AudioClip clip) { PlayOneShot(clip, 1f); }
         public void PlayOneShot(AudioClip clip, float volumeScale)
