@@ -268,6 +268,7 @@ public class ArgonMain : MonoBehaviour
     }
 
     public void QuitToMenu() {
+        Time.timeScale = 1f;
         Application.LoadLevel("startup");
     }
 

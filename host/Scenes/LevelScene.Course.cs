@@ -34,13 +34,12 @@ public static partial class Scenes
         hatch.popUpMessage = "Hide till morning";
         EngineHost.Wire(hatch.useEvent, ship, "HideTillMorning");
 
-        // The pause panel's menu: resume, quit to the title (time runs again first), quit the game.
+        // The pause panel's menu: resume, quit to the title, quit the game.
         var selection = main.pausePanel.AddComponent<ArgonSelectionManager>();
         ArgonSelectable resume = Button("Resume", main.pausePanel.transform, "Resume", 1);
         ArgonSelectable menu = Button("QuitToMenu", main.pausePanel.transform, "Quit to Menu", 2);
         ArgonSelectable desktop = Button("QuitToDesktop", main.pausePanel.transform, "Quit to Desktop", 3);
         EngineHost.Wire(resume.onClick, main, "SetPauseState", false);
-        EngineHost.Wire(menu.onClick, main, "SetPauseState", false);
         EngineHost.Wire(menu.onClick, main, "QuitToMenu");
         EngineHost.Wire(desktop.onClick, main, "QuitToDesktop");
         Column(resume, menu, desktop);
