@@ -157,7 +157,7 @@ public class BaseProjectile : MonoBehaviour, IProjectile {
 		bool timeUp = timeSinceFired >= timeOutTime;
 
 		float sqrDistance = (gameObject.transform.position - startPosition).sqrMagnitude;
-		bool outOfRange = inWater || sqrDistance >= rangeSqr;
+		bool outOfRange = sqrDistance >= rangeSqr;
 
 		// Only the water case counts as a fizzle. Timeout and range produce a normal impact, with
 		// its effects and sound.
