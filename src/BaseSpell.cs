@@ -182,7 +182,7 @@ public class BaseSpell : MonoBehaviour {
 			// Instantiate Particle
 			GameObject projGO = pool.GetObjectFromPool(projectileType);
 			// Get particle component
-			IProjectile[] projectiles = projGO.GetComponents<IProjectile>();
+			IProjectile[] projectiles = projGO.GetComponentsInChildren<IProjectile>();
 			foreach (IProjectile projectile in projectiles) {
 				// Fire this particl in the direction of the crosshairs.
 				projectile.Fire(barrelOrigin.transform.position, aimTargetPos, aimTargetObj, vSpread, false);
