@@ -330,8 +330,8 @@ public class BeamGenerator : MonoBehaviour {
         float u;
         bool on = (beamLength >= 0.001f);
         for (int i = 0; i < maxLights; i++) {
-            // Spreads lights evenly from u 0 to 1; maxLights of 1 divides by zero here.
-            u = (float)i / (float)(maxLights - 1);
+            // Spreads lights evenly from u 0 to 1; a single light sits at u 0.
+            u = (maxLights > 1) ? (float)i / (float)(maxLights - 1) : 0f;
             lights[i].transform.localPosition = GetPointOnBeam(u);
             lights[i].enabled = on;
             lights[i].intensity = intensity * lightScale;
