@@ -22,6 +22,7 @@ public class BeamSpell : MonoBehaviour {
 		spell.isReady = CanFire();
 
 		if (!spell.wandManager.IsWandReady() || !spell.isReady) {
+			beamComponent.TurnOff();
 			return;// cant even fire
 		}
 
