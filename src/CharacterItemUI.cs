@@ -123,7 +123,7 @@ public class CharacterItemUI : MonoBehaviour
 	{
 		// Cells whose resource was never set are ignored, because SetSelected needs characterUI
 		// and resource.
-		if (characterUI == null)
+		if (characterUI == null || resource == null)
 		{
 			return;
 		}
