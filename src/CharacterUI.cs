@@ -54,7 +54,7 @@ public class CharacterUI : MonoBehaviour {
 
 	void Update()
 	{ 
-		timeActive += Time.deltaTime;
+		timeActive += Time.unscaledDeltaTime;
 		// Ignores input for the first 0.05s after opening so a mouse position left from before
 		// does not override the restored selection.
 		if (timeActive < 0.05f)
