@@ -76,11 +76,13 @@ public class DarkMotherSlide : State
 	}
 	
 	/// <summary>
-	/// t must not be zero: a paused frame makes deltaTime zero and v divides by it.
+	/// A paused frame makes deltaTime zero; the position is then held, since v divides by t.
 	/// </summary>
 	private float SmoothApproach(float pastPosition, float pastTargetPosition, float targetPosition, float speed)
 	{
 		float t = Time.deltaTime * speed;
+		if (t <= 0f)
+			return pastPosition;
 	    float v = (targetPosition - pastTargetPosition) / t;
 	    float f = pastPosition - pastTargetPosition + v;
 	    return targetPosition - v + f * Mathf.Exp(-t);
