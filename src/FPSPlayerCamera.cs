@@ -13,7 +13,7 @@ public class FPSPlayerCamera : MonoBehaviour
         targetPos.y += cameraOffset;
         // Eases the camera toward the target plus 0.65 m with a 0.075 s smoothing time; dampVel
         // carries velocity between frames.
-        camTranslation.position = Vector3.SmoothDamp(transform.position, targetPos, ref dampVel, 0.075f, Mathf.Infinity, Time.deltaTime);
+        camTranslation.position = Vector3.SmoothDamp(camTranslation.position, targetPos, ref dampVel, 0.075f, Mathf.Infinity, Time.deltaTime);
     }
     /// <summary>
     /// Snaps with no smoothing, for when easing from the old spot would be wrong.
