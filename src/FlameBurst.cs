@@ -30,6 +30,7 @@ public class FlameBurst : MonoBehaviour {
 	}
 
 	void OnDisable() {
+		isCharging = false;
 		charge.StopCharging();
 		charge.gameObject.SetActive(false);
 	}

@@ -149,6 +149,10 @@ public class SpellTests : GameTest
         // released before a second's charge: nothing; held longer: one burst for 70
         Type("key Mouse0 0.5", "wait 0.5");
         Assert.Equal(0, Out("flame_burst"));
+        // nor when the charge is left for Inferno and taken up again with fire still held
+        Type("hold Mouse0", "wait 0.5", "key Alpha8", "wait 1", "key Alpha9", "wait 1.5", "release Mouse0", "wait 0.1");
+        Assert.Equal(0, Out("flame_burst"));
+        Assert.Equal(stone, player.GetFlamestone());
         Type("key Mouse0 1.2");
         Assert.Equal(1, Out("flame_burst"));
         Assert.Equal(stone - 70f, player.GetFlamestone());
