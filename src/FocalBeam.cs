@@ -77,6 +77,7 @@ public class FocalBeam : MonoBehaviour, IBeam {
 			return;
 		on = false;
 		impactObject.SetActive(false);
+		beam.enabled = false;
 		beamAudio.Off();
 	}
 
