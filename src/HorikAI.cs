@@ -379,9 +379,9 @@ public class HorikAI : MonoBehaviour {
     {
         animator.SetTrigger ("attack");
         yield return new WaitForSeconds(3f);
-        // The target can be lost during the 3 s wind-up. Both spells read currentTarget, so they
-        // are skipped in that case.
-        if(currentTarget == null) yield break;
+        // The target can be lost, or Horik killed, during the 3 s wind-up. Both spells read
+        // currentTarget, so they are skipped in that case.
+        if(currentTarget == null || damageable.hitPoints <= 0) yield break;
         timeTillSpawnBats = Random.Range(4f, 5f);
         ShootSeekingFireball();
         SummonFireRain();
