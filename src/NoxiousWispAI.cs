@@ -129,6 +129,7 @@ public class NoxiousWispAI : MonoBehaviour
     /// Clouds live outside the wisp, so they must be hidden explicitly when it is disabled.
     /// </summary>
     void OnDisable() {
+        cloudsOn = false;
         for(int i = 0; i < clouds.Count; ++i) {
             clouds[i].TurnOff();
         }
