@@ -34,6 +34,14 @@ public class PhysicsProjectile : MonoBehaviour, IProjectile
     {
         if (impacted) return;
         if (!fired) return;
+
+        //"Explode" to do impact just before timing out
+        if (!explodeOnImpact && baseProjectile.timeSinceFired + .1 > baseProjectile.timeOutTime)
+        {
+            Impact(transform.position, Vector3.up);
+            return;
+        }
+
         if (!homeOnTarget) return;
         if (targetObj == null) return;
 
@@ -49,12 +57,6 @@ public class PhysicsProjectile : MonoBehaviour, IProjectile
         float maxStep = homingTorque * Time.fixedDeltaTime;
         var target = Quaternion.LookRotation(delta);
         thisBody.MoveRotation(Quaternion.RotateTowards(transform.rotation, target, maxStep));
-
-        //"Explode" to do impact just before timing out
-        if (!explodeOnImpact && baseProjectile.timeSinceFired + .1 > baseProjectile.timeOutTime)
-        {
-            Impact(transform.position, Vector3.up);
-        }
     }
     public void ResetPoolState()
     {
