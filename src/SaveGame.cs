@@ -4,6 +4,7 @@ using UnityEngine.SceneManagement;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
+using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 
 // First SaveData is created, which will be persistently saved.
@@ -174,6 +175,7 @@ public class SaveLoad : MonoBehaviour
 			try
 			{
 				// throws an exception when the saved file is not in the right format
+				save.formatter.Binder = new SaveDataBinder();
 				save.data = (SaveData)save.formatter.Deserialize(file);
 			}
 			catch
@@ -336,5 +338,18 @@ public class SaveLoad : MonoBehaviour
 		}
 		s = s.TrimEnd (new Char[]{ ',' });
 		return s;
+	}
+
+	// Only the save data type may be read from a save file.
+	private class SaveDataBinder : SerializationBinder
+	{
+		public override Type BindToType (string assemblyName, string typeName)
+		{
+			if (typeName == typeof(SaveData).FullName)
+			{
+				return typeof(SaveData);
+			}
+			throw new SerializationException ("Unexpected type in save file: " + typeName);
+		}
 	}
 }
