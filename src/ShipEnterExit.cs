@@ -41,6 +41,7 @@ public class ShipEnterExit : MonoBehaviour {
 	}
 
 	void OnTriggerStay(Collider other) {
+		if (other.gameObject.tag != "Player") return;
 		// check if I valid to get in (enter behavior)
 		Vector3 dir = base.gameObject.transform.position - camTransform.position;
 		float dot = Vector3.Dot(camTransform.forward, dir.normalized);
