@@ -102,6 +102,7 @@ public class SmoothCollisionGenerator : MonoBehaviour
         
         MarchingCubes.CreateMesh (voxels, voxelSize.x, offset, verts, index);
         
+        Destroy (mesh);
         mesh = new Mesh ();
         mesh.vertices = verts.ToArray ();
         mesh.triangles = index.ToArray ();
