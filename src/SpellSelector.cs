@@ -157,7 +157,7 @@ public class SpellSelector : MonoBehaviour
         else
         {
             cursorScreenPos.Set(input.mousePosition.x / Screen.width, input.mousePosition.y / Screen.height);
-            Vector2 cVec = (cursorScreenPos - screenMiddle).normalized;
+            Vector2 cVec = Vector2.Scale(cursorScreenPos - screenMiddle, new Vector2(Screen.width, Screen.height)).normalized;
             currentAngle = Mathf.Atan2(cVec.y, cVec.x) * Mathf.Rad2Deg - 90;
 
             pointingVec = new Vector2(-cVec.x, -cVec.y);
