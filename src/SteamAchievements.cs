@@ -188,11 +188,10 @@ public class SteamAchievements : MonoBehaviour
 		secondsPlayed += Time.unscaledDeltaTime;
 		if (secondsPlayed >= 5)
 		{
-			// Subtracts 10 though the threshold is 5 and the stat grows by 5; e.g. after 5.02s the
-			// counter becomes -4.98 and the next credit comes about 10s later, so the stat counts
-			// half the real time.
-			secondsPlayed = secondsPlayed - 10;
-			AddToStat(SteamStatID.SECONDS_IN_GAME, 5); //increment every 10seconds
+			// Subtracts the 5 credited seconds and keeps any remainder, so the stat tracks
+			// real time.
+			secondsPlayed = secondsPlayed - 5;
+			AddToStat(SteamStatID.SECONDS_IN_GAME, 5); //increment every 5seconds
 		}
 	}
 	

@@ -227,7 +227,7 @@ public class CourseTests : GameTest
     }
 
     [Fact]
-    public void EatingWhileStarvingIsAnAchievementAndEatingAStat()
+    public void EatingWhileStarvingIsAnAchievementAndEatingAndTimePlayedAreStats()
     {
         var log = new StringWriter();
         TextWriter console = System.Console.Out;
@@ -238,6 +238,11 @@ public class CourseTests : GameTest
         System.Console.SetOut(console);
         Assert.Contains("Achievement 'STARVING' unlocked!", log.ToString());
         Assert.Contains("steam: achievements STARVING; stats NUM_WINS 0, NUM_DEATHS 0, FOOD_EATEN 1", Screen());
+        // the time played counts, five seconds at a time, as it passes
+        System.Func<int> seconds = () => int.Parse(Screen().Split("SECONDS_IN_GAME ")[1].Split('\n')[0]);
+        int played = seconds();
+        Type("wait 30");
+        Assert.InRange(seconds() - played, 25, 35);
         Assert.Empty(EngineHost.exceptions);
     }
 
