@@ -459,9 +459,9 @@ public class VoxelContainer {
 		// Clamps x and z to within one block width so that GetVoxelContainer can rebase them in a
 		// single step.
 		pos.x = (pos.x<=-width) ? -width+1 : pos.x;
-		pos.x = (pos.x>=width) ? width-1 : pos.x;
+		pos.x = (pos.x>=2*width) ? 2*width-1 : pos.x;
 		pos.z = (pos.z<=-width) ? -width+1 : pos.z;
-		pos.z = (pos.z>=width) ? width-1 : pos.z;
+		pos.z = (pos.z>=2*width) ? 2*width-1 : pos.z;
 		IntVec3 local;
 		VoxelContainer container = GetVoxelContainer(pos, out local);
 		if (container != null) {
