@@ -19,7 +19,7 @@ public class ZapSpell : MonoBehaviour {
     int lvl;
     const float dmgRadius = 1.5f;
 
-    bool damaged;
+    bool damaged = true;
     Damage damage;
     bool dmgFalloff;
 
