@@ -35,7 +35,7 @@ public class FadeLightOnOff : MonoBehaviour
         }
 
         // Disabling below this threshold ends the fade-out without waiting for an exact zero.
-        if (lightToFade.intensity <= 0.01f)
+        if (!on && lightToFade.intensity <= 0.01f)
         {
             lightToFade.enabled = false;
         }
