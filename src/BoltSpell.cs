@@ -48,6 +48,7 @@ public class BoltSpell : MonoBehaviour {
 	}
 
 	void OnDisable() {
+		isCharging = false;
 		charge.StopCharging();
 		charge.gameObject.SetActive(false);
 	}

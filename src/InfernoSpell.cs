@@ -33,6 +33,7 @@ public class InfernoSpell : MonoBehaviour {
   }
 
   void OnDisable () {
+    isCharging = false;
     charge.StopCharging();
     charge.gameObject.SetActive(false);
   }
