@@ -304,7 +304,7 @@ public class CraftingUI : MonoBehaviour {
     }
 
     void Update () {
-        timeActive += Time.deltaTime;
+        timeActive += Time.unscaledDeltaTime;
         // Ignores input for the first 0.05 s after opening, so the press that opened the screen is
         // not read as a command here.
         if (timeActive < 0.05f) return;
