@@ -8,6 +8,6 @@ public enum AITargetsEnum
     PLAYER,
     ENEMY,
     ALL,
-    // Appended for TurretAI, which named it AITargetType.Vehicle; after ALL so saved values keep their numbers.
+    // After ALL, so saved values keep their numbers.
     VEHICLE
 }

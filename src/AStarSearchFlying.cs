@@ -143,7 +143,7 @@ public class AStarSearchFlying {
             }
         }
 
-        // Mended: an emptied frontier left current at the last node popped, not the closest one.
+        // A search that ran out of nodes short of the goal ends at the closest node found.
         if (current.position != goal) current = best_current;
         path.steps.Clear();
         radium.IntVec3 current_pos = current.position;

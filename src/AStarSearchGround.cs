@@ -146,8 +146,7 @@ public class AStarSearchGround {
             }
         }
 
-        // Mended: when the frontier emptied short of the goal, the path ended at the last node
-        // popped rather than the closest one.
+        // A search that ran out of nodes short of the goal ends at the closest node found.
         if (current.position != goal) current = best_current;
         path.steps.Clear();
         radium.IntVec3 current_pos = current.position;

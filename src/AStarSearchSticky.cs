@@ -231,7 +231,7 @@ public class AStarSearchSticky
             }
         }
 
-        // Mended: an emptied frontier left current at the last node popped, not the closest one.
+        // A search that ran out of nodes short of the goal ends at the closest node found.
         if (current.location.pos != goal) current = best_current;
         path.steps.Clear();
         PathPointSticky current_pos = current.location;

@@ -192,8 +192,7 @@ public class ArgonLoadGame : MonoBehaviour {
             SaveLoad.instance.LoadFileIntoSaveGame(
                 f.FullName, tempSave
             );
-            // Mended: a file that does not read as a save has no values, and indexing them threw,
-            // which ended the list before every later save; such a file is now left out.
+            // A file that does not read as a save has no values, and is left out.
             if (tempSave.ints.Count == 0) {
                 files.Remove(f);
                 continue;

@@ -134,7 +134,7 @@ public class BaseSpell : MonoBehaviour {
 	}
 
 	public float GetAmmo() {
-		if (wandType == Wand.EARTH) { // was Wand.ADAMANT; the earth wand spends adamant
+		if (wandType == Wand.EARTH) { // the earth wand spends adamant
 			return player.GetAdamant();
 		}
 		else if (wandType == Wand.FIRE) {
@@ -152,7 +152,7 @@ public class BaseSpell : MonoBehaviour {
 	}
 
 	public void ConsumeAmmo(float ammo) {
-		if (wandType == Wand.EARTH) { // was Wand.ADAMANT; the earth wand spends adamant
+		if (wandType == Wand.EARTH) { // the earth wand spends adamant
 			player.UseAdamant(ammo);
 		}
 		else if (wandType == Wand.FIRE) {

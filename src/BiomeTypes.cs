@@ -24,7 +24,7 @@ public enum BiomeEnum
     SINKING_WOOD,
     SINKING_CLIFFS,
     GASPING_BURROWS,
-    // Mended: TerrainManager names BIOME_UNKNOWN for an unset (0) saved biome; an alias of 0 keeps
-    // every saved number where it was.
+    // TerrainManager names BIOME_UNKNOWN for an unset (0) saved biome; an alias of 0 keeps every
+    // saved number where it is.
     BIOME_UNKNOWN = DEEPROOT_GROVE,
 }

@@ -23,7 +23,7 @@ public class BlockShotSpell : MonoBehaviour {
   float timeGrabbingBlock;
 
   [HideInInspector]
-  public bool grabbingBlock = false; // was true, so switching spells before any grab dropped a phantom block
+  public bool grabbingBlock = false;
 
   [Header("Audio")]
   public AudioClip grabClip;

@@ -29,8 +29,7 @@ public class ChargeEffect : MonoBehaviour {
   float timeTillCharged = 1.5f;
   float timeLimit = 3f;
   /// <summary>
-  /// Set from the default 3 s in Awake and, mended, from the time StartCharging gives (the source
-  /// left it at 3 s, so an 8 s charge looked full at 3 s).
+  /// Set from the default 3 s in Awake and from the time StartCharging gives.
   /// </summary>
   float invTimeLimit;
 

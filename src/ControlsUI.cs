@@ -346,7 +346,7 @@ public class ControlsUI : MonoBehaviour
                 keyKeyName = k_actionMap != null ? k_actionMap.elementIdentifierName : string.Empty;
                 ActionElementMap m_actionMap = mouseMap.GetFirstButtonMapWithAction(action.id);
                 mouseKeyName = m_actionMap != null ? m_actionMap.elementIdentifierName : string.Empty;
-                // Mended: with no gamepad connected there is no joystick map, which threw here.
+                // With no gamepad connected there is no joystick map.
                 ActionElementMap j_actionMap = joyStickMap != null ? joyStickMap.GetFirstElementMapWithAction(action.id) : null;
                 joyStickKeyName = j_actionMap != null ? j_actionMap.elementIdentifierName : string.Empty;
 

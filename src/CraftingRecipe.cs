@@ -8,7 +8,7 @@ public class CraftingRecipe
 {
 	public int amountA;
 	public int amountB;
-	public Collectables inputA; // named a and b in the source, while CraftingUI reads inputA and inputB
+	public Collectables inputA;
 	public Collectables inputB;
 
 	public int amountOut;

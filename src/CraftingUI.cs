@@ -16,7 +16,7 @@ public class CraftingUI : MonoBehaviour {
     Vector2 colOffset = Vector3.right * 130.0f;
 
     /// <summary>
-    /// Tab indices into tabPanels (missing in the source; the map is tab 1, as Update assumes).
+    /// Tab indices into tabPanels.
     /// </summary>
     public enum Tab { INVENTORY, MAP, CHARACTER, SPELLS }
 

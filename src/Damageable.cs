@@ -143,7 +143,7 @@ public class Damageable : MonoBehaviour
                 if(!resistWarned)
                 {
                     resistWarned = true;
-                    HUDNotifications.instance.AddMessage("Damage Resisted!", false); // the one-argument overload does not exist
+                    HUDNotifications.instance.AddMessage("Damage Resisted!", false);
                 }
             }
             else if(playHitChime)
@@ -191,8 +191,7 @@ public class Damageable : MonoBehaviour
     public float TakeAllDamage()
     {
         float damage = damagePoints;
-        // Mended: with autoTakeDamage on, AddDamage has already subtracted this; only subtract here
-        // when it is off, or a prefab that leaves it on loses every hit twice.
+        // With autoTakeDamage on, AddDamage has already subtracted this.
         if (!autoTakeDamage)
             hitPoints -= damage;
         damageTaken.Clear();

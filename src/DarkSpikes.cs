@@ -132,8 +132,7 @@ public class DarkSpikes : MonoBehaviour
                 blocks.Add(underBlocks[i]);
             }
         }
-        // Too few ceiling spots destroys the whole object; mended to take the already-instantiated
-        // spikes with it (the source left them at the origin under PREFABS).
+        // Too few ceiling spots destroys the whole object, with the spikes already instantiated.
         if (blocks.Count < spikes.Count)
         {
             for (int i = 0; i < spikes.Count; i++) GameObject.Destroy(spikes[i].gameObject);

@@ -153,8 +153,6 @@ public class FPSMovement : MonoBehaviour
 		
 		// Taking the largest of this frame's and the two previous frames' downward speeds means a
 		// landing still sees the impact speed even when the body has already stopped on contact.
-		// Mended: fallSpeed1 was overwritten with this frame's speed before the comparison, so only
-		// one earlier frame counted, and a landing seen a frame late took no damage.
 		fallSpeed = Mathf.Max (Mathf.Max (speedNow, fallSpeed1), fallSpeed2);
 		fallSpeed2 = fallSpeed1;
 		fallSpeed1 = speedNow;

@@ -50,8 +50,8 @@ public class FPSPlayer : MonoBehaviour
     {
         fpsMovement = GetComponent<FPSMovement>();
         damageable = GetComponent<Damageable>();
-        // Mended: ApplyDamage subtracts each hit (after shields and difficulty), so the Damageable
-        // must not subtract it as well, whatever the prefab left set.
+        // ApplyDamage subtracts each hit (after shields and difficulty), so the Damageable must not
+        // subtract it as well, whatever the prefab left set.
         damageable.autoTakeDamage = false;
         inventory = GetComponent<PlayerInventory>();
         // PlayerAudio.instance must already be set before this Awake, or AssignPlayer is called on

@@ -66,7 +66,6 @@ public class GravityProjectile : MonoBehaviour, IProjectile
             // it.
             if (!hit.touchedPhysx || hit.physxHit.collider != colliderToIgnore)
             {
-                // The source omitted the fizzle and hit-body arguments that Impact requires.
                 baseProjectile.Impact(hit.point, hit.normal, false, hit.useVoxelRay ? null : hit.physxHit.collider.attachedRigidbody);
                 return;
             }

@@ -111,7 +111,7 @@ public class HUDNotifications : MonoBehaviour
 				slots[x].icon.sprite = slots[x - 1].icon.sprite;
 				slots[x].icon.enabled = slots[x - 1].icon.enabled;
 				slots[x].lifeTime = slots[x - 1].lifeTime;
-				// The message colour was set but never shown; it now moves with its text, each slot keeping its fade.
+				// The message colour moves with its text; each slot keeps its own fade.
 				slots[x].text.color = new Color(slots[x - 1].text.color.r, slots[x - 1].text.color.g, slots[x - 1].text.color.b, slots[x].text.color.a);
 			}
 

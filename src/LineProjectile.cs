@@ -76,7 +76,6 @@ public class LineProjectile : MonoBehaviour, IProjectile
         {
             if (!hit.touchedPhysx || hit.physxHit.collider != colliderToIgnore)
             {
-                // The source omitted the fizzle and hit-body arguments that Impact requires.
                 baseProjectile.Impact(hit.point, hit.normal, false, hit.useVoxelRay ? null : hit.physxHit.collider.attachedRigidbody);
                 return;
             }

@@ -97,7 +97,7 @@ public class PassiveEffects
 	{
 		if (foodType == Collectables.RYE) {
 			player.inventory.SetResourceAmount (Collectables.BOOST_EARTH, 1);	
-		} else if (foodType == Collectables.SCORCHED_PEPPER) { // named FLAMESTONESPINACH, a value that does not exist; the pepper "boosts Fire Mana recharge"
+		} else if (foodType == Collectables.SCORCHED_PEPPER) { // the pepper "boosts Fire Mana recharge"
 			player.inventory.SetResourceAmount (Collectables.BOOST_FLAMESTONE, 1);
 		} else if (foodType == Collectables.BRINY_MOSS) {
 			player.inventory.SetResourceAmount (Collectables.ENERGY_SHIELD, 1);

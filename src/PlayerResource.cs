@@ -332,8 +332,7 @@ public class PlayerResource
 
 	public bool IsEdible()
 	{
-		// The source listed RUBY_SHARD here and left out the two other edible herbs, SCORCHED_PEPPER
-		// and PEPPY_ACORN; mended so every consumable herb (and no shard) is offered as "Eat".
+		// Every consumable herb (and no shard) is offered as "Eat".
 		if (type == Collectables.SCORCHED_PEPPER || type == Collectables.PEPPY_ACORN || type == Collectables.LUCENT_CHERRY || type == Collectables.BRINY_MOSS || type == Collectables.SQUASH || 
 			type == Collectables.GURGLEWEED || type == Collectables.PUFFED_BEANS || type == Collectables.WILD_BULB || type == Collectables.JUICY_ROOT || 
 			type == Collectables.RIPE_COB || type == Collectables.RYE || type == Collectables.BLOODCAP)

@@ -40,8 +40,7 @@ public class PlayerZoom : MonoBehaviour
         source = gameObject.AddComponent<AudioSource>();
         source.loop = false;
         source.spatialBlend = 0;
-        // Mended: unset, the setting read as 0 and the view narrowed to nothing; the inspector's
-        // default stands in for it.
+        // With no saved setting, the inspector's default is kept.
         defaultFOV = PlayerPrefs.GetInt("field_of_view", (int)defaultFOV);
         mainCamera = Camera.main;
         

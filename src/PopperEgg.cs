@@ -83,7 +83,7 @@ public class PopperEgg : MonoBehaviour {
 
 		yield return new WaitForSeconds(2.5f);
 
-		ObjectPool.instance.AddObjectToPool(PooledType.POPPER_EGG, gameObject); // was Destroy(this), which removed only this component and left the pooled egg in the world
+		ObjectPool.instance.AddObjectToPool(PooledType.POPPER_EGG, gameObject);
 	}
 
 

@@ -526,8 +526,7 @@ public class QuestManager : MonoBehaviour
                 CompleteQuestMessage("Found Golden Shackles");
                 instance.AddNewQuest(Quest.FIND_SPIRIT_TREE);
                 // This island skips its own tree steps and goes back to the common spirit-tree
-                // chain. The source spawned the meditation seeder here too, on top of the one
-                // AddNewQuest(FIND_SPIRIT_TREE) spawns, giving two trees; dropped.
+                // chain; AddNewQuest(FIND_SPIRIT_TREE) spawns the meditation seeder.
                 break;
 
             // SINKING CLIFFS QUEST 03

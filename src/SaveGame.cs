@@ -80,8 +80,8 @@ public class SaveLoad : MonoBehaviour
         saveGame = new SaveGame();
 		
         // The save filepath: date + extension
-		// Mended: 24-hour "HH" (was 12-hour "hh"), so a game started in the afternoon does not
-		// overwrite one started at the same time in the morning.
+		// 24-hour "HH", so a game started in the afternoon does not overwrite one started at the
+		// same time in the morning.
 		string date = DateTime.Now.ToString("yyyy_MM_dd_HH_mm_ss");
 		
 		string filename = date + SAVE_FILE_EXT;

@@ -120,7 +120,7 @@ public class ScatterSets : MonoBehaviour {
 			{
 				set.directions.Add (yn);
 			}
-			else if (set.orientation == Orientation.ONTOP) // mended: was Orientation.ABOVE, which the enum lacks
+			else if (set.orientation == Orientation.ONTOP)
 			{
 				set.directions.Add (yp);
 			}

@@ -13,7 +13,7 @@ public class SparkShotSpell : MonoBehaviour {
   /// Re-read every frame so upgrades take effect at once.
   /// </summary>
   void Update () {
-    int spellLevel = saveLoad.GetInt(SpellType.spellLevelKeys[(int) SpellType.Spell.SPARK_SHOT] /* was SPARK, no such value */);
+    int spellLevel = saveLoad.GetInt(SpellType.spellLevelKeys[(int) SpellType.Spell.SPARK_SHOT]);
 
     switch (spellLevel) {
       case 0:

@@ -1,5 +1,4 @@
-// The enum sits inside SpellType, as its callers name it (SpellType.Spell.X); the source had it cut out
-// of the struct (the indentation remained), so it is wrapped back here.
+// The spells, nested in SpellType as its callers name them (SpellType.Spell.X).
 public partial struct SpellType
 {
     /// <summary>

@@ -108,8 +108,8 @@ public class SprayLoot : MonoBehaviour
     static float vertForce = 6.5f;
 
     void OnDie() {
-        // Mended: OnDie reaches a disabled component too, so the Waspet that disables this before
-        // bursting on its target still dropped its loot.
+        // OnDie reaches a disabled component too; the Waspet disables this before bursting on its
+        // target, so that it drops no loot.
         if (enabled)
             TriggerLoot();
     }

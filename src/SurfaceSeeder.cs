@@ -52,8 +52,8 @@ public class SurfaceSeeder : MonoBehaviour {
 	void Awake () {
 		GenerateOffsetsToCheck();
 
-		// Mended: the clamps came after the slices were drawn, so slices up to 254 were checked
-		// with clear offsets above the top of the chunk.
+		// Clamped before the slices are drawn, so that no slice is checked with clear offsets above
+		// the top of the chunk.
 		maxAltitude = Mathf.Min(252, maxAltitude);
 		minAltitude = Mathf.Max(0, minAltitude);
 

@@ -70,7 +70,7 @@ public class SwarmWasp : MonoBehaviour
 
         // Damage is read at death, so a level change after the wasp was fired still applies.
         damage.amount = swarm.damageAmount;
-        DamageManager.instance.DamageEnemies(transform.position, damage, 8, false); // the falloff flag was missing
+        DamageManager.instance.DamageEnemies(transform.position, damage, 8, false);
 
         // The object goes back to the pool only after the 2 second death effect.
         yield return new WaitForSeconds(2f);

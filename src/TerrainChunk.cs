@@ -5,9 +5,6 @@ using System.Collections;
 using System.Collections.Generic;
 using radium;
 
-// Mended: a second, byte-sized Neighbor enum (POS_X, NEG_X, POS_Z, NEG_Z) stood here; the one in
-// TerrainTypes.cs, which also has the y directions, is kept.
-
 /// <summary>
 /// Holds one chunk's voxels, lighting, meshes and neighbours, plus its world-space placement. The
 /// three lock objects guard data that other threads share.

@@ -1537,8 +1537,7 @@ public bool TotalRayCast(Vector3 origin, Vector3 direction, float distance, out 
                 TerrainChunk chunk = null;
                 lock (chunks_to_fill)
                 {
-                    // Mended: this went on at once, so once every chunk was filled the thread spun a core for the
-                    // whole level; it now waits like the other workers.
+                    // With nothing to fill, the thread waits like the other workers.
                     if (chunks_to_fill.Count <= 0) { Thread.Sleep(10); continue; }
 
                     // Only the head of the queue is considered, and it waits until its chunk

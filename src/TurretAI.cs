@@ -26,7 +26,7 @@ public class TurretAI : MonoBehaviour
 		
 		foreach (AITarget t in targetObjects)
 		{
-			if (t && t.targetType == AITargetsEnum.VEHICLE /* was AITargetType.Vehicle, a type that no longer exists */ && t.targetActive)
+			if (t && t.targetType == AITargetsEnum.VEHICLE && t.targetActive)
 			{
 				float distanceToCurrentTarget = Vector3.Distance(transform.position, t.transform.position);
 				

@@ -54,7 +54,7 @@ public class VineAttack : MonoBehaviour
 		terrain = TerrainManager.instance;
 		topBlocks = new List<IntVec3>();
 		blocks = new List<IntVec3>();
-		swishPlayer = new RandomAudioPlayer(base.gameObject, spatial: true, swishClips); // the parameter is spatial, not loop
+		swishPlayer = new RandomAudioPlayer(base.gameObject, spatial: true, swishClips);
 		swishPlayer.minDelay = 0.1f;
 		swishPlayer.maxDelay = 0.4f;
 		swishPlayer.minVol = 0.15f;
@@ -211,6 +211,6 @@ public class VineAttack : MonoBehaviour
 		v.source.pitch = UnityEngine.Random.Range(0.5f, 2f);
 		v.source.PlayOneShot(attackClip, attackVol);
 		Vector3 origin = v.prefabRoot.transform.position + Vector3.up;
-		DamageManager.instance.DamageSphere(origin, playerMask, damage, 2f, dmgFalloff: false); // the parameter is dmgFalloff, not _friendlyFire
+		DamageManager.instance.DamageSphere(origin, playerMask, damage, 2f, dmgFalloff: false);
 	}
 }

@@ -112,7 +112,7 @@ public class WardenAttack : State
 	{
 		timeSinceSwooped = 0f;
 		randomSwoopTime = UnityEngine.Random.Range(0.5f, 3f);
-		// Set only at a swoop in the source, so a target lost before the first swoop sent the warden to the world origin.
+		// Set here too, so a target lost before the first swoop does not send the warden to the world origin.
 		lastTargetLocation = ai.transform.position;
 		ai.headLook.lookAt = true;
 		ai.voxelMovement.orientToPath = false;

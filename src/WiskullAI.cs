@@ -264,7 +264,7 @@ public class WildSkullAI : MonoBehaviour
 		damageable = GetComponent<Damageable>();
 		vision = GetComponent<AIVision>();
 		source = SoundUtils.AddAudioSource(base.gameObject, true);
-		loopFader = SoundUtils.AddLoopFader(base.gameObject, ambientLoopClip, spatial: true, 1f, 3f); // the parameter is spatial, not loop
+		loopFader = SoundUtils.AddLoopFader(base.gameObject, ambientLoopClip, spatial: true, 1f, 3f);
 		loopFader.maxVolume = 1f;
 		loopFader.loopingSource.maxDistance = 30f;
 		voxelMovement = GetComponent<VoxelMovement>();
@@ -359,7 +359,7 @@ public class WildSkullCallbacks : MonoBehaviour
 			// one prefab all launch.
 			foreach (IProjectile iProjectile in components)
 			{
-				iProjectile.Fire(castPoint.position, wildSkull.currentTarget.target.transform.position, wildSkull.currentTarget.target.transform, _spread, autoTrajectory: true); // the parameter is autoTrajectory, not ignoreVertical
+				iProjectile.Fire(castPoint.position, wildSkull.currentTarget.target.transform.position, wildSkull.currentTarget.target.transform, _spread, autoTrajectory: true);
 			}
 		}
 	}

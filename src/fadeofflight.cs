@@ -1,5 +1,5 @@
 using UnityEngine;
-using radium; // IntVec3 is used below; the using was missing
+using radium;
 
 public class FadeOffLight : MonoBehaviour
 {
