@@ -8,7 +8,8 @@ using A = RewiredActions;
 
 public static class InputBindings
 {
-    const int Default = 0, User = 11;
+    const int Default = 0;
+    static readonly int User = InputControl.USER_CATEGORY_ID;
 
     public static void Register()
     {

@@ -99,7 +99,7 @@ public class TerrainTests : GameTest
         var copy = new TerrainChunk(coord, terrain.data);
         again.GenerateVoxels(copy);
         again.PostGenerateVoxels(copy);
-        Func<byte[], byte[]> noMarkers = v => v.Select(m => m == 79 || m == 112 || m == 120 ? (byte)0 : m).ToArray();
+        Func<byte[], byte[]> noMarkers = v => v.Select(m => m == (byte)Vox.mat.TREASURE || m == (byte)Vox.mat.TRAP || m == (byte)Vox.mat.ENEMY ? (byte)0 : m).ToArray();
         Assert.Equal(noMarkers(terrain.data.allChunks[coord].voxels.rawVoxels), noMarkers(copy.voxels.rawVoxels));
     }
 

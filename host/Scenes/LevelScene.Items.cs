@@ -217,8 +217,8 @@ public static partial class Scenes
             int row = i / 3, col = i % 3;
             buttons[i].left = buttons[row * 3 + (col + 2) % 3];
             buttons[i].right = buttons[row * 3 + (col + 1) % 3];
-            buttons[i].up = buttons[(i + 6) % 9];
-            buttons[i].down = buttons[(i + 3) % 9];
+            buttons[i].up = buttons[(i + 6) % buttons.Length];
+            buttons[i].down = buttons[(i + 3) % buttons.Length];
         }
         ui.tabSelectables[3] = buttons[0];
 

@@ -119,8 +119,8 @@ public static partial class Scenes
         wheel.blurCamera = main.blur.gameObject;
         wheel.mixer = new UnityEngine.Audio.AudioMixer { name = "master" };
         wheel.spinner = UI("Spinner", main.spellPanel.transform).AddComponent<Image>();
-        wheel.spellSlots = new Image[9];
-        for (int i = 0; i < 9; i++)
+        wheel.spellSlots = new Image[SpellType.NUM_SPELLS];
+        for (int i = 0; i < wheel.spellSlots.Length; i++)
         {
             wheel.spellSlots[i] = UI("Slot" + (i + 1), main.spellPanel.transform).AddComponent<Image>();
             UI("Frame", wheel.spellSlots[i].transform).AddComponent<Image>();
