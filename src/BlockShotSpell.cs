@@ -175,8 +175,7 @@ public class BlockShotSpell : MonoBehaviour {
     GameObject blockShot = spell.FireProjectile(projectileType, 0, ammoPerShot);
     AreaOfEffect aoe = blockShot.transform.GetChild(0).GetComponent<AreaOfEffect>();
     LineProjectile line = blockShot.GetComponent<LineProjectile>();
-    // The level key is read by its fixed index 5.
-    int spellLevel = SaveLoad.instance.GetInt(SpellType.spellLevelKeys[5]);
+    int spellLevel = SaveLoad.instance.GetInt(SpellType.spellLevelKeys[(int)SpellType.Spell.BLOCK_SHOT]);
 
     // Levels 0 and 1 share stats; any level above 3 leaves the prefab's values in place.
     switch (spellLevel) {

@@ -54,7 +54,7 @@ public class BoltSpell : MonoBehaviour {
 	}
 
 	void Update() {
-		int level = (int)SaveLoad.instance.GetInt(SpellType.spellLevelKeys[2]);
+		int level = SaveLoad.instance.GetInt(SpellType.spellLevelKeys[(int)SpellType.Spell.BOLT]);
 		// Levels outside 0 to 3 leave the previous damage and bolt cap unchanged.
 		switch(level) {
 			case 0:

@@ -123,17 +123,17 @@ public class DarkNest : MonoBehaviour
 	byte VectorToOrientationIndex(IntVec3 vec)
 	{
 		if (vec.x == 1)
-			return 0;
+			return (byte)WorldHelper.Orientation.POS_X;
 		if (vec.x == -1)
-			return 1;
+			return (byte)WorldHelper.Orientation.NEG_X;
 		if (vec.y == 1)
-			return 2;
+			return (byte)WorldHelper.Orientation.TOP;
 		if (vec.y == -1)
-			return 3;
+			return (byte)WorldHelper.Orientation.BOTTOM;
 		if (vec.z == 1)
-			return 4;
+			return (byte)WorldHelper.Orientation.POS_Z;
 		if (vec.z == -1)
-			return 5;
+			return (byte)WorldHelper.Orientation.NEG_Z;
 
 		return 0;
 	}

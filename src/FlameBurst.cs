@@ -91,7 +91,7 @@ public class FlameBurst : MonoBehaviour {
 		LineProjectile lp = proj.GetComponent<LineProjectile>();
 		// The projectile prefab needs an AreaOfEffect on its first child.
 		AreaOfEffect aoe = proj.transform.GetChild(0).GetComponent<AreaOfEffect>();
-		int level = (int)SaveLoad.instance.GetInt(SpellType.spellLevelKeys[8]);
+		int level = SaveLoad.instance.GetInt(SpellType.spellLevelKeys[(int)SpellType.Spell.FLAME_BURST]);
 		// Higher levels trade speed for damage. Unlisted levels keep the pooled projectile's
 		// previous settings.
 		switch(level) {

@@ -164,37 +164,37 @@ public class InputControl : MonoBehaviour
             }
         }
         //Player Keys (Movement and Axis Controls)
-        moveX = player.GetAxisRaw(0);
-        moveY = player.GetAxisRaw(1);
-        rawLookX = player.GetAxisRaw(5);
-        rawLookY = player.GetAxisRaw(6);
+        moveX = player.GetAxisRaw(RewiredActions.Move_Horizontal);
+        moveY = player.GetAxisRaw(RewiredActions.Move_Vertical);
+        rawLookX = player.GetAxisRaw(RewiredActions.Look_Horizontal);
+        rawLookY = player.GetAxisRaw(RewiredActions.Look_Vertical);
         lookX = AccelerateInput(rawLookX);
         lookY = AccelerateInput(rawLookY);
-        mouseX = player.GetAxisRaw(19);
-        mouseY = player.GetAxisRaw(20);
-        mouseLeftButtonPress = player.GetButtonDown(21);
-        mouseLeftButtonHold = player.GetButton(21);
-        mouseRightButtonPress = player.GetButtonDown(42);
-        mouseRightButtonHold = player.GetButton(42);
-        float wheel = player.GetAxis(29);
+        mouseX = player.GetAxisRaw(RewiredActions.Mouse_Horizontal);
+        mouseY = player.GetAxisRaw(RewiredActions.Mouse_Vertical);
+        mouseLeftButtonPress = player.GetButtonDown(RewiredActions.Mouse_Left_Click);
+        mouseLeftButtonHold = player.GetButton(RewiredActions.Mouse_Left_Click);
+        mouseRightButtonPress = player.GetButtonDown(RewiredActions.Mouse_Right_Click);
+        mouseRightButtonHold = player.GetButton(RewiredActions.Mouse_Right_Click);
+        float wheel = player.GetAxis(RewiredActions.MouseWheelUp);
         mouseWheelUp = (wheel > 0.1f);
         mouseWheelDown = (wheel < -0.1f);
         mousePosition.Set(Input.mousePosition.x, Input.mousePosition.y);
         // Any change in screen position since last frame counts as movement.
         mouseMoved = (mousePosition - lastMousePos).sqrMagnitude > 0f;
         lastMousePos = mousePosition;
-        selectUpPress = player.GetButtonDown(13);
-        selectDownPress = player.GetButtonDown(14);
-        selectLeftPress = player.GetButtonDown(15);
-        selectRightPress = player.GetButtonDown(16);
-        selectUpHold = player.GetButton(13);
-        selectDownHold = player.GetButton(14);
-        selectLeftHold = player.GetButton(15);
-        selectRightHold = player.GetButton(16);
-        leftButtonPress = player.GetButtonDown(24);
-        rightButtonPress = player.GetButtonDown(25);
-        flyUp = player.GetAxis(27);
-        flyDown = player.GetAxis(28);
+        selectUpPress = player.GetButtonDown(RewiredActions.Up);
+        selectDownPress = player.GetButtonDown(RewiredActions.Down);
+        selectLeftPress = player.GetButtonDown(RewiredActions.Left);
+        selectRightPress = player.GetButtonDown(RewiredActions.Right);
+        selectUpHold = player.GetButton(RewiredActions.Up);
+        selectDownHold = player.GetButton(RewiredActions.Down);
+        selectLeftHold = player.GetButton(RewiredActions.Left);
+        selectRightHold = player.GetButton(RewiredActions.Right);
+        leftButtonPress = player.GetButtonDown(RewiredActions.Left_Shoulder_Button);
+        rightButtonPress = player.GetButtonDown(RewiredActions.Right_Shoulder_Button);
+        flyUp = player.GetAxis(RewiredActions.Fly_Up);
+        flyDown = player.GetAxis(RewiredActions.Fly_Down);
         //Any AxisDirection
         combinedHorizontalAxis = Mathf.Abs(moveX) > Mathf.Abs(rawLookX) ? moveX : rawLookX;
         combinedHorizontalAxis = (selectLeftHold ? -1f : combinedHorizontalAxis);  
@@ -209,33 +209,33 @@ public class InputControl : MonoBehaviour
         verticalAxisPress = (Mathf.Approximately(lastVertical, 0f) && !Mathf.Approximately(Mathf.Abs(combinedVerticalAxis), 0f));
         lastHorizontal = combinedHorizontalAxis;
         lastVertical = combinedVerticalAxis;
-        collectPress = player.GetButtonDown(26);
-        usePress = player.GetButtonDown(23);
-        confirmPress = player.GetButtonDown(2);
-        cancelPress = player.GetButtonDown(3);
-        pausePress = player.GetButtonDown(12);
-        fireHold = player.GetButton(4);
+        collectPress = player.GetButtonDown(RewiredActions.Collect);
+        usePress = player.GetButtonDown(RewiredActions.Use);
+        confirmPress = player.GetButtonDown(RewiredActions.Confirm);
+        cancelPress = player.GetButtonDown(RewiredActions.Cancel);
+        pausePress = player.GetButtonDown(RewiredActions.Pause);
+        fireHold = player.GetButton(RewiredActions.Fire);
         // Fire press is dropped on the frame after a pause, so closing a menu does not also fire.
-        firePress = (wasPaused ? false : player.GetButtonDown(4));
+        firePress = (wasPaused ? false : player.GetButtonDown(RewiredActions.Fire));
         wasPaused = Time.timeScale < 1f;// Paused Ingame.
-        jumpPress = player.GetButtonDown(7);
+        jumpPress = player.GetButtonDown(RewiredActions.Jump);
         // jumpHold is also true on the press frame in case GetButton lags GetButtonDown.
-        jumpHold = jumpPress || player.GetButton(7);
-        crouchHold = player.GetButton(8);
-        crouchPress = player.GetButtonDown(8);
-        zoomHold = player.GetButton(9);
-        chooseSpellHold = player.GetButton(10);
-        openCraftingPress = player.GetButtonDown(11);
-        spell1 = player.GetButtonDown(31);
-        spell2 = player.GetButtonDown(32);
-        spell3 = player.GetButtonDown(33);
-        spell4 = player.GetButtonDown(34);
-        spell5 = player.GetButtonDown(35);
-        spell6 = player.GetButtonDown(36);
-        spell7 = player.GetButtonDown(37);
-        spell8 = player.GetButtonDown(38);
-        spell9 = player.GetButtonDown(39);
-        toggleMap = player.GetButtonDown(40);
+        jumpHold = jumpPress || player.GetButton(RewiredActions.Jump);
+        crouchHold = player.GetButton(RewiredActions.Crouch);
+        crouchPress = player.GetButtonDown(RewiredActions.Crouch);
+        zoomHold = player.GetButton(RewiredActions.Zoom);
+        chooseSpellHold = player.GetButton(RewiredActions.Choose_Spell);
+        openCraftingPress = player.GetButtonDown(RewiredActions.Open_Crafting);
+        spell1 = player.GetButtonDown(RewiredActions.Spell_1);
+        spell2 = player.GetButtonDown(RewiredActions.Spell_2);
+        spell3 = player.GetButtonDown(RewiredActions.Spell_3);
+        spell4 = player.GetButtonDown(RewiredActions.Spell_4);
+        spell5 = player.GetButtonDown(RewiredActions.Spell_5);
+        spell6 = player.GetButtonDown(RewiredActions.Spell_6);
+        spell7 = player.GetButtonDown(RewiredActions.Spell_7);
+        spell8 = player.GetButtonDown(RewiredActions.Spell_8);
+        spell9 = player.GetButtonDown(RewiredActions.Spell_9);
+        toggleMap = player.GetButtonDown(RewiredActions.Toggle_Map);
     }
     public void VibrateDuration(VibrationMotor motor, float amount, float duration)
     {

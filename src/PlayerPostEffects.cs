@@ -19,8 +19,8 @@ public class PlayerPostEffects : MonoBehaviour
 	
 	void Update ()
 	{
-		tgt_light = 255 - terrain.GetLightValue(transform.position);
-		tgt_light *= 1f/255f;
+		tgt_light = TerrainLightManager.SUN_LEVEL - terrain.GetLightValue(transform.position);
+		tgt_light *= 1f / TerrainLightManager.SUN_LEVEL;
 		light_val = Mathf.Lerp (light_val, tgt_light, Time.deltaTime * speed);
 	}
 }

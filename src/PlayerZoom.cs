@@ -73,7 +73,7 @@ public class PlayerZoom : MonoBehaviour
             if (!wasZoomed)
                 source.PlayOneShot(zoomInClip, zoomVolume);
             newFOV = zoomFOV;
-            smoothMouse.sensitivityModifier = 0.5f;
+            smoothMouse.sensitivityModifier = zoomMouseSensitivity;
             
             wasZoomed = true;
         }

@@ -56,7 +56,7 @@ public class SwarmSpell : MonoBehaviour
 
         // The saved spell level sets wasp damage and the wasp limit; levels 0 and 1 share the
         // lowest tier, and other levels keep the last values.
-        switch(SaveLoad.instance.GetInt(SpellType.spellLevelKeys[4]))
+        switch(SaveLoad.instance.GetInt(SpellType.spellLevelKeys[(int)SpellType.Spell.SWARM]))
         {
             case 0:
             case 1:

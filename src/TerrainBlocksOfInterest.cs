@@ -48,9 +48,9 @@ public class TerrainBlocksOfInterest : MonoBehaviour {
 
     void UseBlocksOfInterestInChunk(TerrainChunk chunk)
     {
-        byte TREASURE = 79;
-        byte TRAP = 112;
-        byte ENEMY = 120;
+        byte TREASURE = (byte)Vox.mat.TREASURE;
+        byte TRAP = (byte)Vox.mat.TRAP;
+        byte ENEMY = (byte)Vox.mat.ENEMY;
         VoxelContainer voxels = chunk.voxels;
 
         for(int i = 0; i < chunk.blocksOfInterest.Count; i++)

@@ -1390,7 +1390,7 @@ public bool TotalRayCast(Vector3 origin, Vector3 direction, float distance, out 
             chunk_coord.z < 0 || chunk_coord.z >= data.chunksAlongZ)
         {
             // Points outside the chunk grid count as fully lit.
-            return 255;
+            return TerrainLightManager.SUN_LEVEL;
         }
 
         TerrainChunk chunk = data.allChunks[chunk_coord];
@@ -1404,7 +1404,7 @@ public bool TotalRayCast(Vector3 origin, Vector3 direction, float distance, out 
         if (vox.y >= worldExtents.y || vox.x < 0 || vox.x >= worldExtents.x ||
            vox.z < 0 || vox.z >= worldExtents.z)
         {
-            return 255;
+            return TerrainLightManager.SUN_LEVEL;
         }
 
         IntVec3 chunk_coord = WorldVoxelToChunkCoord(vox);

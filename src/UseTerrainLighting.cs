@@ -8,7 +8,7 @@ public class UseTerrainLighting : MonoBehaviour
     int ticks;
     TerrainManager terrain;
     Transform xform;
-    float value, inv_light = 1/255f;
+    float value, inv_light = 1f/TerrainLightManager.SUN_LEVEL;
     Renderer renderComp;
     Material materal;
 
@@ -48,7 +48,7 @@ public class UseTerrainLighting : MonoBehaviour
 
     public static void AssignTerrainLightToGlobalOcclusion(TerrainManager terrain, Vector3 point, Renderer meshRenderer)
     {
-        float value = terrain.GetLightValue(point) * (1/255.0f);
+        float value = terrain.GetLightValue(point) * (1f/TerrainLightManager.SUN_LEVEL);
         meshRenderer.material.SetFloat("_GlobalOcclusion", value);
     }
 }

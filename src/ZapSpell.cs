@@ -66,7 +66,7 @@ public class ZapSpell : MonoBehaviour {
 
     void Update() {
         // Level 0 and 1 share stats; any other level keeps whatever values were set last.
-        lvl = SaveLoad.instance.GetInt(SpellType.spellLevelKeys[1]);
+        lvl = SaveLoad.instance.GetInt(SpellType.spellLevelKeys[(int)SpellType.Spell.ZAP]);
 
         switch (lvl) {
             case 0:
