@@ -72,7 +72,6 @@ public class BaseSpell : MonoBehaviour {
 		// Ray start / direction
 		Vector3 ray_start = mainCamTransform.position;
 		Vector3 cam_dir = mainCamTransform.TransformDirection(Vector3.forward);
-		Vector3 ray_dir = cam_dir;
 		// initial pos 
 		aimTargetPos = ray_start + aimDistance * cam_dir;
 		aimTargetNormal = cam_dir;
@@ -82,7 +81,7 @@ public class BaseSpell : MonoBehaviour {
 		aimTargetObj = null;
 		aimTargetAI = null;
 		// manually target with the view direction and update the object / normal on impact
-		if (terrain.TotalRayCast(mainCamTransform.position, ray_dir, aimDistance, out ray_hit, autoAimMask)) {
+		if (terrain.TotalRayCast(mainCamTransform.position, cam_dir, aimDistance, out ray_hit, autoAimMask)) {
 			aimTargetPos = ray_hit.point;
 			//compute the aim vector based on the barrelOrigin
 			aimVector = (aimTargetPos - barrelOrigin.transform.position).normalized;

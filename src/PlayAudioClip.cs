@@ -16,7 +16,7 @@ public class PlayAudioClip : MonoBehaviour
 	/// </summary>
 	void Awake()
 	{
-		source = (AudioSource) gameObject.AddComponent<AudioSource>();
+		source = gameObject.AddComponent<AudioSource>();
 		source.loop = false;
 		source.clip = clip;
 		source.maxDistance = distance;

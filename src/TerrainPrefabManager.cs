@@ -228,10 +228,10 @@ public class TerrainPrefabManager : MonoBehaviour
         CreateScatterSetsForBiome();
 
         // sets the right scale for spawning prefabs
-        float chunkWidth = terrain.voxelSize;
+        float voxelSize = terrain.voxelSize;
         // Converts world units to voxels. For example, a voxelSize of 0.5 gives conv = 2 for
         // scaling the prefab bounds.
-        float conv = (1.0f / chunkWidth);
+        float conv = (1.0f / voxelSize);
 
         foreach (TerrainPrefabSeedSettings p in prefabs)
         {
@@ -251,7 +251,7 @@ public class TerrainPrefabManager : MonoBehaviour
         {
             if(Vox.grass[i])
             {
-                _list.Add((Vox.mat)types[i]);
+                _list.Add(types[i]);
             }
         }
         allGrass = _list.ToArray();
@@ -269,7 +269,7 @@ public class TerrainPrefabManager : MonoBehaviour
         {
             if (Vox.evergreen[i])
             {
-                _list2.Add((Vox.mat)types[i]);
+                _list2.Add(types[i]);
             }
         }
         allEvergreen = _list2.ToArray();
@@ -289,7 +289,7 @@ public class TerrainPrefabManager : MonoBehaviour
                 continue;
             }
 
-            _list3.Add((Vox.mat)types[i]);
+            _list3.Add(types[i]);
         }
         allNonEvergreenFoliage = _list3.ToArray();
     }

@@ -15,14 +15,13 @@ public static class TrajectoryCalculator {
 		Vector3 lhFlat = lh;
 		lhFlat.y = 0;
 		
-		float lhY = lh.y;
+		float heightDiff = lh.y;
 		float lhDist = lhFlat.magnitude;
 		
-		float vyDist = lhY;
 		float horTime = timeToTarget;
-		// Vertical speed that reaches height lhY in time t despite gravity: vy = dy/t + g*t/2. For
+		// Vertical speed that reaches height heightDiff in time t despite gravity: vy = dy/t + g*t/2. For
 		// example, dy 0, t 1 s and g 9.81 gives 4.905.
-		float velocityY = vyDist / horTime + 0.5f * Physics.gravity.magnitude * horTime;
+		float velocityY = heightDiff / horTime + 0.5f * Physics.gravity.magnitude * horTime;
 		
 		float velocityFlat = lhDist / horTime;
 
@@ -42,16 +41,15 @@ public static class TrajectoryCalculator {
         Vector3 lhFlat = lh;
         lhFlat.y = 0;
 
-        float lhY = lh.y;
+        float heightDiff = lh.y;
         float lhDist = lhFlat.magnitude;
 
         // Flight time comes from horizontal speed; a target straight above or below makes this 0
         // and the division after it non-finite.
         float horTime = lhDist / speed;
 
-        float vyDist = lhY;
         // The same formula as the overload above, using the gravity value passed in.
-        float velocityY = vyDist / horTime + 0.5f * gravity * horTime;
+        float velocityY = heightDiff / horTime + 0.5f * gravity * horTime;
 
         float velocityFlat = lhDist / horTime;
 

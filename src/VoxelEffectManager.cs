@@ -6,7 +6,7 @@ using radium;
 /// <summary>
 /// Byte-backed, with values 0 to 6 in declared order.
 /// </summary>
-public enum VoxelEffectType : byte {SPREAD_DELAY=(byte)0, PUFF, FIRE, ELECTRICITY, ACID, BURNED, SIZZLING};
+public enum VoxelEffectType : byte {SPREAD_DELAY=0, PUFF, FIRE, ELECTRICITY, ACID, BURNED, SIZZLING};
 
 /// <summary>
 /// Per-voxel state of one running effect; activeBlocks maps voxel positions to these.
@@ -23,7 +23,7 @@ public class BlockEffect {
 	public float spreadExpirationTime = 0f;
 	public bool turnedOff = false;
 
-	public byte voxelMat = (byte)0;
+	public byte voxelMat = 0;
 	public IntVec3 voxel = new IntVec3();
 	public Vector3 collisionCenter = new Vector3();
 }
