@@ -32,20 +32,20 @@ public class AIProjectileLauncher : MonoBehaviour {
         spread.z = Random.Range(-spreadFactor, spreadFactor);
 
         var projectile = pool.GetObjectFromPool(type);
-		var i = projectile.GetComponents<IProjectile>();
+		var projectiles = projectile.GetComponents<IProjectile>();
 
 		// Every IProjectile component on the pooled object is fired, so a projectile carrying
 		// several of them gets one Fire call for each.
-		foreach (IProjectile p in i) {
+		foreach (IProjectile p in projectiles) {
 			p.Fire (origin.position, target.position, target, spread, true);
 		}
         // colliderToIgnore is set after Fire, so nothing inside Fire itself sees the new value.
-        var b = projectile.GetComponent<LineProjectile>();
-        if (b != null)
-            b.colliderToIgnore = colliderToIgnore;
+        var lineProjectile = projectile.GetComponent<LineProjectile>();
+        if (lineProjectile != null)
+            lineProjectile.colliderToIgnore = colliderToIgnore;
 
-        var c = projectile.GetComponent<GravityProjectile>();
-        if (c != null)
-            c.colliderToIgnore = colliderToIgnore;
+        var gravityProjectile = projectile.GetComponent<GravityProjectile>();
+        if (gravityProjectile != null)
+            gravityProjectile.colliderToIgnore = colliderToIgnore;
     }
 }

@@ -79,9 +79,9 @@ public class AISpellLauncher : MonoBehaviour {
         spread.y = Random.Range(-spreadFactor, spreadFactor);
         spread.z = Random.Range(-spreadFactor, spreadFactor);
 
-        IProjectile[] i = projectile.GetComponents<IProjectile>();
+        IProjectile[] projectiles = projectile.GetComponents<IProjectile>();
 
-        foreach (IProjectile p in i)
+        foreach (IProjectile p in projectiles)
         {
             // This aims at the targetPos that was stored earlier, not at where targetObj is now,
             // so the shot goes to the last recorded position.
@@ -106,9 +106,9 @@ public class AISpellLauncher : MonoBehaviour {
         spread.y = Random.Range(-spreadFactor, spreadFactor);
         spread.z = Random.Range(-spreadFactor, spreadFactor);
 
-        IProjectile[] i = projectile.GetComponents<IProjectile>();
+        IProjectile[] projectiles = projectile.GetComponents<IProjectile>();
 
-        foreach (IProjectile p in i)
+        foreach (IProjectile p in projectiles)
         {
             // Unlike AIProjectileLauncher, there is no null check here, so a null target throws at
             // target.position.

@@ -44,8 +44,8 @@ public class AITargetManager : MonoBehaviour {
         tgts.Clear();
 
 		float radiusSquared = radius * radius;
-		List<AITarget> i = targets [targetType];
-		foreach (AITarget target in i) {
+		List<AITarget> candidates = targets [targetType];
+		foreach (AITarget target in candidates) {
 			Vector3 direction = target.targetTransform.position - position;
 			// Comparing squared distances avoids a square root; a radius of 25 is compared as 625.
 			if (direction.sqrMagnitude < radiusSquared) {

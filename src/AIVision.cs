@@ -84,8 +84,8 @@ public class AIVision : MonoBehaviour {
         targetManager.GetTargetsNearPosition(targetType, eyeLocation.position, alerted ? 60 : visionRadius, ref targetsNearby);
         for (int i = 0; i < targetsNearby.Count; i++)
         {
-            var col = targetsNearby[i];
-            var target = new PotentialTarget(col);
+            var nearbyTarget = targetsNearby[i];
+            var target = new PotentialTarget(nearbyTarget);
 
             target.direction = target.target.targetTransform.position - eyeLocation.position;
             // The distance is taken before the direction is normalized, because afterwards its

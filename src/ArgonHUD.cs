@@ -269,11 +269,11 @@ public class ArgonHUD : MonoBehaviour
 	void UpdateHealthBar()
 	{
 		// Rounded up so any fractional hit point still displays as 1.
-		int lives = Mathf.CeilToInt(player.damageable.hitPoints);
-		if (lastHitPoints != lives)
+		int health = Mathf.CeilToInt(player.damageable.hitPoints);
+		if (lastHitPoints != health)
 		{
-			healthNumber.targetValue = lives;
-			lastHitPoints = lives;
+			healthNumber.targetValue = health;
+			lastHitPoints = health;
 		}
 		brokenHeart.SetActive(player.inventory.GetResourceAmount(Collectables.NIGHTMARE) <= 0);
 

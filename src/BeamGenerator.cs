@@ -429,13 +429,13 @@ public class BeamGenerator : MonoBehaviour {
         midPoint.Set(bendSide, bendUp, beamLength * 0.5f);
 
         for (int i = 0; i < sides; i++) {
-            float i1 = ((float)i / (float)(sides));
-            Quaternion rot = Quaternion.AngleAxis(i1 * 360, Vector3.forward);
+            float circleFraction = ((float)i / (float)(sides));
+            Quaternion rot = Quaternion.AngleAxis(circleFraction * 360, Vector3.forward);
             offsets[i] = rot * Vector3.up * radius;
         }
 
         int p;
-        int r2;
+        int ringStart;
         float radiusDelta;
         Vector3 basePoint;
         float ratio = (beamLength / maxLength);
@@ -476,11 +476,11 @@ public class BeamGenerator : MonoBehaviour {
                 pathPoints[ring] += new Vector3(offsetAmountX, offsetAmountY, 0f);
             }
 
-            r2 = ring * (sides + 1);
+            ringStart = ring * (sides + 1);
 
             for (p = 0; p < (sides + 1); p++) {
                 // The seam vertex reuses the first offset so the tube closes.
-                vertices[r2 + p] = pathPoints[ring] + offsets[p % sides] * radiusDelta;
+                vertices[ringStart + p] = pathPoints[ring] + offsets[p % sides] * radiusDelta;
             }
         }
 

@@ -7,7 +7,7 @@ using radium;
 /// </summary>
 public class BlockShotIdle : State {
 
-  private BlockShotSpell s;
+  private BlockShotSpell blockShot;
   private TerrainManager terrain;
   private TotalRayCastHit hit;
   private LayerMask mask;
@@ -23,23 +23,23 @@ public class BlockShotIdle : State {
             1 << LayerMask.NameToLayer("Ship"));
   }
   public override void Initialize () {
-    s = (BlockShotSpell) parent.monoBehavior;
+    blockShot = (BlockShotSpell) parent.monoBehavior;
   }
   public override void EnterState() {
-    s.blockWrapper.SetActive(false);
-    s.loopSource.play = false;
+    blockShot.blockWrapper.SetActive(false);
+    blockShot.loopSource.play = false;
   }
   public override void ExitState () {
-    s.blockWrapper.SetActive(false);
+    blockShot.blockWrapper.SetActive(false);
   }
 
   public override void Update () {
     bool found = false;
 
-    if (s.spell.isReady) {
+    if (blockShot.spell.isReady) {
       bool cast = terrain.TotalRayCast(
-          s.spell.mainCamTransform.position,
-          s.spell.mainCamTransform.forward,
+          blockShot.spell.mainCamTransform.position,
+          blockShot.spell.mainCamTransform.forward,
           BlockShotSpell.MAX_GRAB_DIST,
           out hit,
           mask
@@ -52,15 +52,15 @@ public class BlockShotIdle : State {
 
       if ( found ) {
         Vector3 voxelCenter = terrain.WorldVoxelToWorldSpace(hit.voxelHit.voxelPosition);
-        s.blockWrapper.SetActive(true);
-        s.blockWrapper.transform.rotation = Quaternion.identity;
-        s.blockWrapper.transform.position = voxelCenter;
+        blockShot.blockWrapper.SetActive(true);
+        blockShot.blockWrapper.transform.rotation = Quaternion.identity;
+        blockShot.blockWrapper.transform.position = voxelCenter;
 
-        if (s.input.fireHold){
+        if (blockShot.input.fireHold){
           // The voxel is turned to air before the grab, so the block leaves the terrain and the
           // same voxel is not found again next frame.
           terrain.EditTerrain(hit.voxelHit.voxelPosition, BlockTypes.Air);
-          s.GrabBlock((byte)hit.voxelHit.material, voxelCenter); // the hit holds the material as an int
+          blockShot.GrabBlock((byte)hit.voxelHit.material, voxelCenter); // the hit holds the material as an int
           parent.TransitionTo(StateLabel.Return);
           return;
         }
@@ -69,7 +69,7 @@ public class BlockShotIdle : State {
 
     // Hides the highlight whenever the spell is not ready or the ray found no voxel.
     if (!found) {
-      s.blockWrapper.SetActive(false);
+      blockShot.blockWrapper.SetActive(false);
     }
   }
 }

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 public class BlockShotHold : State {
-	private BlockShotSpell s;
+	private BlockShotSpell blockShot;
 	private float timeInState = 0f;
 
 	public BlockShotHold() {
@@ -9,30 +9,30 @@ public class BlockShotHold : State {
 	}
 
 	public override void Initialize() {
-		s = (BlockShotSpell)parent.monoBehavior;
+		blockShot = (BlockShotSpell)parent.monoBehavior;
 	}
 
 	public override void EnterState() {
 		timeInState = 0f;
 		// Auto-aim is on only while a block is held and is switched off on exit.
-		s.spell.autoAim = true;
+		blockShot.spell.autoAim = true;
 		// loop sound (has variable pitch)
-		s.loopSource.play = true;
+		blockShot.loopSource.play = true;
 	}
 
 	public override void ExitState() {
-		s.spell.autoAim = false;
-		s.loopSource.play = false;
+		blockShot.spell.autoAim = false;
+		blockShot.loopSource.play = false;
 
 	}
 
 	public override void Update() {
 		timeInState += Time.deltaTime;
-		s.UpdateBlock();
+		blockShot.UpdateBlock();
 
 		// if fire released, transition to fire action
-		if (!s.input.fireHold || timeInState > 8f) {
-			s.FireBlock();
+		if (!blockShot.input.fireHold || timeInState > 8f) {
+			blockShot.FireBlock();
 			parent.TransitionTo(StateLabel.Idle);
 			return;
 		}
@@ -43,37 +43,37 @@ public class BlockShotHold : State {
 }
 
 public class BlockShotReturn : State {
-	private BlockShotSpell s;
+	private BlockShotSpell blockShot;
 	public BlockShotReturn() {
 		label = StateLabel.Return;
 	}
 
 	public override void Initialize() {
-		s = (BlockShotSpell)parent.monoBehavior;
+		blockShot = (BlockShotSpell)parent.monoBehavior;
 
 	}
 
 	public override void EnterState() {
-		s.loopSource.play = false;
+		blockShot.loopSource.play = false;
 	}
 
 	public override void ExitState() {
 	}
 
 	public override void Update() {
-		s.UpdateBlock();
+		blockShot.UpdateBlock();
 
 		// restore block on counter release
-		if (!s.input.fireHold) {
-			if (s.grabbingBlock) {
-				s.DropBlock();
+		if (!blockShot.input.fireHold) {
+			if (blockShot.grabbingBlock) {
+				blockShot.DropBlock();
 			}
 			parent.TransitionTo(StateLabel.Idle);
 			return;
 		}
 
 		// get the distance to the hold point
-		float diffDist = (s.block.transform.position - s.holdPoint.position).magnitude;
+		float diffDist = (blockShot.block.transform.position - blockShot.holdPoint.position).magnitude;
 		// The return hands over to Hold once the block is within 0.01 units of the hold point.
 		if (diffDist <= 0.01) {
 			parent.TransitionTo(StateLabel.Hold);

@@ -163,7 +163,7 @@ public class CraftingUI : MonoBehaviour {
         ConnectAllItemsToEachOther (5, 5);
         // Tab 0 is the inventory, so its entry in tabSelectables is replaced with the first grid
         // cell, which only exists once the grid is built.
-        tabSelectables[0] = items[0].GetComponent<ArgonSelectable>();
+        tabSelectables[(int)Tab.INVENTORY] = items[0].GetComponent<ArgonSelectable>();
         inventoryInitialized = true;
     }
 
@@ -323,7 +323,7 @@ public class CraftingUI : MonoBehaviour {
                 }
             }
             timeInventorySelected += Time.unscaledDeltaTime;
-            bool exit = input.cancelPress || (currentTab == 1 && input.toggleMap);
+            bool exit = input.cancelPress || (currentTab == (int)Tab.MAP && input.toggleMap);
             // Cancel or map only closes after 0.2 s on the inventory, so the same cancel that
             // backed out of the recipe list does not also close the screen. The open-crafting key
             // closes it at once.
@@ -366,7 +366,7 @@ public class CraftingUI : MonoBehaviour {
 
         // Tab 0 goes through SelectInventory, which also pushes the inventory selectable and
         // reloads counts. Other tabs only move the selection.
-        if (currentTab == 0) SelectInventory();
+        if (currentTab == (int)Tab.INVENTORY) SelectInventory();
         else selectionManager.SetCurrentSelection(tabSelectables[currentTab]);
     }
 
@@ -451,9 +451,9 @@ public class CraftingUI : MonoBehaviour {
     /// </summary>
     public void CraftRecipe () {
         PlayerInventory inv = LocalPlayerRegistry.instance.inventory;
-        bool inputA = inv.GetResourceAmount(selectedRecipe.inputA) >= selectedRecipe.amountA;
-        bool inputB = inv.GetResourceAmount(selectedRecipe.inputB) >= selectedRecipe.amountB;
-        if (inputA && inputB) {
+        bool enoughA = inv.GetResourceAmount(selectedRecipe.inputA) >= selectedRecipe.amountA;
+        bool enoughB = inv.GetResourceAmount(selectedRecipe.inputB) >= selectedRecipe.amountB;
+        if (enoughA && enoughB) {
             inv.ConsumeResourceIfEnough(selectedRecipe.inputA, selectedRecipe.amountA);
             inv.ConsumeResourceIfEnough(selectedRecipe.inputB, selectedRecipe.amountB);
             inv.GainResource(selectedRecipe.output, selectedRecipe.amountOut);
@@ -505,10 +505,10 @@ public class CraftingUI : MonoBehaviour {
             ArgonMain.instance.TeleportToShip();
             SteamAchievements.instance.SetAchievementUnlocked(Achievement.SAGE);
         } else {
-            bool hasKnockback = currentPlayer.EatItem(item);
+            bool eaten = currentPlayer.EatItem(item);
             // An item is only consumed and the sound played when EatItem returns true. Otherwise
             // the stock is unchanged.
-            if (hasKnockback) {
+            if (eaten) {
                 ArgonMain.instance.source.PlayOneShot (eatItemClip, 1);
                 inv.ConsumeResourceIfEnough(item.type, 1);
                 ReloadInventory();

@@ -104,20 +104,20 @@ public class DarkMotherAI : MonoBehaviour
 			acidLauncher.firing = current_target.isVisible;
 			acidLauncher.targetPos = current_target.target.targetTransform.position;
 			
-			Vector3 toTarget = current_target.target.gameObject.transform.position;
+			Vector3 targetPosition = current_target.target.gameObject.transform.position;
 			
-			aim = toTarget - root.position;
+			aim = targetPosition - root.position;
 			aim.y=0;
 			aim.Normalize();
 			targetAim = Quaternion.LookRotation( aim );
 			
 			// Keeps 15 units of vertical distance from the target: below it if the target is above
 			// the midpoint, above it otherwise, then clamped to the tree range.
-			targetHeight = (toTarget.y >= halfHeight) ? toTarget.y - 15 : toTarget.y + 15;
+			targetHeight = (targetPosition.y >= halfHeight) ? targetPosition.y - 15 : targetPosition.y + 15;
 			targetHeight = Mathf.Clamp(targetHeight, minHeightOnTree, maxHeightOnTree);
 			
 			// snap spin
-			targetSpin = toTarget.y >= targetHeight ? 180.0f : 0.0f;
+			targetSpin = targetPosition.y >= targetHeight ? 180.0f : 0.0f;
 		}
 		else
 		{

@@ -127,14 +127,14 @@ public class DarkRoseBushAI : MonoBehaviour
         int spawnRange = 1;
         float roseDist = 1.25f;
         
-        for (int y = -spawnRange; y <= spawnRange; y++)
+        for (int dx = -spawnRange; dx <= spawnRange; dx++)
         {
-            for (int x = -spawnRange; x <= spawnRange; x++)
+            for (int dz = -spawnRange; dz <= spawnRange; dz++)
             {
                 int randX = Random.Range(-checkRange, checkRange);
-                int randY = Random.Range(-checkRange, checkRange);
+                int randZ = Random.Range(-checkRange, checkRange);
 
-                Vector3 spawnPos = transform.position + new Vector3(y + randX, 0f, x + randY) * roseDist;
+                Vector3 spawnPos = transform.position + new Vector3(dx + randX, 0f, dz + randZ) * roseDist;
 
                 IntVec3 rosePos = terrain.WorldSpaceToWorldVoxel(spawnPos);
                 bool success;

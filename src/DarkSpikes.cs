@@ -118,19 +118,14 @@ public class DarkSpikes : MonoBehaviour
             spikeObj.transform.parent = PREFABS;
             spikes.Add(spike);
         }
-        IntVec3 serpentLoc = terrain.WorldSpaceToWorldVoxel(transform.position);
+        IntVec3 originVoxel = terrain.WorldSpaceToWorldVoxel(transform.position);
         // Candidate ceiling blocks from the under-blocks search at this position, using range 10;
         // every third one is kept to spread the spikes out.
-        terrain.GetUnderBlocks(serpentLoc, 10, ref underBlocks);
+        terrain.GetUnderBlocks(originVoxel, 10, ref underBlocks);
         for(int i = 0; i < underBlocks.Count; i++)
         {
             if (i % 3 != 0) continue;
-            bool validPlace = true;
-
-            if (validPlace)
-            {
-                blocks.Add(underBlocks[i]);
-            }
+            blocks.Add(underBlocks[i]);
         }
         // Too few ceiling spots destroys the whole object, with the spikes already instantiated.
         if (blocks.Count < spikes.Count)
@@ -140,12 +135,12 @@ public class DarkSpikes : MonoBehaviour
             return;
         }
 
-        float voxSize = terrain.data.voxelSize * 0.5f;
+        float halfVoxel = terrain.data.voxelSize * 0.5f;
         // Offsets the spike to the voxel's centre in x and z, half a voxel below the block's face.
-        Vector3 up = new Vector3(voxSize, -voxSize, voxSize);
+        Vector3 centreOffset = new Vector3(halfVoxel, -halfVoxel, halfVoxel);
         for(int i = 0; i < spikes.Count; i++)
         {
-            spikes[i].transform.position = terrain.WorldVoxelToWorldSpace(blocks[i]) + up;
+            spikes[i].transform.position = terrain.WorldVoxelToWorldSpace(blocks[i]) + centreOffset;
             spikes[i].homeLocation = blocks[i];
         }
     }

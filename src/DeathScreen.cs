@@ -41,7 +41,7 @@ public class DeathScreen : MonoBehaviour
 	public AudioClip statPopupClip;
 
 	private List<string> deathMessages;
-	private Color c;
+	private Color textColor;
 
 	private InputControl input;
 
@@ -90,10 +90,10 @@ public class DeathScreen : MonoBehaviour
 		StartCoroutine(FadeTextIn());
 		StartCoroutine(BringUpStats());
 
-		c = Color.white;
-		c.a = 0;
-		youDied.color = c;
-		deathText.color = c;
+		textColor = Color.white;
+		textColor.a = 0;
+		youDied.color = textColor;
+		deathText.color = textColor;
 
 		// Random camera jolt and slow smoothing give the fall-over motion.
 		look.recoilX += Random.Range(-180f, 180f);
@@ -115,10 +115,10 @@ public class DeathScreen : MonoBehaviour
 		deathText.text = deathMessages[deathMsg];
 		bool flailed = false;
 		float timer = 0;
-		c = Color.black;
-		c.a = 0;
-		youDied.color = c;
-		deathText.color = c;
+		textColor = Color.black;
+		textColor.a = 0;
+		youDied.color = textColor;
+		deathText.color = textColor;
 		while (true)
 		{
 			timer += Time.unscaledDeltaTime;
@@ -136,8 +136,8 @@ public class DeathScreen : MonoBehaviour
 
 			if (timer > youDiedDelay)
 			{
-				c.a = Mathf.SmoothStep(0, 1, (timer - youDiedDelay) / youDiedTime);
-				youDied.color = c;
+				textColor.a = Mathf.SmoothStep(0, 1, (timer - youDiedDelay) / youDiedTime);
+				youDied.color = textColor;
 
 				// The title scales up over one second while its alpha takes six.
 				float s = Mathf.SmoothStep(0, 1, (timer - youDiedDelay) / 1);
@@ -145,8 +145,8 @@ public class DeathScreen : MonoBehaviour
 			}
 			if (timer > msgDelay)
 			{
-				c.a = Mathf.SmoothStep(0, 1, (timer - msgDelay) / msgTime);
-				deathText.color = c;
+				textColor.a = Mathf.SmoothStep(0, 1, (timer - msgDelay) / msgTime);
+				deathText.color = textColor;
 
 				// The message slowly grows from 0.5 to 0.8 scale over 25 seconds.
 				float s = Mathf.SmoothStep(0.5f, 0.8f, (timer - msgDelay) / 25);

@@ -44,7 +44,7 @@ public class DemonPortal : MonoBehaviour {
 
         int platformBaseCount = 25 + (int)(spread*60);
         Vector3[] voxelPoints = new Vector3[platformBaseCount];
-        float maxDist = 15f; //from center
+        float maxAngle = 15f;
 
         float innerRadius = 10f;
         float outerRadius = 35f;
@@ -65,7 +65,7 @@ public class DemonPortal : MonoBehaviour {
             float dist = Random.Range(innerRadius, outerRadius);
             // The angle is in radians and climbs to 15 over the loop, about 2.4 turns, so
             // platforms wind around the centre.
-            float angle = ((float)i / platformBaseCount) * maxDist;
+            float angle = ((float)i / platformBaseCount) * maxAngle;
 
             //translate to polar coordinates
             radium.IntVec3 placeVoxel = new radium.IntVec3(

@@ -97,28 +97,28 @@ public class EndingStats : MonoBehaviour
 
 	int CalculateFinalScore()
 	{
-		int sc = SaveLoad.instance.GetInt(Collectables.DIAMOND_SHARD_COLLECTED_TOTAL.ToString());
-		int sr = SaveLoad.instance.GetInt(Collectables.EMERALD_SHARD_COLLECTED_TOTAL.ToString());
-		int ss = SaveLoad.instance.GetInt(Collectables.RUBY_SHARD_COLLECTED_TOTAL.ToString());
+		int diamondShards = SaveLoad.instance.GetInt(Collectables.DIAMOND_SHARD_COLLECTED_TOTAL.ToString());
+		int emeraldShards = SaveLoad.instance.GetInt(Collectables.EMERALD_SHARD_COLLECTED_TOTAL.ToString());
+		int rubyShards = SaveLoad.instance.GetInt(Collectables.RUBY_SHARD_COLLECTED_TOTAL.ToString());
 
-		int gc = SaveLoad.instance.GetInt(Collectables.DIAMOND_COLLECTED_TOTAL.ToString());
-		int gr = SaveLoad.instance.GetInt(Collectables.EMERALD_COLLECTED_TOTAL.ToString());
-		int gs = SaveLoad.instance.GetInt(Collectables.RUBY_COLLECTED_TOTAL.ToString());
+		int diamonds = SaveLoad.instance.GetInt(Collectables.DIAMOND_COLLECTED_TOTAL.ToString());
+		int emeralds = SaveLoad.instance.GetInt(Collectables.EMERALD_COLLECTED_TOTAL.ToString());
+		int rubies = SaveLoad.instance.GetInt(Collectables.RUBY_COLLECTED_TOTAL.ToString());
 
-		int mx = SaveLoad.instance.GetInt(Collectables.SPIRIT_DUST_COLLECTED_TOTAL.ToString());
-		int e = SaveLoad.instance.GetInt(Collectables.ENEMY_COLLECTED_TOTAL.ToString());
+		int spiritDust = SaveLoad.instance.GetInt(Collectables.SPIRIT_DUST_COLLECTED_TOTAL.ToString());
+		int enemies = SaveLoad.instance.GetInt(Collectables.ENEMY_COLLECTED_TOTAL.ToString());
 
-		int mod = 100;
+		int pointsPerUnit = 100;
 
 		// Each term is multiplied by 100; shard and gem totals also by their dust rates. Large
 		// totals can overflow int.
-		int shardDust = RI.DUST_FROM_SHARD * (sc+sr+ss) * mod;
-		int gemDust = RI.DUST_FROM_GEM * (gc+gr+gs) * mod;
-		int mxPoints = mx * mod;
+		int shardDust = RI.DUST_FROM_SHARD * (diamondShards+emeraldShards+rubyShards) * pointsPerUnit;
+		int gemDust = RI.DUST_FROM_GEM * (diamonds+emeralds+rubies) * pointsPerUnit;
+		int dustPoints = spiritDust * pointsPerUnit;
 		// Enemies are worth 200 points each.
-		int ePoints = e * (mod * 2);
+		int enemyPoints = enemies * (pointsPerUnit * 2);
 
-		return shardDust + gemDust + mxPoints + ePoints;
+		return shardDust + gemDust + dustPoints + enemyPoints;
 	}
 
 }

@@ -14,7 +14,7 @@ public class FlyingSeeder : MonoBehaviour {
 	TerrainManager terrain;
 	TerrainChunk chunk;
 	IntVec3 chunkCoord;
-	IntVec3 v;
+	IntVec3 scanPos;
 	Transform PREFABS;
 	
 	void Start () {
@@ -29,7 +29,7 @@ public class FlyingSeeder : MonoBehaviour {
 			terrain.chunks_active.TryGetValue(chunkCoord, out chunk);
 			yield return null;
 		}
-		v = new IntVec3(0, 255, 0);
+		scanPos = new IntVec3(0, 255, 0);
 		while (true) {
 			CheckSpot();	
 			yield return null;
@@ -37,17 +37,17 @@ public class FlyingSeeder : MonoBehaviour {
 	}
 
 	void CheckSpot () {
-		v.x = 0;
-		while (v.x < chunk.voxels.width) {
-			v.z = 0;
-			while (v.z < chunk.voxels.width) {
-				byte vox = chunk.voxels.GetVoxel(v);
+		scanPos.x = 0;
+		while (scanPos.x < chunk.voxels.width) {
+			scanPos.z = 0;
+			while (scanPos.z < chunk.voxels.width) {
+				byte vox = chunk.voxels.GetVoxel(scanPos);
 				if (vox != 0) {
 					// The spawn x and z are random and kept 4 voxels from the chunk edges, at the
 					// found height plus 5 units.
-					v.x = UnityEngine.Random.Range(4, chunk.voxels.width - 4);
-					v.z = UnityEngine.Random.Range(4, chunk.voxels.width - 4);
-					Vector3 worldPos = chunk.VoxelToWorldSpace(v);
+					scanPos.x = UnityEngine.Random.Range(4, chunk.voxels.width - 4);
+					scanPos.z = UnityEngine.Random.Range(4, chunk.voxels.width - 4);
+					Vector3 worldPos = chunk.VoxelToWorldSpace(scanPos);
 					worldPos.y += 5f;
 					GameObject spawnedPrefab = Instantiate(prefab, worldPos, Quaternion.identity) as GameObject;
 					spawnedPrefab.SetActive(true);
@@ -55,13 +55,13 @@ public class FlyingSeeder : MonoBehaviour {
 					Destroy(gameObject);
 					return; // break out of method altogether
 				}
-				v.z++;
+				scanPos.z++;
 			}
-			v.x++;
+			scanPos.x++;
 		}
-		v.y--;
+		scanPos.y--;
 		// Gives up once the scan reaches y 25 without finding solid ground.
-		if (v.y <= 25) {
+		if (scanPos.y <= 25) {
 			Destroy(gameObject);
 			return;
 		}

@@ -11,11 +11,11 @@ internal struct FootstepClipSet {
     public AudioClip landing;
     public float landVol;
 
-    public FootstepClipSet(AudioClip[] c, AudioClip l, float v, float lv) 
+    public FootstepClipSet(AudioClip[] footsteps, AudioClip landing, float stepVolume, float landVolume) 
     {
-        footsteps = c;
-        landing = l;
-        stepVol = v;
-        landVol = lv;
+        this.footsteps = footsteps;
+        this.landing = landing;
+        stepVol = stepVolume;
+        landVol = landVolume;
     }
 }

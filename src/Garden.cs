@@ -10,10 +10,10 @@ public class Garden : MonoBehaviour {
 	void Start() {
 
 		// Random.Range with ints excludes the max, so 1 to 2 items with the defaults.
-		int x = Random.Range(minItems, maxItems);
+		int itemCount = Random.Range(minItems, maxItems);
 		List<int> gardenPointsUsed = new List<int>();
 
-		for(int i = 0; i < x; i++) {
+		for(int i = 0; i < itemCount; i++) {
 			int randomPoint = Random.Range(0, gardenPoints.Length);
 
 			// Don't spawn two items in the same place.

@@ -180,9 +180,9 @@ public class HorikAggro : State {
                     // The dodge goes 20 units past the target along this direction and 4 units up.
                     // With Horik at the origin and the target at (10,0,0), the point is (30,4,0)
                     // before clamping.
-                    Vector3 randDir = lastTargetLocation + toTarget * 20f;
-                    randDir.y += 4f;
-                    ai.voxelMovement.target = ShieldManager.instance.ClampToWithinShield(randDir);
+                    Vector3 dodgePoint = lastTargetLocation + toTarget * 20f;
+                    dodgePoint.y += 4f;
+                    ai.voxelMovement.target = ShieldManager.instance.ClampToWithinShield(dodgePoint);
                 }
                 timeSinceDodge += Time.deltaTime;
             }

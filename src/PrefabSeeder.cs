@@ -14,15 +14,15 @@ public class PrefabSeeder : MonoBehaviour {
 	public TerrainManager terrain;
 	public BlockList foundOn;
 
-	IntVec3 o = new IntVec3();
-	IntVec3 v = new IntVec3();
+	IntVec3 candidate = new IntVec3();
+	IntVec3 neighbour = new IntVec3();
 	IntVec3 start = new IntVec3();
 	IntVec3 end = new IntVec3();
 	IntVec3 chunk_origin;
-	IntVec3 b = new IntVec3();
+	IntVec3 airVoxelWorld = new IntVec3();
 	IntVec3 t = new IntVec3();
 	Vector3 pos;
-	int w;
+	int chunkWidth;
 	VoxelContainer voxels;
 	byte air, mat;
 	int y_min, y_max;
@@ -31,7 +31,7 @@ public class PrefabSeeder : MonoBehaviour {
 	void Start () {
 		terrain = TerrainManager.instance;
 		chunk_origin = (chunk.chunkCoord * terrain.data.chunkWidth);
-		w = chunk.voxels.width;
+		chunkWidth = chunk.voxels.width;
 		voxels = chunk.voxels;
 
 		y_min = (int)prefab.heightRange.x;
@@ -55,8 +55,8 @@ public class PrefabSeeder : MonoBehaviour {
 
 	void CheckSpot () {
 		// Random.Range with ints excludes the maximum, so y_max itself is never sampled.
-		o.Set(UnityEngine.Random.Range(0, w), UnityEngine.Random.Range(y_min, y_max), UnityEngine.Random.Range(0, w));
-		mat = voxels.GetVoxel(o);
+		candidate.Set(UnityEngine.Random.Range(0, chunkWidth), UnityEngine.Random.Range(y_min, y_max), UnityEngine.Random.Range(0, chunkWidth));
+		mat = voxels.GetVoxel(candidate);
 		if (!foundOn.HasType(mat)) return;
 
 		bool freeSpot = false;
@@ -64,8 +64,8 @@ public class PrefabSeeder : MonoBehaviour {
 		// The first direction with air wins, so the order of prefab.directions sets placement
 		// priority.
 		foreach (Direction dir in prefab.directions) {
-			v = o + dir.AsIntVec3();
-			if (voxels.GetVoxelOuterFour(v) == air) {
+			neighbour = candidate + dir.AsIntVec3();
+			if (voxels.GetVoxelOuterFour(neighbour) == air) {
 				freeSpot = true;
 				orientation = dir;
 				break;
@@ -75,11 +75,11 @@ public class PrefabSeeder : MonoBehaviour {
 			return;
 		}
 
-		// b is the air voxel next to the chosen surface, in world voxel coordinates, so the
+		// airVoxelWorld is the air voxel next to the chosen surface, in world voxel coordinates, so the
 		// footprint check can cross chunk borders.
-		b = chunk_origin + o + orientation.AsIntVec3();
-		start = b + prefab.min;
-		end = b +prefab.max;
+		airVoxelWorld = chunk_origin + candidate + orientation.AsIntVec3();
+		start = airVoxelWorld + prefab.min;
+		end = airVoxelWorld +prefab.max;
 
 		// The min and max bounds are inclusive on every axis.
 		t.x = start.x;
@@ -101,7 +101,7 @@ public class PrefabSeeder : MonoBehaviour {
 
 		// found a free spot, let's place this prefab!
 		Vector3 o_offset = orientation.VoxelOffset(terrain.voxelSize);
-		pos = chunk.VoxelToWorldSpace(o) + o_offset;
+		pos = chunk.VoxelToWorldSpace(candidate) + o_offset;
 		GameObject spawnedPrefab = Instantiate(prefab.prefab, pos, Quaternion.identity) as GameObject;
 		spawnedPrefab.transform.SetParent(PREFABS);
 		spawnedPrefab.SetActive(true);

@@ -125,7 +125,7 @@ public class SaveLoad : MonoBehaviour
 		SetInt (Collectables.DIAMOND.ToString(), 1);
 		SetInt (Collectables.RADIANT_STALK.ToString(), 1);
 
-		SetInt (SpellType.spellLevelKeys[0], 1);
+		SetInt (SpellType.spellLevelKeys[(int)SpellType.Spell.SPARK_SHOT], 1);
 
 		if (Application.isEditor)
 		{
@@ -202,9 +202,9 @@ public class SaveLoad : MonoBehaviour
 	{
 
 		DateTime day0thOfUnix = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
-		int num = (int)(System.DateTime.UtcNow - day0thOfUnix).TotalSeconds;
+		int secondsSinceEpoch = (int)(System.DateTime.UtcNow - day0thOfUnix).TotalSeconds;
 		
-		SetInt ("last_opened", num);
+		SetInt ("last_opened", secondsSinceEpoch);
 	}
 
 

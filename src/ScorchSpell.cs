@@ -43,7 +43,7 @@ public class ScorchSpell : MonoBehaviour {
   /// Starts true, so the first frame calls StopScorch and puts the beam, audio and impact into
   /// their off state.
   /// </summary>
-  bool infernoOn = true;
+  bool scorchOn = true;
   bool touchingBlock = true;
 
   void Awake () {
@@ -61,7 +61,7 @@ public class ScorchSpell : MonoBehaviour {
   }
 
   void OnDisable() {
-    if (infernoOn) {
+    if (scorchOn) {
       StopScorch();
     }
   }
@@ -82,7 +82,7 @@ public class ScorchSpell : MonoBehaviour {
 
   void UpdateOnOffState () {
     // The voxel marker shows only while the beam is off.
-    if (touchingBlock && !infernoOn) {
+    if (touchingBlock && !scorchOn) {
       Vector3 voxelCenter = terrain.WorldVoxelToWorldSpace(hit.voxelHit.voxelPosition);
       originIcon.SetActive(true);
       originIcon.transform.rotation = Quaternion.identity;
@@ -91,17 +91,17 @@ public class ScorchSpell : MonoBehaviour {
       originIcon.SetActive(false);
     }
 
-    if (!infernoOn && input.fireHold && spell.isReady) {
+    if (!scorchOn && input.fireHold && spell.isReady) {
       StartScorch();
     }
 
-    if (infernoOn) {
+    if (scorchOn) {
       if (!input.fireHold || !spell.isReady) {
         StopScorch();
       }
     }
 
-    if (infernoOn) {
+    if (scorchOn) {
       timeSinceLastAmmoPacket += Time.deltaTime;
       if (timeSinceLastAmmoPacket >= timePerAmmoPacket) {
         timeSinceLastAmmoPacket = 0;
@@ -131,7 +131,7 @@ public class ScorchSpell : MonoBehaviour {
 
   void AddHeat () {
     // Heat is added only once the beam is within 1 unit of its full target length.
-    if (!infernoOn || beamLength <= beamTgtLength - 1) { return; }
+    if (!scorchOn || beamLength <= beamTgtLength - 1) { return; }
     if (maxHeatDistance <= 0) { return; }
 
     float amt = Time.deltaTime * 5f;
@@ -145,7 +145,7 @@ public class ScorchSpell : MonoBehaviour {
   void UpdateBeamLength () {
     beamVector = Vector3.ClampMagnitude(spell.aimTargetPos - spell.barrelOrigin.transform.position, maxLength);
 
-    if (infernoOn) {
+    if (scorchOn) {
       beamTgtLength = beamVector.magnitude;
       // A shorter target cuts the beam at once; a longer one grows it at 100 units per second.
       // When off, it shrinks at 200 per second down to 0.
@@ -163,7 +163,7 @@ public class ScorchSpell : MonoBehaviour {
 
   void UpdateBeam () {
     beam.UpdateBeam(spell.barrelOrigin.transform.position, spell.aimVector, beamLength, beamTgtLength);
-    float v = infernoOn ? 1 : 0;
+    float v = scorchOn ? 1 : 0;
     beam.lightScale = Mathf.MoveTowards(beam.lightScale, v, 25 * Time.deltaTime);
 
     impactObject.transform.position = beam.GetWorldPointOnBeam(1) + hit.normal * 0.1f;
@@ -173,7 +173,7 @@ public class ScorchSpell : MonoBehaviour {
   }
 
   public void StartScorch () {
-    infernoOn = true;
+    scorchOn = true;
     // The timer starts full, so the first ammo packet is taken on the first frame.
     timeSinceLastAmmoPacket = timePerAmmoPacket;
     impactObject.SetActive(true);
@@ -210,7 +210,7 @@ public class ScorchSpell : MonoBehaviour {
   }
 
   public void StopScorch () {
-    infernoOn = false;
+    scorchOn = false;
     impactObject.SetActive(false);
     beamAudio.Off();
     beam.ToggleParticles(false);

@@ -108,15 +108,15 @@ public class ShieldManager : MonoBehaviour
 
 		// Colliders are enabled only while the listener is inside, so a player outside can walk
 		// back through the walls.
-		bool t = shieldBounds.Contains(listener.transform.position);
+		bool listenerInside = shieldBounds.Contains(listener.transform.position);
 
-		roof.enabled = t;
-		posZ.enabled = t;
-		negZ.enabled = t;
-		posX.enabled = t;
-		negX.enabled = t;
+		roof.enabled = listenerInside;
+		posZ.enabled = listenerInside;
+		negZ.enabled = listenerInside;
+		posX.enabled = listenerInside;
+		negX.enabled = listenerInside;
 
-		if(t)
+		if(listenerInside)
 		{
 			terrain.prefabRenderDistance = 100f;
 		}
@@ -139,16 +139,16 @@ public class ShieldManager : MonoBehaviour
 		float f = Mathf.Abs(box.min.y - p.z);
 		float b = Mathf.Abs(box.max.y - p.z);
 
-		float c = Mathf.Min(l, r);
-		float d = Mathf.Min(f, b);
+		float xWallDist = Mathf.Min(l, r);
+		float zWallDist = Mathf.Min(f, b);
 
-		float e = Mathf.Min(c, d);
+		float wallDist = Mathf.Min(xWallDist, zWallDist);
 
 		float falloffDist = 25f;
 		// The hum is silent 25 or more units from the nearest wall and full at the wall: at 10
 		// units it is (25-10)/25 * 0.7 = 0.42.
-		e = Mathf.Min(falloffDist, e);
-		loop.volume = ((falloffDist - e)/falloffDist) * loopVolume;
+		wallDist = Mathf.Min(falloffDist, wallDist);
+		loop.volume = ((falloffDist - wallDist)/falloffDist) * loopVolume;
 	}
 
 	IEnumerator ToggleShield()

@@ -151,8 +151,8 @@ public class SilkenMotherAI : MonoBehaviour
         yield return new WaitForSeconds(3.0f);
 
         // Only the Florid Peaks biome completes a quest; other biomes count the kill only.
-        BiomeEnum level = TerrainManager.instance.biome;
-        switch (level)
+        BiomeEnum biome = TerrainManager.instance.biome;
+        switch (biome)
         {
             case BiomeEnum.FLORID_PEAKS:
                 QuestManager.instance.CompleteQuest(Quest.KILL_SILKEN_MOTHER);

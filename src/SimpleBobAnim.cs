@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class SimpleBobAnim : MonoBehaviour 
 {
-	float init;
+	float initX;
 	float initY;
 	
 	public float magnitude = 2;
@@ -16,7 +16,7 @@ public class SimpleBobAnim : MonoBehaviour
 	/// </summary>
 	void Start()
 	{
-		init = transform.position.x;
+		initX = transform.position.x;
 		initY = transform.position.y;
 	}
 
@@ -25,7 +25,7 @@ public class SimpleBobAnim : MonoBehaviour
 	{
 		Vector3 pos = transform.position;
 		
-		pos.x = init + Mathf.Sin(Time.timeSinceLevelLoad * frequency) * magnitude;
+		pos.x = initX + Mathf.Sin(Time.timeSinceLevelLoad * frequency) * magnitude;
 		pos.y = initY + Mathf.Sin(Time.timeSinceLevelLoad * vertFrequency) * vertMagnitude;
 		
 		transform.position = pos;

@@ -81,12 +81,12 @@ public partial struct SpellType
     {
 		// Spells 0, 3 and 6 open each school and have no predecessor. For the others, e.g. index 4
 		// (Swarm), key index 3 (Seekers) must be above zero.
-		int level = (int)spell;
-		if (level % 3 == 0)
+		int index = (int)spell;
+		if (index % 3 == 0)
 			return true;
 		else
 		{
-			return (SaveLoad.instance.GetInt(spellLevelKeys[level - 1]) > 0);
+			return (SaveLoad.instance.GetInt(spellLevelKeys[index - 1]) > 0);
 		}
     }
 
@@ -111,8 +111,8 @@ public partial struct SpellType
     /// </summary>
     public int NumGemsInSpell()
     {
-        int spellLevel = (int)spell;
-        return SaveLoad.instance.GetInt(spellLevelKeys[spellLevel]);
+        int index = (int)spell;
+        return SaveLoad.instance.GetInt(spellLevelKeys[index]);
     }
 
     /// <summary>
@@ -440,8 +440,7 @@ public partial struct SpellType
             }
         }
 
-        // Literal 3 here matches MAX_GEMS_PER_SPELL.
-        if (NumGemsInSpell() == 3)
+        if (NumGemsInSpell() == MAX_GEMS_PER_SPELL)
         {
             return "Spell at Maximum Level.";
         }
@@ -551,10 +550,10 @@ public class SpellBook : MonoBehaviour
         mainSpellPanel.SetActive(true);
         confirmSpellAssignmentPanel.SetActive(false);
 
-        spells = new SpellType[9];
-        for (int name = 0; name < 9; name++)
+        spells = new SpellType[SpellType.NUM_SPELLS];
+        for (int i = 0; i < SpellType.NUM_SPELLS; i++)
         {
-            spells[name] = new SpellType(name);
+            spells[i] = new SpellType(i);
         }
     }
 
@@ -658,14 +657,12 @@ public class SpellBook : MonoBehaviour
         }
 		selectedSpell.AddGem ();
 
-        // These flags are named by the wrong school but each checks one school's three spells;
-        // they are paired with the achievement for that school below.
-        bool earthSpellsUnlocked = spells[(int)Spell.FLAME_BURST].HaveSpell() && spells[(int)Spell.INFERNO].HaveSpell() && spells[(int)Spell.SCORCH].HaveSpell();
-        bool fireSpellsUnlocked = spells[(int)Spell.SEEKERS].HaveSpell() && spells[(int)Spell.SWARM].HaveSpell() && spells[(int)Spell.BLOCK_SHOT].HaveSpell();
+        bool fireSpellsUnlocked = spells[(int)Spell.FLAME_BURST].HaveSpell() && spells[(int)Spell.INFERNO].HaveSpell() && spells[(int)Spell.SCORCH].HaveSpell();
+        bool earthSpellsUnlocked = spells[(int)Spell.SEEKERS].HaveSpell() && spells[(int)Spell.SWARM].HaveSpell() && spells[(int)Spell.BLOCK_SHOT].HaveSpell();
         bool energySpellsUnlocked = spells[(int)Spell.BOLT].HaveSpell() && spells[(int)Spell.ZAP].HaveSpell() && spells[(int)Spell.SPARK_SHOT].HaveSpell();
 
-        bool earthSpellsMaxLevel = spells[(int)Spell.FLAME_BURST].AtMaxLevel() && spells[(int)Spell.INFERNO].AtMaxLevel() && spells[(int)Spell.SCORCH].AtMaxLevel();
-        bool fireSpellsMaxLevel = spells[(int)Spell.SEEKERS].AtMaxLevel() && spells[(int)Spell.SWARM].AtMaxLevel() && spells[(int)Spell.BLOCK_SHOT].AtMaxLevel();
+        bool fireSpellsMaxLevel = spells[(int)Spell.FLAME_BURST].AtMaxLevel() && spells[(int)Spell.INFERNO].AtMaxLevel() && spells[(int)Spell.SCORCH].AtMaxLevel();
+        bool earthSpellsMaxLevel = spells[(int)Spell.SEEKERS].AtMaxLevel() && spells[(int)Spell.SWARM].AtMaxLevel() && spells[(int)Spell.BLOCK_SHOT].AtMaxLevel();
         bool energySpellsMaxLevel = spells[(int)Spell.BOLT].AtMaxLevel() && spells[(int)Spell.ZAP].AtMaxLevel() && spells[(int)Spell.SPARK_SHOT].AtMaxLevel();
 
 
@@ -680,33 +677,33 @@ public class SpellBook : MonoBehaviour
             SteamAchievements.instance.SetAchievementUnlocked(Achievement.MASTER_WIZARD);
         }
 
-        if(fireSpellsUnlocked)
+        if(earthSpellsUnlocked)
         {
             SteamAchievements.instance.SetAchievementUnlocked(Achievement.DRUID);
         }
 
-        if(fireSpellsMaxLevel)
+        if(earthSpellsMaxLevel)
         {
             SteamAchievements.instance.SetAchievementUnlocked(Achievement.MASTER_DRUID);
         }
 
-        if(earthSpellsUnlocked)
+        if(fireSpellsUnlocked)
         {
             SteamAchievements.instance.SetAchievementUnlocked(Achievement.PYROMANCER);
         }
 
-        if(earthSpellsMaxLevel)
+        if(fireSpellsMaxLevel)
         {
             SteamAchievements.instance.SetAchievementUnlocked(Achievement.MASTER_PYROMANCER);
         }
 
 
-        if(energySpellsUnlocked && fireSpellsUnlocked && earthSpellsUnlocked)
+        if(energySpellsUnlocked && earthSpellsUnlocked && fireSpellsUnlocked)
         {
             SteamAchievements.instance.SetAchievementUnlocked(Achievement.WARLOCK);        
         }
 
-        if(energySpellsMaxLevel && fireSpellsMaxLevel && earthSpellsMaxLevel)
+        if(energySpellsMaxLevel && earthSpellsMaxLevel && fireSpellsMaxLevel)
         {
             SteamAchievements.instance.SetAchievementUnlocked(Achievement.MASTER_WARLOCK);
         }

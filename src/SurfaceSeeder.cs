@@ -154,12 +154,12 @@ public class SurfaceSeeder : MonoBehaviour {
 		SearchArea floor = new SearchArea(Vector3.up);
 		SearchArea ceiling = new SearchArea(-Vector3.up);
 
-		int headroom = footprintRadius;
+		int radius = footprintRadius;
 		int tunnelDepth = footprintHeight;
 		// Offsets run from -radius to radius-1. Radius 1 with height 3 gives 4 solid and 12 clear
 		// offsets per area.
-		for (int j = -headroom; j < headroom; j++) {
-			for (int k = -headroom; k < headroom; k++) {
+		for (int j = -radius; j < radius; j++) {
+			for (int k = -radius; k < radius; k++) {
 				if (spawnOnWalls) {
 					right.solid.Add(new IntVec3(0, j, k));
 					left.solid.Add(new IntVec3(0, j, k));

@@ -38,10 +38,10 @@ public class WardenIdle : State
 		}
 		else if (timeInState > randomIdleTime)
 		{
-			Vector3 vector = UnityEngine.Random.insideUnitSphere * 25f;
+			Vector3 offset = UnityEngine.Random.insideUnitSphere * 25f;
 			// Flattens the 25 unit random offset so wandering stays mostly level.
-			vector.y *= 0.2f;
-			ai.voxelMovement.target = ai.transform.position + vector;
+			offset.y *= 0.2f;
+			ai.voxelMovement.target = ai.transform.position + offset;
 			parent.TransitionTo(StateLabel.Patrol);
 		}
 	}
@@ -137,25 +137,25 @@ public class WardenAttack : State
 			parent.TransitionTo(StateLabel.Idle);
 			return;
 		}
-		Vector3 vector = ai.spellLauncher.targetPos - ai.spellLauncher.origin.transform.position;
-		vector.Normalize();
+		Vector3 toAim = ai.spellLauncher.targetPos - ai.spellLauncher.origin.transform.position;
+		toAim.Normalize();
 		// Zeroing y after normalising keeps the facing horizontal; the length becomes less than
 		// one but only the direction matters.
-		vector.y = 0f;
-		ai.voxelMovement.targetFacing = vector;
+		toAim.y = 0f;
+		ai.voxelMovement.targetFacing = toAim;
 		if (timeSinceSwooped > randomSwoopTime && ai.voxelMovement.halted)
 		{
 			randomSwoopTime = UnityEngine.Random.Range(2f, 3f);
 			timeSinceSwooped = 0f;
-			Vector3 vector2 = ai.transform.position + UnityEngine.Random.insideUnitSphere * 15f;
+			Vector3 swoopPoint = ai.transform.position + UnityEngine.Random.insideUnitSphere * 15f;
 			// Keeps only the direction from the target toward a random point near the warden, so
 			// the new spot lies on the warden's side.
-			vector2 = (vector2 - ai.currentTarget.target.transform.position).normalized;
-			vector2 *= UnityEngine.Random.Range(2f, 6f);
-			vector2 = ai.currentTarget.target.transform.position + vector2;
+			swoopPoint = (swoopPoint - ai.currentTarget.target.transform.position).normalized;
+			swoopPoint *= UnityEngine.Random.Range(2f, 6f);
+			swoopPoint = ai.currentTarget.target.transform.position + swoopPoint;
 			// Hovers 1 to 2 units above the target regardless of the direction picked.
-			vector2.y = ai.currentTarget.target.transform.position.y + UnityEngine.Random.Range(1f, 2f);
-			ai.voxelMovement.target = vector2;
+			swoopPoint.y = ai.currentTarget.target.transform.position.y + UnityEngine.Random.Range(1f, 2f);
+			ai.voxelMovement.target = swoopPoint;
 			ai.aiAudio.PlayAggroSound();
 			lastTargetLocation = ai.currentTarget.target.targetTransform.position;
 			lastTargetLocation.y--;

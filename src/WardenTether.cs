@@ -38,15 +38,15 @@ public class WardenTether : MonoBehaviour
 
 	private void PlaceTether()
 	{
-		TerrainManager instance = TerrainManager.instance;
-		IntVec3 pos = instance.WorldSpaceToWorldVoxel(base.transform.parent.position);
+		TerrainManager terrain = TerrainManager.instance;
+		IntVec3 pos = terrain.WorldSpaceToWorldVoxel(base.transform.parent.position);
 		byte worldVoxel;
 		while (true)
 		{
-			worldVoxel = instance.GetWorldVoxel(pos);
+			worldVoxel = terrain.GetWorldVoxel(pos);
 			// Steps down through empty voxels, stopping at the first solid one or one above the
 			// water block level.
-			if (worldVoxel == 0 && pos.y >= instance.waterBlockLevel + 1)
+			if (worldVoxel == 0 && pos.y >= terrain.waterBlockLevel + 1)
 			{
 				pos.y--;
 				continue;
@@ -54,7 +54,7 @@ public class WardenTether : MonoBehaviour
 			break;
 		}
 		// Moves the parent, not this object, so the whole rig sits on the found voxel.
-		base.transform.parent.position = instance.WorldVoxelToWorldSpace(pos);
+		base.transform.parent.position = terrain.WorldVoxelToWorldSpace(pos);
 		tetherPlaced = true;
 	}
 }

@@ -351,15 +351,15 @@ public class WildSkullCallbacks : MonoBehaviour
 		if (!(wildSkull.currentTarget == null))
 		{
 			// Each axis gets a random spread of up to 0.05 either way.
-			float num = 0.05f;
+			float maxSpread = 0.05f;
 			GameObject objectFromPool = ObjectPool.instance.GetObjectFromPool(PooledType.LITTLE_FIREBALL);
-			Vector3 _spread = new Vector3(UnityEngine.Random.Range(0f - num, num), UnityEngine.Random.Range(0f - num, num), UnityEngine.Random.Range(0f - num, num));
+			Vector3 spread = new Vector3(UnityEngine.Random.Range(0f - maxSpread, maxSpread), UnityEngine.Random.Range(0f - maxSpread, maxSpread), UnityEngine.Random.Range(0f - maxSpread, maxSpread));
 			IProjectile[] components = objectFromPool.GetComponents<IProjectile>();
 			// Every IProjectile on the pooled object is fired, so several projectile behaviours on
 			// one prefab all launch.
 			foreach (IProjectile iProjectile in components)
 			{
-				iProjectile.Fire(castPoint.position, wildSkull.currentTarget.target.transform.position, wildSkull.currentTarget.target.transform, _spread, autoTrajectory: true);
+				iProjectile.Fire(castPoint.position, wildSkull.currentTarget.target.transform.position, wildSkull.currentTarget.target.transform, spread, autoTrajectory: true);
 			}
 		}
 	}
