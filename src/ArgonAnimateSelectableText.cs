@@ -65,9 +65,10 @@ public class ArgonAnimateSelectableText : MonoBehaviour
         }
         else if (deselectTime < 1f)
         {
+            deselectTime += Time.unscaledDeltaTime * sizeRestoreRate;
+
             if (pulseTextOnSelect)
             {
-                deselectTime += Time.unscaledDeltaTime * sizeRestoreRate;
                 text.fontSize = Mathf.Lerp(lastSize, origSize, deselectTime);
             }
 

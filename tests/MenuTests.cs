@@ -36,8 +36,12 @@ public class MenuTests : GameTest
         Assert.Null(GameObject.Find("Continue"));
         Assert.Equal("selected: NewGame", Selected());
         Assert.Same(Button("Exit"), Button("NewGame").up);
-        Type("key UpArrow");
+        // A label that only changes colour gets its own colour back once it is left.
+        var label = GameObject.Find("NewGame").GetComponent<ArgonAnimateSelectableText>();
+        label.pulseTextOnSelect = false;
+        Type("key UpArrow", "wait 1");
         Assert.Equal("selected: Exit", Selected());
+        Assert.Equal(label.origColor, GameObject.Find("NewGame").GetComponent<TMPro.TextMeshProUGUI>().color);
 
         Save("older.securesave", 1, 60, 100);
         string latest = Save("latest.securesave", 2, 60, 200);
