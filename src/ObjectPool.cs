@@ -49,7 +49,7 @@ public class ObjectPool : MonoBehaviour {
         poolSets.Add(new PoolSet(PooledType.FIRE_RAIN, "block_aoe/fire_rain", 1));
         poolSets.Add(new PoolSet(PooledType.FIRE_SPREAD_EFFECT, "spread_effect/fire_effect", 100));
         poolSets.Add(new PoolSet(PooledType.FAST_FIRE_SPREAD_EFFECT, "spread_effect/fast_fire_effect", 100));
-        poolSets.Add(new PoolSet(PooledType.ENERGY_SPREAD_EFFECT, "spread_effect/fire_effect", 20));
+        poolSets.Add(new PoolSet(PooledType.ENERGY_SPREAD_EFFECT, "spread_effect/energy_effect", 20));
         poolSets.Add(new PoolSet(PooledType.ACID_SPREAD_EFFECT, "spread_effect/acid_effect", 30));
         poolSets.Add(new PoolSet(PooledType.TREASURE_CHEST, "loot/treasure_chest", 5));
 		poolSets.Add(new PoolSet(PooledType.RUBY_GEMSTONE, "loot/ruby_gemstone", 10));

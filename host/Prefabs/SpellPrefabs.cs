@@ -255,7 +255,7 @@ public static class SpellPrefabs
             block.smoke = Effect("Smoke", p.transform).GetComponent<ParticleSystem>();
             block.mesh = Part("Glow", p.transform).AddComponent<MeshRenderer>();
         });
-        foreach (string effect in new[] { "fire_effect", "fast_fire_effect", "acid_effect" })
+        foreach (string effect in new[] { "fire_effect", "fast_fire_effect", "energy_effect", "acid_effect" })
             Pooled("spread_effect/" + effect, effect, p => Effect("Particles", p.transform));
     }
 
