@@ -178,10 +178,8 @@ public class ArgonLoadGame : MonoBehaviour {
 
         foreach(FileInfo f in sorted) {
 
-            // Any file in the folder without the save extension is deleted, not just skipped.
+            // A file in the folder without the save extension is not a save, and is left alone.
             if(f.Extension != SaveLoad.SAVE_FILE_EXT) {
-                Debug.Log("Deleted old unencrypted save game.");
-                f.Delete();
                 continue;
             }
 

@@ -110,8 +110,8 @@ public class MenuTests : GameTest
         EngineHost.LoadScene("startup");
         Type(AfterSplash, "key DownArrow", "key DownArrow", "key Return");
 
-        // Other files are deleted, as the save list does; a save that does not read is left out.
-        Assert.False(File.Exists(Path.Combine(dataPath, "notes.txt")));
+        // Other files are left alone; a save that does not read is left out.
+        Assert.True(File.Exists(Path.Combine(dataPath, "notes.txt")));
         var loadGame = Object.FindObjectOfType<ArgonLoadGame>();
         var rows = Object.FindObjectsOfType<ArgonLoadItemUI>();
         Assert.Equal(2, rows.Length);
