@@ -252,8 +252,11 @@ public class EnemyTests : GameTest
         Type("wait 4");
         Assert.Null(ai.current_target);
 
-        // the wall gone it sees the player and attacks; without its clip's event no shot leaves it
+        // the wall gone it sees the player (brought within its all-round sight, wherever it wandered) and
+        // attacks; without its clip's event no shot leaves it
         Object.Destroy(hull);
+        Vector3 near = Vector3.MoveTowards(ai.transform.position, new Vector3(16f, ai.transform.position.y, 16f), 5f);
+        player.transform.position = new Vector3(near.x, 21f, near.z);
         ai.animator.GetComponent<AIEvents>().triggerProjectile.persistentCalls.Clear();
         Type("wait 4");
         Assert.NotNull(ai.current_target);
