@@ -41,7 +41,7 @@ public class MenuTests : GameTest
         label.pulseTextOnSelect = false;
         Type("key UpArrow", "wait 1");
         Assert.Equal("selected: Exit", Selected());
-        Assert.Equal(label.origColor, GameObject.Find("NewGame").GetComponent<TMPro.TextMeshProUGUI>().color);
+        Assert.Equal(label.origColor, label.GetComponent<TMPro.TextMeshProUGUI>().color);
 
         Save("older.securesave", 1, 60, 100);
         string latest = Save("latest.securesave", 2, 60, 200);
