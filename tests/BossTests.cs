@@ -63,13 +63,15 @@ public class BossTests : GameTest
     }
 
     // A spot a distance from a boss, and up: toward the middle of the world or, where the ground stands
-    // between, the first heading round from there that the boss's eye sees.
+    // between, the first heading round from there that the boss's eye sees; in the middle of its voxel at the
+    // voxel's foot, where Pillar puts the player's feet (a line to the spot beside it may graze the ground).
     Vector3 InSight(Component boss, float distance, float up)
     {
         Vector3 eye = boss.GetComponent<AIVision>().eyeLocation.position, inward = Inward(boss.transform.position, distance, up) - boss.transform.position;
         for (int i = 0; i < 16; i++)
         {
             Vector3 at = boss.transform.position + Quaternion.Euler(0f, 22.5f * i, 0f) * inward;
+            at = new Vector3((int)at.x + 0.5f, (int)at.y, (int)at.z + 0.5f);
             if (at.x > 1f && at.x < along * 32f - 1f && at.z > 1f && at.z < along * 32f - 1f && !terrain.RayCast(eye, (at - eye).normalized, (at - eye).magnitude, out _)) return at;
         }
         return boss.transform.position + inward;
