@@ -349,9 +349,15 @@ public class BossTests : GameTest
         Pillar(InSight(skull, 8f, -2f));
 
         // it casts a little fireball from its attack clip (2 to 5 s apart, and a shot may miss: awaited for
-        // as long as the player's hunger, which first hurts it 20 s after it came in, leaves)
+        // as long as the player's hunger, which first hurts it 20 s after it came in, leaves); a spell's light
+        // hit alerts it whenever it has no target, as its swoop may take it where the ground hides the player
         float health = Health;
-        Until(() => Health < health, 15f);
+        var vision = skull.GetComponent<AIVision>();
+        Until(() =>
+        {
+            if (skull.currentTarget == null && vision.timeSinceDamaged > vision.alertTime) skull.damageable.AddDamage(0.1f, DamageType.FIRE);
+            return Health < health;
+        }, 15f);
         Assert.Equal(health - 5f, Health);
 
         // hit down to 10 hit points it charges the player and bursts on it, spraying its loot
