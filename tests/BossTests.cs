@@ -352,10 +352,9 @@ public class BossTests : GameTest
         // as long as the player's hunger, which first hurts it 20 s after it came in, leaves); a spell's light
         // hit alerts it whenever it has no target, as its swoop may take it where the ground hides the player
         float health = Health;
-        var vision = skull.GetComponent<AIVision>();
         Until(() =>
         {
-            if (skull.currentTarget == null && vision.timeSinceDamaged > vision.alertTime) skull.damageable.AddDamage(0.1f, DamageType.FIRE);
+            if (skull.currentTarget == null && skull.vision.timeSinceDamaged > skull.vision.alertTime) skull.damageable.AddDamage(0.1f, DamageType.FIRE);
             return Health < health;
         }, 15f);
         Assert.Equal(health - 5f, Health);
